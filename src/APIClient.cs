@@ -31,7 +31,7 @@ namespace CalvaZo
         /// The trailing slash lets callers pass relative paths with no leading slash, e.g.
         /// "Account/Login" becomes ".../v1/Account/Login".
         /// </summary>
-        public const string RestServiceBaseAddress = "https://api.invitations.example/v1/";
+        public static readonly string RestServiceBaseAddress = Environment.GetEnvironmentVariable("CALVAZO_API_URL") ?? "https://api.invitations.example/v1/";
 
         /// <summary>
         /// Constructor

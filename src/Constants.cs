@@ -26,4 +26,12 @@ namespace CalvaZo
         MainActivity,
         EventActivity
     }
+
+    public static class Constants
+    {
+        /// <summary>
+        /// Minutes a login token lives.
+        /// </summary>
+        public const int SessionTimeOut = 60 * 24 * 30;
+    }
 }

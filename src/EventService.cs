@@ -33,7 +33,7 @@ namespace CalvaZo
             string pars = string.Format("?appId={0}",Utility.ApplicationId);
             try
             {
-                res = await GetAsync(pars, isFromEvent: true, isTimeBasedApi: isTimeBasedApi);
+                res = await GetAsync(pars, isTimeBasedAPI: isTimeBasedApi);
             }
             catch (Exception ex)
             {

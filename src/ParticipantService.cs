@@ -47,7 +47,7 @@ namespace CalvaZo
 				default:
 					break;
 				}
-				response=await APIClient.Instance.ProcessGetRequestAsync<JResponse>(url);
+				response=await APIClient.Instance.ProcessGetRequestAsync<JResponse>(url, "application/json");
 				if (response != null && response.Result!=null)
 				{
 					var list= response.Result.ToString().Deserialize<List<Participant>>();

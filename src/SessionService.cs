@@ -33,7 +33,7 @@ namespace CalvaZo
 				string query = string.Format("?eventId={0}&eventFeatureId={1}",
 				                             Utility.EventId, eventFeatureId);
 				response = await GetAsync(query,
-				                          isCustomPath: true, pathName: eventFeatureId.ToString(), isTimeBasedApi: isTimeBasedApi);
+				                          strDifferApi: eventFeatureId.ToString(), isTimeBasedAPI: isTimeBasedApi);
 				// A response with a null Result is still returned below, so callers must check
 				// Result themselves.
 				if (response != null && response.Result != null)

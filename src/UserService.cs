@@ -39,8 +39,8 @@ namespace CalvaZo
 				values.Add (new KeyValuePair<string, string> ("password", password));
 				values.Add (new KeyValuePair<string, string> ("deviceType", "2"));
 				values.Add (new KeyValuePair<string, string> ("DeviceId", Utility.DeviceToken));
-				// The session lifetime is sent in minutes, taken from Constant.SessionTimeOut.
-				values.Add (new KeyValuePair<string, string> ("MinutesToExpire", Constant.SessionTimeOut.ToString ()));
+				// The session lifetime is sent in minutes, taken from Constants.SessionTimeOut.
+				values.Add (new KeyValuePair<string, string> ("MinutesToExpire", Constants.SessionTimeOut.ToString ()));
 
 				// Admin logins send FromAdmin instead of the app id and the fixed EventUserId of
 				// -1.
