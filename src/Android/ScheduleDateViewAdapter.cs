@@ -98,12 +98,9 @@ namespace CalvaZo.Android
 		{
 			try {
 				int position = (int)((LinearLayout)sender).Tag;
-				SelectedPosition = position;
 				pagerAdapter.Position = position;
-				// The header shows the month and year of the chosen day, as the page handler does.
-				scheduleFragment.txt_headerMonth.Text = lstCalendar [position].Date.ToString ("MMMMM");
-				scheduleFragment.txt_headerYear.Text = lstCalendar [position].Year.ToString ();
-				NotifyDataSetChanged ();
+				// Turning the page raises the fragment's page handler, which moves SelectedPosition,
+				// sets the month and year and scrolls the strip toward the new day.
 				scheduleFragment.viewPagerSchedule.CurrentItem = position;
 			} catch (Exception ex) {
 				Utility.ExceptionHandler (this.Class.Name, "DateItemClick", ex);
