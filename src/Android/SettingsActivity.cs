@@ -239,11 +239,11 @@ namespace CalvaZo.Android
 		{
 			try {
 				LoadingIndicator.Instance.Show (this, Resources.GetString (Resource.String.please_wait));
-				if (Utils.IsNetworkAvailable && !string.IsNullOrEmpty (Utility.DeviceToken)) {
+				if (Utils.IsNetworkAvailable) {
 					try {
 						RegisterDevice device = new RegisterDevice ();
 						device.UserId = Utility.CurrentUser != null ? Utility.CurrentUser.Id : null;
-						device.DeviceToken = Utility.DeviceToken;
+						device.DeviceToken = Utility.DeviceToken ?? SharedPreferences.Instance.RegistrationId;
 						device.DeviceType = DeviceType.Android;
 						using (RegisterDeviceService service = new RegisterDeviceService ()) {
 							await service.DeRegisterDevice (device);
