@@ -18,7 +18,8 @@ namespace CalvaZo.Android
 	/// <summary>
 	/// The comments of one post (extra "Post", the post as JSON), oldest first, with a "load
 	/// older" row at the top that CommentsRecyclerAdapter shows and that calls LoadAPI, and a box
-	/// to add a comment of at most 200 characters.
+	/// to add a comment of at most 200 characters (the service stores the post with its new count
+	/// and announces it).
 	/// </summary>
 	[Activity (Theme = "@style/AppTheme", ScreenOrientation = ScreenOrientation.Portrait)]
 	public class CommentActivity : BaseActivity
@@ -88,10 +89,10 @@ namespace CalvaZo.Android
 		}
 
 		/// <summary>
-		/// Fetches the post's comments as the post detail screen does: load more asks for those
-		/// older than the oldest shown, refresh for those newer than the newest, the first load
-		/// for the latest. The service answers with the post's whole list, which replaces the one
-		/// shown. When load more brings nothing new the adapter hides its "load older" row.
+		/// Fetches the post's comments: the first load all of them, load more (the adapter's
+		/// "load older" row) those older than the oldest shown, refresh those newer than the
+		/// newest. Pages are merged by comment id and kept oldest first. When load more brings
+		/// nothing new the adapter hides its "load older" row.
 		/// </summary>
 		public async Task LoadAPI (APIGetType getType)
 		{
@@ -110,12 +111,17 @@ namespace CalvaZo.Android
 				List<CommentModel> comments = null;
 				if (Utils.IsNetworkAvailable) {
 					using (var service = new PostService ()) {
-						comments = await service.GetComments (APIGetType.OffilineFirst, OrderType.Asc, ticks, _post.Id);
+						comments = await service.GetComments (getType, OrderType.Asc, ticks, _post.Id);
 					}
 				}
 				int previousCount = _listComment.Count;
 				if (comments != null) {
-					_listComment = comments.OrderBy (x => x.CommentDate).ToList ();
+					if (getType == APIGetType.FirstTime) {
+						_listComment = comments.OrderBy (x => x.CommentDate).ToList ();
+					} else {
+						_listComment = _listComment.Where (x => !comments.Any (c => c.CommentId == x.CommentId))
+							.Concat (comments).OrderBy (x => x.CommentDate).ToList ();
+					}
 				}
 				BindData (getType, previousCount);
 			} catch (Exception ex) {

@@ -9,6 +9,7 @@ using Android.Views;
 using Android.Widget;
 using Android.Graphics;
 using Android.Support.V4.Content;
+using Squareup.Picasso;
 
 namespace CalvaZo.Android
 {
@@ -139,7 +140,7 @@ namespace CalvaZo.Android
 				edtInstagram.Text = profile.InstagramUrl;
 				edtGooglePlus.Text = profile.GooglePlus;
 				if (!string.IsNullOrEmpty (newImagePath)) {
-					Utils.SetLocalImage (this, 0, imgProfilePic, newImagePath);
+					ShowNewImage ();
 				} else if (!string.IsNullOrEmpty (profile.ImagePath)) {
 					Utils.SetRemoteImage (imgProfilePic, profile.ImagePath, true, true, ContextCompat.GetDrawable (this, Resource.Drawable.ic_user_dp), Utils.ThumbnailSize.Medium);
 				} else {
@@ -148,6 +149,14 @@ namespace CalvaZo.Android
 			} catch (Exception ex) {
 				Utility.ExceptionHandler (this.Class.Name, "ShowProfile", ex);
 			}
+		}
+
+		/// <summary>
+		/// The cropped file on the phone, shown as the gallery shows its files.
+		/// </summary>
+		void ShowNewImage ()
+		{
+			Picasso.With (this).Load ("file://" + newImagePath).Into (imgProfilePic);
 		}
 
 		protected override void OnResume ()
@@ -201,7 +210,7 @@ namespace CalvaZo.Android
 					string path = data.GetStringExtra ("Path");
 					if (!string.IsNullOrEmpty (path)) {
 						newImagePath = path;
-						Utils.SetLocalImage (this, 0, imgProfilePic, newImagePath);
+						ShowNewImage ();
 					}
 				}
 			} catch (Exception ex) {

@@ -16,7 +16,7 @@ namespace CalvaZo.Android
 	/// <summary>
 	/// Writes a post for the current event: a text and any photos or a video picked in
 	/// CustomGalleryActivity, listed below the text with a remove button each. Posting sends it
-	/// through PostService, tells the open feeds (PostService.OnPostChange) and closes.
+	/// through PostService, which stores it and tells the open feeds (OnPostChange), and closes.
 	/// </summary>
 	[Activity (Theme = "@style/AppTheme", ScreenOrientation = ScreenOrientation.Portrait)]
 	public class WritePostActivity : BaseActivity
@@ -177,17 +177,18 @@ namespace CalvaZo.Android
 				Utils.HideKeyboard (edtPost);
 				isApiInProgress = true;
 				LoadingIndicator.Instance.Show (this, Resources.GetString (Resource.String.Dashboardpage_Sync_txt));
+				// A picked video carries its file in videoSdCardPath (SdCardPath is its thumbnail).
+				List<string> imagePaths = media.Where (x => string.IsNullOrEmpty (x.videoSdCardPath)).Select (x => x.SdCardPath).ToList ();
+				List<string> videoPaths = media.Where (x => !string.IsNullOrEmpty (x.videoSdCardPath)).Select (x => x.videoSdCardPath).ToList ();
 				JResponse<Post> response;
 				using (PostService service = new PostService ()) {
-					response = await service.SavePost (text, media);
+					// The service stores the new post and announces it through OnPostChange.
+					response = await service.SavePost (text, imagePaths, videoPaths);
 				}
 				LoadingIndicator.Instance.Dismiss ();
 				isApiInProgress = false;
 
 				if (response != null && response.Status == "Success") {
-					if (response.Result != null && PostService.OnPostChange != null) {
-						PostService.OnPostChange (response.Result);
-					}
 					Finish ();
 					Utils.ExitAnim (this);
 				} else if (response != null && !string.IsNullOrEmpty (response.ErrorMessage)) {
