@@ -244,6 +244,7 @@ namespace CalvaZo.Android
 						RegisterDevice device = new RegisterDevice ();
 						device.UserId = Utility.CurrentUser != null ? Utility.CurrentUser.Id : null;
 						device.DeviceToken = Utility.DeviceToken ?? SharedPreferences.Instance.RegistrationId;
+						device.UId = CalvaZo.App.DeviceInfoService.UniqueDeviceID;
 						device.DeviceType = DeviceType.Android;
 						using (RegisterDeviceService service = new RegisterDeviceService ()) {
 							await service.DeRegisterDevice (device);

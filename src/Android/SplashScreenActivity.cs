@@ -179,15 +179,17 @@ namespace CalvaZo.Android
 
 		/// <summary>
 		/// Keeps a token from the "token" or AutoRegister answer in memory and in preferences. An
-		/// answer without an expiry lives for Constants.SessionTimeOut minutes, the lifetime asked
-		/// for at login.
+		/// answer without a future expiry lives for Constants.SessionTimeOut minutes, the lifetime
+		/// asked for at login.
 		/// </summary>
 		internal static void SaveToken (Users tokenUser)
 		{
 			Utility.AuthToken = tokenUser.AccessToken;
 			SharedPreferences.Instance.AuthToken = tokenUser.AccessToken;
-			if (tokenUser.ExpiresDate > DateTime.Now) {
-				SharedPreferences.Instance.TokenExpiryDate = tokenUser.ExpiresDate;
+			// ".expires" is given in UTC; preferences keep local time, as CheckToken reads it.
+			DateTime expires = tokenUser.ExpiresDate.ToLocalTime ();
+			if (expires > DateTime.Now) {
+				SharedPreferences.Instance.TokenExpiryDate = expires;
 			} else {
 				SharedPreferences.Instance.TokenExpiryDate = DateTime.Now.AddMinutes (Constants.SessionTimeOut);
 			}
