@@ -143,9 +143,10 @@ namespace CalvaZo.Android
 		}
 
 		/// <summary>
-		/// An expired token is dropped; a registered user then signs in again. A visitor without a
-		/// token gets a guest account (AutoRegister), whose token serves the calls that need one.
-		/// Whoever holds a token registers the phone for push messages.
+		/// An expired token is dropped; a registered user then signs in again. Where the app lets
+		/// visitors in without registering, a visitor without a token gets a guest account
+		/// (AutoRegister), whose token serves the calls that need one. Whoever holds a token
+		/// registers the phone for push messages.
 		/// </summary>
 		async Task CheckToken ()
 		{
@@ -158,7 +159,7 @@ namespace CalvaZo.Android
 					Utility.CurrentUser = null;
 				}
 
-				if (string.IsNullOrEmpty (Utility.AuthToken) && !SharedPreferences.Instance.IsRegisteredUser && Utils.IsNetworkAvailable) {
+				if (string.IsNullOrEmpty (Utility.AuthToken) && !SharedPreferences.Instance.IsRegisteredUser && !Utility.App.RequireRegistration && Utils.IsNetworkAvailable) {
 					UserService userService = new UserService ();
 					JResponse response = await userService.AutoRegister ();
 					if (response.Status == "Success" && response.Result != null) {
