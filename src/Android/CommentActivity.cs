@@ -190,7 +190,7 @@ namespace CalvaZo.Android
 
 		/// <summary>
 		/// Sends the trimmed comment; over 200 characters only an alert is shown and the text
-		/// stays in the box. The list is then refreshed so the new comment appears.
+		/// stays in the box. The list is then loaded again so the new comment appears.
 		/// </summary>
 		async void TxtIconSend_Click (object sender, EventArgs e)
 		{
@@ -217,7 +217,8 @@ namespace CalvaZo.Android
 				using (PostService service = new PostService ()) {
 					await service.PostComment (_post.Id, strComment.Trim ());
 				}
-				await LoadAPI (APIGetType.PullToRefresh);
+				// Read again whole, so the new comment shows whatever the clocks of phone and server.
+				await LoadAPI (APIGetType.FirstTime);
 			} catch (Exception ex) {
 				Utility.ExceptionHandler (this.Class.Name, "TxtIconSend_Click", ex);
 			}
