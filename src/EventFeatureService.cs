@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 
 namespace CalvaZo
@@ -20,6 +21,11 @@ namespace CalvaZo
         }
         #endregion
 
+        /// <summary>
+        /// The features of the last GetAsync that returned any.
+        /// </summary>
+        public IEnumerable<EventFeature> EventFeatures { get; private set; } = new List<EventFeature>();
+
         #region Public Methods
 
         /// <summary>
@@ -33,7 +39,9 @@ namespace CalvaZo
 
             try
             {
-                res = await GetAsync(pars,false, isTimeBasedAPI: isTimeBasedAPI );
+                res = await GetAsync(pars,true, isTimeBasedAPI: isTimeBasedAPI );
+                if (res != null && res.Result != null)
+                    EventFeatures = res.Result.ToString().Deserialize<List<EventFeature>>();
             }
             catch (Exception ex)
             {

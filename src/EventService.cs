@@ -72,5 +72,22 @@ namespace CalvaZo
             return new JResponse();
             
         }
+
+        /// <summary>
+        /// Checks the user out of the event. Never returns null.
+        /// </summary>
+        public async Task<JResponse> EventCheckOut(int eventId)
+        {
+            JResponse res = null;
+            try
+            {
+                res = await APIClient.Instance.ProcessRequestAsync<JResponse>(string.Format("{0}/CheckOut?eventId={1}", ServiceName, eventId), "application/json");
+            }
+            catch (Exception ex)
+            {
+                Utility.ExceptionHandler("EventService", "EventCheckOut", ex);
+            }
+            return res ?? new JResponse();
+        }
     }
 }

@@ -16,6 +16,15 @@ namespace CalvaZo
     }
 
     /// <summary>
+    /// Order in which a list is asked of the server.
+    /// </summary>
+    public enum OrderType
+    {
+        Asc,
+        Desc
+    }
+
+    /// <summary>
     /// Each value is the thumbnail's pixel size, such as 160 for Medium, and may be used directly
     /// as a number.
     /// </summary>

@@ -35,6 +35,23 @@ namespace CalvaZo
 			}
 			return results;
 		}
+
+		/// <summary>
+		/// All notifications of the event, without the sync marker, for a screen that replaces
+		/// its stored list with them.
+		/// </summary>
+		public async Task<JResponse> GetNotificationByEventId(int eventId)
+		{
+			JResponse results = null;
+			try
+			{
+				results = await APIClient.Instance.ProcessGetRequestAsync<JResponse>(string.Format("{0}?eventId={1}", ServiceName, eventId), "application/json");
+			}
+			catch (Exception ex) {
+				Utility.ExceptionHandler("NotificationService", "GetNotificationByEventId", ex);
+			}
+			return results;
+		}
 	}
 
 	public class Notification

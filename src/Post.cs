@@ -132,6 +132,17 @@ namespace CalvaZo
 			}
 		}
 		private Commands _commands;
+
+		/// <summary>
+		/// Files, likes and comments of the post, kept in their own tables and attached after a
+		/// load.
+		/// </summary>
+		[Ignore]
+		public List<PostFile> Files { get; set; } = new List<PostFile>();
+		[Ignore]
+		public List<PostLike> PostLikes { get; set; } = new List<PostLike>();
+		[Ignore]
+		public List<PostComment> PostComments { get; set; } = new List<PostComment>();
 	}
 
 	public class Commands

@@ -15,5 +15,8 @@ namespace CalvaZo
 		public string UId { get; set; }
 
 		public DeviceType DeviceType { get; set; }
+		public string Make { get; set; }
+		public string ServiceProvider { get; set; }
+		public System.DateTime UTCTimeOffset { get; set; }
 	}
 }

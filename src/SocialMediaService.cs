@@ -58,7 +58,7 @@ namespace CalvaZo
 			try
 			{
 				var httpClient = new HttpClient();
-				var httpRequestMessage = new HttpRequestMessage(HttpMethod.Post, "https://api.twitter.com/oauth2/token");
+				var httpRequestMessage = new HttpRequestMessage(HttpMethod.Post, Constants.TwitterUrl + "oauth2/token");
 
 				var encoder = new System.Text.UTF8Encoding();
 				string basicToken = Convert.ToBase64String(encoder.GetBytes("YOUR_TWITTER_CONSUMER_KEY:YOUR_TWITTER_CONSUMER_SECRET"));
@@ -94,12 +94,12 @@ namespace CalvaZo
 					TwitAuthenticateResponse = await GetAccessToken();
 
 				// here we are constructing type of request message to retrive data from twitter and also we are replacing # 
-				string message = string.Format("https://api.twitter.com/1.1/statuses/user_timeline.json?count={0}&screen_name={1}", count, screenname);
+				string message = string.Format(Constants.TwitterUrl + "1.1/statuses/user_timeline.json?count={0}&screen_name={1}", count, screenname);
 				// A '#' switches to the search endpoint. It is sent as %23 because a raw '#' would
 				// start the URL fragment and drop the query.
 				if (screenname.Contains("#"))
 				{
-					message = string.Format("https://api.twitter.com/1.1/search/tweets.json?count={0}&q={1}&result_type=recent", count, screenname.Replace("#", "%23"));
+					message = string.Format(Constants.TwitterUrl + "1.1/search/tweets.json?count={0}&q={1}&result_type=recent", count, screenname.Replace("#", "%23"));
 				}
 
 				//Authorization is a type of header
@@ -142,7 +142,7 @@ namespace CalvaZo
 			try
 			{
 				// The page name is concatenated unescaped into the path.
-				var Url = "https://graph.facebook.com/" + pageName + "/feed?access_token=YOUR_FACEBOOK_APP_ID|YOUR_FACEBOOK_APP_SECRET";
+				var Url = Constants.GraphFacebookUrl + pageName + "/feed?access_token=YOUR_FACEBOOK_APP_ID|YOUR_FACEBOOK_APP_SECRET";
 
 				HttpClient client = new HttpClient();
 				HttpResponseMessage response = await client.GetAsync(Url);

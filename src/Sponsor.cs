@@ -53,6 +53,6 @@ namespace CalvaZo
                 return LevelName;
             }
         }
-        public bool? IsFollowing { get; set; }
+        public bool IsFollowing { get; set; }
     }
 }

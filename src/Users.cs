@@ -107,6 +107,14 @@ namespace CalvaZo
 		public int Total { get; set; }
 
 		public bool IsRefreshed;
+
+		/// <summary>
+		/// The server reports a success as Status "Success".
+		/// </summary>
+		[JsonIgnore]
+		public bool IsSuccess {
+			get { return Status == Constants.SUCCESS_CODE; }
+		}
 	}
 
 	public class JResponse<T>
