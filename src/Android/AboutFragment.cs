@@ -125,7 +125,7 @@ namespace CalvaZo.Android
         public async Task LoadAPI(bool isTimeBasedApi = false)
         {
             AboutService objService = new AboutService();
-            JResponse response = await objService.GetAPI(this.eventFeature);
+            JResponse response = await objService.GetAsync(this.eventFeature.Id, isTimeBasedApi);
 
             if (!isTimeBasedApi)
             {

@@ -206,14 +206,14 @@ namespace CalvaZo.Android
         {
             try
             {
-                var response = await NotificationService.Instance.GetNotificationByEventId(Utility.EventId);
+                var response = await new NotificationService().GetNotificationByEventId(Utility.EventId);
                 if (response != null && response.IsSuccess)
                 {
                     // Notifications for this event are fully replaced, not merged, so server-side
                     // removals also disappear locally. This runs only on a successful response, so
                     // a failed call keeps the old cache.
                     SQLClient<Notification>.Instance.DeleteWhere(string.Format("EventId = {0}", Utility.EventId));
-                    SQLClient<Notification>.Instance.Insert(response.Notifications);
+                    SQLClient<Notification>.Instance.Insert(Utility.Deserialise<Notification>(response.Result.ToString()));
                     BindNotification();
                 }
             }

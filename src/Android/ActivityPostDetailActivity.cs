@@ -144,7 +144,7 @@ namespace CalvaZo.Android
 					using (var service = new PostService ()) {
 						// The result replaces the whole list, so the adapter is given only what
 						// this call returns.
-						_listComment = await service.GetComments(APIGetType.OffilineFirst,OrderType.Asc,ticks,_post.Id);
+						_listComment = await service.GetComments(APIGetType.FirstTime,OrderType.Asc,ticks,_post.Id);
 					}
 
 					ticks = 0;

@@ -593,9 +593,9 @@ namespace CalvaZo.Android
 
 						dialog.Show (); 
 
-					} catch (Java.Lang.Exception e) {
+					} catch (Java.Lang.Exception ex) {
 
-						Utility.ExceptionHandler (this.Class.Name, "Dialog Creation error->", e);
+						Utility.ExceptionHandler (this.Class.Name, "Dialog Creation error->", ex);
 					}
 				}
 			} catch (Exception ex) {

@@ -144,12 +144,12 @@ namespace CalvaZo.Android
 				UserService userService = new UserService ();
 				JResponse jsonResponse = await Utils.GetAppSettings (this, Convert.ToInt32 (edtAppId.Text), "AdminLogin");
 
-				if (!jsonResponse.IsError) { // For new Json Types
-					ApplicationSettings appSettings = Newtonsoft.Json.JsonConvert.DeserializeObject<ApplicationSettings> (jsonResponse.JsonResult);
-					if (ApplicationSettings.Instance.ApplicationId > 0) {
-						JResponse resultMsg = await userService.AdminLogin (edtEmail.Text, edtPassword.Text,
-							edtAppId.Text, appSettings.Lang);
-						if (!resultMsg.IsError) {
+				if (jsonResponse.IsSuccess) { // For new Json Types
+					ApplicationSettings appSettings = Newtonsoft.Json.JsonConvert.DeserializeObject<ApplicationSettings> (jsonResponse.Result.ToString ());
+					if (Convert.ToInt32 (Utility.App.Id) > 0) {
+						JResponse resultMsg = await userService.PostToken (edtEmail.Text, edtPassword.Text,
+							IsAdmin: true);
+						if (resultMsg.IsSuccess) {
 							SaveEmail (true);
 							if (!SharedPreferences.Instance.IsRegisteredUser) {
 								SharedPreferences.Instance.IsRegisteredUser = true;
@@ -161,7 +161,7 @@ namespace CalvaZo.Android
 							Utils.EnterAnim (this);
 						} else {
 							this.RunOnUiThread (() => {
-								Utils.CustomToast (this, resultMsg.Error);
+								Utils.CustomToast (this, resultMsg.ErrorMessage);
 							});
 						}
 					}

@@ -121,7 +121,7 @@ namespace CalvaZo.Android
 				{
 					holder.rltEmpty.Visibility = ViewStates.Gone;
 					holder.imgApp.Visibility = ViewStates.Visible;
-					Utils.SetRemoteImage (holder.imgApp, item.LogoUrl, largeImage: false, LoadPlaceHolder: false, LargePlaceHolder: null, thumbnailSize: Utils.ThumbnailSize.Medium, cornerRadius: 10, borderWidth: 0, borderColor: null);
+					Utils.SetRemoteImage (holder.imgApp, item.LogoUrl, largeImage: false, LoadPlaceHolder: false, placeHolder: null, thumbnailSize: Utils.ThumbnailSize.Medium, cornerRadius: 10, borderWidth: 0, borderColor: null);
 				} 
 				else 
 				{

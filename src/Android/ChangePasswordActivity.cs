@@ -98,7 +98,7 @@ namespace CalvaZo.Android
 				// Only the current password is sent; a null response from LoginAsyncCall stops the
 				// flow before the change call is made.
 				objUserJObject.Add("Password", edtTxtCurrentPassword.Text);
-                    jObject = await objUserService.LoginAsyncCall(objUserJObject, this);
+                    jObject = await APIClient.Instance.GetLogin(Utility.CurrentUser.Email, edtTxtCurrentPassword.Text);
 				if(jObject != null)
 				{
 					objUserJObject = new JObject();
@@ -106,8 +106,8 @@ namespace CalvaZo.Android
 					objUserJObject.Add("ConfirmPassword", edtTxtConfirmPassword.Text);
 					// The email comes from the content of the verification response, so the change
 					// request depends on that first call succeeding.
-					objUserJObject.Add("Email", jObject.Content.ToString());
-                        jObject = await objUserService.ChangePasswordAsyncCall(objUserJObject, this);
+					objUserJObject.Add("Email", Utility.CurrentUser.Email);
+                        jObject = await objUserService.ChangePassword(objUserJObject);
 					// The screen closes only when the change call returns a non-null response;
 					// otherwise the user stays to retry.
 					if(jObject != null)

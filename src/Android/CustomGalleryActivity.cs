@@ -13,7 +13,6 @@ using Android.Database;
 using Android.OS;
 using Android.Views;
 using Android.Graphics;
-using CalvaZo.Android.Utility.Structs;
 using Newtonsoft.Json;
 
 

@@ -101,11 +101,11 @@ namespace CalvaZo.Android
 		{
 			try
 			{
-				var objJResponse = await new DialogueService().GetDialogue(eventFeatureId, isTimeBasedApi);
+				var objJResponse = await new DialogueService().GetAsync(eventFeatureId, isTimeBasedApi);
 
 				// The server status is compared with the lower-cased successStatus string, so the
 				// resource value must match the server's casing once lower-cased.
-				if (objJResponse != null && objJResponse.status.Trim() == Resources.GetString(Resource.String.successStatus).ToLower().Trim())
+				if (objJResponse != null && objJResponse.IsSuccess)
 				{
 					// BindData reads the rows again from SQLite, so GetDialogue is expected to
 					// have saved them before it returns.

@@ -127,7 +127,7 @@ namespace CalvaZo.Android
 				if (listDialogue != null)
                 {
                     // PostType values other than these three do nothing on tap.
-                    if (listDialogue[selectedItem].PostType == (int)DialogueType.TextInput)
+                    if (listDialogue[selectedItem].PostType == (int)DialogueType.Text)
                     {
                         var intent = new Intent(activity, typeof(DialogueTextActionActivity));
                         // The dialogue is passed as JSON under the "Dialogue" extra.
@@ -136,14 +136,14 @@ namespace CalvaZo.Android
                         activity.StartActivity(intent);
                         Utils.EnterAnim(activity);
                     }
-                    else if (listDialogue[selectedItem].PostType == (int)DialogueType.SingleChoice)
+                    else if (listDialogue[selectedItem].PostType == (int)DialogueType.SingleSelection)
                     {
                         var intent = new Intent(activity, typeof(DialogueSingleChoiceActivity));
                         intent.PutExtra("Dialogue", JsonConvert.SerializeObject(this.listDialogue[selectedItem]));
                         activity.StartActivity(intent);
                         Utils.EnterAnim(activity);
                     }
-                    else if (listDialogue[selectedItem].PostType == (int)DialogueType.MultipleChoice)
+                    else if (listDialogue[selectedItem].PostType == (int)DialogueType.MultipleSelection)
                     {
                         var intent = new Intent(activity, typeof(DialogueMultipleChoiceActivity));
                         intent.PutExtra("Dialogue", JsonConvert.SerializeObject(this.listDialogue[selectedItem]));

@@ -230,9 +230,9 @@ namespace CalvaZo.Android
 		/// </summary>
 		async void SendResponseClick(object sender, EventArgs e)
 		{
-            string[] arrUserIds = { UserInfo.Id.ToString() };
+            string[] arrUserIds = { Utility.CurrentUser.Id.ToString() };
 			DialogueService objDialogueService = new DialogueService();
-			JResponse objResponse = await objDialogueService.SubmitDialogueResponse(arrUserIds, objDialogue.Id, objDialogue.PostType == 1 ? selectedRows : null);
+			JResponse objResponse = await objDialogueService.DialogueResponse(objDialogue.Id, null, objDialogue.PostType == 1 ? selectedRows.ToArray() : null);
 		}
 
 		public override void OnBackPressed()

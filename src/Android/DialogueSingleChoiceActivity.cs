@@ -188,11 +188,11 @@ namespace CalvaZo.Android
         {
             // The server takes an array of user ids; this screen always sends one, the signed-in
             // user.
-            string[] arrUserIds = { UserInfo.Id.ToString() };
+            string[] arrUserIds = { Utility.CurrentUser.Id.ToString() };
             DialogueService objDialogueService = new DialogueService();
             // This call sits outside any try block, so an exception from the service escapes this
             // async void handler.
-            JResponse objResponse = await objDialogueService.SubmitDialogueResponse(arrUserIds, objDialogue.Id, objDialogue.PostType == 1 ? selectedRows : null);
+            JResponse objResponse = await objDialogueService.DialogueResponse(objDialogue.Id, null, objDialogue.PostType == 1 ? selectedRows.ToArray() : null);
         }
 
         public override void OnBackPressed()

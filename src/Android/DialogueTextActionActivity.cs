@@ -152,10 +152,10 @@ namespace CalvaZo.Android
                 var webshopIntent = new Intent(Intent.ActionView, queryString);
                 webshopIntent.PutExtra("action", Newtonsoft.Json.JsonConvert.SerializeObject(dlgAct));
                 // Not awaited, so the screen goes on without waiting for this call to finish.
-                GetDialogueActionResponse(edtAnswer.Text.Trim(), objDialogue.Title);
+                new DialogueService().DialogueResponse(objDialogue.Id, edtAnswer.Text.Trim(), null);
                 StartActivity(webshopIntent);
                 Toast.MakeText(this, Resources.GetString(Resource.String.responseSentMessage), ToastLength.Short).Show();
-                hideSoftKeyboard(this);
+                Utils.HideKeyboard(edtAnswer);
                 OnBackPressed();
                 #endregion
             }

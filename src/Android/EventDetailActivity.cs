@@ -246,7 +246,7 @@ namespace CalvaZo.Android
             {
                 //Checkout 
                 EventService eventService = new EventService();
-                JResponse jResponse = await eventService.EventCheckOut(_eventItem.ID, _eventItem.EventRegionID);
+                JResponse jResponse = await eventService.EventCheckOut(_eventItem.Id);
                
             }
             Utils.GetScreenActivity(this);

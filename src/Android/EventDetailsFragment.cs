@@ -353,7 +353,7 @@ namespace CalvaZo.Android
 			var notificationService = new NotificationService ();
 			// GetNotifications runs on a pool thread so the network call does not block the UI
 			// thread. This method does not bind its results to the list.
-			await Task.Factory.StartNew (() => notificationService.GetNotifications ());
+			await Task.Factory.StartNew (() => notificationService.GetAsync ());
 		}
 		private void BindNotification(){
 			try {
@@ -389,7 +389,7 @@ namespace CalvaZo.Android
 
 			var eventService = new EventService();
 
-			JResponse JsonObject = await Task.Factory.StartNew(() => eventService.GetEventDetails(Utility.EventId));
+			JResponse JsonObject = await Task.Run(() => eventService.GetAsync());
 		}
 		#region google map complete handler
 		public void OnMapReady(GoogleMap gmap)

@@ -158,11 +158,11 @@ namespace CalvaZo.Android
 		public async Task LoadAPI(bool isTimeBasedApi = false)
 		{
 			EventService eventService= new EventService ();
-			var eventlist=await eventService.GetEvents2 ();
-			Console.WriteLine ("check for errors---" + eventlist.Error);
+			var eventlist=await eventService.GetAsync (isTimeBasedApi);
+			Console.WriteLine ("check for errors---" + eventlist.ErrorMessage);
 			// Any other outcome, including other errors, still rebinds from the local table, which
 			// shows whatever is stored there.
-			if (eventlist.Error!="Invalid authentication and Api Key") {
+			if (eventlist.ErrorMessage!="Invalid authentication and Api Key") {
 				BindData ();
 			}
 		}

@@ -1,12 +1,10 @@
 using System;
-using CalvaZo.Android.Utility.Structs;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using Android.OS;
 using Java.Util;
 using System.Linq;
 using Android.Runtime;
-using CalvaZo.Android.Utility;
 using Android.App;
 using Android.Widget;
 using Android.Views;
@@ -80,7 +78,7 @@ namespace CalvaZo.Android
 		public async Task LoadAPI(bool isTimeBasedApi=false)
 		{
 			ExhibitorService service = new ExhibitorService();
-			JResponse response = await service.GetExhibitorByEvent(this.Activity,isTimeBasedApi);
+			JResponse response = await service.GetAsync(eventFeatureId, isTimeBasedApi);
 		}
 		public void BindData()
 		{

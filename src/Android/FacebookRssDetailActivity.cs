@@ -51,11 +51,11 @@ namespace CalvaZo.Android
                 morelink = string.Empty;
                 switch (objSocialMedia.Type)
                 {
-                    case (int)FeedCategoryType.RSS:
+                    case (int)SocialMediaType.Blog_RSS:
                         rssPost = JsonConvert.DeserializeObject<RssModel>(Intent.GetStringExtra("list"));
                         initRss();
                         break;
-                    case (int)FeedCategoryType.FaceBook:
+                    case (int)SocialMediaType.Facebook:
                         objFBPost = JsonConvert.DeserializeObject<FBData>(Intent.GetStringExtra("list"));
                         initFB();
                         break;

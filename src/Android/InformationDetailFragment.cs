@@ -102,7 +102,7 @@ namespace CalvaZo.Android
 			using (InformationsService _informationService = new InformationsService())
 			{
 
-                JResponse objResponse = await _informationService.GetInformationFromXmlAsync();
+                JResponse objResponse = await _informationService.GetDetailAsync(objEventFeature.FeatureId, isTimeBasedApi);
 
 				if (objResponse.IsSuccess && objResponse != null)
 				{

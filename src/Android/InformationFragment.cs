@@ -127,8 +127,8 @@ namespace CalvaZo.Android
         /// </summary>
         public async Task LoadAPI(bool isTimeBasedApi = false)
         {
-            var infoService = InformationsService.Instance;
-            var response = await infoService.GetData(isTimeBasedApi);
+            var infoService = new InformationsService();
+            var response = await infoService.GetAsync(eventFeatureId, isTimeBasedApi);
         }
 
         public void BindData()

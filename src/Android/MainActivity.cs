@@ -384,7 +384,7 @@ namespace CalvaZo.Android
 			{
 				EventFeatureService eventFeatureService = new EventFeatureService();
 				JResponse response;
-				response = await eventFeatureService.GetEventFeatures(Utility.EventId, isTimeBasedApi);
+				response = await eventFeatureService.GetAsync(isTimeBasedApi);
 				if (response != null)
 				{
 					// OnResume checks this flag and skips starting another load while it is set.
@@ -398,9 +398,9 @@ namespace CalvaZo.Android
 						{
 							if (eventFeatureService.EventFeatures.Where(x => x.FeatureName == "Schedule").ToList().Count > 0)
 							{
-								response = await sessionService.GetSessions(Utility.EventId,
+								response = await sessionService.GetAsync(
 																			eventFeatureService.EventFeatures.Where(x => x.FeatureName == "Schedule")
-																												.Select(x => x.FeatureName)
+																												.Select(x => x.FeatureId)
 																												.FirstOrDefault());
 							}
 						}

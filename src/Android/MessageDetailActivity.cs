@@ -114,14 +114,14 @@ namespace CalvaZo.Android
 		public async Task GetRecentThread()
 		{
 			var objChatService = new ChatService();
-			var lstResult = await objChatService.GetThreads();
+			var lstResult = await objChatService.GetThread();
 			if (lstResult != null)
 			{
 				// Only threads with this user are kept, and the first one that matches is used.
 				lstResult = lstResult.Where(x => x.UserId == objUser.UserId).ToList();
 				if (lstResult.Count > 0)
 				{
-					MessageThreadId = lstResult.FirstOrDefault().MessageThreadId;
+					MessageThreadId = lstResult.FirstOrDefault().Id;
 					var lstResult1 = await objChatService.GetMessage(MessageThreadId);
 
 					BindData();
@@ -389,7 +389,7 @@ namespace CalvaZo.Android
 		async void txtSend_Click(object sender, EventArgs e)
 		{
 			var objChatService = new ChatService();
-			await objChatService.ReplyChatMessage(new By() { UserId = objUser.UserId }, edtMsg.Text, MessageThreadId).ContinueWith(t =>
+			await objChatService.SaveMessage(edtMsg.Text, objUser.UserId).ContinueWith(t =>
 			{
 				RunOnUiThread(() =>
 				{

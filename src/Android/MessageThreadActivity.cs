@@ -162,7 +162,7 @@ namespace CalvaZo.Android
         {
             try
             {
-                List<ChatThread> objChatThreads = await ChatService.Instance.GetChatThreads();
+                List<ChatThread> objChatThreads = await new ChatService().GetThread();
                 // An empty or null reply leaves the screen as it is, so a failed poll never clears
                 // the list.
                 if (objChatThreads != null && objChatThreads.Count > 0)

@@ -210,8 +210,8 @@ namespace CalvaZo.Android
 			// The local row is cleared and the alarm cancelled only when the service reports
 			// success. On failure the row, the stored session and the pending reminder stay as
 			// they were.
-			var response = await service.AddOrUpdatSchedule (sessionItem.Id, 0, 0);
-			if (response.Success) 
+			var response = await service.DeleteSessionReminder (sessionItem.Id);
+			if (response.IsSuccess) 
 			{
 				SetUserSession (null);
 				// The row is reloaded from SQLite after the null reminder was saved, so it shows

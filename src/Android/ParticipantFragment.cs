@@ -139,7 +139,7 @@ namespace CalvaZo.Android
         public async Task LoadAPI(APIGetType ApiGetType)
         {
             ParticipantService objparticipant = new ParticipantService();
-            JResponse response = await objparticipant.GetParticipants(ApiGetType);
+            JResponse response = await objparticipant.GetAsync(ApiGetType);
         }
 
         #region "BindData"

@@ -222,7 +222,7 @@ namespace CalvaZo.Android
                     // and all three flags stay false.
                     switch (_SessionItems.Option)
                     {
-                        case (int)eventOption.no:
+                        case (int)AttendeesOptions.No:
                             // no. change
                             bgDrawable = (LayerDrawable)noTxt.Background;
                             bgShape = (GradientDrawable)bgDrawable.FindDrawableByLayerId(Resource.Id.shape_id2);
@@ -231,7 +231,7 @@ namespace CalvaZo.Android
                             no = true;
                             noTxt.SetTextColor(Utils.TopNavBarForegroundColor);
                             break;
-                        case (int)eventOption.yes:
+                        case (int)AttendeesOptions.Yes:
                             // yes. change
                             bgDrawable = (LayerDrawable)yesTxt.Background;
                             bgShape = (GradientDrawable)bgDrawable.FindDrawableByLayerId(Resource.Id.shape_id);
@@ -240,7 +240,7 @@ namespace CalvaZo.Android
                             yes = true;
                             yesTxt.SetTextColor(Utils.TopNavBarForegroundColor);
                             break;
-                        case (int)eventOption.maybe:
+                        case (int)AttendeesOptions.MayBe:
                             // may be. change
                             bgDrawable = (LayerDrawable)mayBeTxt.Background;
                             bgShape = (GradientDrawable)bgDrawable.FindDrawableByLayerId(Resource.Id.shape_id3);
@@ -309,22 +309,22 @@ namespace CalvaZo.Android
             JResponse objJResponse;
             try
             {               
-                _SessionService = new SessionService(this.Resources.GetString(Resource.String.ServerUrl));
-                objJResponse = await _SessionService.GetAttendee(Utility.EventId.ToString(), _SessionItems.Id.ToString());
+                _SessionService = new SessionService();
+                objJResponse = await _SessionService.GetSessionAttendees(_SessionItems.Id.ToString());
                 if (objJResponse != null)
                 {
                     // The call counts as a success only when both Status and StatusCode equal
                     // SUCCESS_CODE. Otherwise the error is written to the log and the attendee
                     // list is left unchanged.
-                    if (objJResponse.Status == Constants.SUCCESS_CODE && objJResponse.StatusCode == Constants.SUCCESS_CODE)
+                    if (objJResponse.Status == Constants.SUCCESS_CODE)
                     {
                         // Only the first four attendees are kept. The "going" header count in
                         // BindData is taken from this trimmed list, so it never shows more than 4.
-                        lstSesstionAttendee = Utility.Deserialise<By>(objJResponse.Response.ToString()).Take(4).ToList();                        
+                        lstSesstionAttendee = Utility.Deserialise<By>(objJResponse.Result.ToString()).Take(4).ToList();                        
                     }
                     else
                     {
-                        System.Console.Error.WriteLine("api error--->"+ objJResponse.Error);
+                        System.Console.Error.WriteLine("api error--->"+ objJResponse.ErrorMessage);
                     }
                 }
                 else
@@ -765,18 +765,18 @@ namespace CalvaZo.Android
             JResponse objJResponse;
             try
             {
-                _SessionService = new SessionService(this.Resources.GetString(Resource.String.ServerUrl));
-                objJResponse = await _SessionService.SaveResponse(Utility.EventId.ToString(), _SessionItems.Id.ToString(), tag.ToString());
+                _SessionService = new SessionService();
+                objJResponse = await _SessionService.SaveSessionAttendees(_SessionItems.Id.ToString(), tag);
                 if (objJResponse != null)
                 {
-                    if(objJResponse.Status==Constants.SUCCESS_CODE && objJResponse.StatusCode==Constants.SUCCESS_CODE)
+                    if(objJResponse.Status==Constants.SUCCESS_CODE)
                     {
                         
                     }
                     else
                     {
                         // The dialog shows objJResponse.Error exactly as the server sent it.
-                        Utility.SimpleDialog(this, this.Resources.GetString(Resource.String.alert), objJResponse.Error);
+                        Utility.SimpleDialog(this, this.Resources.GetString(Resource.String.alert), objJResponse.ErrorMessage);
                     }
                 }
                 else

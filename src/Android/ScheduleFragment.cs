@@ -150,8 +150,8 @@ namespace CalvaZo.Android
 		public async Task LoadAPI(bool isTimeBasedApi = false)
 		{
 			SessionService sessionService = new SessionService();
-			JResponse checkResponse = await sessionService.GetSessions(eventFeature.EventId, eventFeature.FeatureId, isTimeBasedApi);
-			if (checkResponse.Success)
+			JResponse checkResponse = await sessionService.GetAsync(eventFeature.FeatureId, isTimeBasedApi);
+			if (checkResponse.IsSuccess)
 			{	
 				this.BindData();
 			}

@@ -107,7 +107,7 @@ namespace CalvaZo.Android
 
                         holder.eventLocationIcon = view.FindViewById<TextView>(Resource.Id.txtEventLocationIcon);
                         holder.eventLocationIcon.SetTypeface(FontFactory.GetFontAwesome(this.activity), TypefaceStyle.Normal);
-                        holder.eventLocationIcon.Text = Util.Strings.GetString("Location");
+                        holder.eventLocationIcon.Text = Strings.GetString("Location");
                         holder.eventLocationIcon.SetTextColor(activity.Resources.GetColor(Resource.Color.gray_text));
 
                         holder.eventLocation = view.FindViewById<TextView>(Resource.Id.txtEventLocation);
@@ -138,7 +138,7 @@ namespace CalvaZo.Android
 
                         holder.eventLocIcon = view.FindViewById<TextView>(Resource.Id.txtLocationIcon);
                         holder.eventLocIcon.SetTypeface(FontFactory.GetFontAwesome(this.activity), TypefaceStyle.Normal);
-                        holder.eventLocIcon.Text = Util.Strings.GetString("Location");
+                        holder.eventLocIcon.Text = Strings.GetString("Location");
                         holder.eventLocIcon.SetTextColor(activity.Resources.GetColor(Resource.Color.gray_text));
 
                         holder.eventLoc = view.FindViewById<TextView>(Resource.Id.txtEventLoc);
@@ -166,11 +166,11 @@ namespace CalvaZo.Android
                         view.Tag = holder;
                     }
 
-                    holder.eventTimeIcon.Text = Util.Strings.GetString("LongArrow");
+                    holder.eventTimeIcon.Text = Strings.GetString("LongArrow");
 
                     if (item.UserSession != null && item.UserSession.Reminder != null)
                     {
-                        holder.txt_addIcon.Text = Util.Strings.GetString("CheckedSquare");
+                        holder.txt_addIcon.Text = Strings.GetString("CheckedSquare");
                         Utils.SetLocalImage(activity, Resource.Mipmap.TabEventFollowSelected, holder.imgFollow);
                         holder.lytNotification.Selected = true;
                         holder.lytNotification.Visibility = ViewStates.Visible;
@@ -204,7 +204,7 @@ namespace CalvaZo.Android
                     {
                         holder.lytNotification.Selected = false;
                         holder.lytReminder.Visibility = ViewStates.Gone;
-                        holder.txt_addIcon.Text = Util.Strings.GetString("PlusSquare");
+                        holder.txt_addIcon.Text = Strings.GetString("PlusSquare");
                         Utils.SetLocalImage(activity, Resource.Mipmap.TabEventFollow, holder.imgFollow);
                       
                     }
@@ -340,10 +340,10 @@ namespace CalvaZo.Android
                                     txt30min.SetTextColor(Color.ParseColor(this.activity.Resources.GetString(Resource.Color.main_color)));
                                     clock30min.SetTextColor(Color.ParseColor(this.activity.Resources.GetString(Resource.Color.main_color)));
 
-                                    txtNoReminderIcon.Text = Util.Strings.GetString("NoAlert");
-                                    clock10min.Text = Util.Strings.GetString("Clock");
-                                    clock30min.Text = Util.Strings.GetString("Clock");
-                                    clock60min.Text = Util.Strings.GetString("Clock");
+                                    txtNoReminderIcon.Text = Strings.GetString("NoAlert");
+                                    clock10min.Text = Strings.GetString("Clock");
+                                    clock30min.Text = Strings.GetString("Clock");
+                                    clock60min.Text = Strings.GetString("Clock");
 
                                     lytNoReminder.Click += (senderNoReminder, eNoReminder) =>
                                     {
@@ -433,8 +433,8 @@ namespace CalvaZo.Android
 
             var eventItem = (Session)_HeaderItems[CurrentPos].SessionItem;
 
-                var restResult = await SessionService.Instance.UpdateUserSession(eventItem.Id.ToString(), time);
-                if (restResult != null && restResult.resultStatus > 0)
+                var restResult = await new SessionService().SaveSessionReminder(eventItem.Id.ToString(), time);
+                if (restResult != null && restResult.IsSuccess)
                 {
                     // On a successful server result, a time of 0 cancels any local alarm, and any
                     // other value schedules one.
@@ -462,8 +462,8 @@ namespace CalvaZo.Android
 
             if (isClicked)
             {
-                var response = await SessionService.Instance.DeleteUserSession(_HeaderItems[CurrentPos].SessionItem.Id.ToString());
-                if (response != null && response.resultStatus > 0)
+                var response = await new SessionService().DeleteSessionReminder(_HeaderItems[CurrentPos].SessionItem.Id.ToString());
+                if (response != null && response.IsSuccess)
                 {
                     RemoveLocalNotification();
                     SetUserSession(null);
@@ -632,7 +632,7 @@ namespace CalvaZo.Android
 
                     view.Tag = SecHolder;
                 }
-                SecHolder.TxtViewSecHeaderIcon.Text = Util.Strings.GetString("Clock");
+                SecHolder.TxtViewSecHeaderIcon.Text = Strings.GetString("Clock");
                 // Headerkey is a TimeSpan string such as "09:30:00". Convert.ToDateTime reads it
                 // as that time of day, so it displays as "09:30 AM".
                 SecHolder.TxtViewSecHeaderTitle.Text = (Convert.ToDateTime(SessionItem.Headerkey)).ToString("hh:mm tt").ToUpper();

@@ -133,14 +133,14 @@ namespace CalvaZo.Android
             {
                 // Blog, Facebook, and everything else (treated as Twitter) each fetch their own
                 // feed; objSocialMedia.Data is appended as the feed name, page id or screen name.
-                if (objSocialMedia.Type == (int)SocialMediaType.Blog)
+                if (objSocialMedia.Type == (int)SocialMediaType.Blog_RSS)
                 {
-                    lstRss = await SocialMediaService.GetRssFeedingData(Constants.RssFeedUrl + objSocialMedia.Data);
+                    lstRss = await new SocialMediaService().GetRss(Constants.RssFeedUrl + objSocialMedia.Value);
                     BindData();
                 }
                 else if (objSocialMedia.Type == (int)SocialMediaType.Facebook)
                 {
-                    var temp = await SocialMediaService.GetFacebookFeedingData(Constants.GraphFacebookUrl + objSocialMedia.Data + "/feed?fields=message,created_time,likes.summary(true),comments,from,type,object_id,story,picture,full_picture");
+                    var temp = await new SocialMediaService().GetFBFeed(objSocialMedia.Value);
                     // If the response has no data the adapter is not rebuilt and the loader stays
                     // visible.
                     if (temp.data != null)
@@ -154,7 +154,7 @@ namespace CalvaZo.Android
                 else
                 {
                     // Fetches up to 50 recent tweets for the screen name.
-                    listTweet = await SocialMediaService.GetTwitterFeedingData(Utils.SecretKey + "1.1/statuses/user_timeline.json?count=50&screen_name=" + objSocialMedia.Data);
+                    listTweet = await new SocialMediaService().GetTweets(objSocialMedia.Value);
                     BindData();
                 }
             }
@@ -168,7 +168,7 @@ namespace CalvaZo.Android
         {
             try
             {
-                if (objSocialMedia.Type == (int)SocialMediaType.Blog)
+                if (objSocialMedia.Type == (int)SocialMediaType.Blog_RSS)
                 {
                     RssFeedListViewAdapter rssFeedListViewAdapter = new RssFeedListViewAdapter(this, lstRss, objSocialMedia);
                     tweetListView.Adapter = rssFeedListViewAdapter;

@@ -120,8 +120,8 @@ namespace CalvaZo.Android
         /// </summary>
         public async Task LoadAPI(bool isTimeBasedApi = false)
         {
-            var socialService = SocialMediaService.Instance;
-            var response = await socialService.GetData(isTimeBasedApi);
+            var socialService = new SocialMediaService();
+            var response = await socialService.GetAsync(eventFeatureId, isTimeBasedApi);
         }
 
         public void BindData()

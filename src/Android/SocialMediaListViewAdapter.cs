@@ -70,7 +70,7 @@ namespace CalvaZo.Android
                 holder.txtSocialMediaTitle.Text = item.LocaleTitle;
                 switch (item.Type)
                 {
-                    case (int)SocialMediaType.Blog:
+                    case (int)SocialMediaType.Blog_RSS:
                         holder.txtSocialMediaType.Text = Strings.GetString("Blog_RSS");
                         break;
                     case (int)SocialMediaType.Facebook:

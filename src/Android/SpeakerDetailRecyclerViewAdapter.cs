@@ -442,12 +442,12 @@ namespace CalvaZo.Android
 				// A time of 0 means the "remove" choice from the dialog. Any other value is the
 				// number of minutes before the start, and the dialog offers only 10, 30 and 60.
 				if (time == 0) {
-					response = await objSessionService.MyScheduleSessionAsync (session.Id);
+					response = await objSessionService.DeleteSessionReminder (session.Id);
 
-					if (response.statusCode == (int)System.Net.HttpStatusCode.OK) {
+					if (response.IsSuccess) {
 						// A response body of exactly "[]" skips the local cancel, but the reminder
 						// is still cleared in the database and the list is reloaded.
-						if (response.response != "[]")
+						if (response.Result.ToString () != "[]")
 							RemoveLocalNotification ();
 						SetUserSession (null);
 						UpdateData ();
@@ -455,9 +455,9 @@ namespace CalvaZo.Android
 
 
 				} else {
-					response = await objSessionService.AddMyScheduleSessionAsync (session.Id, time);
+					response = await objSessionService.SaveSessionReminder (session.Id, time);
 
-					if (response.statusCode == (int)System.Net.HttpStatusCode.OK) {
+					if (response.IsSuccess) {
 						// Any existing alarm and row are cleared before the new reminder is
 						// stored, so changing from 30 to 10 minutes leaves a single alarm and not
 						// two.
@@ -544,8 +544,8 @@ namespace CalvaZo.Android
 				var objSessionService = new SessionService ();
 				Session item = listSession [CurrentPos].session;
 
-				var response = await objSessionService.MyScheduleSessionAsync (item.Id);
-				if (response.statusCode == (int)System.Net.HttpStatusCode.OK) {
+				var response = await objSessionService.DeleteSessionReminder (item.Id);
+				if (response.IsSuccess) {
 					RemoveLocalNotification ();
 					SetUserSession (null);
 					UpdateData ();

@@ -111,7 +111,7 @@ namespace CalvaZo.Android
             using(SpeakerService client = new SpeakerService()) {
                 response = await client.GetSpeakers (eventFeature.EventId, Utility.GetLastUpdatedDateTime(Utils.CurrenTaskType.Speakers), isTimeBasedApi);
             }
-            if (!response.success) return;
+            if (!response.IsSuccess) return;
 
             // This reread filters by feature only, while init also filters by the current EventId.
             speakersList = SQLClient<Speaker>.Instance.GetAll().Where(x => x.EventFeatureId == eventFeatureId).OrderBy(x => x.LocaleFirstName).ToList();

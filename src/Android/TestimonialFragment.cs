@@ -137,7 +137,7 @@ namespace CalvaZo.Android
 
 
             TestimonialService objService = new TestimonialService();
-            JResponse response = await objService.GetAPI(this.eventFeature);
+            JResponse response = await objService.GetAsync(this.eventFeature.Id, isTimeBasedApi);
 
             if (!isTimeBasedApi)
             {

@@ -134,7 +134,7 @@ namespace CalvaZo.Android
 			try
 			{
 				WebViewService objService = new WebViewService ();
-					JResponse objResponse = await  objService.GetWebViewList(Activity);
+					JResponse objResponse = await  objService.GetAsync(eventFeatureId, isTimeBasedApi);
 				if (objResponse != null) 
 				{
 					// The list is read again from SQLite rather than from the response, so the

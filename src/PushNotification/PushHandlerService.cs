@@ -37,9 +37,9 @@ namespace PushNotification
             string strUniqueID = CalvaZo.App.DeviceInfoService.UniqueDeviceID;
             // SimOperatorName can be empty, for example with no SIM, and is sent as-is.
             TelephonyManager telephonyManager = (TelephonyManager)Application.Context.GetSystemService(Context.TelephonyService);
-            RegisterDevice objRegisterDevice = new RegisterDevice() { DeviceToken = registrationId, Make = Android.OS.Build.Manufacturer + " " + Android.OS.Build.Model, ServiceProvider = telephonyManager.SimOperatorName, UTCTimeOffset = DateTime.Now, UniqueID = strUniqueID };
+            RegisterDevice objRegisterDevice = new RegisterDevice() { DeviceToken = registrationId, Make = Android.OS.Build.Manufacturer + " " + Android.OS.Build.Model, ServiceProvider = telephonyManager.SimOperatorName, UTCTimeOffset = DateTime.Now, UId = strUniqueID };
             RegisterDeviceService objRegisterDeviceService = new RegisterDeviceService();
-            await objRegisterDeviceService.Register(objRegisterDevice);
+            await objRegisterDeviceService.RegisterDevice(objRegisterDevice);
         }
 
         /// <summary>
@@ -50,9 +50,9 @@ namespace PushNotification
         {
             string strUniqueID = CalvaZo.App.DeviceInfoService.UniqueDeviceID;
             TelephonyManager telephonyManager = (TelephonyManager)Application.Context.GetSystemService(Context.TelephonyService);
-            RegisterDevice objRegisterDevice = new RegisterDevice() { DeviceToken = registrationId, Make = Android.OS.Build.Manufacturer + " " + Android.OS.Build.Model, ServiceProvider = telephonyManager.SimOperatorName, UTCTimeOffset = DateTime.Now, UniqueID = strUniqueID };
+            RegisterDevice objRegisterDevice = new RegisterDevice() { DeviceToken = registrationId, Make = Android.OS.Build.Manufacturer + " " + Android.OS.Build.Model, ServiceProvider = telephonyManager.SimOperatorName, UTCTimeOffset = DateTime.Now, UId = strUniqueID };
             RegisterDeviceService objRegisterDeviceService = new RegisterDeviceService();
-            await objRegisterDeviceService.DeRegister(objRegisterDevice);
+            await objRegisterDeviceService.DeRegisterDevice(objRegisterDevice);
         }
 
         protected override void OnMessage(Context context, Intent intent)
@@ -112,7 +112,7 @@ namespace PushNotification
                 // Request code 0 with UpdateCurrent reuses one PendingIntent and overwrites its
                 // extras on every message.
                 var pendingIntent = PendingIntent.GetActivity(this, 0, uiIntent, PendingIntentFlags.UpdateCurrent);
-                Notification objNotification = builder.SetContentIntent(pendingIntent)
+                Android.App.Notification objNotification = builder.SetContentIntent(pendingIntent)
                     .SetSmallIcon(CalvaZo.Android.Resource.Drawable.Icon).SetTicker(objPushNotificationAlert.Title)
                     .SetAutoCancel(true)
                     .SetContentTitle(objPushNotificationAlert.Title).SetContentText(objPushNotificationAlert.Description)
