@@ -19,7 +19,7 @@ namespace CalvaZo
 				var builder = new AlertDialog.Builder(context);
 				builder.SetTitle(title);
 				builder.SetMessage(message);
-				builder.SetPositiveButton(global::Android.Resource.String.Ok, (sender, e) => { });
+				builder.SetPositiveButton(global::CalvaZo.Android.Resource.String.ok, (sender, e) => { });
 				builder.Create().Show();
 			} catch (Exception ex) {
 				ExceptionHandler("Utility", "SimpleDialog", ex);

@@ -383,7 +383,7 @@ namespace CalvaZo.Android
 
 		public static int DpToPixels(int dp)
 		{
-			return (int)(dp * global::Android.Content.Res.Resources.System.DisplayMetrics.Density + 0.5f);
+			return (int)(dp * Application.Context.Resources.DisplayMetrics.Density + 0.5f);
 		}
 
 		public static void HideKeyboard(View view)
