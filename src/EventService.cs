@@ -74,14 +74,14 @@ namespace CalvaZo
         }
 
         /// <summary>
-        /// Checks the user out of the event. Never returns null.
+        /// Checks the user out of the event, the reverse of ActivateEvent. Never returns null.
         /// </summary>
         public async Task<JResponse> EventCheckOut(int eventId)
         {
             JResponse res = null;
             try
             {
-                res = await APIClient.Instance.ProcessRequestAsync<JResponse>(string.Format("{0}/CheckOut?eventId={1}", ServiceName, eventId), "application/json");
+                res = await APIClient.Instance.ProcessRequestAsync<JResponse>(string.Format("{0}/DeactivateEvent?eventId={1}", ServiceName, eventId), "application/json");
             }
             catch (Exception ex)
             {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace CalvaZo
@@ -45,11 +46,12 @@ namespace CalvaZo
 		/// <summary>
 		/// One page of the event's feed: FirstTime the newest page, LoadMore the page before the
 		/// oldest stored post, PullToRefresh what changed since the newest stored post. Storing the
-		/// posts is left to the caller. Never returns null.
+		/// posts is left to the caller; posts the server reports deleted are removed here. Never
+		/// returns null.
 		/// </summary>
 		public async Task<PostsResult> GetPostByEventId(APIGetType getType)
 		{
-			var result = new PostsResult();
+			PostsResult result = null;
 			try {
 				string url = string.Format("{0}?eventId={1}", ServiceName, Utility.EventId);
 				var storedPosts = SQLClient<Post>.Instance.GetAll().Where(x => x.EventId == Utility.EventId).ToList();
@@ -58,19 +60,18 @@ namespace CalvaZo
 				else if (getType == APIGetType.PullToRefresh && storedPosts.Count > 0)
 					url = string.Format("{0}&since={1}", url, storedPosts.Max(x => x.UpdatedDate).ToString("yyyy-MM-ddTHH:mm:ssZ"));
 
-				var response = await APIClient.Instance.ProcessGetRequestAsync<JResponse>(url, "application/json");
-				if (response != null && response.Result != null) {
-					var feed = response.Result.ToString().Deserialize<PostsResult>();
-					result.Posts = feed.Posts ?? result.Posts;
-					result.Files = feed.Files ?? result.Files;
-					result.Likes = feed.Likes ?? result.Likes;
-					result.Comments = feed.Comments ?? result.Comments;
-					result.IsSuccess = true;
-				} else if (response != null) {
-					result.Message = response.ErrorMessage;
+				result = await APIClient.Instance.ProcessGetRequestAsync<PostsResult>(url, "application/json");
+				if (result != null && result.IsSuccess && result.DeletedIds != null) {
+					foreach (var id in result.DeletedIds)
+						RemovePost(id);
 				}
 			} catch (Exception ex) {
 				Utility.ExceptionHandler("PostService", "GetPostByEventId", ex);
+			}
+			if (result == null) {
+				result = new PostsResult();
+				result.Status = "Failed";
+				result.ErrorMessage = "Server Failed";
 			}
 			return result;
 		}
@@ -176,7 +177,7 @@ namespace CalvaZo
 				payload.Add("EventId", Utility.EventId);
 				payload.Add("Desc", text);
 				payload.Add("Images", new JArray((imagePaths ?? new List<string>()).Select(x => ToDataUrl(x, Utility.byteArrayPrefix)).ToArray()));
-				payload.Add("Videos", new JArray((videoPaths ?? new List<string>()).Select(x => ToDataUrl(x, "data:video/mp4;base64,")).ToArray()));
+				payload.Add("VideoList", new JArray((videoPaths ?? new List<string>()).Select(x => new JObject { { "VideoUrl", ToDataUrl(x, "data:video/mp4;base64,") } }).ToArray()));
 				response = await SaveAsyncDeserialized(payload);
 				if (response != null && response.Result != null)
 					StorePost(response.Result, true);
@@ -233,16 +234,32 @@ namespace CalvaZo
 	}
 
 	/// <summary>
-	/// A page of the feed: the posts, the files, likes and comments that go with them, and the
-	/// server's message when the page could not be had.
+	/// A page of the feed as the server answers it: the envelope of a JResponse whose Result is
+	/// the posts, with the files, likes and comments that go with them beside it.
 	/// </summary>
 	public class PostsResult
 	{
-		public bool IsSuccess { get; set; }
-		public string Message { get; set; }
+		public string Status { get; set; }
+		public string ErrorMessage { get; set; }
+		public List<string> DeletedIds { get; set; }
+
+		[JsonProperty("Result")]
 		public List<Post> Posts { get; set; } = new List<Post>();
 		public List<PostFile> Files { get; set; } = new List<PostFile>();
 		public List<PostLike> Likes { get; set; } = new List<PostLike>();
 		public List<PostComment> Comments { get; set; } = new List<PostComment>();
+
+		[JsonIgnore]
+		public bool IsSuccess {
+			get { return Status == Constants.SUCCESS_CODE; }
+		}
+
+		/// <summary>
+		/// The server's reason when the page could not be had.
+		/// </summary>
+		[JsonIgnore]
+		public string Message {
+			get { return ErrorMessage; }
+		}
 	}
 }
