@@ -273,10 +273,18 @@ namespace CalvaZo.Android
 		#endregion
 
 		#region Images
-		public static void SetLocalImage(Context context, int resourceId, ImageView imageView)
+		/// <summary>
+		/// Shows a drawable of the app, or the picture at localPath (a file on the phone, or an
+		/// address) when one is given; a width or height above 0 resizes it.
+		/// </summary>
+		public static void SetLocalImage(Context context, int resourceId, ImageView imageView, string localPath = null, int width = 0, int height = 0)
 		{
 			try {
-				global::Squareup.Picasso.Picasso.With(context).Load(resourceId).Into(imageView);
+				var picasso = global::Squareup.Picasso.Picasso.With(context);
+				var request = string.IsNullOrEmpty(localPath) ? picasso.Load(resourceId) : picasso.Load(localPath.Contains("://") ? localPath : "file://" + localPath);
+				if (width > 0 || height > 0)
+					request = request.Resize(width, height);
+				request.Into(imageView);
 			} catch (Exception ex) {
 				Utility.ExceptionHandler("Utils", "SetLocalImage", ex);
 			}
