@@ -100,7 +100,7 @@ namespace CalvaZo
 		}
 
 		/// <summary>
-		/// Adds a comment; the post comes back with its new count, is stored and announced.
+		/// Adds a comment to the post; the screen reloads the comments to show it.
 		/// </summary>
 		public async Task<JResponse> PostComment(string postId, string text)
 		{
@@ -110,8 +110,6 @@ namespace CalvaZo
 				payload.Add("PostId", postId);
 				payload.Add("Comment", text);
 				response = await SaveAsync(payload, "/Comment", false);
-				if (response != null && response.Result != null)
-					StorePost(response.Result.ToString().Deserialize<Post>(), true);
 			} catch (Exception ex) {
 				Utility.ExceptionHandler("PostService", "PostComment", ex);
 			}
