@@ -495,7 +495,7 @@ namespace CalvaZo.Server
 		/// <summary>Values written "~/path" in the seed become absolute addresses on this server.</summary>
 		public static JToken Expand(JToken t, string baseUrl)
 		{
-			foreach (var v in (t is JContainer box ? box.DescendantsAndSelf() : new[] { t }).OfType<JValue>().Where(v => v.Type == JTokenType.String && ((string)v.Value).Contains("~/")).ToList())
+			foreach (var v in (t is JContainer box ? box.DescendantsAndSelf() : new[] { t }).OfType<JValue>().Where(v => v.Value is string text && text.Contains("~/")).ToList())
 			{
 				var s = ((string)v.Value).Replace("\"~/", "\"" + baseUrl);
 				v.Value = s.StartsWith("~/") ? baseUrl + s.Substring(2) : s;
@@ -521,15 +521,18 @@ namespace CalvaZo.Server
 				object answer;
 				lock (store)
 				{
-					try { answer = handler(call); }
-					catch (Refuse r) { answer = Fail(r.Message); }
+					try
+					{
+						answer = handler(call);
+						if (answer is JToken j)
+							answer = Json(call, j);
+					}
+					catch (Refuse r) { answer = Json(call, Fail(r.Message)); }
 					catch (Exception ex)
 					{
 						Console.Error.WriteLine("server: {0} {1}: {2}", verb, ctx.Request.Path, ex);
-						answer = Fail("Server error: " + ex.Message);
+						answer = Json(call, Fail("Server error: " + ex.Message));
 					}
-					if (answer is JToken j)
-						answer = Json(call, j);
 				}
 				if (Environment.GetEnvironmentVariable("CALVAZO_SERVER_LOG") == "1")
 					Console.WriteLine("server: {0} {1}{2}", verb, ctx.Request.Path, ctx.Request.QueryString);
