@@ -26,7 +26,7 @@ namespace CalvaZo.Tests
             listener.Stop();
             BaseUrl = string.Format("http://127.0.0.1:{0}/", port);
             Environment.SetEnvironmentVariable("CALVAZO_API_URL", BaseUrl + "v1/");
-            var entry = Assembly.Load("Server").EntryPoint;
+            var entry = Assembly.Load("CalvaZo.Server").EntryPoint;
             new Thread(() => entry.Invoke(null, new object[] { new[] { "--urls", BaseUrl.TrimEnd('/') } })) { IsBackground = true }.Start();
             using (var client = new HttpClient())
             {
@@ -50,7 +50,8 @@ namespace CalvaZo.Tests
             if (DataBase.Instance.Conn != null)
                 DataBase.Instance.CloseConnection();
             var dir = Path.Combine(Path.GetTempPath(), "calvazo-test-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
+            // .NET maps SpecialFolder.Personal to HOME/Documents, as it is on a phone's app folder.
+            Directory.CreateDirectory(Path.Combine(dir, "Documents"));
             Environment.SetEnvironmentVariable("HOME", dir);
             Utility.AuthToken = null;
             Utility.EventId = 0;

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -12,11 +13,11 @@ namespace CalvaZo.Tests
     [Collection("App")]
     public class ServiceTests
     {
-        public const string Email = "anna@example.com";
-        public const string Password = "anna123";
+        public const string Email = "alice@calvazo.example";
+        public const string Password = "alice123";
 
         [Fact]
-        public async void TokenFromLoginIsUsedByTheNextCall()
+        public async Task TokenFromLoginIsUsedByTheNextCall()
         {
             AppFixture.Fresh();
             var response = await new UserService().PostToken(Email, Password);
@@ -30,26 +31,27 @@ namespace CalvaZo.Tests
         }
 
         [Fact]
-        public async void WrongPasswordIsRefused()
+        public async Task WrongPasswordIsRefused()
         {
             AppFixture.Fresh();
             var response = await new UserService().PostToken(Email, "wrong");
             Assert.Null(response.Result);
             Assert.False(string.IsNullOrEmpty(response.ErrorMessage));
-            Assert.Null(await APIClient.Instance.GetLogin(Email, "wrong"));
+            Assert.Null((await APIClient.Instance.GetLogin(Email, "wrong")).Result);
             Assert.Empty(SQLClient<Users>.Instance.GetAll());
         }
 
         [Fact]
-        public async void EventsAreStoredThenFetchedSinceTheLastSync()
+        public async Task EventsAreStoredThenFetchedSinceTheLastSync()
         {
             AppFixture.Fresh();
-            SQLClient<Event>.Instance.InsertOrReplace(new Event { Id = 999, Name = "Removed" });
+            SQLClient<Event>.Instance.InsertOrReplace(new Event { Id = 100, Name = "Removed on the server" });
+            SQLClient<ApiModifiedDate>.Instance.Insert(new ApiModifiedDate { APIName = "mEvent", ModifiedSince = "2000-01-01T00:00:00" });
             var first = await new EventService().GetAsync();
             Assert.True(first.IsRefreshed);
             var events = SQLClient<Event>.Instance.GetAll();
             Assert.NotEmpty(events);
-            Assert.DoesNotContain(events, e => e.Id == 999);
+            Assert.DoesNotContain(events, e => e.Id == 100);
             Assert.Single(SQLClient<ApiModifiedDate>.Instance.GetAll(), a => a.APIName == "mEvent");
 
             var second = await new EventService().GetAsync();
