@@ -446,7 +446,7 @@ namespace Android.App
 		public long When;
 		public bool AutoCancel;
 		public int Priority;
-		public Android.Graphics.Color Color;
+		public int Color;
 		public override string ToString () { return ContentTitle + ": " + ContentText; }
 	}
 

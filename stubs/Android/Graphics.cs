@@ -75,6 +75,7 @@ namespace Android.Graphics
 		public int ByteCount { get { return Width * Height * 4; } }
 		public Config GetConfig () { return config_; }
 		public void Recycle () { IsRecycled = true; }
+		public static Bitmap CreateBitmap (Bitmap source) { return new Bitmap (source.Width, source.Height, source.config_) { Source = source.Source }; }
 		public static Bitmap CreateBitmap (int width, int height, Config config) { return new Bitmap (width, height, config); }
 		public static Bitmap CreateBitmap (Bitmap source, int x, int y, int width, int height) { return new Bitmap (width, height, source.config_) { Source = source.Source }; }
 		public static Bitmap CreateScaledBitmap (Bitmap src, int dstWidth, int dstHeight, bool filter) { return new Bitmap (dstWidth, dstHeight, src.config_) { Source = src.Source }; }
@@ -123,6 +124,7 @@ namespace Android.Graphics
 		public int Height { get { return bitmap?.Height ?? 0; } }
 		public void DrawCircle (float cx, float cy, float radius, Paint paint) { }
 		public void DrawRect (Rect r, Paint paint) { }
+		public void DrawRect (float left, float top, float right, float bottom, Paint paint) { }
 		public void DrawRect (RectF r, Paint paint) { }
 		public void DrawRoundRect (RectF rect, float rx, float ry, Paint paint) { }
 		public void DrawBitmap (Bitmap bitmap, float left, float top, Paint paint) { }
@@ -155,6 +157,8 @@ namespace Android.Graphics
 		public float StrokeWidth { get; set; }
 		public float TextSize { get; set; }
 		public bool UnderlineText { get; set; }
+		public bool FakeBoldText { get; set; }
+		public float TextSkewX { get; set; }
 		public Typeface Typeface { get; private set; }
 		public Style PaintStyle { get; private set; }
 		public Shader Shader { get; private set; }
@@ -256,7 +260,9 @@ namespace Android.Graphics.Drawables
 	{
 		public int ResourceId { get; set; }
 		public string Url { get; set; }
-		public Rect Bounds { get; } = new Rect ();
+		public Rect Bounds { get; set; } = new Rect ();
+		/// <summary>The drawable shown in the current state (a state list's default item).</summary>
+		public virtual Drawable Current { get { return this; } }
 		public virtual int IntrinsicWidth { get { return 0; } }
 		public virtual int IntrinsicHeight { get { return 0; } }
 		public int Alpha { get; set; } = 255;
@@ -267,13 +273,13 @@ namespace Android.Graphics.Drawables
 		public void ClearColorFilter () { ColorFilter = null; }
 		public virtual void Draw (Canvas canvas) { }
 		public Drawable Mutate () { return this; }
-		public ConstantState GetConstantState () { return new ConstantState (this); }
+		public virtual ConstantState GetConstantState () { return new ConstantState (this); }
 		public void SetAlpha (int alpha) { Alpha = alpha; }
 
 		public class ConstantState : Java.Lang.Object
 		{
 			readonly Drawable d;
-			internal ConstantState (Drawable d) { this.d = d; }
+			protected internal ConstantState (Drawable d) { this.d = d; }
 			public Drawable NewDrawable () { return new Drawable { ResourceId = d.ResourceId, Url = d.Url }; }
 			public override bool Equals (object obj) { return obj is ConstantState c && c.d.ResourceId == d.ResourceId && c.d.Url == d.Url; }
 			public override int GetHashCode () { return d.ResourceId; }
@@ -305,17 +311,34 @@ namespace Android.Graphics.Drawables
 
 	public enum ShapeType { Rectangle = 0, Oval = 1 }
 
+	/// <summary>Layers, found by their ids.</summary>
 	public class LayerDrawable : Drawable
 	{
-		readonly Dictionary<int, Drawable> layers = new Dictionary<int, Drawable> ();
-		public LayerDrawable (Drawable[] layers) { }
-		public Drawable FindDrawableByLayerId (int id)
+		internal readonly List<KeyValuePair<int, Drawable>> layers = new List<KeyValuePair<int, Drawable>> ();
+		public LayerDrawable (Drawable[] layers) { foreach (var d in layers) this.layers.Add (new KeyValuePair<int, Drawable> (0, d)); }
+		public int NumberOfLayers { get { return layers.Count; } }
+		public Drawable GetDrawable (int index) { return layers [index].Value; }
+		public Drawable FindDrawableByLayerId (int id) { foreach (var kv in layers) if (kv.Key == id) return kv.Value; return null; }
+	}
+
+	public class DrawableContainer : Drawable
+	{
+		internal readonly List<Drawable> children = new List<Drawable> ();
+		internal int current;
+		public override Drawable Current { get { return current < children.Count ? children [current] : this; } }
+		public override Drawable.ConstantState GetConstantState () { return new DrawableContainerState (this); }
+
+		public class DrawableContainerState : Drawable.ConstantState
 		{
-			Drawable d;
-			if (!layers.TryGetValue (id, out d)) layers [id] = d = new GradientDrawable ();
-			return d;
+			readonly DrawableContainer owner;
+			internal DrawableContainerState (DrawableContainer owner) : base (owner) { this.owner = owner; }
+			public Drawable[] GetChildren () { return owner.children.ToArray (); }
+			public int ChildCount { get { return owner.children.Count; } }
 		}
 	}
+
+	/// <summary>Drawables by state; the current one is the item with no state.</summary>
+	public class StateListDrawable : DrawableContainer { }
 
 	public class ShapeDrawable : Drawable
 	{

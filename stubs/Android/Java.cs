@@ -32,7 +32,7 @@ namespace Java.Lang
 		public override string ToString () { return "class " + Name; }
 	}
 
-	public interface ICharSequence : IEnumerable<char>
+	public interface ICharSequence : Android.Runtime.IJavaObject, IEnumerable<char>
 	{
 		int Length ();
 		char CharAt (int index);
@@ -194,12 +194,15 @@ namespace Java.IO
 	{
 		protected readonly System.IO.MemoryStream buffer = new System.IO.MemoryStream ();
 		public virtual void Write (byte[] data) { buffer.Write (data, 0, data.Length); }
+		public virtual void Write (byte[] data, int offset, int length) { buffer.Write (data, offset, length); }
 		public virtual void Flush () { }
 		public virtual void Close () { }
 	}
 
 	public class ByteArrayOutputStream : OutputStream
 	{
+		public ByteArrayOutputStream () { }
+		public ByteArrayOutputStream (int size) { }
 		public byte[] ToByteArray () { return buffer.ToArray (); }
 		public int Size () { return (int)buffer.Length; }
 	}

@@ -190,7 +190,10 @@ namespace Android.App
 		{
 			RunOnUi (() => {
 				var type = AppTypes.FirstOrDefault (t => t.GetCustomAttribute<ApplicationAttribute> () != null && typeof (Application).IsAssignableFrom (t));
-				Application = type == null ? new Application () : (Application)Activator.CreateInstance (type, new object[] { IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer });
+				var ctor = type?.GetConstructor (new[] { typeof (IntPtr), typeof (Android.Runtime.JniHandleOwnership) });
+				Application = type == null ? new Application ()
+					: ctor != null ? (Application)ctor.Invoke (new object[] { IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer })
+					: (Application)Activator.CreateInstance (type);
 				Application.OnCreate ();
 			});
 			return Application;

@@ -158,7 +158,54 @@ namespace Android.Content.Res
 		public int GetInteger (int id) { return int.Parse (Resolve ("@integer/" + Named ("Integer", id)), CultureInfo.InvariantCulture); }
 		public float GetDimension (int id) { return ToPixels (Resolve ("@dimen/" + Named ("Dimension", id))); }
 		public int GetDimensionPixelSize (int id) { return (int)Math.Round (GetDimension (id)); }
-		public Android.Graphics.Drawables.Drawable GetDrawable (int id) { return new Android.Graphics.Drawables.Drawable { ResourceId = id }; }
+		/// <summary>A drawable: from Resources/drawable/NAME.xml when the app has it (selector, layer-list, shape), else the bare resource.</summary>
+		public Android.Graphics.Drawables.Drawable GetDrawable (int id)
+		{
+			var name = DrawableName (id);
+			XDocument doc = null;
+			if (name != null) using (var s = Open ("Resources/drawable/" + name + ".xml")) if (s != null) doc = XDocument.Load (s);
+			var d = doc == null ? new Android.Graphics.Drawables.Drawable () : FromXml (doc.Root);
+			d.ResourceId = id;
+			return d;
+		}
+
+		Android.Graphics.Drawables.Drawable FromXml (XElement e)
+		{
+			const string ns = "http://schemas.android.com/apk/res/android";
+			Func<XElement, Android.Graphics.Drawables.Drawable> item = i => {
+				var r = (string)i.Attribute (XName.Get ("drawable", ns));
+				if (r != null) {
+					var m = Regex.Match (r, @"^@(drawable|mipmap)/(\w+)$");
+					return m.Success ? GetDrawable (IdOf (m.Groups [1].Value == "drawable" ? "Drawable" : "Mipmap", m.Groups [2].Value)) : new Android.Graphics.Drawables.Drawable ();
+				}
+				var child = i.Elements ().FirstOrDefault ();
+				return child == null ? new Android.Graphics.Drawables.Drawable () : FromXml (child);
+			};
+			switch (e.Name.LocalName) {
+			case "selector":
+				var list = new Android.Graphics.Drawables.StateListDrawable ();
+				foreach (var i in e.Elements ()) list.children.Add (item (i));
+				int plain = e.Elements ().ToList ().FindIndex (i => !i.Attributes ().Any (a => a.Name.LocalName.StartsWith ("state_")));
+				list.current = plain < 0 ? 0 : plain;
+				return list;
+			case "layer-list":
+				var layers = new Android.Graphics.Drawables.LayerDrawable (new Android.Graphics.Drawables.Drawable[0]);
+				foreach (var i in e.Elements ()) {
+					var idAttr = (string)i.Attribute (XName.Get ("id", ns));
+					var idName = idAttr == null ? null : Regex.Match (idAttr, @"id/(\w+)$").Groups [1].Value;
+					layers.layers.Add (new KeyValuePair<int, Android.Graphics.Drawables.Drawable> (idName == null ? 0 : IdOf ("Id", idName), item (i)));
+				}
+				return layers;
+			case "shape":
+				var shape = new Android.Graphics.Drawables.GradientDrawable ();
+				var solid = e.Elements ().FirstOrDefault (x => x.Name.LocalName == "solid");
+				var color = solid == null ? null : (string)solid.Attribute (XName.Get ("color", ns));
+				if (color != null) { try { shape.SetColor (Color.ParseColor (Resolve (color))); } catch (ArgumentException) { } }
+				return shape;
+			default:
+				return new Android.Graphics.Drawables.Drawable ();
+			}
+		}
 		public Android.Graphics.Drawables.Drawable GetDrawable (int id, Resources.Theme theme) { return GetDrawable (id); }
 		public System.IO.Stream OpenRawResource (int id)
 		{
@@ -293,6 +340,11 @@ namespace Android.Content.Res
 			if ((v = Attr (e, "id")) != null) view.Id = IdFor (v);
 			if ((v = Attr (e, "visibility")) != null) view.Visibility = Visibility (v);
 			if ((v = Attr (e, "enabled")) != null) view.Enabled = v != "false";
+			if ((v = Attr (e, "background")) != null) {
+				var m = Regex.Match (v, @"^@(drawable|mipmap)/(\w+)$");
+				if (m.Success) view.Background = Resources.Instance.GetDrawable (Resources.IdOf (m.Groups [1].Value == "drawable" ? "Drawable" : "Mipmap", m.Groups [2].Value));
+				else { try { view.SetBackgroundColor (Color.ParseColor (Resources.Resolve (v))); } catch (ArgumentException) { } }
+			}
 			if (view is TextView tv) {
 				if ((v = Attr (e, "text")) != null) tv.Text = Resources.Resolve (v);
 				if ((v = Attr (e, "hint")) != null) tv.Hint = Resources.Resolve (v);

@@ -35,7 +35,7 @@ namespace Android.Support.V4.App
 		public bool IsResumed { get { return resumed; } }
 		public bool IsVisible { get { return IsAdded && View != null && View.IsShown; } }
 		public bool IsHidden { get; internal set; }
-		public bool HasOptionsMenu { get; private set; }
+		public bool HasOptionsMenu { get; set; }
 		public bool UserVisibleHint { get; set; } = true;
 		public bool RetainInstance { get; set; }
 		public Android.Content.Res.Resources Resources { get { return Android.Content.Res.Resources.Instance; } }
@@ -262,7 +262,7 @@ namespace Android.Support.V4.Content
 	public static class ContextCompat
 	{
 		public static Drawable GetDrawable (Context context, int id) { return context.Resources.GetDrawable (id); }
-		public static Color GetColor (Context context, int id) { return context.Resources.GetColor (id); }
+		public static int GetColor (Context context, int id) { return context.Resources.GetColor (id).ToArgb (); }
 	}
 }
 

@@ -74,6 +74,8 @@ namespace Android.Views
 		public float Elevation { get; set; }
 		public virtual int Width { get { return 0; } }
 		public virtual int Height { get { return 0; } }
+		protected int SuggestedMinimumWidth { get { return 0; } }
+		protected int SuggestedMinimumHeight { get { return 0; } }
 		public int MeasuredWidth { get; private set; }
 		public int MeasuredHeight { get; private set; }
 		public int Left { get { return 0; } }
@@ -400,6 +402,7 @@ namespace Android.Views
 		bool IsVisible { get; }
 		bool IsChecked { get; }
 		View ActionView { get; }
+		Drawable Icon { get; }
 		IMenuItem SetTitle (string title);
 		IMenuItem SetVisible (bool visible);
 		IMenuItem SetEnabled (bool enabled);
@@ -447,8 +450,9 @@ namespace Android.Views
 		public IMenuItem SetVisible (bool visible) { IsVisible = visible; return this; }
 		public IMenuItem SetEnabled (bool enabled) { IsEnabled = enabled; return this; }
 		public IMenuItem SetChecked (bool isChecked) { IsChecked = isChecked; return this; }
-		public IMenuItem SetIcon (int iconRes) { IconResource = iconRes; return this; }
-		public IMenuItem SetIcon (Drawable icon) { return this; }
+		public IMenuItem SetIcon (int iconRes) { IconResource = iconRes; Icon = Android.Content.Res.Resources.Instance.GetDrawable (iconRes); return this; }
+		public Drawable Icon { get; private set; }
+		public IMenuItem SetIcon (Drawable icon) { Icon = icon; return this; }
 		public IMenuItem SetActionView (View view) { ActionView = view; return this; }
 		public IMenuItem SetActionView (int resId) { ActionView = LayoutInflater.From (context).Inflate (resId, null); return this; }
 		public void SetShowAsAction (ShowAsAction action) { }

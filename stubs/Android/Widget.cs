@@ -267,6 +267,7 @@ namespace Android.Widget
 		View GetView (int position, View convertView, ViewGroup parent);
 		int GetItemViewType (int position);
 		int ViewTypeCount { get; }
+		bool IsEmpty { get; }
 		void RegisterDataSetObserver (Android.Database.DataSetObserver observer);
 		void UnregisterDataSetObserver (Android.Database.DataSetObserver observer);
 	}
@@ -286,6 +287,7 @@ namespace Android.Widget
 		public virtual int GetItemViewType (int position) { return 0; }
 		public virtual int ViewTypeCount { get { return 1; } }
 		public virtual bool HasStableIds { get { return false; } }
+		public virtual bool IsEmpty { get { return Count == 0; } }
 		public virtual bool IsEnabled (int position) { return true; }
 		public void RegisterDataSetObserver (Android.Database.DataSetObserver observer) { observers.Add (observer); }
 		public void UnregisterDataSetObserver (Android.Database.DataSetObserver observer) { observers.Remove (observer); }
@@ -385,6 +387,7 @@ namespace Android.Widget
 		public int FooterViewsCount { get { return footers.Count; } }
 		public View EmptyView { get; set; }
 		public void SetOnItemClickListener (IOnItemClickListener l) { itemClickListener = l; }
+		public IOnItemClickListener OnItemClickListener { get { return itemClickListener; } set { itemClickListener = value; } }
 		public void SetOnItemLongClickListener (IOnItemLongClickListener l) { itemLongClickListener = l; }
 		public void AddHeaderView (View v) { headers.Add (v); RequestPopulate (); }
 		public void AddHeaderView (View v, Java.Lang.Object data, bool isSelectable) { AddHeaderView (v); }
@@ -490,6 +493,8 @@ namespace Android.Widget
 		}
 	}
 
+	public enum TranscriptMode { Disabled = 0, Normal = 1, AlwaysScroll = 2 }
+
 	public enum ScrollState { Idle = 0, TouchScroll = 1, Fling = 2 }
 
 	/// <summary>A scrolling list of adapter rows; scroll events are raised when the device scrolls it to the end.</summary>
@@ -560,6 +565,8 @@ namespace Android.Widget
 		public ListView (Context context, IAttributeSet attrs) : base (context, attrs) { }
 		public ListView (Context context, IAttributeSet attrs, int defStyle) : base (context, attrs) { }
 		public Drawable Divider { get; set; }
+		public TranscriptMode TranscriptMode { get; set; }
+		public bool StackFromBottom { get; set; }
 		public int DividerHeight { get; set; }
 	}
 
