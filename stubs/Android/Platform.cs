@@ -111,23 +111,25 @@ namespace Android.App
 			}
 		}
 
-		internal static void Crash (Exception ex)
+		public static void Crash (Exception ex)
 		{
 			lock (Errors) Errors.Add (ex);
 			Console.Error.WriteLine ("FATAL EXCEPTION on main: " + ex);
 		}
 
-		/// <summary>Runs an action on the UI thread and waits for it; an exception is recorded as a crash.</summary>
+		/// <summary>Runs an action on the UI thread and waits for it; its exception is thrown to the caller.</summary>
 		public static void RunOnUi (Action action)
 		{
 			if (IsUiThread) {
 				action ();
 				return;
 			}
+			Exception error = null;
 			using (var done = new ManualResetEventSlim ()) {
-				Post (() => { try { action (); } finally { done.Set (); } });
+				Post (() => { try { action (); } catch (Exception e) { error = e; } finally { done.Set (); } });
 				done.Wait ();
 			}
+			if (error != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture (error).Throw ();
 		}
 
 		/// <summary>Waits until the UI thread has nothing to do: no queued or soon-due message, no pending

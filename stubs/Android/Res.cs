@@ -323,6 +323,10 @@ namespace Android.Content.Res
 			foreach (var c in e.Elements ()) {
 				if (c.Name.LocalName == "requestFocus") continue;
 				if (c.Name.LocalName == "merge") { AddChildren (context, c, parent); continue; }
+				if (c.Name.LocalName == "include") {
+					var inc = Load ("layout", Ref (Attr (c, "layout", null)));
+					if (inc.Name.LocalName == "merge") { AddChildren (context, inc, parent); continue; }
+				}
 				var child = Create (context, c, parent);
 				parent.AddView (child);
 			}
