@@ -58,9 +58,9 @@ namespace Android.OS
 		public bool Post (Action action) { Platform.Post (action, 0, this); return true; }
 		public bool Post (Java.Lang.IRunnable runnable) { Platform.Post (runnable.Run, 0, this); return true; }
 		public bool PostDelayed (Action action, long delayMillis) { Platform.Post (action, delayMillis, this); return true; }
-		public bool PostDelayed (Java.Lang.IRunnable runnable, long delayMillis) { Platform.Post (runnable.Run, delayMillis, runnable); return true; }
-		public void RemoveCallbacks (Action action) { Platform.RemoveCallbacks (this); }
-		public void RemoveCallbacks (Java.Lang.IRunnable runnable) { Platform.RemoveCallbacks (runnable); }
+		public bool PostDelayed (Java.Lang.IRunnable runnable, long delayMillis) { Platform.Post (runnable.Run, delayMillis, this); return true; }
+		public void RemoveCallbacks (Action action) { Platform.RemoveCallbacks (this, action); }
+		public void RemoveCallbacks (Java.Lang.IRunnable runnable) { Platform.RemoveCallbacks (this, (Action)runnable.Run); }
 		public void RemoveCallbacksAndMessages (Java.Lang.Object token) { Platform.RemoveCallbacks (this); }
 		public bool SendMessage (Message msg) { Platform.Post (() => HandleMessage (msg), 0, this); return true; }
 		public bool SendEmptyMessage (int what) { return SendMessage (new Message { What = what }); }

@@ -155,6 +155,9 @@ public class Device
 
 	public void Back () { Platform.Back (); Idle (); }
 
+	/// <summary>Lets time pass (a splash screen's delayed start, a timer), then waits for idle.</summary>
+	public void Wait (int milliseconds) { System.Threading.Thread.Sleep (milliseconds); Idle (); }
+
 	/// <summary>An options-menu item by id name or title; "home" is the toolbar's navigation (up/drawer) button.</summary>
 	public void Menu (string item)
 	{
@@ -329,6 +332,7 @@ public class Device
 		case "fire": Fire (int.Parse (Arg (1))); break;
 		case "notification": Notification (int.Parse (Arg (1))); break;
 		case "start": Start (Arg (1), words.Skip (2).ToArray ()); break;
+		case "wait": Wait (int.Parse (Arg (1))); break;
 		case "screen": break;
 		default: throw new UsageException ("unknown command " + words [0]);
 		}
