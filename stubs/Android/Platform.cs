@@ -57,6 +57,8 @@ namespace Android.App
 			DataDir = System.IO.Path.GetFullPath (dataDir);
 			System.IO.Directory.CreateDirectory (DataDir);
 			System.Environment.SetEnvironmentVariable ("HOME", DataDir);
+			// .NET takes SpecialFolder.Personal from here: the app's files go to the data folder.
+			System.Environment.SetEnvironmentVariable ("XDG_DOCUMENTS_DIR", DataDir);
 			Android.Content.Res.Resources.Load (appAssembly);
 			if (uiThread != null)
 				return;

@@ -50,9 +50,10 @@ namespace CalvaZo.Tests
             if (DataBase.Instance.Conn != null)
                 DataBase.Instance.CloseConnection();
             var dir = Path.Combine(Path.GetTempPath(), "calvazo-test-" + Guid.NewGuid().ToString("N"));
-            // .NET maps SpecialFolder.Personal to HOME/Documents, as it is on a phone's app folder.
-            Directory.CreateDirectory(Path.Combine(dir, "Documents"));
+            Directory.CreateDirectory(dir);
             Environment.SetEnvironmentVariable("HOME", dir);
+            // .NET takes SpecialFolder.Personal from here.
+            Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", dir);
             Utility.AuthToken = null;
             Utility.EventId = 0;
             Utility.ApplicationId = Configuration.ApplicationId.ToString();
