@@ -77,6 +77,26 @@ namespace CalvaZo
 		}
 
 		/// <summary>
+		/// The posts of one user in the current event, newest first: LoadMore those older than
+		/// ticks. Not stored; null on failure.
+		/// </summary>
+		public async Task<List<Post>> GetUserPosts(string userId, APIGetType getType, long ticks)
+		{
+			List<Post> list = null;
+			try {
+				string url = string.Format("{0}?eventId={1}&userId={2}", ServiceName, Utility.EventId, userId);
+				if (getType == APIGetType.LoadMore && ticks > 0)
+					url = string.Format("{0}&earlierThan={1}", url, new DateTime(ticks).ToString("yyyy-MM-ddTHH:mm:ss.fff"));
+				var response = await APIClient.Instance.ProcessGetRequestAsync<PostsResult>(url, "application/json");
+				if (response != null && response.IsSuccess)
+					list = response.Posts;
+			} catch (Exception ex) {
+				Utility.ExceptionHandler("PostService", "GetUserPosts", ex);
+			}
+			return list;
+		}
+
+		/// <summary>
 		/// The comments of a post in the given order: FirstTime all of them, LoadMore those older
 		/// than ticks, PullToRefresh those newer than ticks. An empty list on failure.
 		/// </summary>
