@@ -42,9 +42,12 @@ namespace Squareup.Picasso
 		readonly string url;
 		readonly int resourceId;
 		int placeholder, error;
+		Android.Graphics.Drawables.Drawable placeholderDrawable;
 		internal RequestCreator (string url, int resourceId) { this.url = url; this.resourceId = resourceId; }
 		public RequestCreator Placeholder (int resId) { placeholder = resId; return this; }
 		public RequestCreator Error (int resId) { error = resId; return this; }
+		public RequestCreator Placeholder (Android.Graphics.Drawables.Drawable drawable) { placeholderDrawable = drawable; return this; }
+		public RequestCreator Error (Android.Graphics.Drawables.Drawable drawable) { return this; }
 		public RequestCreator Resize (int width, int height) { return this; }
 		public RequestCreator CenterCrop () { return this; }
 		public RequestCreator CenterInside () { return this; }
@@ -56,6 +59,7 @@ namespace Squareup.Picasso
 		{
 			if (string.IsNullOrEmpty (url) && resourceId == 0) {
 				if (placeholder != 0) target.SetImageResource (placeholder);
+				else if (placeholderDrawable != null) target.SetImageDrawable (placeholderDrawable);
 				callback?.OnError ();
 				return;
 			}

@@ -162,6 +162,23 @@ namespace Android.Database
 
 namespace Android.Provider
 {
+	public static class Settings
+	{
+		/// <summary>The phone's secure settings: android_id is made once per data folder.</summary>
+		public static class Secure
+		{
+			public const string AndroidId = "android_id";
+
+			public static string GetString (Android.Content.ContentResolver resolver, string name)
+			{
+				var path = System.IO.Path.Combine (Android.App.Platform.DataDir, name);
+				if (!System.IO.File.Exists (path))
+					System.IO.File.WriteAllText (path, System.Guid.NewGuid ().ToString ("N").Substring (0, 16));
+				return System.IO.File.ReadAllText (path);
+			}
+		}
+	}
+
 	public enum VideoThumbnailKind { MiniKind = 1, FullScreenKind = 2, MicroKind = 3 }
 
 	/// <summary>The phone's media: image and video files under DATA/sdcard/DCIM, numbered in name order.</summary>

@@ -543,7 +543,7 @@ Post("/mPost/Report", c =>
 	return Api.Ok(store.Post(p, me));
 });
 
-Delete("/mPost", c =>
+Delete("/mPost/Delete", c =>
 {
 	var me = c.User;
 	var p = PostOf(c);
@@ -556,7 +556,7 @@ Delete("/mPost", c =>
 	return Api.Ok(new JObject { ["Id"] = p["Id"], ["Deleted"] = true });
 });
 
-Get("/mPost/Comment", c =>
+Get("/mPost/Comments", c =>
 {
 	var p = PostOf(c);
 	var since = c.Date("since");
@@ -567,6 +567,12 @@ Get("/mPost/Comment", c =>
 	if (c.Q("limit") != null)
 		rows = rows.Skip(Math.Max(0, rows.Count - c.NeedInt("limit"))).ToList();
 	return Api.Ok(new JArray(rows.Select(x => store.Comment(x, me))));
+});
+
+Get("/mPost/Likers", c =>
+{
+	var p = PostOf(c);
+	return Api.Ok(new JArray(store.T("PostLikes").Where(x => S(x, "PostsId") == S(p, "Id")).Select(x => store.ByOf(S(x, "UserId"), c.Me))));
 });
 
 Post("/mPost/Comment", c =>
