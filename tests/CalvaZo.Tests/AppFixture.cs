@@ -26,7 +26,7 @@ namespace CalvaZo.Tests
             listener.Stop();
             BaseUrl = string.Format("http://127.0.0.1:{0}/", port);
             Environment.SetEnvironmentVariable("CALVAZO_API_URL", BaseUrl + "v1/");
-            var entry = Assembly.Load("Server").EntryPoint;
+            var entry = Assembly.Load("CalvaZo.Server").EntryPoint;
             new Thread(() => entry.Invoke(null, new object[] { new[] { "--urls", BaseUrl.TrimEnd('/') } })) { IsBackground = true }.Start();
             using (var client = new HttpClient())
             {
@@ -52,6 +52,8 @@ namespace CalvaZo.Tests
             var dir = Path.Combine(Path.GetTempPath(), "calvazo-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             Environment.SetEnvironmentVariable("HOME", dir);
+            // .NET takes SpecialFolder.Personal from here.
+            Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", dir);
             Utility.AuthToken = null;
             Utility.EventId = 0;
             Utility.ApplicationId = Configuration.ApplicationId.ToString();
