@@ -40,7 +40,7 @@ namespace CalvaZo.Android
 
 		void Init ()
 		{
-			radius = 3 * Resources.DisplayMetrics.Density;
+			radius = 3 * Context.Resources.DisplayMetrics.Density;
 			paintFill = new Paint (PaintFlags.AntiAlias);
 			paintFill.SetStyle (Paint.Style.Fill);
 			paintFill.Color = Utils.TopNavBackgroundColor;

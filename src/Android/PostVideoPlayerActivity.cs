@@ -11,8 +11,8 @@ using Android.Widget;
 namespace CalvaZo.Android
 {
 	/// <summary>
-	/// Plays a post's video (extra "VideoUri") full screen with the standard playback controls.
-	/// A video that cannot be played shows the "video unavailable" alert text and closes.
+	/// Plays a post's video (extra "VideoUri") full screen. A video that cannot be played shows
+	/// the "video unavailable" text and closes.
 	/// </summary>
 	[Activity (Theme = "@style/AppTheme", ScreenOrientation = ScreenOrientation.Portrait)]
 	public class PostVideoPlayerActivity : BaseActivity
@@ -35,9 +35,6 @@ namespace CalvaZo.Android
 					return;
 				}
 
-				MediaController mediaController = new MediaController (this);
-				mediaController.SetAnchorView (videoView);
-				videoView.SetMediaController (mediaController);
 				videoView.Prepared += VideoView_Prepared;
 				videoView.Error += VideoView_Error;
 				videoView.SetVideoURI (global::Android.Net.Uri.Parse (videoUri));

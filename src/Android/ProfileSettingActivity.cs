@@ -9,7 +9,6 @@ using Android.Views;
 using Android.Widget;
 using Android.Graphics;
 using Android.Support.V4.Content;
-using Squareup.Picasso;
 
 namespace CalvaZo.Android
 {
@@ -140,7 +139,7 @@ namespace CalvaZo.Android
 				edtInstagram.Text = profile.InstagramUrl;
 				edtGooglePlus.Text = profile.GooglePlus;
 				if (!string.IsNullOrEmpty (newImagePath)) {
-					ShowNewImage ();
+					Utils.SetLocalImage (this, 0, imgProfilePic, newImagePath);
 				} else if (!string.IsNullOrEmpty (profile.ImagePath)) {
 					Utils.SetRemoteImage (imgProfilePic, profile.ImagePath, true, true, ContextCompat.GetDrawable (this, Resource.Drawable.ic_user_dp), Utils.ThumbnailSize.Medium);
 				} else {
@@ -149,14 +148,6 @@ namespace CalvaZo.Android
 			} catch (Exception ex) {
 				Utility.ExceptionHandler (this.Class.Name, "ShowProfile", ex);
 			}
-		}
-
-		/// <summary>
-		/// The cropped file on the phone, shown as the gallery shows its files.
-		/// </summary>
-		void ShowNewImage ()
-		{
-			Picasso.With (this).Load ("file://" + newImagePath).Into (imgProfilePic);
 		}
 
 		protected override void OnResume ()
@@ -210,7 +201,7 @@ namespace CalvaZo.Android
 					string path = data.GetStringExtra ("Path");
 					if (!string.IsNullOrEmpty (path)) {
 						newImagePath = path;
-						ShowNewImage ();
+						Utils.SetLocalImage (this, 0, imgProfilePic, newImagePath);
 					}
 				}
 			} catch (Exception ex) {

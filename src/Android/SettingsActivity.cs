@@ -18,7 +18,7 @@ namespace CalvaZo.Android
 	public class SettingsActivity : BaseActivity
 	{
 		global::Android.Support.V7.Widget.Toolbar toolbar;
-		Switch switchPush, switchSound;
+		CheckBox switchPush, switchSound;
 		TextView txtPushIcon, txtSoundIcon, txtChangePasswordIcon, txtLogoutIcon;
 		TextView txtPushLabel, txtSoundLabel, txtChangePassword, txtLogout;
 		LinearLayout lytChangePassword, lytLogout;
@@ -36,8 +36,8 @@ namespace CalvaZo.Android
 				SetContentView (Resource.Layout.activity_settings);
 
 				toolbar = FindViewById<global::Android.Support.V7.Widget.Toolbar> (Resource.Id.toolbar);
-				switchPush = FindViewById<Switch> (Resource.Id.switchPush);
-				switchSound = FindViewById<Switch> (Resource.Id.switchSound);
+				switchPush = FindViewById<CheckBox> (Resource.Id.switchPush);
+				switchSound = FindViewById<CheckBox> (Resource.Id.switchSound);
 				txtPushIcon = FindViewById<TextView> (Resource.Id.txtPushIcon);
 				txtSoundIcon = FindViewById<TextView> (Resource.Id.txtSoundIcon);
 				txtChangePasswordIcon = FindViewById<TextView> (Resource.Id.txtChangePasswordIcon);
