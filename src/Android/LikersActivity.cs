@@ -9,11 +9,13 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using Android.Graphics;
+using Newtonsoft.Json;
 
 namespace CalvaZo.Android
 {
 	/// <summary>
-	/// The people who liked a post (extra "PostId"); a row opens that person's profile.
+	/// The people who liked a post (extra "PostId"); a row opens that person's profile, for a
+	/// guest the sign-up prompt.
 	/// </summary>
 	[Activity (Theme = "@style/AppTheme", ScreenOrientation = ScreenOrientation.Portrait)]
 	public class LikersActivity : BaseActivity
@@ -23,6 +25,7 @@ namespace CalvaZo.Android
 		LinearLayout lytLoader, lytEmptyView;
 		TextView txtEmptyView;
 		LikersListAdapter adapter;
+		List<By> likers;
 		string postId;
 
 		protected override void OnCreate (Bundle savedInstanceState)
@@ -70,7 +73,7 @@ namespace CalvaZo.Android
 		async Task LoadAPI ()
 		{
 			try {
-				List<By> likers = null;
+				likers = null;
 				if (Utils.IsNetworkAvailable) {
 					using (PostService service = new PostService ()) {
 						likers = await service.GetLikers (postId);
@@ -91,6 +94,34 @@ namespace CalvaZo.Android
 			} catch (Exception ex) {
 				lytLoader.Visibility = ViewStates.Gone;
 				Utility.ExceptionHandler (this.Class.Name, "LoadAPI", ex);
+			}
+		}
+
+		protected override void OnResume ()
+		{
+			base.OnResume ();
+			lstLikers.ItemClick += LstLikers_ItemClick;
+		}
+
+		protected override void OnPause ()
+		{
+			base.OnPause ();
+			lstLikers.ItemClick -= LstLikers_ItemClick;
+		}
+
+		void LstLikers_ItemClick (object sender, AdapterView.ItemClickEventArgs e)
+		{
+			try {
+				if (!SharedPreferences.Instance.IsRegisteredUser) {
+					Utils.NavigateToSignUp (this);
+					return;
+				}
+				Intent intent = new Intent (this, typeof(UserProfileActivity));
+				intent.PutExtra ("User", JsonConvert.SerializeObject (likers [e.Position]));
+				StartActivity (intent);
+				Utils.EnterAnim (this);
+			} catch (Exception ex) {
+				Utility.ExceptionHandler (this.Class.Name, "LstLikers_ItemClick", ex);
 			}
 		}
 

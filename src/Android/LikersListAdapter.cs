@@ -1,18 +1,16 @@
 using System;
 using System.Collections.Generic;
 using Android.App;
-using Android.Content;
 using Android.Graphics;
 using Android.Views;
 using Android.Widget;
 using Android.Support.V4.Content;
-using Newtonsoft.Json;
 
 namespace CalvaZo.Android
 {
 	/// <summary>
 	/// Rows of the people who liked a post, in the participant row layout (whose views are named
-	/// for likers). A row opens the person's profile; guests are sent to sign-up instead.
+	/// for likers).
 	/// </summary>
 	public class LikersListAdapter : BaseAdapter<By>
 	{
@@ -49,7 +47,6 @@ namespace CalvaZo.Android
 				if (holder == null) {
 					holder = new LikerHolder ();
 					view = LayoutInflater.From (context).Inflate (Resource.Layout.layout_participant_list_item, null);
-					holder.lytLiker = view.FindViewById<LinearLayout> (Resource.Id.lytLiker);
 					holder.likerDp = view.FindViewById<ImageView> (Resource.Id.likerProfilePic);
 					holder.likerName = view.FindViewById<TextView> (Resource.Id.likerName);
 					holder.likerName.SetTypeface (FontFactory.GetGothamLight (context), TypefaceStyle.Normal);
@@ -90,35 +87,14 @@ namespace CalvaZo.Android
 					holder.likerLocation.Visibility = ViewStates.Gone;
 				}
 
-				holder.lytLiker.Tag = position;
-				holder.lytLiker.Click -= lytLiker_Click;
-				holder.lytLiker.Click += lytLiker_Click;
 			} catch (Exception ex) {
 				Utility.ExceptionHandler (this.Class.Name, "GetView", ex);
 			}
 			return view;
 		}
 
-		void lytLiker_Click (object sender, EventArgs e)
-		{
-			try {
-				if (!SharedPreferences.Instance.IsRegisteredUser) {
-					Utils.NavigateToSignUp (context);
-					return;
-				}
-				int position = (int)((LinearLayout)sender).Tag;
-				Intent intent = new Intent (context, typeof(UserProfileActivity));
-				intent.PutExtra ("User", JsonConvert.SerializeObject (_listLikers [position]));
-				context.StartActivity (intent);
-				Utils.EnterAnim (context);
-			} catch (Exception ex) {
-				Utility.ExceptionHandler (this.Class.Name, "lytLiker_Click", ex);
-			}
-		}
-
 		private class LikerHolder : Java.Lang.Object
 		{
-			public LinearLayout lytLiker { get; set; }
 			public ImageView likerDp { get; set; }
 			public TextView likerName { get; set; }
 			public TextView likerPosition { get; set; }

@@ -220,6 +220,7 @@ namespace CalvaZo.Android
 				txtViewAction.SetTypeface (FontFactory.GetGothamMedium (this), TypefaceStyle.Normal);
 				txtViewAction.SetTextColor (Utils.TopNavBarForegroundColor);
 				txtViewAction.Click += Save_Click;
+				saveItem.SetTitle (Resources.GetString (Resource.String.profile_save));
 				saveItem.SetActionView (actionView);
 			} catch (Exception ex) {
 				Utility.ExceptionHandler (this.Class.Name, "OnCreateOptionsMenu", ex);
@@ -310,6 +311,11 @@ namespace CalvaZo.Android
 			try {
 				if (item.ItemId == global::Android.Resource.Id.Home) {
 					OnBackPressed ();
+					return true;
+				}
+				// The action's own view handles taps; a selection of the item does the same.
+				if (item.ItemId == Resource.Id.action_save) {
+					Save_Click (item, EventArgs.Empty);
 					return true;
 				}
 				return base.OnOptionsItemSelected (item);

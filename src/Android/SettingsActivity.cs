@@ -239,11 +239,15 @@ namespace CalvaZo.Android
 		{
 			try {
 				LoadingIndicator.Instance.Show (this, Resources.GetString (Resource.String.please_wait));
-				if (Utils.IsNetworkAvailable) {
+				string deviceToken = Utility.DeviceToken;
+				if (string.IsNullOrEmpty (deviceToken)) {
+					deviceToken = PushSharp.Client.PushClient.GetRegistrationId (this);
+				}
+				if (Utils.IsNetworkAvailable && !string.IsNullOrEmpty (deviceToken)) {
 					try {
 						RegisterDevice device = new RegisterDevice ();
 						device.UserId = Utility.CurrentUser != null ? Utility.CurrentUser.Id : null;
-						device.DeviceToken = Utility.DeviceToken ?? SharedPreferences.Instance.RegistrationId;
+						device.DeviceToken = deviceToken;
 						device.UId = CalvaZo.App.DeviceInfoService.UniqueDeviceID;
 						device.DeviceType = DeviceType.Android;
 						using (RegisterDeviceService service = new RegisterDeviceService ()) {

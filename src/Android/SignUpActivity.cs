@@ -230,8 +230,9 @@ namespace CalvaZo.Android
 		}
 
 		/// <summary>
-		/// Gets a token ("token"), then the user (Account/Login, which keeps it in SQLite) and the
-		/// profile (mAccount/GetProfile), and marks the user as registered and signed in.
+		/// Gets a token ("token"), clears the data cached for the guest, then gets the user
+		/// (Account/Login, which keeps it in SQLite) and the profile (mAccount/GetProfile), and
+		/// marks the user as registered and signed in.
 		/// </summary>
 		async Task<bool> Login (string email, string password)
 		{
@@ -247,6 +248,11 @@ namespace CalvaZo.Android
 				return false;
 			}
 			SplashScreenActivity.SaveToken (tokenUser);
+			// What is cached was loaded for the guest before: the user's own flags (check-ins,
+			// likes, follows) are loaded again, as after a change of app.
+			DataBase.Instance.DeleteDBData ();
+			SharedPreferences.Instance.EventId = null;
+			Utility.EventId = 0;
 
 			// Account/Login stores the user row; the token answer stands in when it gives none.
 			Users user = tokenUser;

@@ -105,7 +105,12 @@ namespace CalvaZo.Android
 				Utility.ApplicationId = SharedPreferences.Instance.ApplicationId;
 				Utility.EventId = SharedPreferences.Instance.EventId ?? 0;
 				Utility.AuthToken = SharedPreferences.Instance.AuthToken;
+				// The push registration id goes with every sign-in (PostToken's DeviceId).
 				Utility.DeviceToken = SharedPreferences.Instance.RegistrationId;
+				if (string.IsNullOrEmpty (Utility.DeviceToken)) {
+					string registrationId = PushSharp.Client.PushClient.GetRegistrationId (this);
+					Utility.DeviceToken = string.IsNullOrEmpty (registrationId) ? null : registrationId;
+				}
 				Utility.CurrentUser = null;
 				if (SharedPreferences.Instance.IsRegisteredUser) {
 					var users = SQLClient<Users>.Instance.GetAll ();

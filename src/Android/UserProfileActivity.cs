@@ -262,6 +262,7 @@ namespace CalvaZo.Android
 					txtViewAction.SetTypeface (FontFactory.GetGothamMedium (this), TypefaceStyle.Normal);
 					txtViewAction.SetTextColor (Utils.TopNavBarForegroundColor);
 					txtViewAction.Click += EditProfile_Click;
+					editItem.SetTitle (Resources.GetString (Resource.String.profile_edit));
 					editItem.SetActionView (actionView);
 				}
 			} catch (Exception ex) {
@@ -286,6 +287,11 @@ namespace CalvaZo.Android
 			try {
 				if (item.ItemId == global::Android.Resource.Id.Home) {
 					OnBackPressed ();
+					return true;
+				}
+				// The action's own view handles taps; a selection of the item does the same.
+				if (item.ItemId == Resource.Id.action_save) {
+					EditProfile_Click (item, EventArgs.Empty);
 					return true;
 				}
 				return base.OnOptionsItemSelected (item);

@@ -147,6 +147,7 @@ namespace CalvaZo.Android
 				txtViewAction.SetTypeface (FontFactory.GetGothamMedium (this), TypefaceStyle.Normal);
 				txtViewAction.SetTextColor (Utils.TopNavBarForegroundColor);
 				txtViewAction.Click += Post_Click;
+				postItem.SetTitle (Resources.GetString (Resource.String.writepost_post));
 				postItem.SetActionView (actionView);
 			} catch (Exception ex) {
 				Utility.ExceptionHandler (this.Class.Name, "OnCreateOptionsMenu", ex);
@@ -208,6 +209,11 @@ namespace CalvaZo.Android
 			try {
 				if (item.ItemId == global::Android.Resource.Id.Home) {
 					OnBackPressed ();
+					return true;
+				}
+				// The action's own view handles taps; a selection of the item does the same.
+				if (item.ItemId == Resource.Id.action_save) {
+					Post_Click (item, EventArgs.Empty);
 					return true;
 				}
 				return base.OnOptionsItemSelected (item);
