@@ -31,6 +31,29 @@ namespace Android.Media
 		public void SeekTo (int msec) { CurrentPosition = msec; }
 		/// <summary>Plays to the end: the completion event is raised.</summary>
 		public void PlayToEnd () { CurrentPosition = Duration; State = MediaPlayerState.Completed; Completion?.Invoke (this, EventArgs.Empty); }
+
+		public class ErrorEventArgs : EventArgs
+		{
+			public bool Handled { get; set; }
+		}
+	}
+}
+
+namespace Android.Widget
+{
+	/// <summary>A video view: keeps its video's URI and whether it plays; it is prepared as soon as it is given one.</summary>
+	public class VideoView : Android.Views.View
+	{
+		public VideoView (Context context) : base (context) { }
+		public VideoView (Context context, IAttributeSet attrs) : base (context, attrs) { }
+		public Android.Net.Uri VideoUri { get; private set; }
+		public bool IsPlaying { get; private set; }
+		public event EventHandler Prepared;
+		public event EventHandler<Android.Media.MediaPlayer.ErrorEventArgs> Error;
+		public void SetVideoURI (Android.Net.Uri uri) { VideoUri = uri; Android.App.Platform.Post (() => Prepared?.Invoke (this, EventArgs.Empty)); }
+		public void Start () { IsPlaying = VideoUri != null; }
+		public void Pause () { IsPlaying = false; }
+		public void StopPlayback () { IsPlaying = false; }
 	}
 }
 
