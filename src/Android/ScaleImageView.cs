@@ -9,9 +9,9 @@ using Android.Widget;
 namespace CalvaZo.Android
 {
 	/// <summary>
-	/// Photo view that zooms: two fingers pinch and pan, one finger drags, and a double tap (through
-	/// ScaleImageViewGestureDetector) jumps to the largest zoom at the tapped point or back to the
-	/// fitted size. The picture is placed by the image matrix, which holds one scale and one offset.
+	/// Photo view that zooms: a double tap (through ScaleImageViewGestureDetector) jumps to the
+	/// largest zoom at the tapped point or back to the fitted size, and a finger drags the zoomed
+	/// picture. The picture is placed by the image matrix, which holds one scale and one offset.
 	/// </summary>
 	public class ScaleImageView : ImageView
 	{
@@ -25,9 +25,8 @@ namespace CalvaZo.Android
 		float offsetX, offsetY;
 		int imageWidth, imageHeight;
 
-		// State of the finger gesture in progress.
-		float lastX, lastY, lastDistance;
-		bool isPinching;
+		// Where the dragging finger was last.
+		float lastX, lastY;
 
 		public ScaleImageView (Context context) : base (context)
 		{
@@ -164,66 +163,23 @@ namespace CalvaZo.Android
 
 				switch (e.ActionMasked) {
 				case MotionEventActions.Down:
-					isPinching = false;
 					lastX = e.GetX ();
 					lastY = e.GetY ();
 					break;
 
-				case MotionEventActions.PointerDown:
-					if (e.PointerCount >= 2) {
-						isPinching = true;
-						lastDistance = Distance (e);
-						lastX = (e.GetX (0) + e.GetX (1)) / 2;
-						lastY = (e.GetY (0) + e.GetY (1)) / 2;
-					}
-					break;
-
 				case MotionEventActions.Move:
-					if (isPinching && e.PointerCount >= 2) {
-						float distance = Distance (e);
-						float midX = (e.GetX (0) + e.GetX (1)) / 2;
-						float midY = (e.GetY (0) + e.GetY (1)) / 2;
-						if (lastDistance > 0)
-							ZoomAt (Math.Max (minScale, Math.Min (maxScale, scale * distance / lastDistance)), midX, midY);
-						// The two fingers also pan by how far their midpoint moved.
-						offsetX += midX - lastX;
-						offsetY += midY - lastY;
-						lastDistance = distance;
-						lastX = midX;
-						lastY = midY;
-					} else if (!isPinching) {
-						offsetX += e.GetX () - lastX;
-						offsetY += e.GetY () - lastY;
-						lastX = e.GetX ();
-						lastY = e.GetY ();
-					}
+					// A drag moves the zoomed picture; Cutting keeps it from leaving the view.
+					offsetX += e.GetX () - lastX;
+					offsetY += e.GetY () - lastY;
+					lastX = e.GetX ();
+					lastY = e.GetY ();
 					Cutting ();
-					break;
-
-				case MotionEventActions.PointerUp:
-					isPinching = false;
-					// The finger left on the screen goes on dragging from where it is.
-					int stays = e.ActionIndex == 0 ? 1 : 0;
-					lastX = e.GetX (stays);
-					lastY = e.GetY (stays);
-					break;
-
-				case MotionEventActions.Up:
-				case MotionEventActions.Cancel:
-					isPinching = false;
 					break;
 				}
 			} catch (Exception ex) {
 				Utility.ExceptionHandler (this.Class.Name, "OnTouchEvent", ex);
 			}
 			return true;
-		}
-
-		static float Distance (MotionEvent e)
-		{
-			float dx = e.GetX (0) - e.GetX (1);
-			float dy = e.GetY (0) - e.GetY (1);
-			return (float)Math.Sqrt (dx * dx + dy * dy);
 		}
 	}
 }

@@ -21,7 +21,9 @@ namespace CalvaZo.Android
 	{
 		Toolbar toolbar;
 		TextView txtRatingSession, txtCharacterCount;
-		RatingBar ratingBar;
+		// The five stars, icon-font glyphs as in the session header's rating.
+		TextView[] txtStars;
+		float rating;
 		EditText edtRatingMessage;
 		Button btnSubmitRating;
 		string sessionId;
@@ -34,7 +36,19 @@ namespace CalvaZo.Android
 				toolbar = FindViewById<Toolbar> (Resource.Id.toolbar);
 				txtRatingSession = FindViewById<TextView> (Resource.Id.txtRatingSession);
 				txtRatingSession.SetTypeface (FontFactory.GetGothamMedium (this), TypefaceStyle.Normal);
-				ratingBar = FindViewById<RatingBar> (Resource.Id.ratingBarSession);
+				txtStars = new TextView[] {
+					FindViewById<TextView> (Resource.Id.txtRatingStar1),
+					FindViewById<TextView> (Resource.Id.txtRatingStar2),
+					FindViewById<TextView> (Resource.Id.txtRatingStar3),
+					FindViewById<TextView> (Resource.Id.txtRatingStar4),
+					FindViewById<TextView> (Resource.Id.txtRatingStar5)
+				};
+				for (int i = 0; i < txtStars.Length; i++) {
+					txtStars [i].SetTypeface (FontFactory.GetFontAwesome (this), TypefaceStyle.Normal);
+					txtStars [i].SetTextColor (Utils.TopNavBackgroundColor);
+					// The tag is the rating the star gives.
+					txtStars [i].Tag = i + 1;
+				}
 				edtRatingMessage = FindViewById<EditText> (Resource.Id.edtRatingMessage);
 				edtRatingMessage.SetTypeface (FontFactory.GetGothamLight (this), TypefaceStyle.Normal);
 				txtCharacterCount = FindViewById<TextView> (Resource.Id.txtRatingCharacterCount);
@@ -50,10 +64,11 @@ namespace CalvaZo.Android
 					txtRatingSession.Text = session.LocaleTitle;
 					// A rating given before is shown, so sending again changes it.
 					if (session.UserSession != null) {
-						ratingBar.Rating = session.UserSession.Rating;
+						rating = session.UserSession.Rating;
 						edtRatingMessage.Text = session.UserSession.Message;
 					}
 				}
+				ShowStars ();
 				ShowCharacterCount ();
 			} catch (Exception ex) {
 				Utility.ExceptionHandler (this.Class.Name, "OnCreate", ex);
@@ -65,6 +80,8 @@ namespace CalvaZo.Android
 			base.OnResume ();
 			btnSubmitRating.Click += btnSubmitRating_Click;
 			edtRatingMessage.TextChanged += edtRatingMessage_TextChanged;
+			foreach (TextView star in txtStars)
+				star.Click += txtStar_Click;
 		}
 
 		protected override void OnPause ()
@@ -72,6 +89,30 @@ namespace CalvaZo.Android
 			base.OnPause ();
 			btnSubmitRating.Click -= btnSubmitRating_Click;
 			edtRatingMessage.TextChanged -= edtRatingMessage_TextChanged;
+			foreach (TextView star in txtStars)
+				star.Click -= txtStar_Click;
+		}
+
+		void txtStar_Click (object sender, EventArgs e)
+		{
+			rating = (int)((TextView)sender).Tag;
+			ShowStars ();
+		}
+
+		/// <summary>
+		/// Stars up to the rating are filled, a half star shows a kept rating such as 3.5, the rest
+		/// are hollow.
+		/// </summary>
+		void ShowStars ()
+		{
+			for (int i = 0; i < txtStars.Length; i++) {
+				if (rating >= i + 1)
+					txtStars [i].Text = Strings.GetString ("FilledStar");
+				else if (rating > i)
+					txtStars [i].Text = Strings.GetString ("HalfFilledStar");
+				else
+					txtStars [i].Text = Strings.GetString ("HollowStar");
+			}
 		}
 
 		void edtRatingMessage_TextChanged (object sender, global::Android.Text.TextChangedEventArgs e)
@@ -99,7 +140,7 @@ namespace CalvaZo.Android
 				LoadingIndicator.Instance.Show (this, Resources.GetString (Resource.String.please_wait));
 				JResponse response;
 				using (var service = new SessionService ()) {
-					response = await service.SaveRating (sessionId, ratingBar.Rating, message);
+					response = await service.SaveRating (sessionId, rating, message);
 				}
 				LoadingIndicator.Instance.Dismiss ();
 
