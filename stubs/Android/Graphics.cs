@@ -5,6 +5,18 @@ using System.Globalization;
 
 namespace Android.Graphics
 {
+	/// <summary>A scale-and-translate transform, kept as its numbers.</summary>
+	public class Matrix : Java.Lang.Object
+	{
+		public float ScaleX { get; private set; } = 1;
+		public float ScaleY { get; private set; } = 1;
+		public float TranslateX { get; private set; }
+		public float TranslateY { get; private set; }
+		public void Reset () { ScaleX = ScaleY = 1; TranslateX = TranslateY = 0; }
+		public bool PostScale (float sx, float sy) { ScaleX *= sx; ScaleY *= sy; TranslateX *= sx; TranslateY *= sy; return true; }
+		public bool PostTranslate (float dx, float dy) { TranslateX += dx; TranslateY += dy; return true; }
+	}
+
 	/// <summary>An ARGB colour.</summary>
 	public struct Color : IEquatable<Color>
 	{

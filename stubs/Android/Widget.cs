@@ -158,6 +158,7 @@ namespace Android.Widget
 		public void SetImageBitmap (Bitmap bm) { ImageBitmap = bm; ImageResource = 0; Drawable = new BitmapDrawable (bm); if (bm?.Source != null) ImageUrl = bm.Source; }
 		public virtual void SetImageURI (Android.Net.Uri uri) { ImageUrl = uri?.ToString (); ImageResource = 0; }
 		public void SetScaleType (ScaleType type) { ScaleTypeValue = type; }
+		public Android.Graphics.Matrix ImageMatrix { get; set; }
 		public void SetColorFilter (Color color, PorterDuff.Mode mode) { ColorFilter = color; }
 		public void SetColorFilter (Color color) { ColorFilter = color; }
 		public void ClearColorFilter () { ColorFilter = null; }
