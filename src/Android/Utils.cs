@@ -185,9 +185,31 @@ namespace CalvaZo.Android
 		/// After a check-out the event is left: back to the list of events, clearing the screens
 		/// of the event.
 		/// </summary>
-		public static void GetScreenActivity(Activity activity)
+		/// <summary>
+		/// After a tap on the event's status: an event that can be checked in is checked in and
+		/// opens in MainActivity; a checked-in one was just checked out, so the event list opens.
+		/// </summary>
+		public static async void GetScreenActivity(Activity activity)
 		{
 			try {
+				var eventItem = activity.Intent.GetStringExtra("EventData")?.Deserialize<Event>();
+				if (eventItem != null && !eventItem.IsCheckedin && eventItem.CanCheckin) {
+					var response = await new EventService().ActivateEvent(eventItem.Id);
+					if (!response.IsSuccess || response.Result == null) {
+						CustomToast(activity, response.ErrorMessage);
+						return;
+					}
+					SQLClient<Event>.Instance.InsertOrReplace(response.Result.ToString().Deserialize<Event>());
+					Utility.EventId = eventItem.Id;
+					SharedPreferences.Instance.EventId = eventItem.Id;
+					var main = new Intent(activity, typeof(MainActivity));
+					main.SetFlags(ActivityFlags.ClearTop | ActivityFlags.NewTask);
+					main.PutExtra("open", Utility.App.EnableActivityFeed ? 1 : 0);
+					activity.StartActivity(main);
+					EnterAnim(activity);
+					activity.Finish();
+					return;
+				}
 				var intent = new Intent(activity, typeof(EventsActivity));
 				intent.AddFlags(ActivityFlags.ClearTop | ActivityFlags.ClearTask | ActivityFlags.NewTask);
 				activity.StartActivity(intent);

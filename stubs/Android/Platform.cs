@@ -60,8 +60,13 @@ namespace Android.App
 			// .NET takes SpecialFolder.Personal from here: the app's files go to the data folder.
 			System.Environment.SetEnvironmentVariable ("XDG_DOCUMENTS_DIR", DataDir);
 			Android.Content.Res.Resources.Load (appAssembly);
-			if (uiThread != null)
+			if (uiThread != null) {
+				// Another phone in the same process (a test after a test): what the last one showed and had pending is gone.
+				lock (gate) queue.Clear ();
+				lock (Activities) Activities.Clear ();
+				Dialogs.Clear (); Toasts.Clear (); Notifications.Clear (); Alarms.Clear (); ExternalIntents.Clear (); Errors.Clear ();
 				return;
+			}
 			context = new UiContext ();
 			HttpWatch.Start ();
 			uiThread = new Thread (Loop) { IsBackground = true, Name = "main" };

@@ -432,6 +432,9 @@ namespace Android.Widget
 		protected virtual View GetRow (int position) { return rawAdapter.GetView (position, null, this); }
 		protected virtual void OnPopulated () { }
 
+		public bool HasItemClickHandler { get { return ItemClick != null || itemClickListener != null; } }
+		public bool HasItemLongClickHandler { get { return ItemLongClick != null || itemLongClickListener != null; } }
+
 		/// <summary>A tap on row N: the row's own click handlers if it has them, else the list's item click.</summary>
 		public bool PerformItemClick (View view, int position, long id)
 		{

@@ -115,20 +115,21 @@ public class Device
 	public void Tap (string target) { var v = Require (target); Act (() => Touch (v, false)); }
 	public void LongTap (string target) { var v = Require (target); Act (() => Touch (v, true)); }
 
-	static void Touch (View v, bool longPress)
+	static bool Touch (View v, bool longPress)
 	{
 		for (View cur = v; cur != null; cur = cur.Parent as View) {
 			if (longPress ? cur.HasLongClickHandler : (cur.HasClickHandler || cur is CompoundButton)) {
 				if (longPress) cur.PerformLongClick (); else cur.PerformClick ();
-				return;
+				return true;
 			}
-			if (cur.Parent is AdapterView list && list.PositionOfRow (cur) >= 0) {
+			if (cur.Parent is AdapterView list && list.PositionOfRow (cur) >= 0 && (longPress ? list.HasItemLongClickHandler : list.HasItemClickHandler)) {
 				int p = list.PositionOfRow (cur);
 				if (longPress) list.PerformItemLongClick (cur, p, p); else list.PerformItemClick (cur, p, p);
-				return;
+				return true;
 			}
-			if (!longPress && cur is TextView tv && cur is EditText) { tv.RequestFocus (); return; }
+			if (!longPress && cur is TextView tv && cur is EditText) { tv.RequestFocus (); return true; }
 		}
+		return false;
 	}
 
 	/// <summary>Row N of a list (ListView, GridView, sticky list, RecyclerView, horizontal list).</summary>
@@ -138,7 +139,9 @@ public class Device
 		Act (() => {
 			View row = v is AdapterView a ? a.RowAt (n) : (v as Android.Support.V7.Widget.RecyclerView)?.HolderAt (n)?.ItemView;
 			if (row == null) throw new UsageException (list + " has no row " + n);
-			Touch (row, longPress);
+			// A row whose own container takes the tap (the row's root does not): the finger lands on that container.
+			if (!Touch (row, longPress))
+				Touch (Shown (row).FirstOrDefault (c => longPress ? c.HasLongClickHandler : c.HasClickHandler) ?? row, longPress);
 		});
 	}
 

@@ -45,19 +45,44 @@ namespace CalvaZo.Tests
             }
         }
 
+        /// <summary>
+        /// A fresh install's state for the app's services: a new data folder and database.
+        /// </summary>
         public static void Fresh()
         {
-            if (DataBase.Instance.Conn != null)
-                DataBase.Instance.CloseConnection();
-            var dir = Path.Combine(Path.GetTempPath(), "calvazo-test-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
+            var dir = NewDataDir();
             Environment.SetEnvironmentVariable("HOME", dir);
             // .NET takes SpecialFolder.Personal from here.
             Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", dir);
-            Utility.AuthToken = null;
-            Utility.EventId = 0;
-            Utility.ApplicationId = Configuration.ApplicationId.ToString();
             DataBase.Instance.CreateDB();
+        }
+
+        /// <summary>
+        /// A fresh install on a new phone, started from the launcher when asked.
+        /// </summary>
+        public static Device Phone(bool launch = true)
+        {
+            var device = new Device(NewDataDir());
+            if (launch)
+                device.Launch();
+            return device;
+        }
+
+        static string NewDataDir()
+        {
+            if (DataBase.Instance.Conn != null)
+                DataBase.Instance.CloseConnection();
+            Utility.AuthToken = null;
+            Utility.DeviceToken = null;
+            Utility.EventId = 0;
+            Utility.App = null;
+            Utility.CurrentUser = null;
+            Utility.ApplicationId = Configuration.ApplicationId.ToString();
+            CalvaZo.Android.SharedPreferences.Instance = null;
+            typeof(APIClient).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            var dir = Path.Combine(Path.GetTempPath(), "calvazo-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
         }
     }
 

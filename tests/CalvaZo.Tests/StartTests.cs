@@ -1,0 +1,58 @@
+using System.Linq;
+using Android.App;
+using CalvaZo.Android;
+using Xunit;
+
+namespace CalvaZo.Tests
+{
+    /// <summary>
+    /// The app from its launcher into an event, and a screen started with its callers' extras.
+    /// </summary>
+    [Collection("App")]
+    public class StartTests
+    {
+        [Fact]
+        public void LauncherLeadsToTheEventListThenIntoAnEventWhoseDrawerItemsAllOpen()
+        {
+            var phone = AppFixture.Phone();
+            var screen = phone.Screen();
+            Assert.IsType<EventsActivity>(phone.Current);
+            Assert.Contains("PREVIOUS EVENTS", screen);
+            Assert.Contains("CURRENT EVENTS", screen);
+            Assert.Contains("UPCOMING EVENTS", screen);
+
+            phone.Item("stickyEventsListView", 1);
+            Assert.IsType<EventDetailActivity>(phone.Current);
+            phone.Tap("txtView_eventStatus");
+            Assert.IsType<MainActivity>(phone.Current);
+            Assert.Equal(102, Utility.EventId);
+
+            var features = SQLClient<EventFeature>.Instance.GetAll().Where(f => f.EventId == 102).ToList();
+            Assert.True(features.Count > 10);
+            phone.Menu("home");
+            int items = ((global::Android.Widget.ListView)phone.Find("drawerLeft")).Adapter.Count;
+            Assert.True(items > features.Count);
+            var titles = new System.Collections.Generic.HashSet<string>();
+            for (int i = 0; i < items; i++)
+            {
+                if (i > 0)
+                    phone.Menu("home");
+                phone.Item("drawerLeft", i);
+                Assert.Empty(Platform.Errors);
+                titles.Add(((MainActivity)phone.Current).SupportActionBar.Title);
+            }
+            Assert.Equal(items, titles.Count);
+        }
+
+        [Fact]
+        public void TestimonialDetailShowsTheTestimonialItsCallerPuts()
+        {
+            var phone = AppFixture.Phone(launch: false);
+            var testimonial = new Testimonial { Id = "t-9", Name = "Maria Lopez", Message = "A week well spent." };
+            phone.Start("TestimonialDetailActivity", "Testimonial=" + Newtonsoft.Json.JsonConvert.SerializeObject(testimonial));
+            var screen = phone.Screen();
+            Assert.Contains("Maria Lopez", screen);
+            Assert.Contains("A week well spent.", screen);
+        }
+    }
+}
