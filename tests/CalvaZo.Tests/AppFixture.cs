@@ -68,6 +68,19 @@ namespace CalvaZo.Tests
             return device;
         }
 
+        /// <summary>
+        /// Logs in through the app's own sign-up screen, in its login mode.
+        /// </summary>
+        public static void SignIn(Device phone, string email, string password)
+        {
+            phone.Start("SignUpActivity");
+            if (phone.Find("edtConfirmPassword") != null)
+                phone.Tap("txtSwitchMode");
+            phone.Type("edtEmail", email);
+            phone.Type("edtPassword", password);
+            phone.Tap("btnSubmit");
+        }
+
         static string NewDataDir()
         {
             if (DataBase.Instance.Conn != null)
