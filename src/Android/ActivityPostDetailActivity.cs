@@ -57,7 +57,7 @@ namespace CalvaZo.Android
 
 		LinearLayout lyt_Loader;
 		System.Timers.Timer timer;
-		bool IsTimerStarted;
+		bool IsTimerStarted = true;
 
 		protected override void OnCreate (Bundle savedInstanceState)
 		{
@@ -117,11 +117,11 @@ namespace CalvaZo.Android
 
 		/// <summary>
 		/// Guarded by IsApiInProgress so scroll, timer and send cannot overlap a fetch; once
-		/// loadComplete is set no further load runs.
+		/// loadComplete is set only the refreshes (timer and send) still run.
 		/// </summary>
 		public async Task LoadAPI(APIGetType getType){
 			if (IsApiInProgress == false) {
-				if (loadComplete == false) {
+				if (loadComplete == false || getType == APIGetType.PullToRefresh) {
 					IsApiInProgress = true;
 
 					long ticks = 0;
@@ -153,8 +153,8 @@ namespace CalvaZo.Android
 						timer.Start ();
 					}
 
-					// An empty result keeps the loader visible and skips binding.
-					if (_listComment != null && _listComment.Count > 0 && _post != null) {
+					// A post without comments is shown too; a failed load gives an empty list.
+					if (_listComment != null && _post != null) {
 						BindData ();
 						lyt_Loader.Visibility = ViewStates.Gone;
 					}

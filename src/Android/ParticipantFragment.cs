@@ -64,8 +64,7 @@ namespace CalvaZo.Android
                 srlParticipant.SetColorSchemeResources(Utils.colorSchemes);
                 this.lytLoader = rootView.FindViewById<LinearLayout>(Resource.Id.lytLoader);
                 // The loader stays visible until BindData runs or Init finds no data while
-                // offline. If the API call in the first-load path never leads to BindData, it
-                // stays up.
+                // offline.
                 this.lytLoader.Visibility = ViewStates.Visible;
                 txt_EmptyView.SetTypeface(FontFactory.GetGothamLight(Activity), TypefaceStyle.Normal);
                 txt_EmptyView.Text = Resources.GetString(Resource.String.str_emptyParticipant);
@@ -133,13 +132,14 @@ namespace CalvaZo.Android
         }
 
         /// <summary>
-        /// The response is not used here. Any new data has to reach the screen through the local
-        /// store and a later BindData.
+        /// The response is not used here. New data reaches the screen through the local store
+        /// and the BindData that follows.
         /// </summary>
         public async Task LoadAPI(APIGetType ApiGetType)
         {
             ParticipantService objparticipant = new ParticipantService();
             JResponse response = await objparticipant.GetAsync(ApiGetType);
+            BindData();
         }
 
         #region "BindData"

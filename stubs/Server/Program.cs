@@ -281,12 +281,12 @@ Get("/mInformation/InfoDetail", c =>
 	return Api.Ok(row.DeepClone());
 });
 
-// ---- participants: newest first, pages of `limit` (8, as the app's Utility.Limit), since / earlierThan
+// ---- participants: newest first, pages of `limit` (10, as the app's Utility.Limit), since / earlierThan
 
 Get("/mParticipant", c =>
 {
 	var ev = c.NeedInt("eventId").ToString();
-	var limit = c.Q("limit") == null ? 8 : c.NeedInt("limit");
+	var limit = c.Q("limit") == null ? 10 : c.NeedInt("limit");
 	var since = c.Date("since") ?? c.Date("modifiedSince");
 	var earlier = c.Date("earlierThan");
 	var me = c.Me;
@@ -381,10 +381,23 @@ foreach (var follow in new[] { true, false })
 	Post("/mUser" + (follow ? "/follow" : "/unfollow"), c =>
 	{
 		var me = c.User;
-		var target = store.FindOr("Users", "Id", c.Need("followToUserId"), "User");
-		if (store.SetFollow(S(me, "Id"), S(target, "Id"), follow))
-			store.T("Participants").Where(p => S(p, "UserId") == S(target, "Id")).ToList().ForEach(p => p["UpdatedDate"] = store.StampSeconds());
-		return Api.Ok(store.By(target, me));
+		var id = c.Need("followToUserId");
+		var target = store.Find("Users", "Id", id);
+		try
+		{
+			if (target == null)
+				throw new Refuse("User not found");
+			if (store.SetFollow(S(me, "Id"), S(target, "Id"), follow))
+				store.T("Participants").Where(p => S(p, "UserId") == S(target, "Id")).ToList().ForEach(p => p["UpdatedDate"] = store.StampSeconds());
+			return Api.Ok(store.By(target, me));
+		}
+		catch (Refuse r)
+		{
+			// The app reads the message of a follow answer only beside a Result: a refusal carries the follow state as it stands.
+			var env = Api.Fail(r.Message);
+			env["Result"] = target == null ? new JObject { ["UserId"] = id, ["IsFollowing"] = false } : store.By(target, me);
+			return env;
+		}
 	});
 
 Get("/mUser", c => Api.Ok(store.By(store.FindOr("Users", "Id", c.Need("userId"), "User"), c.Me)));
@@ -469,7 +482,7 @@ JObject PostOf(Call c) => store.FindOr("Posts", "Id", c.Q("postId") ?? c.J("Post
 Get("/mPost", c =>
 {
 	var ev = c.NeedInt("eventId").ToString();
-	var limit = c.Q("limit") == null ? 8 : c.NeedInt("limit");
+	var limit = c.Q("limit") == null ? 10 : c.NeedInt("limit");
 	var since = c.Date("since") ?? c.Date("modifiedSince");
 	var earlier = c.Date("earlierThan");
 	var author = c.Q("userId");

@@ -255,7 +255,7 @@ namespace CalvaZo.Server
 			try
 			{
 				var bytes = Convert.FromBase64String(data.Trim());
-				if (bytes.Length < 8)
+				if (bytes.Length < 8 && data == value)
 					return value;
 				var file = name + "-" + (++counter).ToString(CultureInfo.InvariantCulture) + ".png";
 				Uploads[file] = bytes;
