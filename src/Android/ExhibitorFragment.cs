@@ -79,6 +79,7 @@ namespace CalvaZo.Android
 		{
 			ExhibitorService service = new ExhibitorService();
 			JResponse response = await service.GetAsync(eventFeatureId, isTimeBasedApi);
+			ReloadData ();
 		}
 		public void BindData()
 		{

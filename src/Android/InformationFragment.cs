@@ -122,13 +122,13 @@ namespace CalvaZo.Android
         }
 
         /// <summary>
-        /// Only fetches through the service; the result is not bound here, so new data shows up the
-        /// next time BindData runs.
+        /// Fetches through the service, which stores the rows, then binds what is stored.
         /// </summary>
         public async Task LoadAPI(bool isTimeBasedApi = false)
         {
             var infoService = new InformationsService();
             var response = await infoService.GetAsync(eventFeatureId, isTimeBasedApi);
+            BindData();
         }
 
         public void BindData()

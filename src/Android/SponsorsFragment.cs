@@ -118,10 +118,8 @@ namespace CalvaZo.Android
 				JResponse response = await sponsorsService.GetSponsors(eventFeatureId, isTimeBasedApi);
 				if (response != null && response.IsSuccess)
 				{
-					// Rebinds whatever sponsorsList holds; this method does not reread storage, so
-					// a first load with no cached rows enters BindData with sponsorsList still
-					// null.
-					BindData();
+					// Rereads storage, so a first load with no cached rows shows what was fetched.
+					ReloadData();
 				}
 			}
 		}
