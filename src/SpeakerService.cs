@@ -47,7 +47,7 @@ namespace CalvaZo
 
 		/// <summary>
 		/// Flips the follow state of the speaker in the local table at once, then follows or
-		/// unfollows the speaker's user on the server.
+		/// unfollows the speaker's user on the server, whose answer is then stored.
 		/// </summary>
 		public async Task FollowUnFollow(string aspNetUserId)
 		{
@@ -61,10 +61,14 @@ namespace CalvaZo
 					SQLClient<Speaker>.Instance.InsertOrReplace(speaker);
 				}
 				using (var userFollowService = new UserFollowService()) {
-					if (isFollow)
-						await userFollowService.Follow(aspNetUserId);
-					else
-						await userFollowService.UnFollow(aspNetUserId);
+					var response = isFollow ? await userFollowService.Follow(aspNetUserId) : await userFollowService.UnFollow(aspNetUserId);
+					// The server's answer settles the flag flipped above.
+					if (response != null && response.Result != null) {
+						foreach (var speaker in speakers) {
+							speaker.IsFollowing = response.Result.IsFollowing;
+							SQLClient<Speaker>.Instance.InsertOrReplace(speaker);
+						}
+					}
 				}
 			} catch (Exception ex) {
 				Utility.ExceptionHandler("SpeakerService", "FollowUnFollow", ex);

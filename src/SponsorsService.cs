@@ -43,7 +43,7 @@ namespace CalvaZo
 
 		/// <summary>
 		/// Flips the follow state of the sponsor in the local table at once, then follows or
-		/// unfollows the sponsor's user on the server.
+		/// unfollows the sponsor's user on the server, whose answer is then stored.
 		/// </summary>
 		public async Task FollowUnFollow(string aspNetUserId)
 		{
@@ -57,10 +57,14 @@ namespace CalvaZo
 					SQLClient<Sponsor>.Instance.InsertOrReplace(sponsor);
 				}
 				using (var userFollowService = new UserFollowService()) {
-					if (isFollow)
-						await userFollowService.Follow(aspNetUserId);
-					else
-						await userFollowService.UnFollow(aspNetUserId);
+					var response = isFollow ? await userFollowService.Follow(aspNetUserId) : await userFollowService.UnFollow(aspNetUserId);
+					// The server's answer settles the flag flipped above.
+					if (response != null && response.Result != null) {
+						foreach (var sponsor in sponsors) {
+							sponsor.IsFollowing = response.Result.IsFollowing;
+							SQLClient<Sponsor>.Instance.InsertOrReplace(sponsor);
+						}
+					}
 				}
 			} catch (Exception ex) {
 				Utility.ExceptionHandler("SponsorsService", "FollowUnFollow", ex);

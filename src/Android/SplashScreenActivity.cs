@@ -112,15 +112,14 @@ namespace CalvaZo.Android
 					Utility.DeviceToken = string.IsNullOrEmpty (registrationId) ? null : registrationId;
 				}
 				Utility.CurrentUser = null;
-				if (SharedPreferences.Instance.IsRegisteredUser) {
-					var users = SQLClient<Users>.Instance.GetAll ();
-					var account = SharedPreferences.Instance.Account;
-					if (account != null && !string.IsNullOrEmpty (account.Email)) {
-						Utility.CurrentUser = users.FirstOrDefault (x => string.Equals (x.Email, account.Email, StringComparison.OrdinalIgnoreCase));
-					}
-					if (Utility.CurrentUser == null) {
-						Utility.CurrentUser = users.FirstOrDefault ();
-					}
+				// A guest's account is kept there too, as the screens read Utility.CurrentUser.
+				var users = SQLClient<Users>.Instance.GetAll ();
+				var account = SharedPreferences.Instance.Account;
+				if (SharedPreferences.Instance.IsRegisteredUser && account != null && !string.IsNullOrEmpty (account.Email)) {
+					Utility.CurrentUser = users.FirstOrDefault (x => string.Equals (x.Email, account.Email, StringComparison.OrdinalIgnoreCase));
+				}
+				if (Utility.CurrentUser == null) {
+					Utility.CurrentUser = users.FirstOrDefault ();
 				}
 			} catch (Exception ex) {
 				Utility.ExceptionHandler (this.Class.Name, "RestoreState", ex);
@@ -171,6 +170,8 @@ namespace CalvaZo.Android
 						Users guest = response.Result.ToString ().Deserialize<Users> ();
 						if (guest != null && !string.IsNullOrEmpty (guest.AccessToken)) {
 							SaveToken (guest);
+							SQLClient<Users>.Instance.InsertOrReplace (guest);
+							Utility.CurrentUser = guest;
 						}
 					}
 				}
