@@ -1,0 +1,145 @@
+using Android.App;
+using CalvaZo.Android;
+using Xunit;
+
+namespace CalvaZo.Tests
+{
+	/// <summary>
+	/// The organiser's content (jobs J29, J30, J32): information pages, the single page, about,
+	/// testimonials, web links and the image gallery.
+	/// </summary>
+	[Collection("App")]
+	public class ContentTests
+	{
+		// Drawer rows of event 102: 6 Tickets (web links), 7 Information, 8 Social media,
+		// 9 Gallery, 10 House rules (single page), 12 Testimonials, 13 About.
+		static Device InEvent()
+		{
+			var phone = AppFixture.Phone();
+			phone.Item("stickyEventsListView", 1);
+			phone.Tap("txtView_eventStatus");
+			return phone;
+		}
+
+		static void Open(Device phone, int drawerRow)
+		{
+			phone.Menu("home");
+			phone.Item("drawerLeft", drawerRow);
+		}
+
+		[Fact]
+		public void InformationPagesOpenWithTheirTextAndImagesAndAnImageOpensZoomable()
+		{
+			var phone = InEvent();
+			Open(phone, 7);
+			Assert.Contains("Wi-Fi and charging", phone.Screen());
+			phone.Tap("\"Getting there\"");
+			Assert.IsType<InformationDetailActivity>(phone.Current);
+			var screen = phone.Screen();
+			Assert.Contains("Take the U3 to Baumwall", screen);
+			Assert.Contains("/images/info/map.png", screen);
+			phone.Item("list_about_app", 1);
+			Assert.IsType<ImageGalleryPhotoScaleActivity>(phone.Current);
+			Assert.Contains("imgScalePhoto <" + AppFixture.BaseUrl + "images/info/map.png>", phone.Screen());
+		}
+
+		[Fact]
+		public void TheSinglePageFeatureShowsItsPage()
+		{
+			var phone = InEvent();
+			Open(phone, 10);
+			var screen = phone.Screen();
+			Assert.Contains("Badges stay visible. No drones in the halls.", screen);
+			Assert.Contains("/images/info/rules.png", screen);
+			Assert.Empty(Platform.Errors);
+		}
+
+		[Fact]
+		public void AboutRowsAndTestimonialsOpenTheirDetails()
+		{
+			var phone = InEvent();
+			Open(phone, 13);
+			phone.Item("noticationList", 1);
+			Assert.IsType<InformationDetailActivity>(phone.Current);
+			Assert.Contains("Run by the Hamburg Makers Association.", phone.Screen());
+			phone.Back();
+
+			Open(phone, 12);
+			phone.Item("noticationList", 1);
+			Assert.IsType<TestimonialDetailActivity>(phone.Current);
+			Assert.Contains("I met three new partners here.", phone.Screen());
+		}
+
+		[Fact]
+		public void WebLinksTheDrawerFooterAndReadMoreOpenTheirPage()
+		{
+			var phone = InEvent();
+			Open(phone, 6);
+			phone.Tap("\"Venue map\"");
+			Assert.Contains("== WebViewActivity \"Venue map\"", phone.Screen());
+			Assert.Contains("webViewPage <" + AppFixture.BaseUrl + "web/venue-map.html>", phone.Screen());
+			phone.Back();
+
+			phone.Menu("home");
+			phone.Tap("txtViewNavFooter");
+			Assert.Contains("webViewPage <http://www.platform-vendor.example>", phone.Screen());
+			phone.Back();
+
+			// An RSS item's "read more", its screen started with the extras its feed list puts.
+			var channel = new SocialMedia { Type = (int)SocialMediaType.Blog_RSS };
+			var item = new RssModel { title = "Floor sold out", link = "https://news.example/floor.html" };
+			phone.Start("FacebookRssDetailActivity", "objSocial=" + Newtonsoft.Json.JsonConvert.SerializeObject(channel),
+				"list=" + Newtonsoft.Json.JsonConvert.SerializeObject(item));
+			phone.Tap("btn_ReadMore");
+			Assert.Contains("== WebViewActivity \"Details\"", phone.Screen());
+			Assert.Contains("webViewPage <https://news.example/floor.html>", phone.Screen());
+		}
+
+		[Fact]
+		public void GalleryAlbumsOpenTheirPhotosAndAPhotoOpensZoomable()
+		{
+			var phone = InEvent();
+			Open(phone, 9);
+			Assert.Contains("txt_description \"3 Photos\"", phone.Screen());
+			phone.Item("galleryListView", 0);
+			Assert.IsType<ImageGalleryPhotosActivity>(phone.Current);
+			phone.Item("gridAlbumPhotos", 1);
+			Assert.IsType<ImageGalleryPhotoScaleActivity>(phone.Current);
+			Assert.Contains("imgScalePhoto <" + AppFixture.BaseUrl + "images/gallery/day1-2.jpg>", phone.Screen());
+		}
+
+		[Fact]
+		public void AListShowsItsCacheWhileFreshAndTheServersRowsOnceTheSyncIsOld()
+		{
+			var phone = InEvent();
+			Open(phone, 7);
+			var page = SQLClient<Information>.Instance.GetById("inf-1");
+			page.Title = page.Title1 = "Old title";
+			SQLClient<Information>.Instance.InsertOrReplace(page);
+
+			Open(phone, 13);
+			Open(phone, 7);
+			Assert.Contains("Old title", phone.Screen());
+
+			DataBase.Instance.Conn.Execute("UPDATE ApiModifiedDate SET ModifiedSince=? WHERE APIName=?", "2000-01-01T00:00:00", "mInformation1007");
+			Open(phone, 13);
+			Open(phone, 7);
+			var screen = phone.Screen();
+			Assert.Contains("Getting there", screen);
+			Assert.DoesNotContain("Old title", screen);
+		}
+
+		[Fact]
+		public void InformationOfAnEventWithoutAnyShowsTheEmptyState()
+		{
+			var phone = AppFixture.Phone();
+			phone.Item("stickyEventsListView", 2);
+			phone.Tap("txtView_eventStatus");
+			phone.Menu("home");
+			phone.Tap("\"Information\"");
+			var screen = phone.Screen();
+			Assert.Contains("No information available.", screen);
+			Assert.DoesNotContain("(busy)", screen);
+		}
+	}
+}
