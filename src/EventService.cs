@@ -74,7 +74,8 @@ namespace CalvaZo
         }
 
         /// <summary>
-        /// Checks the user out of the event, the reverse of ActivateEvent. Never returns null.
+        /// Checks the user out of the event, the reverse of ActivateEvent, and stores the event as
+        /// the server returns it. Never returns null.
         /// </summary>
         public async Task<JResponse> EventCheckOut(int eventId)
         {
@@ -82,6 +83,8 @@ namespace CalvaZo
             try
             {
                 res = await APIClient.Instance.ProcessRequestAsync<JResponse>(string.Format("{0}/DeactivateEvent?eventId={1}", ServiceName, eventId), "application/json");
+                if (res != null && res.Result != null)
+                    SQLClient<Event>.Instance.InsertOrReplace(res.Result.ToString().Deserialize<Event>());
             }
             catch (Exception ex)
             {

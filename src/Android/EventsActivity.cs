@@ -171,7 +171,7 @@ namespace CalvaZo.Android
 
 		private Dictionary<string, List<Event>> dicEvents = new Dictionary<string, List<Event>> ();
 
-		public void BindData()
+		public void BindData(string query = null)
 		{
 			try
 			{
@@ -184,6 +184,8 @@ namespace CalvaZo.Android
 						eventsList.Add (events);
 					}
 				}
+				if (!string.IsNullOrWhiteSpace (query))
+					eventsList = eventsList.Where (x => x.LocaleName.ToLower ().Contains (query.ToLower ())).ToList ();
 
 				dicEvents.Clear ();
 				// DateTime.Now is read again for each event and each group, so an event crossing a
@@ -529,7 +531,7 @@ namespace CalvaZo.Android
 						if (eventsList.Count > 0) {
 							stickyEventsListView.Visibility = ViewStates.Visible;
 						}
-						BindData ();
+						BindData (e.NewText);
 					} else {
 					RetriveData ();
 					}
