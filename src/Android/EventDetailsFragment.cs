@@ -351,9 +351,10 @@ namespace CalvaZo.Android
 		}
 		async Task LoadNotificationAPI(){
 			var notificationService = new NotificationService ();
-			// GetNotifications runs on a pool thread so the network call does not block the UI
-			// thread. This method does not bind its results to the list.
-			await Task.Factory.StartNew (() => notificationService.GetAsync ());
+			// GetAsync runs on a pool thread so the network call does not block the UI thread;
+			// the stored notices are bound once it ends.
+			await Task.Run (() => notificationService.GetAsync ());
+			BindNotification ();
 		}
 		private void BindNotification(){
 			try {

@@ -217,5 +217,24 @@ namespace CalvaZo.Tests
 			Assert.Contains("No notifications yet.", phone.Screen());
 			Assert.DoesNotContain(SQLClient<Notification>.Instance.GetAll(), n => n.EventId == 102);
 		}
+
+		[Fact]
+		public void WithoutAFeedTheCheckedInEventOpensOnItsDetailsWhoseSliderFetchesItsNotifications()
+		{
+			var phone = AppFixture.Phone();
+			phone.Start("AdminLoginActivity");
+			phone.Type("edtAppId", "12");
+			phone.Tap("btnLoadApp");
+			phone.Type("edtFirstName", "Dora");
+			phone.Type("edtEmail", "dora." + System.Guid.NewGuid().ToString("N") + "@calvazo.example");
+			phone.Type("edtPassword", "dora123");
+			phone.Type("edtConfirmPassword", "dora123");
+			phone.Tap("btnSubmit");
+			phone.Item("stickyEventsListView", 0);
+			phone.Tap("txtView_eventStatus");
+			Assert.Equal("Partner Days", ((MainActivity)phone.Current).SupportActionBar.Title);
+			phone.Menu("refresh");
+			Assert.Equal(new[] { "Badges" }, Notifications(phone, "listView_notification"));
+		}
 	}
 }
