@@ -235,6 +235,10 @@ namespace CalvaZo.Tests
 			Assert.Equal("Partner Days", ((MainActivity)phone.Current).SupportActionBar.Title);
 			phone.Menu("refresh");
 			Assert.Equal(new[] { "Badges" }, Notifications(phone, "listView_notification"));
+			// Its only event leaves nothing to switch to: the drawer header has no arrow.
+			phone.Menu("home");
+			Assert.NotNull(phone.Find("txtViewEventName"));
+			Assert.Null(phone.Find("txtViewEventIcon"));
 		}
 	}
 }
