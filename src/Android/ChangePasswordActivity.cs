@@ -95,25 +95,29 @@ namespace CalvaZo.Android
 				UserService objUserService = new UserService();
 				JObject objUserJObject = new JObject();
 				JResponse jObject = new JResponse();
-				// Only the current password is sent; a null response from LoginAsyncCall stops the
-				// flow before the change call is made.
+				// The current password is checked first; a refusal (or no answer) stops the flow
+				// before the change call is made.
 				objUserJObject.Add("Password", edtTxtCurrentPassword.Text);
                     jObject = await APIClient.Instance.GetLogin(Utility.CurrentUser.Email, edtTxtCurrentPassword.Text);
-				if(jObject != null)
+				if(jObject != null && jObject.IsSuccess)
 				{
 					objUserJObject = new JObject();
 					objUserJObject.Add("Password", edtTxtNewPassword.Text);
 					objUserJObject.Add("ConfirmPassword", edtTxtConfirmPassword.Text);
-					// The email comes from the content of the verification response, so the change
-					// request depends on that first call succeeding.
+					// The email is the signed-in user's, whose password was just checked.
 					objUserJObject.Add("Email", Utility.CurrentUser.Email);
                         jObject = await objUserService.ChangePassword(objUserJObject);
-					// The screen closes only when the change call returns a non-null response;
-					// otherwise the user stays to retry.
-					if(jObject != null)
+					// The screen closes only when the change is accepted; otherwise the user stays
+					// to retry.
+					if(jObject.IsSuccess)
 					{
 						ClickOkBtn(true);
 					}
+				}
+				// A refusal of either call shows the server's message.
+				if(jObject != null && !jObject.IsSuccess)
+				{
+					Utils.CustomToast(this, jObject.ErrorMessage);
 				}
 			} catch(Exception ex)
 			{

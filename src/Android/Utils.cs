@@ -487,8 +487,8 @@ namespace CalvaZo.Android
 		#region Settings
 		/// <summary>
 		/// Fetches the settings of application appId and keeps them as the current settings
-		/// (Utility.App and the ApplicationSettings table). caller names the screen asking, for the
-		/// log.
+		/// (Utility.App and the ApplicationSettings table); a refusal is shown on context. caller
+		/// names the screen asking, for the log.
 		/// </summary>
 		public static async Task<JResponse> GetAppSettings(Context context, int appId, string caller)
 		{
@@ -502,6 +502,9 @@ namespace CalvaZo.Android
 					Utility.App = settings;
 					return response;
 				}
+				// The server refuses an unknown application id: the asking screen shows why.
+				if (response != null)
+					CustomToast(context, response.ErrorMessage);
 			} catch (Exception ex) {
 				Utility.ExceptionHandler("Utils", "GetAppSettings (" + caller + ")", ex);
 			}
