@@ -12,11 +12,12 @@ namespace CalvaZo.Android
 		/// <summary>
 		/// Fetches the applications the administrator manages (GET mApplication) and binds them.
 		/// The list is the admin's, so it is asked for under the admin's token, which the stored
-		/// admin credentials get again ("token" with FromAdmin). A failed call binds an empty list,
-		/// which shows the empty view.
+		/// admin credentials get again ("token" with FromAdmin); the app's own token is kept for
+		/// its other calls. A failed call binds an empty list, which shows the empty view.
 		/// </summary>
 		public async Task LoadAPI ()
 		{
+			string appToken = Utility.AuthToken;
 			try {
 				if (!string.IsNullOrEmpty (SharedPreferences.Instance.AdminEmail)) {
 					UserService userService = new UserService ();
@@ -30,6 +31,7 @@ namespace CalvaZo.Android
 				}
 
 				RootObject response = await APIClient.Instance.ProcessGetRequestAsync<RootObject> ("mApplication", "application/json");
+				Utility.AuthToken = appToken;
 				if (response != null && response.Result != null) {
 					_listApplications = response.Result;
 				} else {
@@ -37,6 +39,7 @@ namespace CalvaZo.Android
 				}
 				BindData ();
 			} catch (Exception ex) {
+				Utility.AuthToken = appToken;
 				Utility.ExceptionHandler (this.Class.Name, "LoadAPI", ex);
 				BindData ();
 			}
