@@ -99,7 +99,7 @@ namespace CalvaZo.Tests
             Assert.False(Prefs.IsRegisteredUser);
             Assert.Null(Prefs.Account);
             Assert.Equal(guestToken, Prefs.AuthToken);
-            Assert.Empty(SQLClient<Users>.Instance.GetAll());
+            Assert.DoesNotContain(SQLClient<Users>.Instance.GetAll(), u => u.Email != null);
         }
 
         [Fact]
@@ -188,8 +188,9 @@ namespace CalvaZo.Tests
             Assert.False(Prefs.IsRegisteredUser);
             Assert.Null(Prefs.Account);
             Assert.NotEqual(userToken, Prefs.AuthToken);
-            Assert.Null(Utility.CurrentUser);
-            Assert.Empty(SQLClient<Users>.Instance.GetAll());
+            // The current user is now the new guest account.
+            Assert.Null(Utility.CurrentUser.Email);
+            Assert.DoesNotContain(SQLClient<Users>.Instance.GetAll(), u => u.Email != null);
 
             AppFixture.SignIn(phone, email, "nora1234");
             Assert.False(Prefs.Account.ReceivePush);
