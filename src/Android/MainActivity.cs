@@ -384,6 +384,7 @@ namespace CalvaZo.Android
 			{
 				EventFeatureService eventFeatureService = new EventFeatureService();
 				JResponse response;
+				bool noFeaturesStored = SQLClient<EventFeature>.Instance.GetAll().Where(x => x.EventId == Utility.EventId).ToList().Count <= 0;
 				response = await eventFeatureService.GetAsync(isTimeBasedApi);
 				if (response != null)
 				{
@@ -394,7 +395,7 @@ namespace CalvaZo.Android
 						SessionService sessionService = new SessionService();
 						// Sessions are fetched only while no features are stored for the event,
 						// and only when the response lists a Schedule feature.
-						if (SQLClient<EventFeature>.Instance.GetAll().Where(x => x.EventId == Utility.EventId).ToList().Count <= 0)
+						if (noFeaturesStored)
 						{
 							if (eventFeatureService.EventFeatures.Where(x => x.FeatureName == "Schedule").ToList().Count > 0)
 							{
