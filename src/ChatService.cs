@@ -47,7 +47,7 @@ namespace CalvaZo
             try
             {
                 var endPoint = $"/chat?threadId={messageThreadId}";
-                var result = await GetAsync(endPoint);
+                var result = await GetAsync(endPoint, false, messageThreadId);
                 if (result != null && result.Result != null)
                 {
                     list = result.Result.ToString().Deserialize<List<ChatMessage>>();

@@ -393,12 +393,13 @@ namespace CalvaZo.Android
 			{
 				RunOnUiThread(() =>
 				{
-					// The reply outcome is only looked at when there is no thread id, and even
-					// then nothing is done with it.
+					// Without a thread id the first message has just started the thread: it is
+					// looked up again, as on opening, and its messages are shown.
 					if (string.IsNullOrEmpty(MessageThreadId))
 					{
 						if (t.Result.Status == "Success")
 						{
+							GetRecentThread();
 						}
 					}
 				});
