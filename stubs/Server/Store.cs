@@ -32,6 +32,8 @@ namespace CalvaZo.Server
 
 	public class Store
 	{
+		/// <summary>The store last loaded, for tests that run the server in-process.</summary>
+		public static Store Current { get; private set; }
 		public readonly Dictionary<string, List<JObject>> Tables = new Dictionary<string, List<JObject>>(StringComparer.OrdinalIgnoreCase);
 		public readonly Dictionary<string, Token> Tokens = new Dictionary<string, Token>();
 		public readonly Dictionary<string, byte[]> Uploads = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
@@ -66,7 +68,7 @@ namespace CalvaZo.Server
 		/// </summary>
 		public static Store Load(string path)
 		{
-			var store = new Store();
+			var store = Current = new Store();
 			JObject seed;
 			using (var reader = new JsonTextReader(new StreamReader(path)) { DateParseHandling = DateParseHandling.None })
 				seed = JObject.Load(reader);

@@ -90,6 +90,7 @@ namespace CalvaZo.Tests
             Utility.EventId = 0;
             Utility.App = null;
             Utility.CurrentUser = null;
+            CalvaZo.Android.Utils.SliderOpened = false;
             Utility.ApplicationId = Configuration.ApplicationId.ToString();
             CalvaZo.Android.SharedPreferences.Instance = null;
             typeof(APIClient).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
