@@ -69,8 +69,8 @@ namespace CalvaZo.Tests
         public void MessageOnAProfileOpensTheConversationAndTheFirstMessageStartsIt()
         {
             var phone = InEvent("bruno@calvazo.example", "bruno123");
-            var post = SQLClient<Post>.Instance.GetAll().First(p => p.By.UserId == "u-david");
-            phone.Start("UserProfileActivity", "User=" + post.strBy);
+            phone.Tap("\"David Osei\"");
+            Assert.IsType<UserProfileActivity>(phone.Current);
             phone.Tap("txt_Message");
             Assert.IsType<MessageDetailActivity>(phone.Current);
             Assert.Contains("listView: 0 rows", phone.Screen());
