@@ -115,13 +115,11 @@ namespace CalvaZo.Android
             }
         }
 
-        /// <summary>
-        /// Only fetches; the list is not rebound here, so fetched links appear on a later bind.
-        /// </summary>
         public async Task LoadAPI(bool isTimeBasedApi = false)
         {
             var socialService = new SocialMediaService();
             var response = await socialService.GetAsync(eventFeatureId, isTimeBasedApi);
+            BindData();
         }
 
         public void BindData()
