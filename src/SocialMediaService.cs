@@ -234,7 +234,7 @@ namespace CalvaZo
 							}
 						}
 						allitems.Add(item);
-						if (allitems.Count > 0)
+						if (allitems.Count == nodes.Count)
 						{
 							rssItems = allitems;
 							return rssItems;
