@@ -49,7 +49,7 @@ namespace CalvaZo
 				// OptionIds is sent only when options were given. A null array leaves the key out
 				// entirely.
 				if(optionId!=null)
-					dResp.Add("OptionIds",optionId.ToString());
+					dResp.Add("OptionIds",new JArray(optionId));
 			result=await SaveAsync(dResp,"/Response",false);
 			if(result!=null && result.Result!=null)
 				return result;

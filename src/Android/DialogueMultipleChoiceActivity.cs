@@ -225,14 +225,14 @@ namespace CalvaZo.Android
 		}
 
 		/// <summary>
-		/// Sends the ticked positions as strings when PostType is 1, and null otherwise. This
+		/// Sends the ids of the ticked options when PostType is 1, and null otherwise. This
 		/// handler has no try block, so service exceptions escape it.
 		/// </summary>
 		async void SendResponseClick(object sender, EventArgs e)
 		{
             string[] arrUserIds = { Utility.CurrentUser.Id.ToString() };
 			DialogueService objDialogueService = new DialogueService();
-			JResponse objResponse = await objDialogueService.DialogueResponse(objDialogue.Id, null, objDialogue.PostType == 1 ? selectedRows.ToArray() : null);
+			JResponse objResponse = await objDialogueService.DialogueResponse(objDialogue.Id, null, objDialogue.PostType == 1 ? selectedRows.ConvertAll(r => tableItems[int.Parse(r)].Id).ToArray() : null);
 		}
 
 		public override void OnBackPressed()

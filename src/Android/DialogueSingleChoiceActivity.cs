@@ -181,8 +181,8 @@ namespace CalvaZo.Android
         }
 
         /// <summary>
-        /// Submits the current user's answer. selectedRows is sent only when PostType is 1; for any
-        /// other PostType null is sent. The returned JResponse is not inspected.
+        /// Submits the current user's answer: the id of the option at the chosen position. The
+        /// returned JResponse is not inspected.
         /// </summary>
         async void SendResponseClick(object sender, EventArgs args)
         {
@@ -192,7 +192,7 @@ namespace CalvaZo.Android
             DialogueService objDialogueService = new DialogueService();
             // This call sits outside any try block, so an exception from the service escapes this
             // async void handler.
-            JResponse objResponse = await objDialogueService.DialogueResponse(objDialogue.Id, null, objDialogue.PostType == 1 ? selectedRows.ToArray() : null);
+            JResponse objResponse = await objDialogueService.DialogueResponse(objDialogue.Id, null, objDialogue.PostType == 2 ? selectedRows.ConvertAll(r => tableItems[int.Parse(r)].Id).ToArray() : null);
         }
 
         public override void OnBackPressed()

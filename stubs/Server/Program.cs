@@ -441,9 +441,9 @@ Post("/mDialogue/Response", c =>
 	var options = (d["DialogueOptions"] as JArray ?? new JArray()).OfType<JObject>().Where(o => S(o, "IsDeleted") != "true").ToList();
 	var given = c.Json.GetValue("OptionIds", StringComparison.OrdinalIgnoreCase);
 	var raw = given is JArray a ? a.Select(x => (string)x) : (given == null ? "" : (string)given).Split(',');
-	// An option is named by its Id, or by its position in the list (as the app's screens count rows).
+	// An option is named by its Id.
 	var chosen = raw.Select(x => x?.Trim()).Where(x => !string.IsNullOrEmpty(x))
-		.Select(x => options.FirstOrDefault(o => S(o, "Id") == x) ?? (int.TryParse(x, out var i) && i >= 0 && i < options.Count ? options[i] : null))
+		.Select(x => options.FirstOrDefault(o => S(o, "Id") == x))
 		.Where(o => o != null).Select(o => S(o, "Id")).Distinct().ToList();
 	var text = c.J("Text")?.Trim();
 	var type = (int)d["PostType"];
