@@ -26,6 +26,9 @@ namespace CalvaZo.Tests
             listener.Stop();
             BaseUrl = string.Format("http://127.0.0.1:{0}/", port);
             Environment.SetEnvironmentVariable("CALVAZO_API_URL", BaseUrl + "v1/");
+            Environment.SetEnvironmentVariable("CALVAZO_TWITTER_URL", BaseUrl + "twitter/");
+            Environment.SetEnvironmentVariable("CALVAZO_FACEBOOK_URL", BaseUrl + "graph/");
+            Environment.SetEnvironmentVariable("CALVAZO_RSS_URL", BaseUrl + "rss/");
             var entry = Assembly.Load("CalvaZo.Server").EntryPoint;
             new Thread(() => entry.Invoke(null, new object[] { new[] { "--urls", BaseUrl.TrimEnd('/') } })) { IsBackground = true }.Start();
             using (var client = new HttpClient())

@@ -1,0 +1,142 @@
+using Android.App;
+using Android.Views;
+using Android.Widget;
+using CalvaZo.Android;
+using Newtonsoft.Json;
+using Xunit;
+
+namespace CalvaZo.Tests
+{
+    /// <summary>
+    /// The event's social channels from the drawer: Twitter, Facebook and RSS feeds read from the
+    /// outside services' stand-ins.
+    /// </summary>
+    [Collection("App")]
+    public class SocialTests
+    {
+        static Device Channels()
+        {
+            var phone = AppFixture.Phone();
+            phone.Item("stickyEventsListView", 1);
+            phone.Tap("txtView_eventStatus");
+            phone.Menu("home");
+            phone.Tap("\"Social media\"");
+            return phone;
+        }
+
+        static int Rows(Device phone, string list)
+        {
+            return ((ListView)phone.Find(list)).Adapter.Count;
+        }
+
+        [Fact]
+        public void DrawerListsTheEventsChannelsAndAChannelOpensItsFeed()
+        {
+            var phone = Channels();
+            var screen = phone.Screen();
+            Assert.Equal(4, Rows(phone, "infoSocialMediaList"));
+            Assert.Contains("Forum news", screen);
+            Assert.Contains("Tech Forum on Facebook", screen);
+
+            phone.Item("infoSocialMediaList", 1);
+            Assert.IsType<SocialMediaDetailActivity>(phone.Current);
+            Assert.Equal("@techforum", ((SocialMediaDetailActivity)phone.Current).SupportActionBar.Title);
+            Assert.Empty(Platform.Errors);
+        }
+
+        [Fact]
+        public void TwitterShowsTheTimelineOrTheSearchForAHashtagAndAPlaceOpensTheMap()
+        {
+            var phone = Channels();
+            phone.Item("infoSocialMediaList", 1);
+            var screen = phone.Screen();
+            Assert.Equal(3, Rows(phone, "tweetListView"));
+            Assert.Contains("txtTweetUserName \"Tech Forum\"", screen);
+            Assert.Contains("The exhibition floor is ready. #TechForum", screen);
+            Assert.Contains("txtTweetDate \"", screen);
+            Assert.Contains("Slides for my keynote are up.", screen);
+
+            phone.Tap("txtLocation");
+            Assert.IsType<SessionLocationActivity>(phone.Current);
+            Assert.Contains("Hamburg, Germany", phone.Screen());
+
+            phone.Back();
+            phone.Back();
+            phone.Item("infoSocialMediaList", 2);
+            Assert.Equal(4, Rows(phone, "tweetListView"));
+            Assert.Contains("txtTweetUserName \"Carla Stein\" | txtTweetUserId \"@carla_speaks\"", phone.Screen());
+        }
+
+        [Fact]
+        public void FacebookShowsThePostsWithAMessageAndReadMoreOpensTheLink()
+        {
+            var phone = Channels();
+            phone.Item("infoSocialMediaList", 3);
+            var screen = phone.Screen();
+            Assert.Equal(2, Rows(phone, "tweetListView"));
+            Assert.DoesNotContain("cover photo", screen);
+
+            phone.Item("tweetListView", 1);
+            Assert.IsType<FacebookRssDetailActivity>(phone.Current);
+            Assert.Contains("txt_FBPostMessage \"Registration is open. See you in Hamburg!\"", phone.Screen());
+            phone.Tap("btn_ReadMore");
+            Assert.IsType<WebViewActivity>(phone.Current);
+            Assert.Contains(AppFixture.BaseUrl + "web/register.html", phone.Screen());
+        }
+
+        [Fact]
+        public void RssShowsEveryItemNewestFirstAndAnItemOpensItsDetail()
+        {
+            var phone = Channels();
+            phone.Item("infoSocialMediaList", 0);
+            var screen = phone.Screen();
+            Assert.Equal(3, Rows(phone, "tweetListView"));
+            Assert.True(screen.IndexOf("Exhibition floor sold out") < screen.IndexOf("Programme published"));
+
+            phone.Item("tweetListView", 2);
+            Assert.IsType<FacebookRssDetailActivity>(phone.Current);
+            screen = phone.Screen();
+            Assert.Contains("txt_FBPostTitle \"Programme published\"", screen);
+            Assert.Contains("The full programme is online.", screen);
+            Assert.NotNull(phone.Find("btn_ReadMore"));
+        }
+
+        static Device Channel(int type, string value)
+        {
+            var phone = AppFixture.Phone(launch: false);
+            var channel = new SocialMedia { Id = "sm-x", Title = "Channel", Type = type, Value = value, EventFeatureId = 1008 };
+            phone.Start("SocialMediaDetailActivity", "list=" + JsonConvert.SerializeObject(channel));
+            return phone;
+        }
+
+        [Fact]
+        public void TimelineIsRefusedWithoutAValidTokenAndAFreshTokenIsAskedOnceNoneIsHeld()
+        {
+            try
+            {
+                SocialMediaService.TwitAuthenticateResponse = new TwitAuthenticateResponse { token_type = "bearer", access_token = "forged" };
+                Assert.Equal(0, Rows(Channel(2, "techforum"), "tweetListView"));
+
+                SocialMediaService.TwitAuthenticateResponse = null;
+                Assert.Equal(3, Rows(Channel(2, "techforum"), "tweetListView"));
+                Assert.Equal("bearer", SocialMediaService.TwitAuthenticateResponse.token_type);
+            }
+            finally
+            {
+                SocialMediaService.TwitAuthenticateResponse = null;
+            }
+        }
+
+        [Fact]
+        public void AChannelWhoseNameHasNoFeedShowsAnEmptyList()
+        {
+            foreach (var channel in new[] { (1, "no-such-feed"), (2, "nobody_here"), (2, "#NothingSaidHere"), (3, "nosuchpage") })
+            {
+                var phone = Channel(channel.Item1, channel.Item2);
+                Assert.Equal(0, Rows(phone, "tweetListView"));
+                Assert.NotNull(((ListView)phone.Find("tweetListView")).Adapter);
+                Assert.Equal(ViewStates.Gone, phone.Current.FindViewById(Resource.Id.lytLoader).Visibility);
+            }
+        }
+    }
+}
