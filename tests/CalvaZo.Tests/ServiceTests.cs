@@ -45,6 +45,9 @@ namespace CalvaZo.Tests
         public async Task EventsAreStoredThenFetchedSinceTheLastSync()
         {
             AppFixture.Fresh();
+            // The sync stamp is kept to the second: an event an earlier test changed (a check-in)
+            // in this same second would come again.
+            await Task.Delay(1000 - System.DateTime.UtcNow.Millisecond);
             SQLClient<Event>.Instance.InsertOrReplace(new Event { Id = 100, Name = "Removed on the server" });
             SQLClient<ApiModifiedDate>.Instance.Insert(new ApiModifiedDate { APIName = "mEvent", ModifiedSince = "2000-01-01T00:00:00" });
             var first = await new EventService().GetAsync();
