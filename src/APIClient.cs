@@ -32,6 +32,7 @@ namespace CalvaZo
         /// "Account/Login" becomes ".../v1/Account/Login".
         /// </summary>
         public static readonly string RestServiceBaseAddress = Environment.GetEnvironmentVariable("CALVAZO_API_URL") ?? "https://api.invitations.example/v1/";
+        public static readonly string GeocodeBaseAddress = Environment.GetEnvironmentVariable("CALVAZO_GEOCODE_URL") ?? "https://maps.googleapis.com/";
 
         /// <summary>
         /// Constructor
@@ -563,7 +564,7 @@ namespace CalvaZo
         {
             try
             {
-                var googleApiUrl = "https://maps.googleapis.com/maps/api/geocode/json?address=" + Address;
+                var googleApiUrl = GeocodeBaseAddress + "maps/api/geocode/json?address=" + Address;
                 var response = await Client.GetAsync(googleApiUrl);
 
                 var result = await response.Content.ReadAsStringAsync();

@@ -52,7 +52,7 @@ namespace CalvaZo
 			try
 			{
 				string query = string.Format("/SessionAttendees?sessionId={0}", sessionId);
-				response = await GetAsync(query);
+				response = await GetAsync(query, false);
 				if (response != null && response.Result != null)
 					return response;
 			}

@@ -206,6 +206,8 @@ namespace CalvaZo.Android
 		}
 		async void DeleteSession(bool isClicked)
 		{
+			if (!isClicked)
+				return;
 			var service = new SessionService ();
 			// The local row is cleared and the alarm cancelled only when the service reports
 			// success. On failure the row, the stored session and the pending reminder stay as
@@ -219,7 +221,7 @@ namespace CalvaZo.Android
 				sessionItem=SQLClient<Session>.Instance.GetAll().Where(x=>x.Id==sessionItem.Id).FirstOrDefault();
 				// This writes back to the row at currentPos, the position recorded by the most
 				// recent SetScheduleClick, so that click must precede this callback.
-				myScheduleLst[currentPos] = new MyScheduleHeaderItem(){ ScheduleItem = sessionItem};
+				myScheduleLst[currentPos] = new MyScheduleHeaderItem(){ ScheduleItem = sessionItem, Headerkey = myScheduleLst[currentPos].Headerkey };
 				NotifyDataSetChanged ();
 				// This reads the session from myScheduleLst[currentPos], so it must run after that
 				// row has been replaced with the reloaded session.
@@ -258,14 +260,13 @@ namespace CalvaZo.Android
 				if(cachedIdItem!=null)
 				{
 					var alarmIntent = new Intent (activity, typeof(NotificationReceiver));
-					// The request code is the session id narrowed to int, and the intent targets
-					// NotificationReceiver with flags 0. A PendingIntent only matches an existing
-					// one when both of these agree. An id outside the int range makes
-					// Convert.ToInt32 throw OverflowException, which the catch below absorbs,
-					// leaving the alarm in place.
-					var pendingIntent = PendingIntent.GetBroadcast (activity, Convert.ToInt32(cachedIdItem.SessionId), alarmIntent, 0);
+					// The request code is the reminder row's Id, as SessionListViewAdapter set it,
+					// and the intent targets NotificationReceiver with flags 0. A PendingIntent
+					// only matches an existing one when both of these agree.
+					var pendingIntent = PendingIntent.GetBroadcast (activity, Convert.ToInt32(cachedIdItem.Id), alarmIntent, 0);
 					alarmManager.Cancel (pendingIntent);
 					pendingIntent.Cancel ();
+					SQLClient<MyScheduleDroid>.Instance.DeleteById (cachedIdItem.Id.ToString ());
 				}
 			}
 			catch (Exception ex) {

@@ -263,6 +263,7 @@ namespace CalvaZo.Android
                         // list arrives.
                         await LoadAPI();
                     }                    
+                    BindData();
                     
                 }
             }

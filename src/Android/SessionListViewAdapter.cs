@@ -451,6 +451,8 @@ namespace CalvaZo.Android
                 // Reminder of 0 is not null, so GetView shows the row as checked but hides the
                 // coloured reminder badge.
                 SetUserSession(time);
+                dialog.Dismiss();
+                UpdateData();
         }
 
         /// <summary>

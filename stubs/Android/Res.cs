@@ -209,8 +209,10 @@ namespace Android.Content.Res
 		public Android.Graphics.Drawables.Drawable GetDrawable (int id, Resources.Theme theme) { return GetDrawable (id); }
 		public System.IO.Stream OpenRawResource (int id)
 		{
-			var n = Named ("Raw", id);
-			var found = app?.GetManifestResourceNames ().FirstOrDefault (r => r.StartsWith ("Resources/raw/" + n + ".", StringComparison.OrdinalIgnoreCase));
+			// As on Android, a drawable's or mipmap's file opens as raw data too.
+			var kind = new[] { "Raw", "Drawable", "Mipmap" }.FirstOrDefault (k => NameOf (k, id) != null) ?? "Raw";
+			var n = Named (kind, id);
+			var found = app?.GetManifestResourceNames ().FirstOrDefault (r => r.StartsWith ("Resources/" + kind.ToLowerInvariant () + "/" + n + ".", StringComparison.OrdinalIgnoreCase));
 			return found == null ? new System.IO.MemoryStream () : app.GetManifestResourceStream (found);
 		}
 		public int GetIdentifier (string name, string defType, string defPackage)

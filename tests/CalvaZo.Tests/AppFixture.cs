@@ -26,6 +26,7 @@ namespace CalvaZo.Tests
             listener.Stop();
             BaseUrl = string.Format("http://127.0.0.1:{0}/", port);
             Environment.SetEnvironmentVariable("CALVAZO_API_URL", BaseUrl + "v1/");
+            Environment.SetEnvironmentVariable("CALVAZO_GEOCODE_URL", BaseUrl + "google/");
             var entry = Assembly.Load("CalvaZo.Server").EntryPoint;
             new Thread(() => entry.Invoke(null, new object[] { new[] { "--urls", BaseUrl.TrimEnd('/') } })) { IsBackground = true }.Start();
             using (var client = new HttpClient())
