@@ -515,11 +515,10 @@ namespace CalvaZo.Android
 				notifIntent.PutExtra ("notificationId", notificationId); 
 				notifIntent.PutExtra ("notificationHandle", builder.Handle.ToString ()); 
 
-				// The request code comes from the builder's native handle, while
-				// RemoveLocalNotification looks the alarm up by the stored MyScheduleDroid Id.
-				// Cancelling only matches when these two values are the same, because
-				// PendingIntent identity includes the request code.
-				var pendingIntent = PendingIntent.GetBroadcast (context, Convert.ToInt32 (builder.Handle.ToString ()), notifIntent, PendingIntentFlags.UpdateCurrent);
+				// The request code is the stored MyScheduleDroid Id, by which
+				// RemoveLocalNotification looks the alarm up: PendingIntent identity includes the
+				// request code.
+				var pendingIntent = PendingIntent.GetBroadcast (context, newItem.Id, notifIntent, PendingIntentFlags.UpdateCurrent);
 				var alarmManager = (AlarmManager)context.GetSystemService ("alarm"); 
 				// RtcWakeup fires at wall-clock time and wakes the device. The moment is the
 				// session start minus the chosen minutes, built above in the device's default time

@@ -37,7 +37,8 @@ namespace CalvaZo.Tests
         /// <summary>A finger on a view of row n of a list (Device.Tap takes the first one shown).</summary>
         static void TapInRow(Device phone, string list, int n, int id)
         {
-            var view = ((AdapterView)phone.Find(list)).RowAt(n).FindViewById(id);
+            var rows = phone.Find(list);
+            var view = (rows is AdapterView a ? a.RowAt(n) : ((global::Android.Support.V7.Widget.RecyclerView)rows).HolderAt(n).ItemView).FindViewById(id);
             Platform.RunOnUi(() => view.PerformClick());
             phone.Idle();
         }
@@ -233,6 +234,27 @@ namespace CalvaZo.Tests
             Assert.Empty(Platform.Alarms);
             Assert.Null(SQLClient<Session>.Instance.GetById("s-5").UserSession.Reminder);
             Assert.Null(ServerSession("s-5")["UserSession"]["Reminder"].Value<int?>());
+        }
+
+        [Fact]
+        public void ReminderRemovedOnTheSpeakerPageCancelsItsAlarm()
+        {
+            var phone = Schedule("alice@calvazo.example", "alice123");
+            phone.Item("horizontalListView", 1);
+            phone.Item("schedule_list", 0);
+            phone.Tap("txt_speakers_name");
+            Assert.IsType<SpeakerDetailActivity>(phone.Current);
+            Assert.Contains("Panel: Robots at Work", phone.Screen());
+            phone.Tap("imgAdded");
+            phone.Tap("txt_30min");
+            Assert.Single(Platform.Alarms);
+            phone.Back();
+            var rows = (global::Android.Support.V7.Widget.RecyclerView)phone.Find("speakerDetailRecyclerView");
+            int s2 = Enumerable.Range(0, rows.GetAdapter().ItemCount).First(i => rows.HolderAt(i)?.ItemView.FindViewById<TextView>(Resource.Id.txt_Session_Title)?.Text == "Panel: Robots at Work");
+            TapInRow(phone, "speakerDetailRecyclerView", s2, Resource.Id.lyt_Session_Reminder);
+            phone.Tap("\"" + Text(Resource.String.yes_text) + "\"");
+            Assert.Empty(Platform.Alarms);
+            Assert.Null(ServerSession("s-2")["UserSession"]["Reminder"].Value<int?>());
         }
 
         [Fact]
