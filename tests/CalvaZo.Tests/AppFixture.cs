@@ -29,6 +29,7 @@ namespace CalvaZo.Tests
             Environment.SetEnvironmentVariable("CALVAZO_TWITTER_URL", BaseUrl + "twitter/");
             Environment.SetEnvironmentVariable("CALVAZO_FACEBOOK_URL", BaseUrl + "graph/");
             Environment.SetEnvironmentVariable("CALVAZO_RSS_URL", BaseUrl + "rss/");
+            Environment.SetEnvironmentVariable("CALVAZO_GEOCODE_URL", BaseUrl + "google/");
             var entry = Assembly.Load("CalvaZo.Server").EntryPoint;
             new Thread(() => entry.Invoke(null, new object[] { new[] { "--urls", BaseUrl.TrimEnd('/') } })) { IsBackground = true }.Start();
             using (var client = new HttpClient())
