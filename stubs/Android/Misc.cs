@@ -21,8 +21,9 @@ namespace Android.Media
 		public event EventHandler Completion;
 		public void SetDataSource (string path) { DataSource = path; State = MediaPlayerState.Initialized; }
 		public void SetDataSource (Context context, Android.Net.Uri uri) { SetDataSource (uri.ToString ()); }
-		public void Prepare () { State = MediaPlayerState.Prepared; Prepared?.Invoke (this, EventArgs.Empty); }
-		public void PrepareAsync () { Android.App.Platform.Post (Prepare); }
+		/// <summary>As on a phone, the prepared event comes through the looper, after Prepare returns.</summary>
+		public void Prepare () { State = MediaPlayerState.Prepared; Android.App.Platform.Post (() => Prepared?.Invoke (this, EventArgs.Empty)); }
+		public void PrepareAsync () { Prepare (); }
 		public void Start () { State = MediaPlayerState.Started; }
 		public void Pause () { State = MediaPlayerState.Paused; }
 		public void Stop () { State = MediaPlayerState.Stopped; }
