@@ -91,10 +91,10 @@ namespace Android.Graphics
 		public static Bitmap CreateBitmap (int width, int height, Config config) { return new Bitmap (width, height, config); }
 		public static Bitmap CreateBitmap (Bitmap source, int x, int y, int width, int height) { return new Bitmap (width, height, source.config_) { Source = source.Source }; }
 		public static Bitmap CreateScaledBitmap (Bitmap src, int dstWidth, int dstHeight, bool filter) { return new Bitmap (dstWidth, dstHeight, src.config_) { Source = src.Source }; }
-		/// <summary>Writes a placeholder image file of the asked format.</summary>
+		/// <summary>Writes a placeholder image file of the asked format (its signature; a JPEG with its JFIF header).</summary>
 		public bool Compress (CompressFormat format, int quality, System.IO.Stream stream)
 		{
-			var bytes = format == CompressFormat.Png ? new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A } : new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 };
+			var bytes = format == CompressFormat.Png ? new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A } : new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 0x00, 0x10, 0x4A, 0x46, 0x49, 0x46, 0x00, 0x01, 0x01, 0x00, 0x00, 0x01, 0x00, 0x01, 0x00, 0x00, 0xFF, 0xD9 };
 			stream.Write (bytes, 0, bytes.Length);
 			return true;
 		}

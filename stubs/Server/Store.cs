@@ -257,7 +257,7 @@ namespace CalvaZo.Server
 			try
 			{
 				var bytes = Convert.FromBase64String(data.Trim());
-				if (bytes.Length < 8 && data == value)
+				if (bytes.Length < 8)
 					return value;
 				var file = name + "-" + (++counter).ToString(CultureInfo.InvariantCulture) + ".png";
 				Uploads[file] = bytes;

@@ -23,7 +23,7 @@ namespace CalvaZo.Tests
 		{
 			var phone = InFeed();
 			var posts = Adapter(phone).postList;
-			var onServer = Server("GET", "mPost?eventId=102&limit=1000", Utility.AuthToken)["Result"].Count();
+			var onServer = Remote("GET", "mPost?eventId=102&limit=1000", Utility.AuthToken)["Result"].Count();
 			Assert.True(onServer > Utility.Limit);
 			Assert.Equal(onServer, posts.Count);
 			Assert.Equal(posts.OrderByDescending(p => p.UpdatedDate).Select(p => p.Id), posts.Select(p => p.Id));
@@ -32,7 +32,7 @@ namespace CalvaZo.Tests
 			Assert.Contains(SQLClient<PostComment>.Instance.GetAll(), c => c.PostsId == "p-1");
 
 			var text = "Fresh from Bruno " + Guid.NewGuid().ToString("N");
-			Server("POST", "mPost", Token("bruno@calvazo.example", "bruno123"), new JObject { ["EventId"] = 102, ["Desc"] = text });
+			Remote("POST", "mPost", Token("bruno@calvazo.example", "bruno123"), new JObject { ["EventId"] = 102, ["Desc"] = text });
 			phone.Refresh("swiperefresh");
 			Assert.Equal(text, Adapter(phone).postList[0].Desc);
 			Assert.Contains("CommentTxt \"" + text + "\"", phone.Screen());
@@ -64,7 +64,7 @@ namespace CalvaZo.Tests
 			Assert.Equal(text, top.Desc);
 			Assert.Equal(2, top.Images.Count);
 			Assert.StartsWith(AppFixture.BaseUrl + "images/uploads/", top.Images[0]);
-			Assert.Equal(2, Server("GET", "mPost?eventId=102&userId=u-alice", Utility.AuthToken)["Result"].First(p => (string)p["Desc"] == text)["Images"].Count());
+			Assert.Equal(2, Remote("GET", "mPost?eventId=102&userId=u-alice", Utility.AuthToken)["Result"].First(p => (string)p["Desc"] == text)["Images"].Count());
 
 			// A post without comments opens with its body.
 			phone.Tap("\"" + text + "\"");
@@ -91,7 +91,7 @@ namespace CalvaZo.Tests
 
 				// Another user's comment arrives by the next poll too.
 				var other = "Bruno here " + Guid.NewGuid().ToString("N").Substring(0, 6);
-				Server("POST", "mPost/Comment", Token("bruno@calvazo.example", "bruno123"), new JObject { ["PostId"] = "p-1", ["Comment"] = other });
+				Remote("POST", "mPost/Comment", Token("bruno@calvazo.example", "bruno123"), new JObject { ["PostId"] = "p-1", ["Comment"] = other });
 				phone.Wait(2500);
 				Assert.Contains("commentTxt \"" + other + "\"", phone.Screen());
 				phone.Back();
@@ -160,8 +160,8 @@ namespace CalvaZo.Tests
 			var phone = InFeed("alice@calvazo.example", "alice123");
 			var bruno = "Bruno's booth " + Guid.NewGuid().ToString("N");
 			var mine = "Alice's booth " + Guid.NewGuid().ToString("N");
-			var brunoId = (string)Server("POST", "mPost", Token("bruno@calvazo.example", "bruno123"), new JObject { ["EventId"] = 102, ["Desc"] = bruno })["Result"]["Id"];
-			var mineId = (string)Server("POST", "mPost", Utility.AuthToken, new JObject { ["EventId"] = 102, ["Desc"] = mine })["Result"]["Id"];
+			var brunoId = (string)Remote("POST", "mPost", Token("bruno@calvazo.example", "bruno123"), new JObject { ["EventId"] = 102, ["Desc"] = bruno })["Result"]["Id"];
+			var mineId = (string)Remote("POST", "mPost", Utility.AuthToken, new JObject { ["EventId"] = 102, ["Desc"] = mine })["Result"]["Id"];
 			phone.Refresh("swiperefresh");
 			Assert.Equal(new[] { mineId, brunoId }, Adapter(phone).postList.Take(2).Select(p => p.Id));
 
@@ -173,7 +173,7 @@ namespace CalvaZo.Tests
 			phone.Tap("txtDelete");
 			Assert.DoesNotContain(Adapter(phone).postList, p => p.Id == mineId);
 			Assert.Null(SQLClient<Post>.Instance.GetById(mineId));
-			Assert.Equal("Failed", (string)Server("POST", "mPost/Like?postId=" + mineId, Utility.AuthToken)["Status"]);
+			Assert.Equal("Failed", (string)Remote("POST", "mPost/Like?postId=" + mineId, Utility.AuthToken)["Status"]);
 
 			phone.Tap("imgMoreImage");
 			menu = phone.Screen();
@@ -186,7 +186,7 @@ namespace CalvaZo.Tests
 			phone.Tap("imgMoreImage");
 			phone.Tap("txtReply");
 			Assert.DoesNotContain(Adapter(phone).postList, p => p.Id == brunoId);
-			Assert.DoesNotContain(Server("GET", "mPost?eventId=102&limit=1000", Utility.AuthToken)["Result"], p => (string)p["Id"] == brunoId);
+			Assert.DoesNotContain(Remote("GET", "mPost?eventId=102&limit=1000", Utility.AuthToken)["Result"], p => (string)p["Id"] == brunoId);
 		}
 
 		[Fact]
@@ -253,12 +253,12 @@ namespace CalvaZo.Tests
 
 		static JToken ServerPost(string id)
 		{
-			return Server("GET", "mPost?eventId=102&limit=1000", Utility.AuthToken)["Result"].Single(p => (string)p["Id"] == id);
+			return Remote("GET", "mPost?eventId=102&limit=1000", Utility.AuthToken)["Result"].Single(p => (string)p["Id"] == id);
 		}
 
 		static int CommentCount(string postId)
 		{
-			return Server("GET", "mPost/Comments?postId=" + postId, null)["Result"].Count();
+			return Remote("GET", "mPost/Comments?postId=" + postId, null)["Result"].Count();
 		}
 
 		internal static string Token(string email, string password)
@@ -270,7 +270,7 @@ namespace CalvaZo.Tests
 		}
 
 		/// <summary>A call to the server as another phone of the given bearer would make it.</summary>
-		internal static JObject Server(string method, string path, string token, JObject body = null)
+		internal static JObject Remote(string method, string path, string token, JObject body = null)
 		{
 			using (var client = new HttpClient()) {
 				if (token != null)
