@@ -116,6 +116,7 @@ namespace CalvaZo.Server
 		public string Stamp()
 		{
 			var now = DateTime.UtcNow;
+			now = now.AddTicks(-(now.Ticks % TimeSpan.TicksPerMillisecond));
 			if (now <= last)
 				now = last.AddMilliseconds(1);
 			last = now;
