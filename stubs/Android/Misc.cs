@@ -23,7 +23,7 @@ namespace Android.Media
 		public void SetDataSource (Context context, Android.Net.Uri uri) { SetDataSource (uri.ToString ()); }
 		/// <summary>As on a phone, the prepared event comes through the looper, after Prepare returns.</summary>
 		public void Prepare () { State = MediaPlayerState.Prepared; Android.App.Platform.Post (() => Prepared?.Invoke (this, EventArgs.Empty)); }
-		public void PrepareAsync () { Prepare (); }
+		public void PrepareAsync () { Android.App.Platform.Post (Prepare); }
 		public void Start () { State = MediaPlayerState.Started; }
 		public void Pause () { State = MediaPlayerState.Paused; }
 		public void Stop () { State = MediaPlayerState.Stopped; }
