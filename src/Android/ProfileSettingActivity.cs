@@ -212,16 +212,7 @@ namespace CalvaZo.Android
 		public override bool OnCreateOptionsMenu (IMenu menu)
 		{
 			try {
-				MenuInflater.Inflate (Resource.Menu.SaveMenu, menu);
-				IMenuItem saveItem = menu.FindItem (Resource.Id.action_save);
-				View actionView = LayoutInflater.Inflate (Resource.Layout.ToolbarActionTextLayout, null, false);
-				TextView txtViewAction = actionView.FindViewById<TextView> (Resource.Id.txtViewAction);
-				txtViewAction.Text = Resources.GetString (Resource.String.profile_save);
-				txtViewAction.SetTypeface (FontFactory.GetGothamMedium (this), TypefaceStyle.Normal);
-				txtViewAction.SetTextColor (Utils.TopNavBarForegroundColor);
-				txtViewAction.Click += Save_Click;
-				saveItem.SetTitle (Resources.GetString (Resource.String.profile_save));
-				saveItem.SetActionView (actionView);
+				Utils.SetTextAction (this, menu, Resources.GetString (Resource.String.profile_save), Save_Click);
 			} catch (Exception ex) {
 				Utility.ExceptionHandler (this.Class.Name, "OnCreateOptionsMenu", ex);
 			}

@@ -254,16 +254,7 @@ namespace CalvaZo.Android
 		{
 			try {
 				if (isOwnProfile) {
-					MenuInflater.Inflate (Resource.Menu.SaveMenu, menu);
-					IMenuItem editItem = menu.FindItem (Resource.Id.action_save);
-					View actionView = LayoutInflater.Inflate (Resource.Layout.ToolbarActionTextLayout, null, false);
-					TextView txtViewAction = actionView.FindViewById<TextView> (Resource.Id.txtViewAction);
-					txtViewAction.Text = Resources.GetString (Resource.String.profile_edit);
-					txtViewAction.SetTypeface (FontFactory.GetGothamMedium (this), TypefaceStyle.Normal);
-					txtViewAction.SetTextColor (Utils.TopNavBarForegroundColor);
-					txtViewAction.Click += EditProfile_Click;
-					editItem.SetTitle (Resources.GetString (Resource.String.profile_edit));
-					editItem.SetActionView (actionView);
+					Utils.SetTextAction (this, menu, Resources.GetString (Resource.String.profile_edit), EditProfile_Click);
 				}
 			} catch (Exception ex) {
 				Utility.ExceptionHandler (this.Class.Name, "OnCreateOptionsMenu", ex);

@@ -182,10 +182,6 @@ namespace CalvaZo.Android
 		}
 
 		/// <summary>
-		/// After a check-out the event is left: back to the list of events, clearing the screens
-		/// of the event.
-		/// </summary>
-		/// <summary>
 		/// After a tap on the event's status: an event that can be checked in is checked in and
 		/// opens in MainActivity; a checked-in one was just checked out, so the event list opens.
 		/// </summary>
@@ -453,6 +449,24 @@ namespace CalvaZo.Android
 			} catch (Exception ex) {
 				Utility.ExceptionHandler("Utils", "EditToolbar", ex);
 			}
+		}
+
+		/// <summary>
+		/// The toolbar's save menu with its item shown as a text action, as ChangePasswordActivity
+		/// has it: taps arrive through onClick.
+		/// </summary>
+		public static void SetTextAction(Activity activity, IMenu menu, string text, EventHandler onClick)
+		{
+			activity.MenuInflater.Inflate(Resource.Menu.SaveMenu, menu);
+			IMenuItem item = menu.FindItem(Resource.Id.action_save);
+			View actionView = activity.LayoutInflater.Inflate(Resource.Layout.ToolbarActionTextLayout, null, false);
+			TextView txtViewAction = actionView.FindViewById<TextView>(Resource.Id.txtViewAction);
+			txtViewAction.Text = text;
+			txtViewAction.SetTypeface(FontFactory.GetGothamMedium(activity), TypefaceStyle.Normal);
+			txtViewAction.SetTextColor(TopNavBarForegroundColor);
+			txtViewAction.Click += onClick;
+			item.SetTitle(text);
+			item.SetActionView(actionView);
 		}
 		#endregion
 

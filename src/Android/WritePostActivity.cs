@@ -139,16 +139,7 @@ namespace CalvaZo.Android
 		public override bool OnCreateOptionsMenu (IMenu menu)
 		{
 			try {
-				MenuInflater.Inflate (Resource.Menu.SaveMenu, menu);
-				IMenuItem postItem = menu.FindItem (Resource.Id.action_save);
-				View actionView = LayoutInflater.Inflate (Resource.Layout.ToolbarActionTextLayout, null, false);
-				TextView txtViewAction = actionView.FindViewById<TextView> (Resource.Id.txtViewAction);
-				txtViewAction.Text = Resources.GetString (Resource.String.writepost_post);
-				txtViewAction.SetTypeface (FontFactory.GetGothamMedium (this), TypefaceStyle.Normal);
-				txtViewAction.SetTextColor (Utils.TopNavBarForegroundColor);
-				txtViewAction.Click += Post_Click;
-				postItem.SetTitle (Resources.GetString (Resource.String.writepost_post));
-				postItem.SetActionView (actionView);
+				Utils.SetTextAction (this, menu, Resources.GetString (Resource.String.writepost_post), Post_Click);
 			} catch (Exception ex) {
 				Utility.ExceptionHandler (this.Class.Name, "OnCreateOptionsMenu", ex);
 			}
