@@ -62,11 +62,12 @@ namespace CalvaZo.Tests
         }
 
         /// <summary>
-        /// A fresh install on a new phone, started from the launcher when asked.
+        /// A fresh install on a new phone, started from the launcher when asked; given the data
+        /// folder of the last phone, the app started again on it with its memory gone.
         /// </summary>
-        public static Device Phone(bool launch = true)
+        public static Device Phone(bool launch = true, string dataDir = null)
         {
-            var device = new Device(NewDataDir());
+            var device = new Device(NewDataDir(dataDir));
             if (launch)
                 device.Launch();
             return device;
@@ -85,7 +86,7 @@ namespace CalvaZo.Tests
             phone.Tap("btnSubmit");
         }
 
-        static string NewDataDir()
+        static string NewDataDir(string dir = null)
         {
             if (DataBase.Instance.Conn != null)
                 DataBase.Instance.CloseConnection();
@@ -98,7 +99,9 @@ namespace CalvaZo.Tests
             Utility.ApplicationId = Configuration.ApplicationId.ToString();
             CalvaZo.Android.SharedPreferences.Instance = null;
             typeof(APIClient).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            var dir = Path.Combine(Path.GetTempPath(), "calvazo-test-" + Guid.NewGuid().ToString("N"));
+            if (dir != null)
+                return dir;
+            dir = Path.Combine(Path.GetTempPath(), "calvazo-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             return dir;
         }

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Android.App;
 using CalvaZo.Android;
 using Newtonsoft.Json.Linq;
@@ -57,7 +56,7 @@ namespace CalvaZo.Tests
 			Assert.Contains("txtViewUserDesignation \"Curator\"", phone.Screen());
 			Assert.Contains("imgViewUserPic <" + picture, phone.Screen());
 
-			phone = Restart();
+			phone = AppFixture.Phone(dataDir: Platform.DataDir);
 			Assert.IsType<MainActivity>(phone.Current);
 			phone.Menu("home");
 			Assert.Contains("txtViewUserDesignation \"Curator\"", phone.Screen());
@@ -173,14 +172,5 @@ namespace CalvaZo.Tests
 			return SQLClient<Participant>.Instance.GetAll().First(p => p.UserId == userId && p.EventId == 102);
 		}
 
-		/// <summary>The app started again on the same data folder, its memory gone.</summary>
-		static Device Restart()
-		{
-			var dir = Platform.DataDir;
-			typeof(AppFixture).GetMethod("NewDataDir", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-			var phone = new Device(dir);
-			phone.Launch();
-			return phone;
-		}
 	}
 }
