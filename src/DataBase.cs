@@ -63,7 +63,8 @@ namespace CalvaZo
                 // Serialized threading mode is set before the connection opens, because SQLite
                 // applies this setting only before the library is initialized. This lets the one
                 // shared connection be used from several threads.
-                SQLitePCL.raw.SetProvider(new SQLitePCL.SQLite3Provider_e_sqlite3()); SQLitePCL.raw.sqlite3_config(SQLitePCL.raw.SQLITE_CONFIG_SERIALIZED); // Serialized
+                SQLitePCL.raw.SetProvider(new SQLitePCL.SQLite3Provider_e_sqlite3());
+                SQLitePCL.raw.sqlite3_config(SQLitePCL.raw.SQLITE_CONFIG_SERIALIZED); // Serialized
                 // false stores DateTime values as text rather than ticks. The old connection in
                 // DataMigration uses the same setting, so dates read from an older file match this
                 // format. If opening fails, the error is only printed and Conn stays null, so
@@ -116,7 +117,8 @@ namespace CalvaZo
                 // "CalvaZo_3.sqlite" in the personal folder.
                 var OldDBPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), string.Format("CalvaZo_{0}.sqlite", OldDBVersion));
 
-                SQLitePCL.raw.SetProvider(new SQLitePCL.SQLite3Provider_e_sqlite3()); SQLitePCL.raw.sqlite3_config(SQLitePCL.raw.SQLITE_CONFIG_SERIALIZED); // Serialized
+                SQLitePCL.raw.SetProvider(new SQLitePCL.SQLite3Provider_e_sqlite3());
+                SQLitePCL.raw.sqlite3_config(SQLitePCL.raw.SQLITE_CONFIG_SERIALIZED); // Serialized
                 var OldConn = new SQLiteConnection(OldDBPath, false);
 
                 // Branches match on the type's short name, so each name must equal the class name

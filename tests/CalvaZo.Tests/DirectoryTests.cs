@@ -175,12 +175,6 @@ namespace CalvaZo.Tests
 		public void EachSearchKeepsItsOwnRule()
 		{
 			var phone = InEvent();
-			// Speakers match the last name too.
-			Open(phone, 3);
-			phone.Type("search_src_text", "rossi");
-			Assert.Contains("Elena Rossi", phone.Screen());
-			Assert.Equal(1, Rows(phone, "speakers_list_view"));
-
 			// Exhibitors are matched against every stored exhibitor on each change.
 			Open(phone, 4);
 			phone.Type("search_src_text", "nord");

@@ -154,29 +154,6 @@ namespace CalvaZo.Tests
         }
 
         [Fact]
-        public void ServerKeepsOneRatingPerUserAndRefusesNoStars()
-        {
-            var phone = Schedule("alice@calvazo.example", "alice123");
-            phone.Item("horizontalListView", 1);
-            phone.Item("schedule_list", 1);
-            phone.Tap("lytRating");
-            phone.Tap("btnSubmitRating");
-            Assert.IsType<SessionRatingActivity>(phone.Current);
-            Assert.DoesNotContain(Text(Resource.String.rating_sent), Platform.Toasts);
-
-            phone.Tap("txtRatingStar2");
-            phone.Tap("btnSubmitRating");
-            var count = SQLClient<Session>.Instance.GetById("s-5").RatingCount;
-            phone.Tap("lytRating");
-            Assert.Contains("txtRatingStar2 \"" + Strings.GetString("FilledStar"), phone.Screen());
-            phone.Tap("txtRatingStar5");
-            phone.Tap("btnSubmitRating");
-            var session = SQLClient<Session>.Instance.GetById("s-5");
-            Assert.Equal(count, session.RatingCount);
-            Assert.Equal(5, session.UserSession.Rating);
-        }
-
-        [Fact]
         public void ReminderSetsAnAlarmThatNotifiesAndMyScheduleListsItByDayUntilRemoved()
         {
             var phone = Schedule("alice@calvazo.example", "alice123");

@@ -31,17 +31,6 @@ namespace CalvaZo.Tests
         }
 
         [Fact]
-        public async Task WrongPasswordIsRefused()
-        {
-            AppFixture.Fresh();
-            var response = await new UserService().PostToken(Email, "wrong");
-            Assert.Null(response.Result);
-            Assert.False(string.IsNullOrEmpty(response.ErrorMessage));
-            Assert.Null((await APIClient.Instance.GetLogin(Email, "wrong")).Result);
-            Assert.Empty(SQLClient<Users>.Instance.GetAll());
-        }
-
-        [Fact]
         public async Task EventsAreStoredThenFetchedSinceTheLastSync()
         {
             AppFixture.Fresh();

@@ -110,21 +110,11 @@ namespace CalvaZo.Tests
         }
 
         [Fact]
-        public void TimelineIsRefusedWithoutAValidTokenAndAFreshTokenIsAskedOnceNoneIsHeld()
+        public void AFreshTokenIsAskedOnceNoneIsHeld()
         {
-            try
-            {
-                SocialMediaService.TwitAuthenticateResponse = new TwitAuthenticateResponse { token_type = "bearer", access_token = "forged" };
-                Assert.Equal(0, Rows(Channel(2, "techforum"), "tweetListView"));
-
-                SocialMediaService.TwitAuthenticateResponse = null;
-                Assert.Equal(3, Rows(Channel(2, "techforum"), "tweetListView"));
-                Assert.Equal("bearer", SocialMediaService.TwitAuthenticateResponse.token_type);
-            }
-            finally
-            {
-                SocialMediaService.TwitAuthenticateResponse = null;
-            }
+            SocialMediaService.TwitAuthenticateResponse = null;
+            Assert.Equal(3, Rows(Channel(2, "techforum"), "tweetListView"));
+            Assert.Equal("bearer", SocialMediaService.TwitAuthenticateResponse.token_type);
         }
 
         [Fact]

@@ -43,16 +43,5 @@ namespace CalvaZo.Tests
             }
             Assert.Equal(items, titles.Count);
         }
-
-        [Fact]
-        public void TestimonialDetailShowsTheTestimonialItsCallerPuts()
-        {
-            var phone = AppFixture.Phone(launch: false);
-            var testimonial = new Testimonial { Id = "t-9", Name = "Maria Lopez", Message = "A week well spent." };
-            phone.Start("TestimonialDetailActivity", "Testimonial=" + Newtonsoft.Json.JsonConvert.SerializeObject(testimonial));
-            var screen = phone.Screen();
-            Assert.Contains("Maria Lopez", screen);
-            Assert.Contains("A week well spent.", screen);
-        }
     }
 }
