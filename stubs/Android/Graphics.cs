@@ -275,8 +275,9 @@ namespace Android.Graphics.Drawables
 		public Rect Bounds { get; set; } = new Rect ();
 		/// <summary>The drawable shown in the current state (a state list's default item).</summary>
 		public virtual Drawable Current { get { return this; } }
-		public virtual int IntrinsicWidth { get { return 0; } }
-		public virtual int IntrinsicHeight { get { return 0; } }
+		/// <summary>A picture loaded from a URL is 100 by 100, as BitmapFactory decodes one; others have no size.</summary>
+		public virtual int IntrinsicWidth { get { return Url != null ? 100 : 0; } }
+		public virtual int IntrinsicHeight { get { return Url != null ? 100 : 0; } }
 		public int Alpha { get; set; } = 255;
 		public Color? ColorFilter { get; private set; }
 		public void SetBounds (int left, int top, int right, int bottom) { Bounds.Set (left, top, right, bottom); }

@@ -72,8 +72,9 @@ namespace Android.Views
 		public float ScaleY { get; set; } = 1f;
 		public float Rotation { get; set; }
 		public float Elevation { get; set; }
-		public virtual int Width { get { return 0; } }
-		public virtual int Height { get { return 0; } }
+		/// <summary>The size given by the last Layout.</summary>
+		public virtual int Width { get; private set; }
+		public virtual int Height { get; private set; }
 		protected int SuggestedMinimumWidth { get { return 0; } }
 		protected int SuggestedMinimumHeight { get { return 0; } }
 		public int MeasuredWidth { get; private set; }
@@ -161,7 +162,7 @@ namespace Android.Views
 		public void RequestLayout () { }
 		public void BringToFront () { }
 		public void Measure (int widthMeasureSpec, int heightMeasureSpec) { OnMeasure (widthMeasureSpec, heightMeasureSpec); }
-		public void Layout (int l, int t, int r, int b) { OnLayout (false, l, t, r, b); }
+		public void Layout (int l, int t, int r, int b) { Width = r - l; Height = b - t; OnLayout (false, l, t, r, b); }
 		protected virtual void OnMeasure (int widthMeasureSpec, int heightMeasureSpec) { SetMeasuredDimension (MeasureSpec.GetSize (widthMeasureSpec), MeasureSpec.GetSize (heightMeasureSpec)); }
 		protected virtual void OnLayout (bool changed, int left, int top, int right, int bottom) { }
 		protected void SetMeasuredDimension (int w, int h) { MeasuredWidth = w; MeasuredHeight = h; }
@@ -495,9 +496,19 @@ namespace Android.Views
 	public class GestureDetector : Java.Lang.Object
 	{
 		readonly IOnGestureListener listener;
+		long lastUp;
+		bool secondTap;
 		public GestureDetector (Context context, IOnGestureListener listener) { this.listener = listener; }
 		public GestureDetector (IOnGestureListener listener) { this.listener = listener; }
-		public bool OnTouchEvent (MotionEvent e) { return e.Action == MotionEventActions.Down && listener.OnDown (e); }
+		/// <summary>A down within 300 ms of a first tap's up is a double tap.</summary>
+		public bool OnTouchEvent (MotionEvent e)
+		{
+			if (e.Action == MotionEventActions.Up) lastUp = Environment.TickCount64;
+			if (e.Action != MotionEventActions.Down) return false;
+			secondTap = !secondTap && Environment.TickCount64 - lastUp < 300;
+			bool handled = secondTap && listener is SimpleOnGestureListener s && s.OnDoubleTap (e);
+			return listener.OnDown (e) | handled;
+		}
 
 		public interface IOnGestureListener : Android.Runtime.IJavaObject
 		{
