@@ -199,6 +199,26 @@ public class Device
 		});
 	}
 
+	/// <summary>A finger swiping a pager one page on: left to the next page, right to the one before.</summary>
+	public void Swipe (string target, string direction)
+	{
+		var p = Require (target) as Android.Support.V4.View.ViewPager ?? throw new UsageException (target + " does not page");
+		int step = direction == "left" ? 1 : direction == "right" ? -1 : throw new UsageException ("swipe left or right");
+		Act (() => p.SetCurrentItem (p.CurrentItem + step, true));
+	}
+
+	/// <summary>Two quick taps as touch events at the middle of a view, laid out over the screen.</summary>
+	public void DoubleTap (string target)
+	{
+		var v = Require (target);
+		Act (() => {
+			var m = Android.Content.Res.Resources.Instance.DisplayMetrics;
+			v.Layout (0, 0, m.WidthPixels, m.HeightPixels);
+			foreach (var a in new[] { MotionEventActions.Down, MotionEventActions.Up, MotionEventActions.Down, MotionEventActions.Up })
+				v.DispatchTouchEvent (new MotionEvent (a, v.Width / 2f, v.Height / 2f));
+		});
+	}
+
 	/// <summary>A push message: the JSON object's members become the intent's extras.</summary>
 	public void Push (string json)
 	{
@@ -277,12 +297,13 @@ public class Device
 		case TextView t: return string.IsNullOrEmpty (t.Text) ? null : Quote (t.Text);
 		case Android.Support.V7.Widget.Toolbar bar: return string.IsNullOrEmpty (bar.Title) ? null : "title " + Quote (bar.Title);
 		case ImageView i:
-			if (i.ImageUrl != null) return "<" + i.ImageUrl + ">";
+			if (i.ImageUrl != null) return "<" + i.ImageUrl + ">" + (i.ImageMatrix != null ? FormattableString.Invariant ($" scale {i.ImageMatrix.ScaleX:0.##}") : "");
 			var name = i.ImageResource != 0 ? Android.Content.Res.Resources.DrawableName (i.ImageResource) : null;
 			return name != null ? "@" + name : null;
 		case Android.Webkit.WebView w: return w.LoadedData != null ? "html " + Quote (Android.Text.Html.FromHtml (w.LoadedData).ToString ()) : w.Url != null ? "<" + w.Url + ">" : null;
 		case Android.Gms.Maps.MapView map: return "map at " + map.Map.CameraPosition + (map.Map.Markers.Count > 0 ? ", markers: " + string.Join ("; ", map.Map.Markers) : "");
 		case ProgressBar p: return p.Indeterminate ? "(busy)" : null;
+		case Android.Support.V4.View.ViewPager p: return p.Adapter == null ? null : "page " + (p.CurrentItem + 1) + " of " + p.Adapter.Count;
 		default: return null;
 		}
 	}
@@ -330,6 +351,8 @@ public class Device
 		case "menu": Menu (Arg (1)); break;
 		case "refresh": Refresh (Arg (1)); break;
 		case "scroll": Scroll (Arg (1)); break;
+		case "swipe": Swipe (Arg (1), Arg (2)); break;
+		case "doubletap": DoubleTap (Arg (1)); break;
 		case "push": Push (line.Substring (line.IndexOf ('{'))); break;
 		case "alarms": return Alarms () + "\n";
 		case "fire": Fire (int.Parse (Arg (1))); break;

@@ -106,6 +106,10 @@ namespace CalvaZo.Tests
 			phone.Item("gridAlbumPhotos", 1);
 			Assert.IsType<ImageGalleryPhotoScaleActivity>(phone.Current);
 			Assert.Contains("imgScalePhoto <" + AppFixture.BaseUrl + "images/gallery/day1-2.jpg>", phone.Screen());
+			phone.DoubleTap("imgScalePhoto");
+			Assert.Contains("day1-2.jpg> scale 32.4", phone.Screen());
+			phone.DoubleTap("imgScalePhoto");
+			Assert.Contains("day1-2.jpg> scale 10.8", phone.Screen());
 		}
 
 		[Fact]

@@ -214,8 +214,7 @@ namespace CalvaZo.Tests
 			Assert.IsType<PostDetailImagePaginationAdapter>(pager.Adapter);
 			Assert.Equal(2, pager.Adapter.Count);
 			Assert.Contains("imgPostPage <" + AppFixture.BaseUrl + "images/posts/floor-1.jpg>", phone.Screen());
-			Platform.RunOnUi(() => pager.CurrentItem = 1);
-			phone.Idle();
+			phone.Swipe("pager_introduction", "left");
 			Assert.Contains("imgPostPage <" + AppFixture.BaseUrl + "images/posts/floor-2.jpg>", phone.Screen());
 			phone.Back();
 			Assert.Empty(Platform.Errors);
