@@ -111,7 +111,8 @@ namespace CalvaZo.Android
 					// have saved them before it returns.
 					BindData();
 				}
-				else
+				// A skipped time-based call also comes back empty; the cached rows stay shown.
+				else if (!isTimeBasedApi)
 				{
 					lyt_EmptyView.Visibility = global::Android.Views.ViewStates.Visible;
 				}

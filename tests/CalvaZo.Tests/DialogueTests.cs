@@ -48,6 +48,13 @@ namespace CalvaZo.Tests
         {
             var phone = Polls();
             Assert.Equal(3, ((ListView)phone.Find("dialogListView")).Adapter.Count);
+            // Opened again before the next sync is due, it keeps its rows without the empty view.
+            phone.Menu("home");
+            phone.Item("drawerLeft", 1);
+            phone.Menu("home");
+            phone.Tap("\"Polls\"");
+            Assert.Contains("dialogListView: 3 rows", phone.Screen());
+            Assert.DoesNotContain("txt_EmptyView", phone.Screen());
             phone.Item("dialogListView", 0);
             Assert.IsType<DialogueMultipleChoiceActivity>(phone.Current);
             Assert.Contains("Robotics", phone.Screen());
