@@ -57,11 +57,12 @@ namespace CalvaZo
                 Utility.ExceptionHandler("BaseService", "SaveAsync", ex);
             }
 
-            // Any failure, a null result or an exception, ends in a "Failed" response, so callers
-            // never get null back.
+            // Any failure, a null result or an exception, ends in a "Failed" response with the
+            // server's message when it sent one, so callers never get null back.
+            var serverMessage = jsonResult?.ErrorMessage;
             jsonResult = new JResponse();
             jsonResult.Status = "Failed";
-            jsonResult.ErrorMessage = "Server Failed";
+            jsonResult.ErrorMessage = serverMessage ?? "Server Failed";
 
             return jsonResult;
         }

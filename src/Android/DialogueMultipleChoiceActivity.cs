@@ -233,6 +233,13 @@ namespace CalvaZo.Android
             string[] arrUserIds = { Utility.CurrentUser.Id.ToString() };
 			DialogueService objDialogueService = new DialogueService();
 			JResponse objResponse = await objDialogueService.DialogueResponse(objDialogue.Id, null, objDialogue.PostType == 1 ? selectedRows.ConvertAll(r => tableItems[int.Parse(r)].Id).ToArray() : null);
+			if (objResponse.IsSuccess)
+			{
+				Toast.MakeText(this, Resources.GetString(Resource.String.responseSentMessage), ToastLength.Short).Show();
+				OnBackPressed();
+			}
+			else
+				Utils.CustomToast(this, objResponse.ErrorMessage);
 		}
 
 		public override void OnBackPressed()

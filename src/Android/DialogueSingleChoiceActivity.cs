@@ -181,8 +181,8 @@ namespace CalvaZo.Android
         }
 
         /// <summary>
-        /// Submits the current user's answer: the id of the option at the chosen position. The
-        /// returned JResponse is not inspected.
+        /// Submits the current user's answer: the id of the option at the chosen position. A taken
+        /// answer closes the screen; a refused one shows the server's message.
         /// </summary>
         async void SendResponseClick(object sender, EventArgs args)
         {
@@ -193,6 +193,13 @@ namespace CalvaZo.Android
             // This call sits outside any try block, so an exception from the service escapes this
             // async void handler.
             JResponse objResponse = await objDialogueService.DialogueResponse(objDialogue.Id, null, objDialogue.PostType == 2 ? selectedRows.ConvertAll(r => tableItems[int.Parse(r)].Id).ToArray() : null);
+            if (objResponse.IsSuccess)
+            {
+                Toast.MakeText(this, Resources.GetString(Resource.String.responseSentMessage), ToastLength.Short).Show();
+                OnBackPressed();
+            }
+            else
+                Utils.CustomToast(this, objResponse.ErrorMessage);
         }
 
         public override void OnBackPressed()

@@ -74,6 +74,9 @@ namespace CalvaZo.Tests
             var phone = Polls();
             phone.Item("dialogListView", 1);
             var single = Tally("d-2");
+            phone.Tap("tv_SendResponse");
+            Assert.IsType<DialogueSingleChoiceActivity>(phone.Current);
+            Assert.Equal("Please choose an option", Platform.Toasts.Last());
             phone.Item("listDialogItems", 0);
             phone.Item("listDialogItems", 2);
             phone.Tap("tv_SendResponse");
@@ -81,10 +84,14 @@ namespace CalvaZo.Tests
             Assert.Equal(Count(single, "o-2c") + 1, Count(after, "o-2c"));
             Assert.Equal(Count(single, "o-2a"), Count(after, "o-2a"));
             Assert.Equal((int)single["Total"], (int)after["Total"]);
+            Assert.IsType<MainActivity>(phone.Current);
+            Assert.Equal("Your response has been sent.", Platform.Toasts.Last());
 
-            phone.Back();
             phone.Item("dialogListView", 0);
             var multiple = Tally("d-1");
+            phone.Tap("tv_SendResponse");
+            Assert.IsType<DialogueMultipleChoiceActivity>(phone.Current);
+            Assert.Equal("Please choose an option", Platform.Toasts.Last());
             phone.Item("listDialogItems", 0);
             phone.Item("listDialogItems", 1);
             phone.Item("listDialogItems", 2);
@@ -94,6 +101,8 @@ namespace CalvaZo.Tests
             Assert.Equal(Count(multiple, "o-1a") + 1, Count(after, "o-1a"));
             Assert.Equal(Count(multiple, "o-1b"), Count(after, "o-1b"));
             Assert.Equal(Count(multiple, "o-1c") + 1, Count(after, "o-1c"));
+            Assert.IsType<MainActivity>(phone.Current);
+            Assert.Equal("Your response has been sent.", Platform.Toasts.Last());
             Assert.Empty(Platform.Errors);
         }
 
