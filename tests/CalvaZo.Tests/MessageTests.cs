@@ -74,6 +74,9 @@ namespace CalvaZo.Tests
             phone.Tap("txt_Message");
             Assert.IsType<MessageDetailActivity>(phone.Current);
             Assert.Contains("listView: 0 rows", phone.Screen());
+            // Nothing typed, Send stays disabled and the tap does nothing.
+            phone.Tap("txtSend");
+            Assert.Empty(Platform.Errors);
 
             phone.Type("edtMsg", "Can I see the robot later?");
             phone.Tap("txtSend");
