@@ -48,6 +48,13 @@ namespace CalvaZo.Tests
         {
             var phone = Polls();
             Assert.Equal(3, ((ListView)phone.Find("dialogListView")).Adapter.Count);
+            // Opened again before the next sync is due, it keeps its rows without the empty view.
+            phone.Menu("home");
+            phone.Item("drawerLeft", 1);
+            phone.Menu("home");
+            phone.Tap("\"Polls\"");
+            Assert.Contains("dialogListView: 3 rows", phone.Screen());
+            Assert.DoesNotContain("txt_EmptyView", phone.Screen());
             phone.Item("dialogListView", 0);
             Assert.IsType<DialogueMultipleChoiceActivity>(phone.Current);
             Assert.Contains("Robotics", phone.Screen());
@@ -62,21 +69,28 @@ namespace CalvaZo.Tests
         }
 
         [Fact]
-        public void ChoiceScreensSendTheChosenOptionIds()
+        public void ChoiceScreensSendTheChosenOptionIdsAndShowTheOutcome()
         {
             var phone = Polls();
             phone.Item("dialogListView", 1);
             var single = Tally("d-2");
+            phone.Tap("tv_SendResponse");
+            Assert.IsType<DialogueSingleChoiceActivity>(phone.Current);
+            Assert.Equal("Please choose an option", Platform.Toasts.Last());
             phone.Item("listDialogItems", 0);
             phone.Item("listDialogItems", 2);
             phone.Tap("tv_SendResponse");
             var after = Tally("d-2");
             Assert.Equal(Count(single, "o-2c") + 1, Count(after, "o-2c"));
             Assert.Equal(Count(single, "o-2a"), Count(after, "o-2a"));
+            Assert.IsType<MainActivity>(phone.Current);
+            Assert.Equal("Your response has been sent.", Platform.Toasts.Last());
 
-            phone.Back();
             phone.Item("dialogListView", 0);
             var multiple = Tally("d-1");
+            phone.Tap("tv_SendResponse");
+            Assert.IsType<DialogueMultipleChoiceActivity>(phone.Current);
+            Assert.Equal("Please choose an option", Platform.Toasts.Last());
             phone.Item("listDialogItems", 0);
             phone.Item("listDialogItems", 1);
             phone.Item("listDialogItems", 2);
@@ -86,6 +100,8 @@ namespace CalvaZo.Tests
             Assert.Equal(Count(multiple, "o-1a") + 1, Count(after, "o-1a"));
             Assert.Equal(Count(multiple, "o-1b"), Count(after, "o-1b"));
             Assert.Equal(Count(multiple, "o-1c") + 1, Count(after, "o-1c"));
+            Assert.IsType<MainActivity>(phone.Current);
+            Assert.Equal("Your response has been sent.", Platform.Toasts.Last());
             Assert.Empty(Platform.Errors);
         }
 
