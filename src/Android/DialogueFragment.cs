@@ -103,8 +103,7 @@ namespace CalvaZo.Android
 			{
 				var objJResponse = await new DialogueService().GetAsync(eventFeatureId, isTimeBasedApi);
 
-				// The server status is compared with the lower-cased successStatus string, so the
-				// resource value must match the server's casing once lower-cased.
+				// IsSuccess reads the server's status.
 				if (objJResponse != null && objJResponse.IsSuccess)
 				{
 					// BindData reads the rows again from SQLite, so GetDialogue is expected to
