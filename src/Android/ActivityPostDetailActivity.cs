@@ -285,7 +285,7 @@ namespace CalvaZo.Android
 			}
 		}
 
-		void txtSendIcon_Click (object sender, EventArgs e)
+		async void txtSendIcon_Click (object sender, EventArgs e)
 		{
 			try {
 				if (Utils.IsNetworkAvailable == false) {
@@ -305,7 +305,7 @@ namespace CalvaZo.Android
 					if (!string.IsNullOrWhiteSpace (strComment)) {
 						using (PostService Service = new PostService ()) {
 							// Trimmed text is sent, so surrounding whitespace is never posted.
-							Service.PostComment (_post.Id, strComment.Trim());
+							await Service.PostComment (_post.Id, strComment.Trim());
 						}
 						edtComment.Text = string.Empty;
 						// A refresh follows so the new comment appears without waiting for the

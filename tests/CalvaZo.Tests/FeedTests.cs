@@ -74,22 +74,24 @@ namespace CalvaZo.Tests
 		}
 
 		[Fact]
-		public void APostShowsItsCommentsAndASentCommentArrivesByPolling()
+		public void APostShowsItsCommentsASentOneAtOnceAndAnotherUsersByPolling()
 		{
 			var phone = InFeed("alice@calvazo.example", "alice123");
+			phone.Tap("\"Looking forward to the keynote! Who else is here?\"");
+			Assert.IsType<ActivityPostDetailActivity>(phone.Current);
+			Assert.Contains("commentTxt \"Welcome, Bruno!\"", phone.Screen());
+
+			// Shown by the refresh after sending, not by the poll 10 s later.
+			var text = "See you at the keynote " + Guid.NewGuid().ToString("N").Substring(0, 6);
+			phone.Type("edtComment", text);
+			phone.Tap("txtIconSend");
+			Assert.Contains("commentTxt \"" + text + "\"", phone.Screen());
+			phone.Back();
+
+			// Another user's comment arrives by the next poll.
 			Utility.CommentTimerInterval = 1;
 			try {
 				phone.Tap("\"Looking forward to the keynote! Who else is here?\"");
-				Assert.IsType<ActivityPostDetailActivity>(phone.Current);
-				Assert.Contains("commentTxt \"Welcome, Bruno!\"", phone.Screen());
-
-				var text = "See you at the keynote " + Guid.NewGuid().ToString("N").Substring(0, 6);
-				phone.Type("edtComment", text);
-				phone.Tap("txtIconSend");
-				phone.Wait(2500);
-				Assert.Contains("commentTxt \"" + text + "\"", phone.Screen());
-
-				// Another user's comment arrives by the next poll too.
 				var other = "Bruno here " + Guid.NewGuid().ToString("N").Substring(0, 6);
 				Remote("POST", "mPost/Comment", Token("bruno@calvazo.example", "bruno123"), new JObject { ["PostId"] = "p-1", ["Comment"] = other });
 				phone.Wait(2500);
