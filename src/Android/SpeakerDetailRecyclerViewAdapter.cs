@@ -435,6 +435,7 @@ namespace CalvaZo.Android
 				// reads the same position, so it must not change while the awaited call is
 				// pending.
 				Session session = listSession [CurrentPos].session;
+				dialog.Dismiss ();
 
 				JResponse response = null;
 				var objSessionService = new SessionService ();
@@ -604,8 +605,8 @@ namespace CalvaZo.Android
 		}
 
 		/// <summary>
-		/// The list is rebuilt from the local Session table and holds only session rows. The
-		/// contact, biography and date header rows built by init are not added again.
+		/// The list is rebuilt by init from the local Session table, sorted as the page first was,
+		/// so the contact, biography and date header rows stay.
 		/// </summary>
 		void UpdateData ()
 		{
@@ -613,7 +614,7 @@ namespace CalvaZo.Android
 				var _lstSession = new List<SessionItem> ();
 				// A session belongs to this speaker when lstSpeakerId contains the speaker's Id.
 				// Rows with a null list are skipped.
-				var speakerSesions = (from p in SQLClient<Session>.Instance.GetAll () where p.lstSpeakerId != null && p.lstSpeakerId.Contains (objSpeaker.Id) select p).ToList<Session> ();
+				var speakerSesions = (from p in SQLClient<Session>.Instance.GetAll () where p.lstSpeakerId != null && p.lstSpeakerId.Contains (objSpeaker.Id) orderby p.SessionDate, p.StartTime select p).ToList<Session> ();
 				for (var i = 0; i < speakerSesions.Count; i++) {
 					_lstSession.Add (new SessionItem {
 						session = speakerSesions [i]
@@ -622,7 +623,7 @@ namespace CalvaZo.Android
 				// When no sessions for this speaker are found, the old list and display are kept
 				// unchanged.
 				if (speakerSesions.Count > 0) {
-					listSession = _lstSession;
+					init (_lstSession);
 					NotifyDataSetChanged ();
 				}
 			} catch (Exception ex) {

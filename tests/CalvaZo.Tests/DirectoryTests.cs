@@ -80,7 +80,13 @@ namespace CalvaZo.Tests
 			phone.Tap("\"Carla Stein\"");
 			phone.Tap("txt_Session_ReminderIcon");
 			phone.Tap("txt_30min");
-			Assert.Contains("Session_Reminder \"30\"", phone.Screen());
+			// The dialog closes and the page keeps its contacts, biography and day headers.
+			var screen = phone.Screen();
+			Assert.Contains("Session_Reminder \"30\"", screen);
+			Assert.DoesNotContain("-- dialog", screen);
+			Assert.Contains("carla@calvazo.example", screen);
+			Assert.Contains("a city of two million", screen);
+			Assert.Matches("txtDateHeader.*\\n.*Opening Keynote.*\\n.*txtDateHeader.*\\n.*Closing Talk", screen);
 			Assert.Contains(Platform.Alarms, a => a.ToString().Contains("sessionId=s-1"));
 			Assert.Equal(30, (int)ServerRows("mSession?eventId=102").First(s => (string)s["Id"] == "s-1")["UserSession"]["Reminder"]);
 		}
