@@ -248,7 +248,6 @@ namespace CalvaZo.Tests
             phone.Tap("imgAdded");
             phone.Tap("txt_30min");
             Assert.Single(Platform.Alarms);
-            phone.Back();
             var rows = (global::Android.Support.V7.Widget.RecyclerView)phone.Find("speakerDetailRecyclerView");
             int s2 = Enumerable.Range(0, rows.GetAdapter().ItemCount).First(i => rows.HolderAt(i)?.ItemView.FindViewById<TextView>(Resource.Id.txt_Session_Title)?.Text == "Panel: Robots at Work");
             TapInRow(phone, "speakerDetailRecyclerView", s2, Resource.Id.lyt_Session_Reminder);
