@@ -227,6 +227,9 @@ namespace CalvaZo.Android
                    
                    }, 100);
 
+					// Reminders the server holds for this user get their alarms once.
+					if (!SharedPreferences.Instance.IsSetLocalNotification)
+						SetLocalNotifications();
 				}
 				else
 				{

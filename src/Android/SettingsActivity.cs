@@ -259,6 +259,7 @@ namespace CalvaZo.Android
 				}
 
 				DataBase.Instance.DeleteDBData ();
+				SharedPreferences.Instance.IsSetLocalNotification = false;
 				SharedPreferences.Instance.AuthToken = null;
 				SharedPreferences.Instance.TokenExpiryDate = DateTime.MaxValue;
 				SharedPreferences.Instance.Account = null;

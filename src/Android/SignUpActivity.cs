@@ -251,6 +251,7 @@ namespace CalvaZo.Android
 			// What is cached was loaded for the guest before: the user's own flags (check-ins,
 			// likes, follows) are loaded again, as after a change of app.
 			DataBase.Instance.DeleteDBData ();
+			SharedPreferences.Instance.IsSetLocalNotification = false;
 			SharedPreferences.Instance.EventId = null;
 			Utility.EventId = 0;
 

@@ -55,6 +55,12 @@ namespace CalvaZo.Tests
 
         static string Text(int id) { return Platform.Current.Resources.GetString(id); }
 
+        /// <summary>The alarms set for a session: the reminders the server already holds for the user get theirs too.</summary>
+        static Platform.Alarm[] Alarms(string sessionId)
+        {
+            lock (Platform.Alarms) return Platform.Alarms.Where(a => a.ToString().Contains("sessionId=" + sessionId + " ")).ToArray();
+        }
+
         [Fact]
         public void ScheduleShowsItsDaysAndSessionsAndASessionOpensWithTimePlaceDescriptionAndSpeakers()
         {
@@ -187,9 +193,9 @@ namespace CalvaZo.Tests
             Assert.Contains("txtEventNotification \"30 min\"", phone.Screen());
             Assert.Equal(30, (int)ServerSession("s-4")["UserSession"]["Reminder"]);
             var s4 = SQLClient<Session>.Instance.GetById("s-4");
-            var alarm = Assert.Single(Platform.Alarms);
+            var alarm = Assert.Single(Alarms("s-4"));
             Assert.Equal(s4.SessionDate.Add(s4.StartTime).AddMinutes(-30), DateTimeOffset.FromUnixTimeSeconds(alarm.TriggerAtMillis / 1000).LocalDateTime);
-            phone.Fire(0);
+            phone.Fire(Platform.Alarms.IndexOf(alarm));
             var note = Assert.Single(Platform.Notifications.Values);
             Assert.Equal("Workshop: Printing Circuits", note.ContentTitle);
             Assert.Equal("Lumen Congress Center, Room B", note.ContentText);
@@ -207,14 +213,27 @@ namespace CalvaZo.Tests
 
             TapInRow(phone, "myScheduleListView", 1, Resource.Id.lytSetSchedule);
             phone.Tap("\"" + Text(Resource.String.cancel) + "\"");
-            Assert.Single(Platform.Alarms);
+            Assert.Single(Alarms("s-5"));
             Assert.Equal(60, (int)ServerSession("s-5")["UserSession"]["Reminder"]);
             TapInRow(phone, "myScheduleListView", 1, Resource.Id.lytSetSchedule);
             phone.Tap("\"" + Text(Resource.String.Unadd) + "\"");
-            Assert.Empty(Platform.Alarms);
+            Assert.Empty(Alarms("s-5"));
             Assert.Null(ServerSession("s-5")["UserSession"]["Reminder"].Value<int?>());
             var rows = (MyScheduleListViewAdapter)((ListView)phone.Find("myScheduleListView")).Adapter;
             Assert.Equal(rows[0].Headerkey, rows.GetHeaderId(1));
+
+            // Logged out and in again, the s-4 reminder the server holds gets its alarm once the
+            // schedule is bound.
+            phone.Back();
+            phone.Menu("home");
+            phone.Tap("txtViewSettings");
+            phone.Tap("lytLogout");
+            phone.Tap("\"Yes\"");
+            AppFixture.SignIn(phone, "alice@calvazo.example", "alice123");
+            phone.Item("stickyEventsListView", 1);
+            phone.Menu("home");
+            phone.Item("drawerLeft", 2);
+            Assert.Equal(alarm.TriggerAtMillis / 1000, Assert.Single(Alarms("s-4")).TriggerAtMillis / 1000);
         }
 
         [Fact]
@@ -224,14 +243,14 @@ namespace CalvaZo.Tests
             phone.Item("horizontalListView", 1);
             TapInRow(phone, "schedule_list", 1, Resource.Id.lytNotification);
             phone.Tap("txt60min");
-            Assert.Single(Platform.Alarms);
+            Assert.Single(Alarms("s-5"));
 
             TapInRow(phone, "schedule_list", 1, Resource.Id.lytNotification);
             phone.Tap("\"" + Text(Resource.String.no) + "\"");
-            Assert.Single(Platform.Alarms);
+            Assert.Single(Alarms("s-5"));
             TapInRow(phone, "schedule_list", 1, Resource.Id.lytNotification);
             phone.Tap("\"" + Text(Resource.String.yes) + "\"");
-            Assert.Empty(Platform.Alarms);
+            Assert.Empty(Alarms("s-5"));
             Assert.Null(SQLClient<Session>.Instance.GetById("s-5").UserSession.Reminder);
             Assert.Null(ServerSession("s-5")["UserSession"]["Reminder"].Value<int?>());
         }
@@ -247,12 +266,12 @@ namespace CalvaZo.Tests
             Assert.Contains("Panel: Robots at Work", phone.Screen());
             phone.Tap("imgAdded");
             phone.Tap("txt_30min");
-            Assert.Single(Platform.Alarms);
+            Assert.Single(Alarms("s-2"));
             var rows = (global::Android.Support.V7.Widget.RecyclerView)phone.Find("speakerDetailRecyclerView");
             int s2 = Enumerable.Range(0, rows.GetAdapter().ItemCount).First(i => rows.HolderAt(i)?.ItemView.FindViewById<TextView>(Resource.Id.txt_Session_Title)?.Text == "Panel: Robots at Work");
             TapInRow(phone, "speakerDetailRecyclerView", s2, Resource.Id.lyt_Session_Reminder);
             phone.Tap("\"" + Text(Resource.String.yes_text) + "\"");
-            Assert.Empty(Platform.Alarms);
+            Assert.Empty(Alarms("s-2"));
             Assert.Null(ServerSession("s-2")["UserSession"]["Reminder"].Value<int?>());
         }
 
@@ -271,7 +290,7 @@ namespace CalvaZo.Tests
             var rows = (SessionListViewAdapter)((ListView)phone.Find("schedule_list")).Adapter;
             TapInRow(phone, "schedule_list", Enumerable.Range(0, rows.Count).First(i => rows[i].SessionItem.Id == "s-5"), Resource.Id.lytNotification);
             Assert.Contains(Text(Resource.String.MessageForLessSessionTime), Platform.Toasts);
-            Assert.Empty(Platform.Alarms);
+            Assert.Empty(Alarms("s-5"));
 
             phone = Schedule();
             phone.Item("horizontalListView", 1);
