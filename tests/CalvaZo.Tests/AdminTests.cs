@@ -88,7 +88,7 @@ namespace CalvaZo.Tests
             Assert.Equal(2, Rows(phone, "lstApp"));
             Assert.Contains("CalvaZo Partner Days", screen);
             Assert.DoesNotContain("Another Customer", screen);
-            phone.Refresh("srlApp");
+            phone.Refresh("lstApp");
             Assert.Equal(2, Rows(phone, "lstApp"));
 
             phone.Item("lstApp", 1);

@@ -33,7 +33,7 @@ namespace CalvaZo.Tests
 
 			var text = "Fresh from Bruno " + Guid.NewGuid().ToString("N");
 			Remote("POST", "mPost", Token("bruno@calvazo.example", "bruno123"), new JObject { ["EventId"] = 102, ["Desc"] = text });
-			phone.Refresh("swiperefresh");
+			phone.Refresh("recyclerView");
 			Assert.Equal(text, Adapter(phone).postList[0].Desc);
 			Assert.Contains("CommentTxt \"" + text + "\"", phone.Screen());
 		}
