@@ -54,7 +54,8 @@ namespace CalvaZo.Android
 				
 				// A larger total means the last page arrived: clear the loading flag and move to
 				// the next page number. If the total never grows, loading stays true and LoadMore
-				// never fires again.
+				// fires again only once the owner sets previousTotal back to 0 for a list reloaded
+				// from its first page.
 				if (loading && totalItemCount > previousTotal)
 				{
 					loading = false;

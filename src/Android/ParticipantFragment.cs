@@ -139,6 +139,10 @@ namespace CalvaZo.Android
         {
             ParticipantService objparticipant = new ParticipantService();
             JResponse response = await objparticipant.GetAsync(ApiGetType);
+            // The list now starts again from its first page, so the scroll listener counts its
+            // pages afresh.
+            if (ApiGetType == APIGetType.FirstTime)
+                scrollListener.previousTotal = 0;
             BindData();
         }
 

@@ -154,11 +154,17 @@ namespace CalvaZo.Tests
 			var onServer = Remote("GET", "mParticipant?eventId=102&limit=1000", null)["Result"].Count();
 			Assert.True(onServer > Utility.Limit);
 			Assert.Contains("participantListView: " + onServer + " rows", phone.Screen());
+			// Back from a profile (a guest's sign-up) reloads the first page, and paging goes on
+			// to the oldest participant.
+			phone.Item("participantListView", 1);
+			phone.Back();
+			Assert.Contains("participantListView: " + onServer + " rows", phone.Screen());
+			Assert.Contains("likerName \"Alice Martin\"", phone.Screen());
 
 			var email = "newcomer." + Guid.NewGuid().ToString("N").Substring(0, 8) + "@calvazo.example";
 			var token = (string)Remote("POST", "mAccount/Register", null, new JObject { ["Email"] = email, ["Password"] = "newcomer1", ["FirstName"] = "Nina", ["LastName"] = "Newcomer" })["Result"]["access_token"];
 			Remote("POST", "mEvent/ActivateEvent?eventId=102", token);
-			phone.Refresh("srlParticipant");
+			phone.Refresh("participantListView");
 			Assert.Contains("[0] txtEmptyImage \"N\" | likerName \"Nina Newcomer\"", phone.Screen());
 		}
 
