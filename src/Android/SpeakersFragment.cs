@@ -205,15 +205,14 @@ namespace CalvaZo.Android
         }
 
         /// <summary>
-        /// Each keystroke narrows the current speakersList rather than the full set, matching first
-        /// or last name case-insensitively. Deleting characters therefore does not widen the
-        /// result; only clearing the text to empty reloads from the store.
+        /// Each keystroke filters the stored speakers of this feature and event, matching first or
+        /// last name case-insensitively; clearing the text to empty reloads from the store.
         /// </summary>
         public void TextQueryChange(object sender, global::Android.Support.V7.Widget.SearchView.QueryTextChangeEventArgs e) {
             try {
                 Console.Error.WriteLine ("speakers search text-->{0}", e.NewText);
                 if(!string.IsNullOrEmpty(e.NewText) && e.NewText != string.Empty) { 
-                    speakersList = speakersList.Where(x => x.LocaleFirstName.ToLower().Contains(e.NewText.ToString().ToLower()) || x.LocaleLastName.ToLower().Contains(e.NewText.ToString().ToLower())).ToList();
+                    speakersList = SQLClient<Speaker>.Instance.GetAll().Where(x => x.EventFeatureId == eventFeatureId && x.EventId == Utility.EventId).OrderBy(x => x.LocaleFirstName).Where(x => x.LocaleFirstName.ToLower().Contains(e.NewText.ToString().ToLower()) || x.LocaleLastName.ToLower().Contains(e.NewText.ToString().ToLower())).ToList();
                     if(speakersList.Count > 0) {
                         speakersListview.Visibility = ViewStates.Visible;
                     } else {

@@ -285,10 +285,10 @@ namespace CalvaZo.Android
 				Console.Error.WriteLine("sponser search text-->{0}", e.NewText);
 				if (!string.IsNullOrEmpty(e.NewText) && e.NewText != string.Empty)
 				{
-					// Narrows the current list rather than the stored one, so typing more letters
-					// filters the earlier result; deleting back to empty rereads storage through
-					// ReloadData. Matching is a case-insensitive substring of Company.
-					sponsorsList = sponsorsList.Where(x => x.Company.ToLower().Contains(e.NewText.ToString().ToLower())).ToList();
+					// Filters the stored rows, so deleting letters widens the result again; deleting
+					// back to empty rereads storage through ReloadData. Matching is a
+					// case-insensitive substring of Company.
+					sponsorsList = SQLClient<Sponsor>.Instance.GetAll().Where(x => x.EventFeatureId == eventFeatureId && x.EventId == Utility.EventId).Where(x => x.Company.ToLower().Contains(e.NewText.ToString().ToLower())).ToList();
 					if (sponsorsList.Count > 0)
 					{
 						stickySponsorsListView.Visibility = ViewStates.Visible;

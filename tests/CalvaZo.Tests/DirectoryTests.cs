@@ -57,6 +57,8 @@ namespace CalvaZo.Tests
 			phone.Type("search_src_text", "OSE");
 			Assert.Equal(1, Rows(phone, "speakers_list_view"));
 			Assert.Contains("David Osei", phone.Screen());
+			phone.Type("search_src_text", "elena");
+			Assert.Contains("Elena Rossi", phone.Screen());
 			phone.Type("search_src_text", "");
 			Assert.Equal(3, Rows(phone, "speakers_list_view"));
 
@@ -188,12 +190,13 @@ namespace CalvaZo.Tests
 			Assert.Equal(1, Rows(phone, "peopleList"));
 			Assert.Contains("Brightpath Robotics", phone.Screen());
 
-			// Sponsors narrow the list already shown, so a shorter text does not widen it again.
+			// Sponsors too, so a shorter text widens the list again.
 			Open(phone, 5);
-			phone.Type("search_src_text", "il");
+			phone.Type("search_src_text", "kitx");
+			Assert.Contains("No sponsors available.", phone.Screen());
+			phone.Type("search_src_text", "kit");
 			Assert.Equal(1, Rows(phone, "Sponsor_StickyListView"));
-			phone.Type("search_src_text", "i");
-			Assert.Equal(1, Rows(phone, "Sponsor_StickyListView"));
+			Assert.Contains("Kite Labs", phone.Screen());
 			phone.Type("search_src_text", "");
 			Assert.Equal(3, Rows(phone, "Sponsor_StickyListView"));
 		}
