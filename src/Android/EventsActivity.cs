@@ -222,9 +222,6 @@ namespace CalvaZo.Android
 
                 
 
-				// With nothing to list, neither branch below runs, so the empty view and list keep
-				// the visibility they already had.
-				if (0 < eventsList.Count) {
 					_headerItems = new List<HeaderItems> ();
 
 					// The adapter gets one flat list in which each event carries its group title
@@ -250,7 +247,6 @@ namespace CalvaZo.Android
 							lyt_EmptyView.Visibility = ViewStates.Visible;
 							stickyEventsListView.Visibility = ViewStates.Gone;
 						}
-				}
 			} catch (Exception ex)
 			{
 				Utility.ExceptionHandler (this.Class.Name, "BindData-->", ex);

@@ -42,6 +42,9 @@ namespace CalvaZo.Tests
 			phone.Type("search_src_text", "FORUM");
 			Assert.Equal(new[] { "Tech Forum" }, Listed(phone));
 			Assert.DoesNotContain("PREVIOUS EVENTS", phone.Screen());
+			phone.Type("search_src_text", "zzz");
+			Assert.Contains("No events available.", phone.Screen());
+			Assert.DoesNotContain("Tech Forum", phone.Screen());
 			phone.Type("search_src_text", "");
 			Assert.Equal(4, Listed(phone).Length);
 		}
@@ -55,7 +58,7 @@ namespace CalvaZo.Tests
 			// A check-in made elsewhere: the server changes event 103 only.
 			Assert.True((await new EventService().ActivateEvent(103)).IsSuccess);
 
-			phone.Refresh("srlEvents");
+			phone.Refresh("stickyEventsListView");
 			var listed = Listed(phone);
 			Assert.Contains("Design Week (in)", listed);
 			Assert.Contains("Renamed here", listed);
