@@ -180,7 +180,7 @@ namespace CalvaZo.Tests
 		}
 
 		[Fact]
-		public void EachSearchKeepsItsOwnRule()
+		public void ExhibitorAndSponsorSearchesFilterEveryStoredRow()
 		{
 			var phone = InEvent();
 			// Exhibitors are matched against every stored exhibitor on each change.
