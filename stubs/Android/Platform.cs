@@ -140,7 +140,8 @@ namespace Android.App
 		}
 
 		/// <summary>Waits until the UI thread has nothing to do: no queued or soon-due message, no pending
-		/// async handler, no HTTP request in flight. Returns false on timeout.</summary>
+		/// async handler, no HTTP request in flight, no work queued for the thread pool (a Task.Run that
+		/// posts back). Returns false on timeout.</summary>
 		public static bool WaitIdle (int timeoutMs = 15000)
 		{
 			var limit = Now + timeoutMs;
@@ -149,7 +150,7 @@ namespace Android.App
 				bool idle;
 				lock (gate) {
 					long horizon = Now + IdleHorizonMs;
-					idle = !busy && !queue.Any (m => m.Due <= horizon) && Volatile.Read (ref asyncOps) <= 0 && Volatile.Read (ref httpOps) <= 0;
+					idle = !busy && !queue.Any (m => m.Due <= horizon) && Volatile.Read (ref asyncOps) <= 0 && Volatile.Read (ref httpOps) <= 0 && ThreadPool.PendingWorkItemCount == 0;
 				}
 				if (!idle)
 					quietSince = -1;
