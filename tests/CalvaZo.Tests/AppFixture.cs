@@ -10,7 +10,7 @@ namespace CalvaZo.Tests
 {
     /// <summary>
     /// Starts the server stand-in in-process on a free loopback port and points the app at it;
-    /// Fresh() gives each test a new data folder, as a fresh install.
+    /// Phone() gives each test a new data folder, as a fresh install.
     /// </summary>
     public class AppFixture
     {
@@ -47,18 +47,6 @@ namespace CalvaZo.Tests
                     }
                 }
             }
-        }
-
-        /// <summary>
-        /// A fresh install's state for the app's services: a new data folder and database.
-        /// </summary>
-        public static void Fresh()
-        {
-            var dir = NewDataDir();
-            Environment.SetEnvironmentVariable("HOME", dir);
-            // .NET takes SpecialFolder.Personal from here.
-            Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", dir);
-            DataBase.Instance.CreateDB();
         }
 
         /// <summary>

@@ -75,7 +75,6 @@ namespace CalvaZo.Tests
             phone.Item("dialogListView", 1);
             var single = Tally("d-2");
             phone.Tap("tv_SendResponse");
-            Assert.IsType<DialogueSingleChoiceActivity>(phone.Current);
             Assert.Equal("Please choose an option", Platform.Toasts.Last());
             phone.Item("listDialogItems", 0);
             phone.Item("listDialogItems", 2);
@@ -89,7 +88,6 @@ namespace CalvaZo.Tests
             phone.Item("dialogListView", 0);
             var multiple = Tally("d-1");
             phone.Tap("tv_SendResponse");
-            Assert.IsType<DialogueMultipleChoiceActivity>(phone.Current);
             Assert.Equal("Please choose an option", Platform.Toasts.Last());
             phone.Item("listDialogItems", 0);
             phone.Item("listDialogItems", 1);

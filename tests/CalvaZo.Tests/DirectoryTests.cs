@@ -82,7 +82,6 @@ namespace CalvaZo.Tests
 			phone.Tap("\"Carla Stein\"");
 			phone.Tap("txt_Session_ReminderIcon");
 			phone.Tap("txt_30min");
-			// The dialog closes and the page keeps its contacts, biography and day headers.
 			var screen = phone.Screen();
 			Assert.Contains("Session_Reminder \"30\"", screen);
 			Assert.DoesNotContain("-- dialog", screen);

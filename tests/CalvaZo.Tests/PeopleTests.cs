@@ -154,8 +154,7 @@ namespace CalvaZo.Tests
 			var onServer = Remote("GET", "mParticipant?eventId=102&limit=1000", null)["Result"].Count();
 			Assert.True(onServer > Utility.Limit);
 			Assert.Contains("participantListView: " + onServer + " rows", phone.Screen());
-			// Back from a profile (a guest's sign-up) reloads the first page, and paging goes on
-			// to the oldest participant.
+			// Back from a profile reloads the first page; paging goes on to the last one.
 			phone.Item("participantListView", 1);
 			phone.Back();
 			Assert.Contains("participantListView: " + onServer + " rows", phone.Screen());

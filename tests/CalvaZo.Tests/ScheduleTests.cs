@@ -55,7 +55,7 @@ namespace CalvaZo.Tests
 
         static string Text(int id) { return Platform.Current.Resources.GetString(id); }
 
-        /// <summary>The alarms set for a session: the reminders the server already holds for the user get theirs too.</summary>
+        /// <summary>The alarms set for a session.</summary>
         static Platform.Alarm[] Alarms(string sessionId)
         {
             lock (Platform.Alarms) return Platform.Alarms.Where(a => a.ToString().Contains("sessionId=" + sessionId + " ")).ToArray();

@@ -19,7 +19,7 @@ namespace CalvaZo.Tests
         [Fact]
         public async Task TokenFromLoginIsUsedByTheNextCall()
         {
-            AppFixture.Fresh();
+            AppFixture.Phone(launch: false);
             var response = await new UserService().PostToken(Email, Password);
             var token = (string)JObject.FromObject(response.Result)["access_token"];
             Assert.False(string.IsNullOrEmpty(token));
@@ -33,7 +33,7 @@ namespace CalvaZo.Tests
         [Fact]
         public async Task EventsAreStoredThenFetchedSinceTheLastSync()
         {
-            AppFixture.Fresh();
+            AppFixture.Phone(launch: false);
             // The sync stamp is kept to the second: an event an earlier test changed (a check-in)
             // in this same second would come again.
             await Task.Delay(1000 - System.DateTime.UtcNow.Millisecond);
