@@ -8,6 +8,7 @@ using Android.Views;
 using Android.Widget;
 using Android.Graphics;
 using Android.Support.V4.Widget;
+using Newtonsoft.Json;
 
 namespace CalvaZo.Android
 {
@@ -34,10 +35,16 @@ namespace CalvaZo.Android
 
 		#region Constructors
 
+		public GalleryFragment ()
+		{
+		}
+
 		public GalleryFragment (EventFeature _eventFeature)
 		{
 			eventFeature = _eventFeature;
 			eventFeatureId = _eventFeature.Id;
+			Arguments = new Bundle ();
+			Arguments.PutString ("EventFeature", JsonConvert.SerializeObject (_eventFeature));
 		}
 
 		#endregion
@@ -47,6 +54,10 @@ namespace CalvaZo.Android
 		public override View OnCreateView (LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
 		{
 			try {
+				if (eventFeature == null) {
+					eventFeature = JsonConvert.DeserializeObject<EventFeature> (Arguments.GetString ("EventFeature"));
+					eventFeatureId = eventFeature.Id;
+				}
 				var view = inflater.Inflate (Resource.Layout.gallery_fragment, container, false);
 				galleryListView = view.FindViewById<ListView> (Resource.Id.galleryListView);
 				srlGallery = view.FindViewById<SwipeRefreshLayout> (Resource.Id.srlGallery);
