@@ -17,6 +17,7 @@ using Android.Support.V4.Widget;
 using Android.Views.Animations;
 using Android.Support.V4.App;
 using Android.Webkit;
+using Newtonsoft.Json;
 
 namespace CalvaZo.Android
 {
@@ -42,16 +43,27 @@ namespace CalvaZo.Android
         /// <summary>
         /// Needs a no-argument constructor to survive the system re-creating the fragment.
         /// </summary>
+        public AboutFragment()
+        {
+        }
+
         public AboutFragment(EventFeature _eventFeature)
         {
             this.eventFeature = _eventFeature;
             this.eventFeatureId = _eventFeature.Id;
+            Arguments = new Bundle();
+            Arguments.PutString("EventFeature", JsonConvert.SerializeObject(_eventFeature));
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             try
             {
+                if (eventFeature == null)
+                {
+                    eventFeature = JsonConvert.DeserializeObject<EventFeature>(Arguments.GetString("EventFeature"));
+                    eventFeatureId = eventFeature.Id;
+                }
                 View view = inflater.Inflate(Resource.Layout.list_layout, container, false);
 
                 this.aboutUsListView = view.FindViewById<ListView>(Resource.Id.noticationList);

@@ -7,6 +7,7 @@ using Android.Support.V4.App;
 using Android.Support.V7.Widget;
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json;
 
 namespace CalvaZo.Android
 {
@@ -26,8 +27,12 @@ namespace CalvaZo.Android
         TextView txtTitle;
         private global::Android.Support.V7.Widget.Toolbar toolbar;
         private Information objInformation;
-        private EventFeature objEventFeature = new EventFeature();
+        private EventFeature objEventFeature;
         private bool isTimeBasedApi;
+
+        public InformationDetailFragment()
+        {
+        }
 
         /// <summary>
         /// The feature is required: LoadData filters on its FeatureId and throws if it is null.
@@ -36,11 +41,19 @@ namespace CalvaZo.Android
         {
             this.objInformation = information;
             this.objEventFeature = objEventFeature;
+            Arguments = new Bundle();
+            Arguments.PutString("Information", JsonConvert.SerializeObject(information));
+            Arguments.PutString("EventFeature", JsonConvert.SerializeObject(objEventFeature));
         }
 
 		public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
 		{
 			try {
+                if (objEventFeature == null)
+                {
+                    objInformation = JsonConvert.DeserializeObject<Information>(Arguments.GetString("Information"));
+                    objEventFeature = JsonConvert.DeserializeObject<EventFeature>(Arguments.GetString("EventFeature"));
+                }
                 View view = inflater.Inflate(Resource.Layout.fragment_informationdetail, null);
                 toolbar = view.FindViewById<global::Android.Support.V7.Widget.Toolbar>(Resource.Id.toolbar);
 

@@ -35,20 +35,31 @@ namespace CalvaZo.Android
         private TextView txt_Empty;
         private TextView txt_EmptyIcon;
 
+        public InformationFragment()
+        {
+        }
+
         /// <summary>
-        /// The section is passed in here rather than through arguments, so the fragment must be
-        /// built with this constructor to know which entries to show.
+        /// The section is passed in here and kept in the arguments, so a fragment the system
+        /// re-creates with the constructor above reads it back in OnCreateView.
         /// </summary>
         public InformationFragment(EventFeature _eventFeature)
         {
             this.eventFeature = _eventFeature;
             this.eventFeatureId = _eventFeature.Id;
+            Arguments = new Bundle();
+            Arguments.PutString("EventFeature", JsonConvert.SerializeObject(_eventFeature));
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             try
             {
+                if (eventFeature == null)
+                {
+                    eventFeature = JsonConvert.DeserializeObject<EventFeature>(Arguments.GetString("EventFeature"));
+                    eventFeatureId = eventFeature.Id;
+                }
                 View view = inflater.Inflate(Resource.Layout.fragment_infomation, container, false);
                 infoListView = view.FindViewById<ListView>(Resource.Id.informationListView);
                 srlInformation = view.FindViewById<global::Android.Support.V4.Widget.SwipeRefreshLayout>(Resource.Id.srlInformation);

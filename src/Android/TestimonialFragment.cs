@@ -16,6 +16,7 @@ using Android.Support.V4.Widget;
 using Android.Support.V4.App;
 using Java.Lang;
 using Android.Webkit;
+using Newtonsoft.Json;
 
 namespace CalvaZo.Android
 {
@@ -42,10 +43,16 @@ namespace CalvaZo.Android
         /// A fragment with only a constructor that takes parameters cannot be re-created by the
         /// system after process death, because Android needs a no-argument constructor.
         /// </summary>
+        public TestimonialFragment()
+        {
+        }
+
         public TestimonialFragment(EventFeature _eventFeature)
         {
             this.eventFeature = _eventFeature;
             this.eventFeatureId = _eventFeature.Id;
+            Arguments = new Bundle();
+            Arguments.PutString("EventFeature", JsonConvert.SerializeObject(_eventFeature));
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
@@ -53,6 +60,11 @@ namespace CalvaZo.Android
 
             try
             {
+                if (eventFeature == null)
+                {
+                    eventFeature = JsonConvert.DeserializeObject<EventFeature>(Arguments.GetString("EventFeature"));
+                    eventFeatureId = eventFeature.Id;
+                }
                 View view = inflater.Inflate(Resource.Layout.list_layout, container, false);
 
                 this.testimonialListView = view.FindViewById<ListView>(Resource.Id.noticationList);

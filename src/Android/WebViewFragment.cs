@@ -12,6 +12,7 @@ using Android.Content;
 using Android.Content.PM;
 using Android.Runtime;
 using Android.Support.V4.Widget;
+using Newtonsoft.Json;
 
 namespace CalvaZo.Android
 {
@@ -38,6 +39,10 @@ namespace CalvaZo.Android
 
 		#region Constructors
 
+		public WebViewFragment ()
+		{
+		}
+
 		/// <summary>
 		/// Both the feature and its Id are kept: the Id filters cached rows and the feature
 		/// supplies the empty-state icon.
@@ -46,6 +51,8 @@ namespace CalvaZo.Android
 		{
 			eventFeature = _eventFeature;
 			eventFeatureId = _eventFeature.Id;
+			Arguments = new Bundle ();
+			Arguments.PutString ("EventFeature", JsonConvert.SerializeObject (_eventFeature));
 		}
 
 		#endregion
@@ -56,6 +63,11 @@ namespace CalvaZo.Android
 		{
 			try
 			{
+				if (eventFeature == null)
+				{
+					eventFeature = JsonConvert.DeserializeObject<EventFeature> (Arguments.GetString ("EventFeature"));
+					eventFeatureId = eventFeature.Id;
+				}
 				var view = inflater.Inflate(Resource.Layout.WebViewLayout, container, false);
 				listviewWebView = view.FindViewById<ListView>(Resource.Id.listViewWebViewFragment);
 				srlWebview = view.FindViewById<SwipeRefreshLayout>(Resource.Id.swipeRefreshLayout);
