@@ -117,7 +117,10 @@ namespace CalvaZo.Android
 
                 JResponse objResponse = await _informationService.GetDetailAsync(objEventFeature.FeatureId, isTimeBasedApi);
 
-				if (objResponse.IsSuccess && objResponse != null)
+				// The fragment may have been detached while the request ran; Activity is then null.
+				if (Activity == null)
+					return;
+				if (objResponse != null && objResponse.IsSuccess)
 				{
 					// The await may resume off the UI thread, so all view changes are posted back
 					// to it.
@@ -153,7 +156,7 @@ namespace CalvaZo.Android
 			objInformation = SQLClient<Information>.Instance.GetAll().Where(x => x.EventFeatureId == objEventFeature.FeatureId).FirstOrDefault();
 			if (objInformation != null)
 			{
-				if (string.IsNullOrEmpty(objInformation.LocaleDescription))
+				if (!string.IsNullOrEmpty(objInformation.LocaleDescription))
 				{
 					lyt_EmptyView.Visibility = ViewStates.Gone;
 					recyclerView.Visibility = ViewStates.Visible;
