@@ -99,8 +99,8 @@ namespace CalvaZo.Android
         }
 
         /// <summary>
-        /// An empty cache waits for the server; otherwise the cache is shown and the result of the
-        /// background fetch is not bound until the next Init.
+        /// An empty cache waits for the server; otherwise the cache is shown and bound again once
+        /// the background fetch ends.
         /// </summary>
         async void Init()
         {
@@ -123,8 +123,7 @@ namespace CalvaZo.Android
                 else
                 {
                     this.BindData();
-                    // Started without awaiting; its result is not shown until the next Init or
-                    // refresh.
+                    // Started without awaiting; LoadAPI binds its result when it ends.
                     this.LoadAPI(true);
                 }
             }
@@ -141,7 +140,7 @@ namespace CalvaZo.Android
 
             if (!isTimeBasedApi)
             {
-                // When the response is null, neither path runs and the loader keeps spinning.
+                // A null response binds the cache as it is, which hides the loader.
                 if (response != null)
                 {
                     if (response.IsSuccess)
@@ -155,7 +154,11 @@ namespace CalvaZo.Android
                         this.aboutUsListView.Visibility = ViewStates.Gone;
                     }
                 }
+                else
+                    this.BindData();
             }
+            else
+                this.BindData();
         }
 
         /// <summary>

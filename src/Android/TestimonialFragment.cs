@@ -128,8 +128,7 @@ namespace CalvaZo.Android
                 else
                 {
                     this.BindData();
-                    // Not awaited; the data it fetches is only shown on a later Init or refresh,
-                    // because LoadAPI skips rebinding when isTimeBasedApi is true.
+                    // Not awaited; LoadAPI binds the cache again when the fetch ends.
                     this.LoadAPI(true);
                 }
             }
@@ -140,7 +139,7 @@ namespace CalvaZo.Android
         }
 
         /// <summary>
-        /// isTimeBasedApi marks a background refresh whose result is not bound to the list. On
+        /// isTimeBasedApi marks a background refresh, after which the cache is bound again. On
         /// success the service is expected to have written to the cache, since BindData reads only
         /// SQLite.
         /// </summary>
@@ -153,8 +152,8 @@ namespace CalvaZo.Android
 
             if (!isTimeBasedApi)
             {
-                // A null response leaves the loader visible; only an explicit failure switches to
-                // the empty state.
+                // A null response binds the cache as it is, which hides the loader; an explicit
+                // failure switches to the empty state.
                 if (response != null)
                 {
                     if (response.IsSuccess)
@@ -168,7 +167,11 @@ namespace CalvaZo.Android
                         this.testimonialListView.Visibility = ViewStates.Gone;
                     }
                 }
+                else
+                    this.BindData();
             }
+            else
+                this.BindData();
         }
 
         /// <summary>

@@ -154,6 +154,8 @@ namespace CalvaZo.Android
 					webViewLst = (SQLClient<WebViewModel>.Instance.GetAll().Where(x => x.EventFeatureId == eventFeatureId)).ToList ();
 					BindData();
 				}
+				else
+					BindData();
 
 				// This stops the spinner only for pull-to-refresh; init calls leave
 				// refreshInProgress false.

@@ -131,6 +131,37 @@ namespace CalvaZo.Tests
 			var screen = phone.Screen();
 			Assert.Contains("Getting there", screen);
 			Assert.DoesNotContain("Old title", screen);
+
+			// About and testimonials, cached and the sync old: the rows fetched on opening replace the cache on screen.
+			Open(phone, 12);
+			var about = SQLClient<About>.Instance.GetById("ab-1");
+			about.Title = "Old about";
+			SQLClient<About>.Instance.InsertOrReplace(about);
+			var testimonial = SQLClient<Testimonial>.Instance.GetById("te-1");
+			testimonial.Name = "Old name";
+			SQLClient<Testimonial>.Instance.InsertOrReplace(testimonial);
+			DataBase.Instance.Conn.Execute("UPDATE ApiModifiedDate SET ModifiedSince=? WHERE APIName IN (?, ?)", "2000-01-01T00:00:00", "mAbout1013", "mTestimonial1012");
+			Open(phone, 13);
+			Assert.Contains("About the Tech Forum", phone.Screen());
+			Open(phone, 12);
+			Assert.Contains("Maren Ott", phone.Screen());
+		}
+
+		[Fact]
+		public void PagesOpenedWhenTheServerGivesNoAnswerStopLoadingWithoutACrash()
+		{
+			var phone = InEvent();
+			// Every list and page fetch now gets no answer, as with the server gone.
+			APIClient.Instance.Client.Dispose();
+			Open(phone, 10);
+			Assert.Null(phone.Find("lytLoader"));
+			Open(phone, 6);
+			Assert.Null(phone.Find("lytLoader"));
+			Assert.NotNull(phone.Find("lyt_EmptyView"));
+			Open(phone, 12);
+			Assert.Null(phone.Find("lyt_loader"));
+			Assert.Contains("No testimonials", phone.Screen());
+			Assert.Empty(Platform.Errors);
 		}
 
 		[Fact]
