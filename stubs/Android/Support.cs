@@ -138,6 +138,8 @@ namespace Android.Support.V4.App
 			f.OnDestroy ();
 			f.created = false;
 			f.OnDetach ();
+			// As on a phone, a detached fragment has no activity.
+			f.Activity = null;
 			f.IsAdded = false;
 			if (f.HasOptionsMenu) host.InvalidateOptionsMenu ();
 		}

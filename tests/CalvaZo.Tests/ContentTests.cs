@@ -148,6 +148,18 @@ namespace CalvaZo.Tests
 		}
 
 		[Fact]
+		public void LeavingTheSinglePageBeforeItsFetchEndsIsNoCrash()
+		{
+			var phone = InEvent();
+			phone.Menu("home");
+			var drawer = (global::Android.Widget.AdapterView)phone.Find("drawerLeft");
+			Platform.RunOnUi(() => { drawer.PerformItemClick(drawer.RowAt(10), 10, 10); drawer.PerformItemClick(drawer.RowAt(7), 7, 7); });
+			phone.Idle();
+			Assert.Contains("Getting there", phone.Screen());
+			Assert.Empty(Platform.Errors);
+		}
+
+		[Fact]
 		public void PagesOpenedWhenTheServerGivesNoAnswerStopLoadingWithoutACrash()
 		{
 			var phone = InEvent();
