@@ -17,6 +17,7 @@ using Android.Support.V4.Widget;
 using Android.Views.Animations;
 using Android.Support.V4.App;
 using Android.Webkit;
+using Newtonsoft.Json;
 
 namespace CalvaZo.Android
 {
@@ -42,16 +43,27 @@ namespace CalvaZo.Android
         /// <summary>
         /// Needs a no-argument constructor to survive the system re-creating the fragment.
         /// </summary>
+        public AboutFragment()
+        {
+        }
+
         public AboutFragment(EventFeature _eventFeature)
         {
             this.eventFeature = _eventFeature;
             this.eventFeatureId = _eventFeature.Id;
+            Arguments = new Bundle();
+            Arguments.PutString("EventFeature", JsonConvert.SerializeObject(_eventFeature));
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             try
             {
+                if (eventFeature == null)
+                {
+                    eventFeature = JsonConvert.DeserializeObject<EventFeature>(Arguments.GetString("EventFeature"));
+                    eventFeatureId = eventFeature.Id;
+                }
                 View view = inflater.Inflate(Resource.Layout.list_layout, container, false);
 
                 this.aboutUsListView = view.FindViewById<ListView>(Resource.Id.noticationList);
@@ -87,8 +99,8 @@ namespace CalvaZo.Android
         }
 
         /// <summary>
-        /// An empty cache waits for the server; otherwise the cache is shown and the result of the
-        /// background fetch is not bound until the next Init.
+        /// An empty cache waits for the server; otherwise the cache is shown and bound again once
+        /// the background fetch ends.
         /// </summary>
         async void Init()
         {
@@ -111,8 +123,7 @@ namespace CalvaZo.Android
                 else
                 {
                     this.BindData();
-                    // Started without awaiting; its result is not shown until the next Init or
-                    // refresh.
+                    // Started without awaiting; LoadAPI binds its result when it ends.
                     this.LoadAPI(true);
                 }
             }
@@ -129,7 +140,7 @@ namespace CalvaZo.Android
 
             if (!isTimeBasedApi)
             {
-                // When the response is null, neither path runs and the loader keeps spinning.
+                // A null response binds the cache as it is, which hides the loader.
                 if (response != null)
                 {
                     if (response.IsSuccess)
@@ -143,7 +154,11 @@ namespace CalvaZo.Android
                         this.aboutUsListView.Visibility = ViewStates.Gone;
                     }
                 }
+                else
+                    this.BindData();
             }
+            else
+                this.BindData();
         }
 
         /// <summary>

@@ -7,6 +7,7 @@ using Android.Support.V4.App;
 using Android.Support.V7.Widget;
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json;
 
 namespace CalvaZo.Android
 {
@@ -26,8 +27,12 @@ namespace CalvaZo.Android
         TextView txtTitle;
         private global::Android.Support.V7.Widget.Toolbar toolbar;
         private Information objInformation;
-        private EventFeature objEventFeature = new EventFeature();
+        private EventFeature objEventFeature;
         private bool isTimeBasedApi;
+
+        public InformationDetailFragment()
+        {
+        }
 
         /// <summary>
         /// The feature is required: LoadData filters on its FeatureId and throws if it is null.
@@ -36,11 +41,19 @@ namespace CalvaZo.Android
         {
             this.objInformation = information;
             this.objEventFeature = objEventFeature;
+            Arguments = new Bundle();
+            Arguments.PutString("Information", JsonConvert.SerializeObject(information));
+            Arguments.PutString("EventFeature", JsonConvert.SerializeObject(objEventFeature));
         }
 
 		public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
 		{
 			try {
+                if (objEventFeature == null)
+                {
+                    objInformation = JsonConvert.DeserializeObject<Information>(Arguments.GetString("Information"));
+                    objEventFeature = JsonConvert.DeserializeObject<EventFeature>(Arguments.GetString("EventFeature"));
+                }
                 View view = inflater.Inflate(Resource.Layout.fragment_informationdetail, null);
                 toolbar = view.FindViewById<global::Android.Support.V7.Widget.Toolbar>(Resource.Id.toolbar);
 
@@ -104,7 +117,10 @@ namespace CalvaZo.Android
 
                 JResponse objResponse = await _informationService.GetDetailAsync(objEventFeature.FeatureId, isTimeBasedApi);
 
-				if (objResponse.IsSuccess && objResponse != null)
+				// The fragment may have been detached while the request ran; Activity is then null.
+				if (Activity == null)
+					return;
+				if (objResponse != null && objResponse.IsSuccess)
 				{
 					// The await may resume off the UI thread, so all view changes are posted back
 					// to it.
@@ -140,7 +156,7 @@ namespace CalvaZo.Android
 			objInformation = SQLClient<Information>.Instance.GetAll().Where(x => x.EventFeatureId == objEventFeature.FeatureId).FirstOrDefault();
 			if (objInformation != null)
 			{
-				if (string.IsNullOrEmpty(objInformation.LocaleDescription))
+				if (!string.IsNullOrEmpty(objInformation.LocaleDescription))
 				{
 					lyt_EmptyView.Visibility = ViewStates.Gone;
 					recyclerView.Visibility = ViewStates.Visible;

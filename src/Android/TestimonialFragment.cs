@@ -16,6 +16,7 @@ using Android.Support.V4.Widget;
 using Android.Support.V4.App;
 using Java.Lang;
 using Android.Webkit;
+using Newtonsoft.Json;
 
 namespace CalvaZo.Android
 {
@@ -42,10 +43,16 @@ namespace CalvaZo.Android
         /// A fragment with only a constructor that takes parameters cannot be re-created by the
         /// system after process death, because Android needs a no-argument constructor.
         /// </summary>
+        public TestimonialFragment()
+        {
+        }
+
         public TestimonialFragment(EventFeature _eventFeature)
         {
             this.eventFeature = _eventFeature;
             this.eventFeatureId = _eventFeature.Id;
+            Arguments = new Bundle();
+            Arguments.PutString("EventFeature", JsonConvert.SerializeObject(_eventFeature));
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
@@ -53,6 +60,11 @@ namespace CalvaZo.Android
 
             try
             {
+                if (eventFeature == null)
+                {
+                    eventFeature = JsonConvert.DeserializeObject<EventFeature>(Arguments.GetString("EventFeature"));
+                    eventFeatureId = eventFeature.Id;
+                }
                 View view = inflater.Inflate(Resource.Layout.list_layout, container, false);
 
                 this.testimonialListView = view.FindViewById<ListView>(Resource.Id.noticationList);
@@ -116,8 +128,7 @@ namespace CalvaZo.Android
                 else
                 {
                     this.BindData();
-                    // Not awaited; the data it fetches is only shown on a later Init or refresh,
-                    // because LoadAPI skips rebinding when isTimeBasedApi is true.
+                    // Not awaited; LoadAPI binds the cache again when the fetch ends.
                     this.LoadAPI(true);
                 }
             }
@@ -128,7 +139,7 @@ namespace CalvaZo.Android
         }
 
         /// <summary>
-        /// isTimeBasedApi marks a background refresh whose result is not bound to the list. On
+        /// isTimeBasedApi marks a background refresh, after which the cache is bound again. On
         /// success the service is expected to have written to the cache, since BindData reads only
         /// SQLite.
         /// </summary>
@@ -141,8 +152,8 @@ namespace CalvaZo.Android
 
             if (!isTimeBasedApi)
             {
-                // A null response leaves the loader visible; only an explicit failure switches to
-                // the empty state.
+                // A null response binds the cache as it is, which hides the loader; an explicit
+                // failure switches to the empty state.
                 if (response != null)
                 {
                     if (response.IsSuccess)
@@ -156,7 +167,11 @@ namespace CalvaZo.Android
                         this.testimonialListView.Visibility = ViewStates.Gone;
                     }
                 }
+                else
+                    this.BindData();
             }
+            else
+                this.BindData();
         }
 
         /// <summary>
