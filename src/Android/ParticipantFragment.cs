@@ -13,6 +13,7 @@ using Android.Text.Method;
 using Android.Text.Style;
 using Android.Views;
 using Android.Widget;
+using Newtonsoft.Json;
 
 namespace CalvaZo.Android
 {
@@ -45,16 +46,26 @@ namespace CalvaZo.Android
         /// The feature is stored whole because OnCreateView reads its CSSCode for the empty-state
         /// icon.
         /// </summary>
+        public ParticipantFragment()
+        {
+        }
         public ParticipantFragment(EventFeature _eventFeature)
         {
             this.eventFeature = _eventFeature;
             this.eventFeatureId = _eventFeature.Id;
+            Arguments = new Bundle();
+            Arguments.PutString("EventFeature", JsonConvert.SerializeObject(_eventFeature));
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             try
             {
+                if (eventFeature == null)
+                {
+                    eventFeature = JsonConvert.DeserializeObject<EventFeature>(Arguments.GetString("EventFeature"));
+                    eventFeatureId = eventFeature.Id;
+                }
                 View rootView = inflater.Inflate(Resource.Layout.layout_participantfragment, container, false);
                 this.participantList = rootView.FindViewById<ListView>(Resource.Id.participantListView);
                 this.srlParticipant = rootView.FindViewById<SwipeRefreshLayout>(Resource.Id.srlParticipant);
@@ -259,7 +270,11 @@ namespace CalvaZo.Android
             try
             {
                 if (!IsAllDataLoaded && !IsinApiProgress)
+                {
+                    IsinApiProgress = true;
                     await LoadAPI(APIGetType.LoadMore);
+                    IsinApiProgress = false;
+                }
             }
             catch (Exception exc)
             {
@@ -277,7 +292,7 @@ namespace CalvaZo.Android
             {
                 base.OnPause();
                 srlParticipant.Refresh -= HandleRefresh;
-                this.participantList.Scroll -= scrollListView;
+                scrollListener.OnEndlessScroll -= scrollListView;
             }
             catch (Exception exc)
             {
@@ -291,7 +306,9 @@ namespace CalvaZo.Android
             {
                 base.OnResume();
                 srlParticipant.Refresh += HandleRefresh;
-                this.participantList.Scroll += scrollListView;
+                // The list has one scroll listener, the endless one, so its scroll event is taken
+                // from it; a Scroll handler on the list would replace it and stop paging.
+                scrollListener.OnEndlessScroll += scrollListView;
                 Init();
             }
             catch (Exception exc)
@@ -299,7 +316,7 @@ namespace CalvaZo.Android
                 Utility.ExceptionHandler(this.Class.Name, "OnResume", exc);
             }
         }
-        private void scrollListView(object sender, AbsListView.ScrollEventArgs e)
+        private void scrollListView(AbsListView view, int firstVisibleItem, int visibleItemCount, int totalItemCount)
         {
             try
             {
@@ -308,7 +325,7 @@ namespace CalvaZo.Android
                 int topRowVerticalPosition = (participantList == null || participantList.ChildCount == 0) ? 0 : participantList.GetChildAt(0).Top;
                 // Swipe-to-refresh is turned on only at the very top, so a pull partway down the
                 // list scrolls instead of refreshing.
-                srlParticipant.Enabled = (e.FirstVisibleItem == 0) && (topRowVerticalPosition >= 0);
+                srlParticipant.Enabled = (firstVisibleItem == 0) && (topRowVerticalPosition >= 0);
             }
             catch (Exception exc)
             {

@@ -505,12 +505,14 @@ namespace Android.Widget
 	public abstract class AbsListView : AdapterView
 	{
 		IOnScrollListener scrollListener;
+		EventHandler<ScrollEventArgs> scroll;
 		protected AbsListView (Context context) : base (context) { }
 		protected AbsListView (Context context, IAttributeSet attrs) : base (context, attrs) { }
 		public virtual IListAdapter Adapter { get { return (IListAdapter)RawAdapter; } set { RawAdapter = value; } }
-		public event EventHandler<ScrollEventArgs> Scroll;
+		/// <summary>As in Xamarin.Android, Scroll is raised through the list's one scroll listener: adding a handler replaces the listener set before, and setting a listener drops the handlers.</summary>
+		public event EventHandler<ScrollEventArgs> Scroll { add { scrollListener = null; scroll += value; } remove { scroll -= value; } }
 		public event EventHandler<ScrollStateChangedEventArgs> ScrollStateChanged;
-		public void SetOnScrollListener (IOnScrollListener l) { scrollListener = l; }
+		public void SetOnScrollListener (IOnScrollListener l) { scrollListener = l; scroll = null; }
 		public bool FastScrollEnabled { get; set; }
 		public bool SmoothScrollbarEnabled { get; set; }
 		public Color CacheColorHint { get; set; }
@@ -523,7 +525,7 @@ namespace Android.Widget
 		{
 			int total = ChildCount;
 			int visible = Math.Max (0, total - first);
-			Scroll?.Invoke (this, new ScrollEventArgs (this, first, visible, total));
+			scroll?.Invoke (this, new ScrollEventArgs (this, first, visible, total));
 			scrollListener?.OnScroll (this, first, visible, total);
 		}
 
