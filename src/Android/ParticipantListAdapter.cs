@@ -108,9 +108,8 @@ namespace CalvaZo.Android
                         holder.rltEmptyImage.Visibility = ViewStates.Visible;
                         global::Android.Graphics.Drawables.Drawable rltDrawable = holder.rltEmptyImage.Background;
                         rltDrawable.SetColorFilter(Utils.TopNavBackgroundColor, PorterDuff.Mode.SrcIn);
-                        // Throws when FirstName is empty. The catch then logs the error and the
-                        // row is returned only partly bound.
-                        holder.txtEmptyImage.Text = objParticipant.FirstName.Substring(0,1);
+                        // An empty or missing first name leaves the placeholder without a letter.
+                        holder.txtEmptyImage.Text = string.IsNullOrEmpty(objParticipant.FirstName) ? string.Empty : objParticipant.FirstName.Substring(0,1);
                     }
                     System.Console.Error.WriteLine("user id -->{0}", objParticipant.UserId);
                     System.Console.Error.WriteLine("current id-->{0}", Utility.CurrentUser.Id);
@@ -286,7 +285,7 @@ namespace CalvaZo.Android
         #region Follow
 
 
-        private void imgViewAddLiker_Click(object sender, System.EventArgs e)
+        private async void imgViewAddLiker_Click(object sender, System.EventArgs e)
         {
             try
             {
@@ -307,9 +306,8 @@ namespace CalvaZo.Android
                     {
                         using (UserFollowService objUserFollow = new UserFollowService())
                         {
-                            // Not awaited. The BindData below reads the store at once, so the icon
-                            // may only change on a later bind.
-                            objUserFollow.FollowUnFollow(objParticipant.UserId);
+                            // Awaited, so the BindData below reads the flag the call stored.
+                            await objUserFollow.FollowUnFollow(objParticipant.UserId);
                             if (frag != null && frag!=null)
                             {
                                 frag.BindData();

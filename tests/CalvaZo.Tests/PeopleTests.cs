@@ -160,11 +160,17 @@ namespace CalvaZo.Tests
 			Assert.Contains("participantListView: " + onServer + " rows", phone.Screen());
 			Assert.Contains("likerName \"Alice Martin\"", phone.Screen());
 
-			var email = "newcomer." + Guid.NewGuid().ToString("N").Substring(0, 8) + "@calvazo.example";
-			var token = (string)Remote("POST", "mAccount/Register", null, new JObject { ["Email"] = email, ["Password"] = "newcomer1", ["FirstName"] = "Nina", ["LastName"] = "Newcomer" })["Result"]["access_token"];
-			Remote("POST", "mEvent/ActivateEvent?eventId=102", token);
+			// A newcomer without a first name gets a row without a letter, bound like the rest.
+			foreach (var first in new[] { "", "Nina" })
+			{
+				var email = "newcomer." + Guid.NewGuid().ToString("N").Substring(0, 8) + "@calvazo.example";
+				var token = (string)Remote("POST", "mAccount/Register", null, new JObject { ["Email"] = email, ["Password"] = "newcomer1", ["FirstName"] = first, ["LastName"] = "Newcomer" })["Result"]["access_token"];
+				Remote("POST", "mEvent/ActivateEvent?eventId=102", token);
+			}
 			phone.Refresh("participantListView");
 			Assert.Contains("[0] txtEmptyImage \"N\" | likerName \"Nina Newcomer\"", phone.Screen());
+			Assert.Contains("likerName \" Newcomer\" | imgViewAdd @plus", phone.Screen());
+			Assert.Empty(Platform.Errors);
 		}
 
 		static bool Following(string userId)
