@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using Android.App;
+using Newtonsoft.Json;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
@@ -34,15 +35,25 @@ namespace CalvaZo.Android
 		private LinearLayout lyt_EmptyView;
 		private LinearLayout lytLoader;
 		#endregion
+		public SponsorsFragment()
+		{
+		}
 		public SponsorsFragment(EventFeature _eventFeature)
 		{
 			eventFeature = _eventFeature;
 			eventFeatureId = _eventFeature.Id;
+			Arguments = new Bundle();
+			Arguments.PutString("EventFeature", JsonConvert.SerializeObject(_eventFeature));
 		}
 		public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
 		{
 			try
 			{
+				if (eventFeature == null)
+				{
+					eventFeature = JsonConvert.DeserializeObject<EventFeature>(Arguments.GetString("EventFeature"));
+					eventFeatureId = eventFeature.Id;
+				}
 				View view = inflater.Inflate(Resource.Layout.SponsorsFragment, container, false);
 				stickySponsorsListView = view.FindViewById<StickyListHeadersListView>(Resource.Id.Sponsor_StickyListView);
 
@@ -79,10 +90,9 @@ namespace CalvaZo.Android
 		{
 			try
 			{
-				// The cache check filters only by feature id, while the load below also filters by
-				// event id, so rows from another event with this feature id take the cached branch
-				// and can bind an empty list.
-				if (SQLClient<Sponsor>.Instance.GetAll().Where(x => x.EventFeatureId == eventFeatureId).ToList().Count == 0)
+				// The cache check filters by feature and event id, as the load below does, so rows
+				// of another event with this feature id do not count as cached.
+				if (SQLClient<Sponsor>.Instance.GetAll().Where(x => x.EventFeatureId == eventFeatureId && x.EventId == Utility.EventId).ToList().Count == 0)
 				{
 					if (Utils.IsNetworkAvailable)
 					{
@@ -137,7 +147,8 @@ namespace CalvaZo.Android
 				sponsorsList = sponsorsList.OrderBy(x => x.Rank).ToList();
 
 				//----- Sponsor level GroupBy for group header -----
-				_dicSponsors = sponsorsList.GroupBy(x => x.LocaleLevelName).ToDictionary(t => t.Key, t => t.ToList());
+				// A sponsor without a level goes under an empty key, whose header is hidden.
+				_dicSponsors = sponsorsList.GroupBy(x => x.LocaleLevelName ?? string.Empty).ToDictionary(t => t.Key, t => t.ToList());
 
 				// Every call builds a new adapter instead of updating the existing one, so scroll
 				// position resets on each rebind.
@@ -509,7 +520,7 @@ namespace CalvaZo.Android
 			}
 		}
 
-		public void AddUserItemClick(object sender, EventArgs e)
+		public async void AddUserItemClick(object sender, EventArgs e)
 		{
 			// Unregistered users are sent to sign-up instead of following.
 			if (SharedPreferences.Instance.IsRegisteredUser)
@@ -527,9 +538,8 @@ namespace CalvaZo.Android
 						return;
 					using (SponsorsService _SponsorsService = new SponsorsService())
 					{
-						// The result is not awaited, so ReloadData below may reread storage before
-						// the follow state has changed.
-						_SponsorsService.FollowUnFollow(_currentSponsor.AspNetUserId);
+						// Awaited, so ReloadData below rereads the follow state the server answered.
+						await _SponsorsService.FollowUnFollow(_currentSponsor.AspNetUserId);
 						SponsorsFragment _Fragment = sponsorFragment as SponsorsFragment;
 						if (_Fragment != null)
 						{

@@ -2,6 +2,7 @@ using System.Linq;
 using System.Net.Http;
 using Android.App;
 using CalvaZo.Android;
+using CalvaZo.Server;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -110,6 +111,25 @@ namespace CalvaZo.Tests
 			Assert.Contains("+49 40 555 0401", screen);
 			Assert.Contains("https://harborbank.example", screen);
 			Assert.Contains("Banking for the harbour city", screen);
+		}
+
+		[Fact]
+		public void ASponsorWithoutALevelIsListedUnderNoHeader()
+		{
+			var row = new JObject { ["Id"] = "sn-9", ["AspNetUserId"] = "u-nolevel", ["Company"] = "Quay Tools", ["Rank"] = 4, ["EventId"] = 102, ["EventFeatureId"] = 1005 };
+			lock (Store.Current) Store.Current.T("Sponsors").Add(row);
+			try
+			{
+				var phone = InEvent();
+				Open(phone, 5);
+				Assert.Equal(4, Rows(phone, "Sponsor_StickyListView"));
+				Assert.Contains("[3] sponsortxt_EmptyText \"Q\" | sponsorsTxtViewCompanyName \"Quay Tools\"", phone.Screen());
+				Assert.Empty(Platform.Errors);
+			}
+			finally
+			{
+				lock (Store.Current) Store.Current.T("Sponsors").Remove(row);
+			}
 		}
 
 		[Fact]
