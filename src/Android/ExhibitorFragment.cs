@@ -16,6 +16,7 @@ using Android.Net;
 using Android.Text;
 using Android.Support.V4.Widget;
 using Android.Support.V7.Widget;
+using Newtonsoft.Json;
 namespace CalvaZo.Android
 {
 	public class ExhibitorFragment :  global::Android.Support.V4.App.Fragment
@@ -33,10 +34,15 @@ namespace CalvaZo.Android
 		LinearLayout lytLoader;
 		TextView txt_EmptyView;
 		TextView txt_EmptyViewIcon;
+		public ExhibitorFragment()
+		{
+		}
 		public ExhibitorFragment(EventFeature eventFeature)
 		{
 			_eventFeature = eventFeature;
 			eventFeatureId = eventFeature.Id;
+			Arguments = new Bundle();
+			Arguments.PutString("EventFeature", JsonConvert.SerializeObject(eventFeature));
 		}
 		public override void OnCreate(Bundle savedInstanceState)
 		{
@@ -46,6 +52,11 @@ namespace CalvaZo.Android
 		public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
 		{
 			try{
+			if (_eventFeature == null)
+			{
+				_eventFeature = JsonConvert.DeserializeObject<EventFeature>(Arguments.GetString("EventFeature"));
+				eventFeatureId = _eventFeature.Id;
+			}
 			View view = inflater.Inflate(Resource.Layout.PeopleFragmentLayout, container, false);
 			exhibitorListView = view.FindViewById<StickyListHeadersListView>(Resource.Id.peopleList);
 			srlPeople = view.FindViewById<SwipeRefreshLayout> (Resource.Id.srlPeople);

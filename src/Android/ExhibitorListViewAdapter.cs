@@ -73,8 +73,9 @@ namespace CalvaZo.Android
 			List<int> cache = new List<int>();
 			try
 			{
-				// An empty list throws here and null is returned, which the letter step then fails
-				// on.
+				// An empty list has no sections.
+				if (m_Titles.Length == 0)
+					return new int[0];
 				char c = m_Titles[0][0];
 				cache.Add(0);
 				for (int i = 1; i < m_Titles.Length; i++)
@@ -209,7 +210,7 @@ namespace CalvaZo.Android
 			return view;
 		}
 
-		public void AddExhibitorItemClick(object sender, EventArgs e)
+		public async void AddExhibitorItemClick(object sender, EventArgs e)
 		{
 			try
 			{
@@ -231,7 +232,7 @@ namespace CalvaZo.Android
 				if (string.IsNullOrEmpty(_exhibitor.AspNetUserId)) { return; }
 				using (var exhibitorService = new ExhibitorService())
 				{
-					exhibitorService.FollowUnFollow(_exhibitor.AspNetUserId);
+					await exhibitorService.FollowUnFollow(_exhibitor.AspNetUserId);
 					if (exhibitorFragment is ExhibitorFragment)
 					{
 						((ExhibitorFragment)exhibitorFragment).ReloadData();
