@@ -35,20 +35,30 @@ namespace CalvaZo.Android
         private TextView txt_EmptyViewIcon;
         private LinearLayout lytLoader;
 
+        public SocialMediaFragment()
+        {
+        }
         /// <summary>
-        /// The section must come through this constructor; its Id filters which cached links are
-        /// shown.
+        /// The section comes through this constructor, and back from the arguments when the
+        /// fragment is re-created; its Id filters which cached links are shown.
         /// </summary>
         public SocialMediaFragment(EventFeature _eventFeature)
         {
             this.eventFeature = _eventFeature;
             this.eventFeatureId = _eventFeature.Id;
+            Arguments = new Bundle();
+            Arguments.PutString("EventFeature", JsonConvert.SerializeObject(_eventFeature));
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             try
             {
+                if (eventFeature == null)
+                {
+                    eventFeature = JsonConvert.DeserializeObject<EventFeature>(Arguments.GetString("EventFeature"));
+                    eventFeatureId = eventFeature.Id;
+                }
                 View view = inflater.Inflate(Resource.Layout.fragment_social_media, container, false);
                 listViewSocialMedia = view.FindViewById<ListView>(Resource.Id.infoSocialMediaList);
                 srlSocialMedia = view.FindViewById<global::Android.Support.V4.Widget.SwipeRefreshLayout>(Resource.Id.srlSocialMedia);
