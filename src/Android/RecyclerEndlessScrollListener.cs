@@ -153,7 +153,7 @@ namespace CalvaZo.Android
                 pos1 = recyclerView.ComputeVerticalScrollOffset();
                 if (refresher != null)
                 {
-                    if (pos1 < 5)
+                    if (allowPullToRefresh && verticalOffset == 0 && pos1 < 5)
                     {
                         refresher.Enabled = true;
                     }
@@ -187,7 +187,8 @@ namespace CalvaZo.Android
         {
             try
             {
-                if (verticalOffset == 0 && pos1 < 5)
+                verticalOffset = e.VerticalOffset;
+                if (allowPullToRefresh && verticalOffset == 0 && pos1 < 5)
                 {
                     refresher.Enabled = true;
 
