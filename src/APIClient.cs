@@ -438,18 +438,18 @@ namespace CalvaZo
             {
                 Console.Error.WriteLine("{0}", RestServiceBaseAddress + uri);
 
-                // DefaultRequestHeaders belong to the shared Client, so the bearer header set here
-                // is also sent by later calls on it, including the geocode request. When the token
-                // is blank the headers are left as the last call set them.
+                // The bearer header goes on this request alone, not on the shared Client's
+                // DefaultRequestHeaders, so the geocode request never carries it and a blank token
+                // sends none.
+                var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, RestServiceBaseAddress + uri);
                 if (!string.IsNullOrWhiteSpace(Utility.AuthToken))
                 {
-                    Client.DefaultRequestHeaders.Clear();
-                    Client.DefaultRequestHeaders.Add("Authorization", string.Format("Bearer {0}", Utility.AuthToken));
+                    request.Headers.Add("Authorization", string.Format("Bearer {0}", Utility.AuthToken));
                 }
 
-                // Unlike HttpWebRequest, GetAsync does not throw on a non-success status, so an
+                // Unlike HttpWebRequest, SendAsync does not throw on a non-success status, so an
                 // error body is read and deserialized the same way as a success body.
-                var response = await Client.GetAsync(RestServiceBaseAddress + uri);
+                var response = await Client.SendAsync(request);
                 var result = await response.Content.ReadAsStringAsync();
 
                 var model = result.Deserialize<T>();
@@ -584,8 +584,7 @@ namespace CalvaZo
         {
             try
             {
-                // Goes through the shared Instance, so the request uses that instance's Client and
-                // any headers already on it.
+                // Goes through the shared Instance, so the request uses that instance's Client.
                 var result = await APIClient.Instance.GetAddressFromGoogleApi<JObject>(Address);
                 var googleResult = result.ToString().Deserialize<GoogleAPIRootObject>();
                 // An empty results array, or a null result from the call above, throws here and

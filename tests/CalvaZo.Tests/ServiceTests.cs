@@ -28,6 +28,11 @@ namespace CalvaZo.Tests
             Utility.AuthToken = token;
             var profile = await new ProfileService().GetAsync();
             Assert.Equal(Email, profile.Email);
+            // The bearer rode on that request alone: the shared client, which the geocode lookup
+            // uses too, holds none, and once the token is cleared none is sent.
+            Assert.Null(APIClient.Instance.Client.DefaultRequestHeaders.Authorization);
+            Utility.AuthToken = null;
+            Assert.Null(await new ProfileService().GetAsync());
         }
 
         [Fact]
