@@ -215,9 +215,9 @@ namespace CalvaZo
                 if (jsonResult != null && jsonResult.Result != null && IsLocalStorage)
                 {
                     var lstResult = jsonResult.Result.ToString().Deserialize<List<T>>();
-                    // An empty list leaves the timestamp unchanged, so the next call asks from the
-                    // same point again.
-                    if (lstResult.Count > 0)
+                    // A reply with neither rows nor deleted ids leaves the timestamp unchanged, so
+                    // the next call asks from the same point again.
+                    if (lstResult.Count > 0 || (jsonResult.DeletedIds != null && jsonResult.DeletedIds.Count > 0))
                     {
                         jsonResult.IsRefreshed = true;
                         ApiModifiedDate api = new ApiModifiedDate() { APIName = strAPIName, ModifiedSince = strDate };
@@ -235,8 +235,6 @@ namespace CalvaZo
                             SQLClient<T>.Instance.InsertOrReplace(item);
                         }
 
-                        // Deletions are applied only when the list has items; deleted ids sent
-                        // with an empty list are not processed.
                         if (jsonResult.DeletedIds != null)
                         {
                             foreach (var id in jsonResult.DeletedIds)

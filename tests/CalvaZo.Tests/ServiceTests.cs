@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Threading.Tasks;
+using CalvaZo.Server;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -33,6 +34,19 @@ namespace CalvaZo.Tests
             Assert.Null(APIClient.Instance.Client.DefaultRequestHeaders.Authorization);
             Utility.AuthToken = null;
             Assert.Null(await new ProfileService().GetAsync());
+        }
+
+        [Fact]
+        public async Task ARowDeletedOnTheServerGoesEvenWhenNoRowChanged()
+        {
+            AppFixture.Phone(launch: false);
+            Utility.EventId = 102;
+            SQLClient<About>.Instance.InsertOrReplace(new About { Id = "ab-gone", EventId = 102, EventFeatureId = 1013 });
+            SQLClient<ApiModifiedDate>.Instance.Insert(new ApiModifiedDate { APIName = "mAbout1013", ModifiedSince = System.DateTime.UtcNow.AddMinutes(-1).ToString("yyyy-MM-ddTHH:mm:ss") });
+            lock (Store.Current)
+                Store.Current.T("Deleted").Add(new JObject { ["Table"] = "Abouts", ["Id"] = "ab-gone", ["EventId"] = 102, ["EventFeatureId"] = 1013, ["Date"] = Store.Current.Stamp() });
+            Assert.True((await new AboutService().GetAsync(1013)).IsRefreshed);
+            Assert.Null(SQLClient<About>.Instance.GetById("ab-gone"));
         }
 
         [Fact]
