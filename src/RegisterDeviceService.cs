@@ -35,7 +35,7 @@ namespace CalvaZo
 			catch (Exception ex) {
 				Utility.ExceptionHandler("RegisterDeviceService", "RegisterDevice",ex);
 			}
-			return response.Result.ToString();
+			return response?.Result?.ToString();
 		}
 
 		public async Task<string> DeRegisterDevice(RegisterDevice objRegisterDevice)
@@ -49,7 +49,7 @@ namespace CalvaZo
 			catch (Exception ex) {
 				Utility.ExceptionHandler("RegisterDeviceService", "DeRegisterDevice",ex);
 			}
-			return response.Result.ToString();
+			return response?.Result?.ToString();
 		}
 	}
 }

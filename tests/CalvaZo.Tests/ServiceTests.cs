@@ -50,6 +50,15 @@ namespace CalvaZo.Tests
         }
 
         [Fact]
+        public async Task ARefusedDeviceRegistrationGivesNoResultInsteadOfThrowing()
+        {
+            AppFixture.Phone(launch: false);
+            // No DeviceToken: the server refuses both calls.
+            Assert.Null(await new RegisterDeviceService().RegisterDevice(new RegisterDevice()));
+            Assert.Null(await new RegisterDeviceService().DeRegisterDevice(new RegisterDevice()));
+        }
+
+        [Fact]
         public async Task EventsAreStoredThenFetchedSinceTheLastSync()
         {
             AppFixture.Phone(launch: false);
