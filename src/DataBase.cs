@@ -105,9 +105,8 @@ namespace CalvaZo
         # region Different Database Version Migration 
 
         /// <summary>
-        /// Copies every row of each known table from the older file into the current database. One
-        /// try wraps the whole loop, so the first failure stops the remaining types while rows
-        /// already copied stay.
+        /// Copies every row of each known table from the older file into the current database. Each
+        /// type has its own try, so a table that fails to copy is logged and the rest still are.
         /// </summary>
         public void DataMigration(int OldDBVersion)
         {
@@ -125,158 +124,189 @@ namespace CalvaZo
                 // exactly.
                 foreach (Type type in DatabaseTypes)
                 {
-					if (type.Name.Equals("ApplicationSettings")){
-						var ApplicationSettingsData = SQLClient<ApplicationSettings>.Instance.GetAll(OldConn) as List<ApplicationSettings>; 
-						SQLClient<ApplicationSettings>.Instance.InsertAll(ApplicationSettingsData);
-					}
-                    else if (type.Name.Equals("Event"))
+                    try
                     {
-                        List<Event> EventData = SQLClient<Event>.Instance.GetAll(OldConn) as List<Event>;
-                        SQLClient<Event>.Instance.InsertAll(EventData);
-                    }
-                    else if (type.Name.Equals("EventFeature"))
-                    {
-                        List<EventFeature> EventFeatureData = SQLClient<EventFeature>.Instance.GetAll(OldConn) as List<EventFeature>;
-                        SQLClient<EventFeature>.Instance.InsertAll(EventFeatureData);
-                    }
+						if (type.Name.Equals("ApplicationSettings")){
+							var ApplicationSettingsData = SQLClient<ApplicationSettings>.Instance.GetAll(OldConn) as List<ApplicationSettings>; 
+							SQLClient<ApplicationSettings>.Instance.InsertAll(ApplicationSettingsData);
+						}
+                        else if (type.Name.Equals("Event"))
+                        {
+                            List<Event> EventData = SQLClient<Event>.Instance.GetAll(OldConn) as List<Event>;
+                            SQLClient<Event>.Instance.InsertAll(EventData);
+                        }
+                        else if (type.Name.Equals("EventFeature"))
+                        {
+                            List<EventFeature> EventFeatureData = SQLClient<EventFeature>.Instance.GetAll(OldConn) as List<EventFeature>;
+                            SQLClient<EventFeature>.Instance.InsertAll(EventFeatureData);
+                        }
 
-                    else if (type.Name.Equals("Users"))
-                    {
-                        List<Users> UsersData = SQLClient<Users>.Instance.GetAll(OldConn) as List<Users>;
-                        SQLClient<Users>.Instance.InsertAll(UsersData);
-                    }
-                    else if (type.Name.Equals("Albums"))
-                    {
-                        List<Albums> AlbumsData = SQLClient<Albums>.Instance.GetAll(OldConn) as List<Albums>;
-                        SQLClient<Albums>.Instance.InsertAll(AlbumsData);
-                    }
-                    else if (type.Name.Equals("Programs"))
-                    {
-                        List<Programs> ProgramsData = SQLClient<Programs>.Instance.GetAll(OldConn) as List<Programs>;
-                        SQLClient<Programs>.Instance.InsertAll(ProgramsData);
-                    }
+                        else if (type.Name.Equals("Users"))
+                        {
+                            List<Users> UsersData = SQLClient<Users>.Instance.GetAll(OldConn) as List<Users>;
+                            SQLClient<Users>.Instance.InsertAll(UsersData);
+                        }
+                        else if (type.Name.Equals("Albums"))
+                        {
+                            List<Albums> AlbumsData = SQLClient<Albums>.Instance.GetAll(OldConn) as List<Albums>;
+                            SQLClient<Albums>.Instance.InsertAll(AlbumsData);
+                        }
+                        else if (type.Name.Equals("Programs"))
+                        {
+                            List<Programs> ProgramsData = SQLClient<Programs>.Instance.GetAll(OldConn) as List<Programs>;
+                            SQLClient<Programs>.Instance.InsertAll(ProgramsData);
+                        }
 
-                    else if (type.Name.Equals("Information"))
-                    {
-                        List<Information> InformationData = SQLClient<Information>.Instance.GetAll(OldConn) as List<Information>;
-                        SQLClient<Information>.Instance.InsertAll(InformationData);
-                    }
+                        else if (type.Name.Equals("Information"))
+                        {
+                            List<Information> InformationData = SQLClient<Information>.Instance.GetAll(OldConn) as List<Information>;
+                            SQLClient<Information>.Instance.InsertAll(InformationData);
+                        }
 
-                    else if (type.Name.Equals("ApiModifiedDate"))
-                    {
-                        List<ApiModifiedDate> ApiModifiedDateData = SQLClient<ApiModifiedDate>.Instance.GetAll(OldConn) as List<ApiModifiedDate>;
-                        SQLClient<ApiModifiedDate>.Instance.InsertAll(ApiModifiedDateData);
-                    }
-                    else if (type.Name.Equals("Sponsor"))
-                    {
-                        List<Sponsor> SponsorData = SQLClient<Sponsor>.Instance.GetAll(OldConn) as List<Sponsor>;
-                        SQLClient<Sponsor>.Instance.InsertAll(SponsorData);
-                    }
-                    else if (type.Name.Equals("Exhibitor"))
-                    {
-                        List<Exhibitor> ExhibitorData = SQLClient<Exhibitor>.Instance.GetAll(OldConn) as List<Exhibitor>;
-                        SQLClient<Exhibitor>.Instance.InsertAll(ExhibitorData);
-                    }
+                        else if (type.Name.Equals("ApiModifiedDate"))
+                        {
+                            List<ApiModifiedDate> ApiModifiedDateData = SQLClient<ApiModifiedDate>.Instance.GetAll(OldConn) as List<ApiModifiedDate>;
+                            SQLClient<ApiModifiedDate>.Instance.InsertAll(ApiModifiedDateData);
+                        }
+                        else if (type.Name.Equals("Sponsor"))
+                        {
+                            List<Sponsor> SponsorData = SQLClient<Sponsor>.Instance.GetAll(OldConn) as List<Sponsor>;
+                            SQLClient<Sponsor>.Instance.InsertAll(SponsorData);
+                        }
+                        else if (type.Name.Equals("Exhibitor"))
+                        {
+                            List<Exhibitor> ExhibitorData = SQLClient<Exhibitor>.Instance.GetAll(OldConn) as List<Exhibitor>;
+                            SQLClient<Exhibitor>.Instance.InsertAll(ExhibitorData);
+                        }
 
-                    else if (type.Name.Equals("WebViewModel"))
-                    {
-                        List<WebViewModel> WebViewModelData = SQLClient<WebViewModel>.Instance.GetAll(OldConn) as List<WebViewModel>;
-                        SQLClient<WebViewModel>.Instance.InsertAll(WebViewModelData);
-                    }
+                        else if (type.Name.Equals("WebViewModel"))
+                        {
+                            List<WebViewModel> WebViewModelData = SQLClient<WebViewModel>.Instance.GetAll(OldConn) as List<WebViewModel>;
+                            SQLClient<WebViewModel>.Instance.InsertAll(WebViewModelData);
+                        }
 
-                    else if (type.Name.Equals("Speaker"))
-                    {
-                        List<Speaker> SpeakerData = SQLClient<Speaker>.Instance.GetAll(OldConn) as List<Speaker>;
-                        SQLClient<Speaker>.Instance.InsertAll(SpeakerData);
-                    }
-                    else if (type.Name.Equals("Session"))
-                    {
-                        List<Session> SessionData = SQLClient<Session>.Instance.GetAll(OldConn) as List<Session>;
-                        SQLClient<Session>.Instance.InsertAll(SessionData);
-                    }
+                        else if (type.Name.Equals("Speaker"))
+                        {
+                            List<Speaker> SpeakerData = SQLClient<Speaker>.Instance.GetAll(OldConn) as List<Speaker>;
+                            SQLClient<Speaker>.Instance.InsertAll(SpeakerData);
+                        }
+                        else if (type.Name.Equals("Session"))
+                        {
+                            List<Session> SessionData = SQLClient<Session>.Instance.GetAll(OldConn) as List<Session>;
+                            SQLClient<Session>.Instance.InsertAll(SessionData);
+                        }
 
-                    else if (type.Name.Equals("ImageGallery"))
-                    {
-                        List<ImageGallery> ImageGalleryData = SQLClient<ImageGallery>.Instance.GetAll(OldConn) as List<ImageGallery>;
-                        SQLClient<ImageGallery>.Instance.InsertAll(ImageGalleryData);
-                    }
+                        else if (type.Name.Equals("ImageGallery"))
+                        {
+                            List<ImageGallery> ImageGalleryData = SQLClient<ImageGallery>.Instance.GetAll(OldConn) as List<ImageGallery>;
+                            SQLClient<ImageGallery>.Instance.InsertAll(ImageGalleryData);
+                        }
 
-                    else if (type.Name.Equals("SocialMedia"))
-                    {
-                        List<SocialMedia> SocialMediaData = SQLClient<SocialMedia>.Instance.GetAll(OldConn) as List<SocialMedia>;
-                        SQLClient<SocialMedia>.Instance.InsertAll(SocialMediaData);
-                    }
+                        else if (type.Name.Equals("SocialMedia"))
+                        {
+                            List<SocialMedia> SocialMediaData = SQLClient<SocialMedia>.Instance.GetAll(OldConn) as List<SocialMedia>;
+                            SQLClient<SocialMedia>.Instance.InsertAll(SocialMediaData);
+                        }
 
-                    else if (type.Name.Equals("MyScheduleDroid"))
-                    {
-                        List<MyScheduleDroid> MyScheduleData = SQLClient<MyScheduleDroid>.Instance.GetAll(OldConn) as List<MyScheduleDroid>;
-                        SQLClient<MyScheduleDroid>.Instance.InsertAll(MyScheduleData);
-                    }
+                        else if (type.Name.Equals("MyScheduleDroid"))
+                        {
+                            List<MyScheduleDroid> MyScheduleData = SQLClient<MyScheduleDroid>.Instance.GetAll(OldConn) as List<MyScheduleDroid>;
+                            SQLClient<MyScheduleDroid>.Instance.InsertAll(MyScheduleData);
+                        }
 
-                    else if (type.Name.Equals("Post"))
-                    {
-                        List<Post> PostData = SQLClient<Post>.Instance.GetAll(OldConn) as List<Post>;
-                        SQLClient<Post>.Instance.InsertAll(PostData);
-                    }
+                        else if (type.Name.Equals("Post"))
+                        {
+                            List<Post> PostData = SQLClient<Post>.Instance.GetAll(OldConn) as List<Post>;
+                            SQLClient<Post>.Instance.InsertAll(PostData);
+                        }
 
-                    else if (type.Name.Equals("Note"))
-                    {
-                        List<Note> NoteData = SQLClient<Note>.Instance.GetAll(OldConn) as List<Note>;
-                        SQLClient<Note>.Instance.InsertAll(NoteData);
-                    }
+                        else if (type.Name.Equals("PostFile"))
+                        {
+                            List<PostFile> PostFileData = SQLClient<PostFile>.Instance.GetAll(OldConn) as List<PostFile>;
+                            SQLClient<PostFile>.Instance.InsertAll(PostFileData);
+                        }
 
-                    else if (type.Name.Equals("Bookmark"))
-                    {
-                        List<Bookmark> BookmarkData = SQLClient<Bookmark>.Instance.GetAll(OldConn) as List<Bookmark>;
-                        SQLClient<Bookmark>.Instance.InsertAll(BookmarkData);
-                    }
+                        else if (type.Name.Equals("PostLike"))
+                        {
+                            List<PostLike> PostLikeData = SQLClient<PostLike>.Instance.GetAll(OldConn) as List<PostLike>;
+                            SQLClient<PostLike>.Instance.InsertAll(PostLikeData);
+                        }
 
-                    else if (type.Name.Equals("ChatThread"))
-                    {
-                        List<ChatThread> ChatThreadData = SQLClient<ChatThread>.Instance.GetAll(OldConn) as List<ChatThread>;
-                        SQLClient<ChatThread>.Instance.InsertAll(ChatThreadData);
-                    }
+                        else if (type.Name.Equals("PostComment"))
+                        {
+                            List<PostComment> PostCommentData = SQLClient<PostComment>.Instance.GetAll(OldConn) as List<PostComment>;
+                            SQLClient<PostComment>.Instance.InsertAll(PostCommentData);
+                        }
 
-                    else if (type.Name.Equals("ChatMessage"))
-                    {
-                        List<ChatMessage> ChatMessageData = SQLClient<ChatMessage>.Instance.GetAll(OldConn) as List<ChatMessage>;
-                        SQLClient<ChatMessage>.Instance.InsertAll(ChatMessageData);
-                    }
+                        else if (type.Name.Equals("Note"))
+                        {
+                            List<Note> NoteData = SQLClient<Note>.Instance.GetAll(OldConn) as List<Note>;
+                            SQLClient<Note>.Instance.InsertAll(NoteData);
+                        }
 
-                    else if (type.Name.Equals("MySchedule"))
-                    {
-                        List<MySchedule> MyScheduleData = SQLClient<MySchedule>.Instance.GetAll(OldConn) as List<MySchedule>;
-                        SQLClient<MySchedule>.Instance.InsertAll(MyScheduleData);
-                    }
+                        else if (type.Name.Equals("Bookmark"))
+                        {
+                            List<Bookmark> BookmarkData = SQLClient<Bookmark>.Instance.GetAll(OldConn) as List<Bookmark>;
+                            SQLClient<Bookmark>.Instance.InsertAll(BookmarkData);
+                        }
 
-                    else if (type.Name.Equals("Dialogue"))
-                    {
-                        List<Dialogue> DialogueData = SQLClient<Dialogue>.Instance.GetAll(OldConn) as List<Dialogue>;
-                        SQLClient<Dialogue>.Instance.InsertAll(DialogueData);
-                    }
+                        else if (type.Name.Equals("ChatThread"))
+                        {
+                            List<ChatThread> ChatThreadData = SQLClient<ChatThread>.Instance.GetAll(OldConn) as List<ChatThread>;
+                            SQLClient<ChatThread>.Instance.InsertAll(ChatThreadData);
+                        }
 
-                    else if (type.Name.Equals("Testimonial"))
-                    {
-                        List<Testimonial> TestimonialData = SQLClient<Testimonial>.Instance.GetAll(OldConn) as List<Testimonial>;
-                        SQLClient<Testimonial>.Instance.InsertAll(TestimonialData);
-                    }
+                        else if (type.Name.Equals("ChatMessage"))
+                        {
+                            List<ChatMessage> ChatMessageData = SQLClient<ChatMessage>.Instance.GetAll(OldConn) as List<ChatMessage>;
+                            SQLClient<ChatMessage>.Instance.InsertAll(ChatMessageData);
+                        }
 
-                    else if (type.Name.Equals("About"))
-                    {
-                        List<About> AboutData = SQLClient<About>.Instance.GetAll(OldConn) as List<About>;
-                        SQLClient<About>.Instance.InsertAll(AboutData);
-                    }
+                        else if (type.Name.Equals("MySchedule"))
+                        {
+                            List<MySchedule> MyScheduleData = SQLClient<MySchedule>.Instance.GetAll(OldConn) as List<MySchedule>;
+                            SQLClient<MySchedule>.Instance.InsertAll(MyScheduleData);
+                        }
+
+                        else if (type.Name.Equals("Dialogue"))
+                        {
+                            List<Dialogue> DialogueData = SQLClient<Dialogue>.Instance.GetAll(OldConn) as List<Dialogue>;
+                            SQLClient<Dialogue>.Instance.InsertAll(DialogueData);
+                        }
+
+                        else if (type.Name.Equals("Testimonial"))
+                        {
+                            List<Testimonial> TestimonialData = SQLClient<Testimonial>.Instance.GetAll(OldConn) as List<Testimonial>;
+                            SQLClient<Testimonial>.Instance.InsertAll(TestimonialData);
+                        }
+
+                        else if (type.Name.Equals("About"))
+                        {
+                            List<About> AboutData = SQLClient<About>.Instance.GetAll(OldConn) as List<About>;
+                            SQLClient<About>.Instance.InsertAll(AboutData);
+                        }
 					
-					else if (type.Name.Equals("Notification"))
-                    {
-                        List<Notification> notificationData = SQLClient<Notification>.Instance.GetAll(OldConn) as List<Notification>;
-                        SQLClient<Notification>.Instance.InsertAll(notificationData);
-                    }
+						else if (type.Name.Equals("Notification"))
+                        {
+                            List<Notification> notificationData = SQLClient<Notification>.Instance.GetAll(OldConn) as List<Notification>;
+                            SQLClient<Notification>.Instance.InsertAll(notificationData);
+                        }
 					
-					else if (type.Name.Equals("Participant"))
+						else if (type.Name.Equals("Participant"))
+                        {
+                            List<Participant> participantData = SQLClient<Participant>.Instance.GetAll(OldConn) as List<Participant>;
+                            SQLClient<Participant>.Instance.InsertAll(participantData);
+                        }
+
+						else if (type.Name.Equals("Applications"))
+                        {
+                            List<Applications> applicationsData = SQLClient<Applications>.Instance.GetAll(OldConn) as List<Applications>;
+                            SQLClient<Applications>.Instance.InsertAll(applicationsData);
+                        }
+                    }
+                    catch (Exception ex)
                     {
-                        List<Participant> participantData = SQLClient<Participant>.Instance.GetAll(OldConn) as List<Participant>;
-                        SQLClient<Participant>.Instance.InsertAll(participantData);
+                        Utility.ExceptionHandler("DataBase", "DataMigration - " + type.Name, ex);
                     }
                 }
             }
@@ -390,7 +420,7 @@ namespace CalvaZo
                     {
                         this.DataMigration(i);
                         // DataMigration catches its own errors, so the old file is deleted even
-                        // when copying stopped partway.
+                        // when a table failed to copy.
                         File.Delete(OldDBPath);
                         break;
                     }

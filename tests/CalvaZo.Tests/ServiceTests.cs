@@ -1,7 +1,9 @@
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using CalvaZo.Server;
 using Newtonsoft.Json.Linq;
+using SQLite;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -56,6 +58,32 @@ namespace CalvaZo.Tests
             // No DeviceToken: the server refuses both calls.
             Assert.Null(await new RegisterDeviceService().RegisterDevice(new RegisterDevice()));
             Assert.Null(await new RegisterDeviceService().DeRegisterDevice(new RegisterDevice()));
+        }
+
+        [Fact]
+        public void AnUpgradeCopiesEveryTableTheOldFileHoldsThoughOthersAreMissing()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "calvazo-test-" + System.Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            using (var old = new SQLiteConnection(Path.Combine(dir, "CalvaZo_1.sqlite"), false))
+            {
+                old.CreateTable<About>();
+                old.Insert(new About { Id = "ab-kept", EventId = 102 });
+                old.CreateTable<Applications>();
+                old.Insert(new Applications { Id = 9, LogoUrl = "logo.png" });
+            }
+            Utility.DBVersion = 2;
+            try
+            {
+                AppFixture.Phone(launch: false, dataDir: dir);
+                Assert.NotNull(SQLClient<About>.Instance.GetById("ab-kept"));
+                Assert.Single(SQLClient<Applications>.Instance.GetAll(), a => a.Id == 9);
+                Assert.False(File.Exists(Path.Combine(dir, "CalvaZo_1.sqlite")));
+            }
+            finally
+            {
+                Utility.DBVersion = 1;
+            }
         }
 
         [Fact]
