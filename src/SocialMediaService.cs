@@ -182,7 +182,7 @@ namespace CalvaZo
 					myReq.UserAgent = "Fiddler";
 
 					System.Net.WebResponse myRes = await myReq.GetResponseAsync();
-					System.Xml.XmlReader xmlReader = System.Xml.XmlReader.Create(myRes.GetResponseStream());
+					System.Xml.XmlReader xmlReader = System.Xml.XmlReader.Create(myRes.GetResponseStream(), settings);
 					xmlDoc.Load(xmlReader);
 
 					// Items are matched by tag name anywhere in the document, not only under

@@ -1,3 +1,4 @@
+using System.Linq;
 using Android.App;
 using Android.Views;
 using Android.Widget;
@@ -99,6 +100,33 @@ namespace CalvaZo.Tests
             Assert.Contains("txt_FBPostTitle \"Programme published\"", screen);
             Assert.Contains("The full programme is online.", screen);
             Assert.NotNull(phone.Find("btn_ReadMore"));
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task AFeedThatDeclaresADoctypeGivesEveryItem()
+        {
+            var feed = System.Text.Encoding.UTF8.GetBytes("<?xml version=\"1.0\"?>\n<!DOCTYPE rss PUBLIC \"-//Netscape Communications//DTD RSS 0.91//EN\" \"http://my.netscape.com/publish/formats/rss-0.91.dtd\">\n"
+                + "<rss version=\"0.91\"><channel><title>News</title><item><title>One</title></item><item><title>Two</title></item></channel></rss>");
+            var port = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            port.Start();
+            var url = string.Format("http://127.0.0.1:{0}/", ((System.Net.IPEndPoint)port.LocalEndpoint).Port);
+            port.Stop();
+            using (var host = new System.Net.HttpListener { Prefixes = { url } })
+            {
+                host.Start();
+                _ = System.Threading.Tasks.Task.Run(async () =>
+                {
+                    while (host.IsListening)
+                    {
+                        var c = await host.GetContextAsync();
+                        await c.Response.OutputStream.WriteAsync(feed, 0, feed.Length);
+                        c.Response.Close();
+                    }
+                });
+                AppFixture.Phone(launch: false);
+                var items = await new SocialMediaService().GetRss(url + "feed");
+                Assert.Equal(new[] { "One", "Two" }, items.Select(i => i.title));
+            }
         }
 
         static Device Channel(int type, string value)
