@@ -50,9 +50,9 @@ namespace CalvaZo
             {
                 // Looks the exhibitor up by AspNetUserId, not by the Id primary key.
                 var item = SQLClient<Exhibitor>.Instance.GetAll().FirstOrDefault(x => x.AspNetUserId == exhibitorId);
-                // An exhibitor not in the cache, or one whose IsFollowing is null, throws here and
-                // ends in the catch, so nothing is sent to the server.
-                bool isFollow = !item.IsFollowing.Value;
+                // A null IsFollowing means never followed, so the tap follows. An exhibitor not in
+                // the cache throws here and ends in the catch, so nothing is sent to the server.
+                bool isFollow = !(item.IsFollowing ?? false);
                 item.IsFollowing = isFollow;
                 SQLClient<Exhibitor>.Instance.InsertOrReplace(item);
 
