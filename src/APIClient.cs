@@ -564,7 +564,7 @@ namespace CalvaZo
         {
             try
             {
-                var googleApiUrl = GeocodeBaseAddress + "maps/api/geocode/json?address=" + Address;
+                var googleApiUrl = GeocodeBaseAddress + "maps/api/geocode/json?address=" + Uri.EscapeDataString(Address);
                 var response = await Client.GetAsync(googleApiUrl);
 
                 var result = await response.Content.ReadAsStringAsync();

@@ -94,6 +94,9 @@ namespace CalvaZo.Tests
             var screen = phone.Screen();
             Assert.Contains("Lumen Congress Center, Hafenstrasse 12, 20457 Hamburg, Germany", screen);
             Assert.Contains("markers: Lumen Congress Center, Hall A @53.5436,9.9861", screen);
+            // An "&" in the place is part of the address asked for, not the start of another field.
+            phone.Start("SessionLocationActivity", "location=Hall B & C, Kesselhaus Loft, Berlin");
+            Assert.Contains("txtSessionLocation \"Kesselhaus Loft,", phone.Screen());
         }
 
         [Fact]
