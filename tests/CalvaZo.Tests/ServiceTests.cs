@@ -1,6 +1,9 @@
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using CalvaZo.Server;
 using Newtonsoft.Json.Linq;
+using SQLite;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -28,6 +31,59 @@ namespace CalvaZo.Tests
             Utility.AuthToken = token;
             var profile = await new ProfileService().GetAsync();
             Assert.Equal(Email, profile.Email);
+            // The bearer rode on that request alone: the shared client, which the geocode lookup
+            // uses too, holds none, and once the token is cleared none is sent.
+            Assert.Null(APIClient.Instance.Client.DefaultRequestHeaders.Authorization);
+            Utility.AuthToken = null;
+            Assert.Null(await new ProfileService().GetAsync());
+        }
+
+        [Fact]
+        public async Task ARowDeletedOnTheServerGoesEvenWhenNoRowChanged()
+        {
+            AppFixture.Phone(launch: false);
+            Utility.EventId = 102;
+            SQLClient<About>.Instance.InsertOrReplace(new About { Id = "ab-gone", EventId = 102, EventFeatureId = 1013 });
+            SQLClient<ApiModifiedDate>.Instance.Insert(new ApiModifiedDate { APIName = "mAbout1013", ModifiedSince = System.DateTime.UtcNow.AddMinutes(-1).ToString("yyyy-MM-ddTHH:mm:ss") });
+            lock (Store.Current)
+                Store.Current.T("Deleted").Add(new JObject { ["Table"] = "Abouts", ["Id"] = "ab-gone", ["EventId"] = 102, ["EventFeatureId"] = 1013, ["Date"] = Store.Current.Stamp() });
+            Assert.True((await new AboutService().GetAsync(1013)).IsRefreshed);
+            Assert.Null(SQLClient<About>.Instance.GetById("ab-gone"));
+        }
+
+        [Fact]
+        public async Task ARefusedDeviceRegistrationGivesNoResultInsteadOfThrowing()
+        {
+            AppFixture.Phone(launch: false);
+            // No DeviceToken: the server refuses both calls.
+            Assert.Null(await new RegisterDeviceService().RegisterDevice(new RegisterDevice()));
+            Assert.Null(await new RegisterDeviceService().DeRegisterDevice(new RegisterDevice()));
+        }
+
+        [Fact]
+        public void AnUpgradeCopiesEveryTableTheOldFileHoldsThoughOthersAreMissing()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "calvazo-test-" + System.Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            using (var old = new SQLiteConnection(Path.Combine(dir, "CalvaZo_1.sqlite"), false))
+            {
+                old.CreateTable<About>();
+                old.Insert(new About { Id = "ab-kept", EventId = 102 });
+                old.CreateTable<Applications>();
+                old.Insert(new Applications { Id = 9, LogoUrl = "logo.png" });
+            }
+            Utility.DBVersion = 2;
+            try
+            {
+                AppFixture.Phone(launch: false, dataDir: dir);
+                Assert.NotNull(SQLClient<About>.Instance.GetById("ab-kept"));
+                Assert.Single(SQLClient<Applications>.Instance.GetAll(), a => a.Id == 9);
+                Assert.False(File.Exists(Path.Combine(dir, "CalvaZo_1.sqlite")));
+            }
+            finally
+            {
+                Utility.DBVersion = 1;
+            }
         }
 
         [Fact]
