@@ -242,15 +242,26 @@ namespace CalvaZo.Android
 
         async public void EventStatus(object sender, System.EventArgs e)
         {
-            if (_eventItem.IsCheckedin)
+            try
             {
-                //Checkout 
-                EventService eventService = new EventService();
-                JResponse jResponse = await eventService.EventCheckOut(_eventItem.Id);
-               
+                if (_eventItem.IsCheckedin)
+                {
+                    //Checkout 
+                    EventService eventService = new EventService();
+                    JResponse jResponse = await eventService.EventCheckOut(_eventItem.Id);
+                    // A refused checkout keeps the details open with the server's message.
+                    if (!jResponse.IsSuccess)
+                    {
+                        Utils.CustomToast(this, jResponse.ErrorMessage);
+                        return;
+                    }
+                }
+                Utils.GetScreenActivity(this);
             }
-            Utils.GetScreenActivity(this);
-          
+            catch (Exception ex)
+            {
+                Utility.ExceptionHandler(this.Class.Name, "EventStatus", ex);
+            }
         }
 
         public void OnMapReady(GoogleMap Gmap)
