@@ -157,7 +157,7 @@ namespace CalvaZo.Android
 				SetNavFooter();
 				if(Intent.HasExtra("Activity"))
 				{
-					SetupContainer(0, string.Empty, "Activity");
+					SetupContainer(0, "Activity", "Activity");
 				}
 
 				// Fragments call HideShowMenus with their item count. That call raises DataLoaded,
@@ -384,12 +384,13 @@ namespace CalvaZo.Android
 			{
 				EventFeatureService eventFeatureService = new EventFeatureService();
 				JResponse response;
+				// OnResume checks this flag and skips starting another load while it is set; it is
+				// set before the first call and cleared in finally, also after an exception.
+				this.isApiInProgress = true;
 				bool noFeaturesStored = SQLClient<EventFeature>.Instance.GetAll().Where(x => x.EventId == Utility.EventId).ToList().Count <= 0;
 				response = await eventFeatureService.GetAsync(isTimeBasedApi);
 				if (response != null)
 				{
-					// OnResume checks this flag and skips starting another load while it is set.
-					this.isApiInProgress = true;
 					if (response.IsSuccess)
 					{
 						SessionService sessionService = new SessionService();
@@ -407,12 +408,15 @@ namespace CalvaZo.Android
 						}
 						BindData();
 					}
-					this.isApiInProgress = false;
 				}
 			}
 			catch(Exception ex)
 			{
 				Utility.ExceptionHandler(this.Class.Name, "BindData-->", ex);
+			}
+			finally
+			{
+				this.isApiInProgress = false;
 			}
 		}
 		void SetupContainer(int pos, string featureName, string name)
@@ -575,7 +579,9 @@ namespace CalvaZo.Android
 				else
 				{
 					// With the feed enabled, the details fragment is shown directly and
-					// eventFeatures is left unchanged.
+					// eventFeatures is cleared, so the options menu falls back to the Activity
+					// items (the refresh icon) instead of the last feature's search.
+					eventFeatures = null;
 					f = new EventDetailsFragment(objEvent);
 					SupportActionBar.Title = objEvent.LocaleName;
 					Utils.EditToolbar(toolbar, this);

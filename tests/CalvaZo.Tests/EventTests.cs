@@ -164,16 +164,20 @@ namespace CalvaZo.Tests
 		}
 
 		[Fact]
-		public void ACheckInTheServerRefusesKeepsTheDetailsWithItsMessage()
+		public void ACheckInOrCheckOutTheServerRefusesKeepsTheDetailsWithItsMessage()
 		{
 			var phone = AppFixture.Phone();
-			var intent = new Intent();
-			intent.PutExtra("EventData", JsonConvert.SerializeObject(new Event { Id = 999, Name = "Gone", CanCheckin = true }));
-			intent.PutExtra("IsFromMenu", 2);
-			phone.Start(typeof(EventDetailActivity), intent);
-			phone.Tap("txtView_eventStatus");
-			Assert.IsType<EventDetailActivity>(phone.Current);
-			Assert.NotEmpty(Platform.Toasts);
+			foreach (var checkedIn in new[] { false, true })
+			{
+				Platform.Toasts.Clear();
+				var intent = new Intent();
+				intent.PutExtra("EventData", JsonConvert.SerializeObject(new Event { Id = 999, Name = "Gone", CanCheckin = true, IsCheckedin = checkedIn }));
+				intent.PutExtra("IsFromMenu", 2);
+				phone.Start(typeof(EventDetailActivity), intent);
+				phone.Tap("txtView_eventStatus");
+				Assert.IsType<EventDetailActivity>(phone.Current);
+				Assert.NotEmpty(Platform.Toasts);
+			}
 		}
 
 		[Fact]
@@ -211,10 +215,14 @@ namespace CalvaZo.Tests
 			Assert.Equal(new[] { "Lunch", "Keynote room", "New photos" }, Notifications(phone, "listview_Notification"));
 
 			phone.Menu("refresh");
+			// From a feature with a search, the current event's details get the refresh item again.
+			phone.Menu("home");
+			phone.Item("drawerLeft", 3);
 			phone.Menu("home");
 			phone.Tap("txtViewEventName");
 			phone.Menu("refresh");
 			Assert.Equal(new[] { "Lunch", "Keynote room", "New photos" }, Notifications(phone, "listView_notification"));
+			Assert.Empty(Platform.Errors);
 			phone.Tap("imgDeleteNotification");
 			Assert.Null(phone.Find("listView_notification"));
 			Assert.Contains("No notifications yet.", phone.Screen());

@@ -43,5 +43,26 @@ namespace CalvaZo.Tests
             }
             Assert.Equal(items, titles.Count);
         }
+
+        [Fact]
+        public void EnteringAnEventLoadsItsFeaturesOnceAndTheActivityExtraOpensTheFeed()
+        {
+            var phone = AppFixture.Phone();
+            phone.Item("stickyEventsListView", 1);
+            var log = new System.IO.StringWriter();
+            var stderr = System.Console.Error;
+            System.Console.SetError(log);
+            try { phone.Tap("txtView_eventStatus"); }
+            finally { System.Console.SetError(stderr); }
+            // The app logs each request's address: the drawer's load and OnResume's do not both run.
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(log.ToString(), "mEventFeature\\?"));
+
+            var intent = new global::Android.Content.Intent();
+            intent.PutExtra("open", 0);
+            intent.PutExtra("Activity", true);
+            phone.Start(typeof(MainActivity), intent);
+            Assert.Equal("Activity", ((MainActivity)phone.Current).SupportActionBar.Title);
+            Assert.Empty(Platform.Errors);
+        }
     }
 }
