@@ -154,7 +154,7 @@ namespace CalvaZo.Android
 							if (!SharedPreferences.Instance.IsRegisteredUser) {
 								SharedPreferences.Instance.IsRegisteredUser = true;
 								Utils.CustomToast (this, this.Resources.GetString (Resource.String.str_admin_login_success));
-								var intent = new Intent (this, typeof (AdminLoginActivity));
+								var intent = new Intent (this, typeof (ApplicationListActivity));
 								intent.AddFlags (ActivityFlags.ClearTop | ActivityFlags.ClearTask | ActivityFlags.NewTask);
 								this.StartActivity (intent);
 							}

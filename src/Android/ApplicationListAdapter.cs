@@ -126,11 +126,10 @@ namespace CalvaZo.Android
 				else 
 				{
 					// A row with no logo shows the first letter of ApplicationName over a tinted
-					// background. An empty name would make Substring throw, and the outer catch
-					// would swallow it.
+					// background; a row without a name shows no letter.
 					holder.rltEmpty.Visibility = ViewStates.Visible;
 					holder.imgApp.Visibility = ViewStates.Gone;
-					holder.txtEmpty.Text = item.ApplicationName.Substring (0, 1);
+					holder.txtEmpty.Text = string.IsNullOrEmpty (item.ApplicationName) ? string.Empty : item.ApplicationName.Substring (0, 1);
 					Drawable background = holder.rltEmpty.Background;
 					// Alpha runs from 0 to 255, so 100 gives about 39% opacity.
 					background.Alpha = 100;

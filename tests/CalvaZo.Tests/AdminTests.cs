@@ -2,6 +2,8 @@ using System.Linq;
 using Android.App;
 using Android.Widget;
 using CalvaZo.Android;
+using CalvaZo.Server;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace CalvaZo.Tests
@@ -32,7 +34,8 @@ namespace CalvaZo.Tests
             var phone = AppFixture.Phone();
             AdminLogin(phone, "admin@calvazo.example", "admin123", "12");
             Assert.Contains("Logged in.", Platform.Toasts);
-            Assert.IsType<AdminLoginActivity>(phone.Current);
+            Assert.IsType<ApplicationListActivity>(phone.Current);
+            Assert.Equal(2, Rows(phone, "lstApp"));
             Assert.Equal("admin@calvazo.example", Prefs.AdminEmail);
             Assert.Equal("admin123", Prefs.AdminPassword);
             Assert.True(Prefs.IsRegisteredUser);
@@ -97,6 +100,28 @@ namespace CalvaZo.Tests
             Assert.Equal("12", Prefs.ApplicationId);
             Assert.Equal("12", Utility.App.Id);
             Assert.Empty(Platform.Errors);
+        }
+
+        [Fact]
+        public void AnAppWithoutLogoOrNameIsListedAndOpens()
+        {
+            var app = new JObject { ["Id"] = 31, ["AdminIds"] = new JArray("a-1") };
+            lock (Store.Current)
+                Store.Current.T("Applications").Add(app);
+            try
+            {
+                var phone = AppFixture.Phone();
+                AdminLogin(phone, "admin@calvazo.example", "admin123", "9");
+                Assert.Equal(3, Rows(phone, "lstApp"));
+                phone.Item("lstApp", 2);
+                Assert.Equal("31", Prefs.ApplicationId);
+                Assert.Empty(Platform.Errors);
+            }
+            finally
+            {
+                lock (Store.Current)
+                    Store.Current.T("Applications").Remove(app);
+            }
         }
 
         [Fact]
