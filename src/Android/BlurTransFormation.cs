@@ -40,13 +40,6 @@ namespace CalvaZo.Android
 
                 Bitmap bitmap = Bitmap.CreateBitmap(tmpBitmap);
 
-                // Picasso expects the source to be recycled whenever a different bitmap is
-                // returned.
-                if (source != bitmap)
-                {
-                    source.Recycle();
-                }
-
                 // The blur runs only above API 16, because ScriptIntrinsicBlur needs API 17. Older
                 // devices get an unblurred copy.
                 if ((int)Build.VERSION.SdkInt > 16)
@@ -64,6 +57,14 @@ namespace CalvaZo.Android
                     blurScript.ForEach(outAlloc);
 
                     outAlloc.CopyTo(bitmap);
+                }
+
+                // Picasso expects the source to be recycled whenever a different bitmap is
+                // returned. It is recycled only once the blur is done, so a failure above
+                // still returns the source intact.
+                if (source != bitmap)
+                {
+                    source.Recycle();
                 }
 
                 return bitmap;

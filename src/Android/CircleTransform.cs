@@ -43,11 +43,6 @@ namespace CalvaZo.Android
 				int y = (p0.Height - size) / 2;
 				// A 300x200 source gives size 200, x 50, y 0.
 				squaredBitmap = Bitmap.CreateBitmap(p0, x, y, size, size);
-				if (squaredBitmap != p0)
-				{
-					// Picasso expects the input recycled when a new bitmap is returned.
-					p0.Recycle();
-				}
 				Bitmap bitmap = Bitmap.CreateBitmap(size, size, p0.GetConfig());
 				if (bitmap != null) { canvas = new Canvas(bitmap); }
 				Paint paint = new Paint();
@@ -66,6 +61,12 @@ namespace CalvaZo.Android
 					// The stroke is inset by half its width so the whole 3 px ring stays inside
 					// the bitmap.
 					if (canvas != null) { canvas.DrawCircle(canvas.Width / 2f, canvas.Width / 2f, (canvas.Width / 2f) - (borderWidth / 2f), borderPaint); }
+				}
+				if (squaredBitmap != p0)
+				{
+					// Picasso expects the input recycled when a new bitmap is returned; only
+					// once the circle is drawn, so a failure above still returns p0 intact.
+					p0.Recycle();
 				}
 				squaredBitmap.Recycle();
 				return bitmap;
