@@ -141,12 +141,13 @@ namespace CalvaZo.Android
 
 		/// <summary>
 		/// The menu is inflated here rather than in OnCreateOptionsMenu, so this runs on every menu
-		/// preparation and attaches a new action view and Click handler each time.
+		/// preparation; the menu is cleared first, so it keeps one save item with one Click handler.
 		/// </summary>
 		public override bool OnPrepareOptionsMenu (IMenu menu)
 		{
 			try
 			{
+				menu.Clear ();
 				MenuInflater.Inflate (Resource.Menu.SaveMenu, menu);
 				IMenuItem saveItem = menu.FindItem (Resource.Id.action_save);
 				View actionView = LayoutInflater.Inflate (Resource.Layout.ToolbarActionTextLayout, null, false);

@@ -40,9 +40,14 @@ namespace CalvaZo.Android
 		private int initTry;
 		private MapView mapView;
 		private GoogleMap googleMap;
+		public EventDetailsFragment()
+		{
+		}
 		public EventDetailsFragment(Event item)
 		{
 			_eventItem = item;
+			Arguments = new Bundle();
+			Arguments.PutString("Event", JsonConvert.SerializeObject(item));
 		}
 		public RelativeLayout linLyt_eventStatus,lyt_ImgLogo,lyt_NotificationSlider;
 		LinearLayout lyt_eventLocation,lyt_NotificationHeader,lytNotificationLoader,lyt_EmptyView;
@@ -62,6 +67,10 @@ namespace CalvaZo.Android
 			// On any error during setup, the fragment returns no view.
 			try
 			{
+				if (_eventItem == null)
+				{
+					_eventItem = JsonConvert.DeserializeObject<Event>(Arguments.GetString("Event"));
+				}
 				global::Android.Views.View view = inflater.Inflate(Resource.Layout.EventsDetalisView, null);
 
 				toolbar = view.FindViewById<global::Android.Support.V7.Widget.Toolbar>(Resource.Id.toolbar);
@@ -634,7 +643,6 @@ namespace CalvaZo.Android
 					animation.Duration = 5;
 					lyt_NotificationSlider.Visibility = ViewStates.Visible;
 					lyt_NotificationSlider.StartAnimation(animation);
-					Utils.SliderOpened=!Utils.SliderOpened;
 				}else{
 					lyt_NotificationSlider.Visibility = ViewStates.Gone;
 				}
