@@ -117,7 +117,7 @@ namespace CalvaZo.Android
 					back.Alpha = 100;
 					back.ClearColorFilter ();
 					back.SetColorFilter (Utils.TopNavBackgroundColor, PorterDuff.Mode.SrcAtop);
-					holder.txtEmpty.Text = _event.LocaleName.Substring (0, 1).ToString ();
+					holder.txtEmpty.Text = string.IsNullOrEmpty (_event.LocaleName) ? string.Empty : _event.LocaleName.Substring (0, 1).ToString ();
 				}
 
 				switch (_event.Visibility) {

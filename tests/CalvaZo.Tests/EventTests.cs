@@ -5,7 +5,9 @@ using Android.Content;
 using Android.Views;
 using Android.Widget;
 using CalvaZo.Android;
+using CalvaZo.Server;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace CalvaZo.Tests
@@ -47,6 +49,27 @@ namespace CalvaZo.Tests
 			Assert.DoesNotContain("Tech Forum", phone.Screen());
 			phone.Type("search_src_text", "");
 			Assert.Equal(4, Listed(phone).Length);
+		}
+
+		[Fact]
+		public void AnEventWithoutLogoOrNameIsListedAndOpens()
+		{
+			var start = System.DateTime.Now.AddDays(30);
+			var row = new JObject { ["Id"] = 199, ["ApplicationID"] = "9", ["Visibility"] = 1, ["StartDate"] = start, ["EndDate"] = start.AddDays(1) };
+			lock (Store.Current)
+				Store.Current.T("Events").Add(row);
+			try
+			{
+				var phone = AppFixture.Phone();
+				phone.Item("stickyEventsListView", 4);
+				Assert.Equal(199, ((EventDetailActivity)phone.Current).Intent.GetStringExtra("EventData").Deserialize<Event>().Id);
+				Assert.Empty(Platform.Errors);
+			}
+			finally
+			{
+				lock (Store.Current)
+					Store.Current.T("Events").Remove(row);
+			}
 		}
 
 		[Fact]
