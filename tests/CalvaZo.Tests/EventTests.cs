@@ -5,7 +5,9 @@ using Android.Content;
 using Android.Views;
 using Android.Widget;
 using CalvaZo.Android;
+using CalvaZo.Server;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace CalvaZo.Tests
@@ -47,6 +49,27 @@ namespace CalvaZo.Tests
 			Assert.DoesNotContain("Tech Forum", phone.Screen());
 			phone.Type("search_src_text", "");
 			Assert.Equal(4, Listed(phone).Length);
+		}
+
+		[Fact]
+		public void AnEventWithoutLogoOrNameIsListedAndOpens()
+		{
+			var start = System.DateTime.Now.AddDays(30);
+			var row = new JObject { ["Id"] = 199, ["ApplicationID"] = "9", ["Visibility"] = 1, ["StartDate"] = start, ["EndDate"] = start.AddDays(1) };
+			lock (Store.Current)
+				Store.Current.T("Events").Add(row);
+			try
+			{
+				var phone = AppFixture.Phone();
+				phone.Item("stickyEventsListView", 4);
+				Assert.Equal(199, ((EventDetailActivity)phone.Current).Intent.GetStringExtra("EventData").Deserialize<Event>().Id);
+				Assert.Empty(Platform.Errors);
+			}
+			finally
+			{
+				lock (Store.Current)
+					Store.Current.T("Events").Remove(row);
+			}
 		}
 
 		[Fact]
@@ -164,16 +187,20 @@ namespace CalvaZo.Tests
 		}
 
 		[Fact]
-		public void ACheckInTheServerRefusesKeepsTheDetailsWithItsMessage()
+		public void ACheckInOrCheckOutTheServerRefusesKeepsTheDetailsWithItsMessage()
 		{
 			var phone = AppFixture.Phone();
-			var intent = new Intent();
-			intent.PutExtra("EventData", JsonConvert.SerializeObject(new Event { Id = 999, Name = "Gone", CanCheckin = true }));
-			intent.PutExtra("IsFromMenu", 2);
-			phone.Start(typeof(EventDetailActivity), intent);
-			phone.Tap("txtView_eventStatus");
-			Assert.IsType<EventDetailActivity>(phone.Current);
-			Assert.NotEmpty(Platform.Toasts);
+			foreach (var checkedIn in new[] { false, true })
+			{
+				Platform.Toasts.Clear();
+				var intent = new Intent();
+				intent.PutExtra("EventData", JsonConvert.SerializeObject(new Event { Id = 999, Name = "Gone", CanCheckin = true, IsCheckedin = checkedIn }));
+				intent.PutExtra("IsFromMenu", 2);
+				phone.Start(typeof(EventDetailActivity), intent);
+				phone.Tap("txtView_eventStatus");
+				Assert.IsType<EventDetailActivity>(phone.Current);
+				Assert.NotEmpty(Platform.Toasts);
+			}
 		}
 
 		[Fact]
@@ -211,10 +238,14 @@ namespace CalvaZo.Tests
 			Assert.Equal(new[] { "Lunch", "Keynote room", "New photos" }, Notifications(phone, "listview_Notification"));
 
 			phone.Menu("refresh");
+			// From a feature with a search, the current event's details get the refresh item again.
+			phone.Menu("home");
+			phone.Item("drawerLeft", 3);
 			phone.Menu("home");
 			phone.Tap("txtViewEventName");
 			phone.Menu("refresh");
 			Assert.Equal(new[] { "Lunch", "Keynote room", "New photos" }, Notifications(phone, "listView_notification"));
+			Assert.Empty(Platform.Errors);
 			phone.Tap("imgDeleteNotification");
 			Assert.Null(phone.Find("listView_notification"));
 			Assert.Contains("No notifications yet.", phone.Screen());
