@@ -131,6 +131,9 @@ namespace CalvaZo.Android
 					// Rereads storage, so a first load with no cached rows shows what was fetched.
 					ReloadData();
 				}
+				else
+					// No answer binds the cache as it is, which hides the loader.
+					ReloadData();
 			}
 		}
 

@@ -173,6 +173,9 @@ namespace CalvaZo.Tests
 			Open(phone, 12);
 			Assert.Null(phone.Find("lyt_loader"));
 			Assert.Contains("No testimonials", phone.Screen());
+			Open(phone, 5);
+			Assert.Null(phone.Find("lytLoader"));
+			Assert.NotNull(phone.Find("lyt_EmptyView"));
 			Assert.Empty(Platform.Errors);
 		}
 
