@@ -397,7 +397,7 @@ namespace CalvaZo.Android
 					// looked up again, as on opening, and its messages are shown.
 					if (string.IsNullOrEmpty(MessageThreadId))
 					{
-						if (t.Result.Status == "Success")
+						if (t.Result != null && t.Result.Status == "Success")
 						{
 							GetRecentThread();
 						}

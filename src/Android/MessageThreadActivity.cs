@@ -19,7 +19,7 @@ namespace CalvaZo.Android
 {
     /// <summary>
     /// Lists message threads from the local database and polls the server every 3 seconds. Each
-    /// poll that returns threads rebuilds the list from the database.
+    /// answered poll rebinds the list from the database.
     /// </summary>
     [Activity(Theme = "@style/AppTheme", ScreenOrientation = ScreenOrientation.Portrait)]
     public class MessageThreadActivity : BaseActivity
@@ -28,7 +28,7 @@ namespace CalvaZo.Android
 
         private ListView messageThreadListView;
 
-        List<ChatThread> _lstMessageThread;
+        List<ChatThread> _lstMessageThread = new List<ChatThread>();
 
         private LinearLayout lyt_EmptyView;
 
@@ -60,8 +60,8 @@ namespace CalvaZo.Android
                 imgEmptyView = FindViewById<ImageView>(Resource.Id.imgEmptyView);
                 txt_EmptyView = FindViewById<TextView>(Resource.Id.txt_EmptyView);
                 lytLoader = FindViewById<LinearLayout>(Resource.Id.lytLoader);
-                // The loader stays visible until BindData runs. If there are no cached threads and
-                // no poll ever returns any, it never hides.
+                // The loader stays visible until BindData runs: at once with cached threads, else
+                // on the first poll the server answers.
                 lytLoader.Visibility = ViewStates.Visible;
 
                 txt_EmptyView.Text = this.Resources.GetString(Resource.String.NoMessages);
@@ -110,8 +110,9 @@ namespace CalvaZo.Android
             try
             {
                 // Newest first, by LastMessageDate. The list is always reloaded from the database
-                // rather than taken from the server reply.
-                _lstMessageThread = SQLClient<ChatThread>.Instance.GetAll().OrderByDescending(x => x.LastMessageDate).ToList();
+                // rather than taken from the server reply, into the list the adapter shows.
+                _lstMessageThread.Clear();
+                _lstMessageThread.AddRange(SQLClient<ChatThread>.Instance.GetAll().OrderByDescending(x => x.LastMessageDate));
 
                 lytLoader.Visibility = ViewStates.Gone;
                 if (_lstMessageThread.Count == 0)
@@ -123,10 +124,17 @@ namespace CalvaZo.Android
                 {
                     lyt_EmptyView.Visibility = ViewStates.Gone;
                     messageThreadListView.Visibility = ViewStates.Visible;
-                    // A new adapter is attached on every bind, so the list is rebuilt each time,
-                    // even when nothing changed.
-                    messageThreadAdapter = new MessageThreadsAdapter(this, _lstMessageThread);
-                    messageThreadListView.Adapter = messageThreadAdapter;
+                    // The adapter is attached once; later binds refresh its rows, so the scroll
+                    // position stays.
+                    if (messageThreadAdapter == null)
+                    {
+                        messageThreadAdapter = new MessageThreadsAdapter(this, _lstMessageThread);
+                        messageThreadListView.Adapter = messageThreadAdapter;
+                    }
+                    else
+                    {
+                        messageThreadAdapter.NotifyDataSetChanged();
+                    }
                 }
 
             }
@@ -163,9 +171,9 @@ namespace CalvaZo.Android
             try
             {
                 List<ChatThread> objChatThreads = await new ChatService().GetThread();
-                // An empty or null reply leaves the screen as it is, so a failed poll never clears
-                // the list.
-                if (objChatThreads != null && objChatThreads.Count > 0)
+                // A null reply (a failed poll) leaves the screen as it is; an empty one binds too,
+                // so the empty view replaces the loader.
+                if (objChatThreads != null)
                 {
                     RunOnUiThread(() =>
                     {

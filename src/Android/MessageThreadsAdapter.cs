@@ -122,6 +122,7 @@ namespace CalvaZo.Android
                 // The position is refreshed on every bind because rows are recycled between
                 // positions.
                 holder.lytMsgThread.Tag = position;
+                holder.lytMsgThread.Click -= lytMsgThread_Click;
                 holder.lytMsgThread.Click += lytMsgThread_Click;
             }
             catch (Exception e)

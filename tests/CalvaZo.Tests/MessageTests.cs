@@ -27,10 +27,24 @@ namespace CalvaZo.Tests
             var screen = phone.Screen();
             Assert.Contains("txtUserTo \"Bruno Keller\" | txtlastChatDetail \"Great, let's grab a coffee after.\"", screen);
             Assert.Contains("txtUserTo \"Carla Stein\" | txtlastChatDetail \"Thanks for following, Alice!\"", screen);
+            var adapter = ((global::Android.Widget.ListView)phone.Find("messageThreadListView")).Adapter;
 
             Write("bruno@calvazo.example", "bruno123", "u-alice", "Coffee at three?");
             phone.Wait(ThreadPoll);
             Assert.Contains("[0] imgUserTo <" + AppFixture.BaseUrl + "images/users/bruno.png> | txtUserTo \"Bruno Keller\" | txtlastChatDetail \"Coffee at three?\"", phone.Screen());
+            // The polls refresh the rows of the same adapter, so the list keeps its place.
+            Assert.Same(adapter, ((global::Android.Widget.ListView)phone.Find("messageThreadListView")).Adapter);
+            Leave(phone);
+
+            // A user without threads gets the empty view once the first poll is answered.
+            var email = "quiet." + System.Guid.NewGuid().ToString("N").Substring(0, 8) + "@calvazo.example";
+            FeedTests.Remote("POST", "mAccount/Register", null, new JObject { ["Email"] = email, ["Password"] = "quiet123", ["FirstName"] = "Quinn" });
+            phone = FeedTests.InFeed(email, "quiet123");
+            phone.Menu("refresh");
+            phone.Tap("imgMessage");
+            phone.Wait(ThreadPoll);
+            Assert.Contains("txt_EmptyView \"No messages yet.\"", phone.Screen());
+            Assert.Null(phone.Find("lytLoader"));
             Leave(phone);
         }
 
@@ -83,6 +97,12 @@ namespace CalvaZo.Tests
             Assert.Contains("TxtMessageSend \"Can I see the robot later?\"", phone.Screen());
             var thread = SQLClient<ChatThread>.Instance.GetAll().Single(t => t.UserId == "u-david");
             Assert.Single(SQLClient<ChatMessage>.Instance.GetAll(), m => m.MessageThreadId == thread.Id);
+
+            // A first message the server refuses leaves the screen as it was.
+            phone.Start("MessageDetailActivity", "User={\"UserId\":\"u-nobody\",\"FirstName\":\"Nobody\"}");
+            phone.Type("edtMsg", "Anyone there?");
+            phone.Tap("txtSend");
+            Assert.Empty(Platform.Errors);
             Leave(phone);
         }
 
