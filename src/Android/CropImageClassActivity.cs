@@ -141,7 +141,7 @@ namespace CalvaZo.Android
                         }
 
 
-                    });
+                    }, ex => Utility.ExceptionHandler(base.Class.SimpleName, "txtDone_Click/Subscribe error", ex));
             }
             catch (Exception e1)
             {

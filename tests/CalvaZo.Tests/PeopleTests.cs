@@ -44,6 +44,13 @@ namespace CalvaZo.Tests
 			phone.Item("gridGallery", 0);
 			phone.Tap("txtDone");
 			Assert.IsType<CropImageClassActivity>(phone.Current);
+			// A crop that cannot be written (a file where its folder goes) keeps the screen.
+			var blocker = Path.Combine(Directory.CreateDirectory(Path.Combine(Platform.DataDir, "cache")).FullName, "ImageFolder");
+			File.WriteAllText(blocker, "");
+			phone.Tap("txtDone");
+			Assert.IsType<CropImageClassActivity>(phone.Current);
+			Assert.Empty(Platform.Errors);
+			File.Delete(blocker);
 			phone.Tap("txtDone");
 			phone.Tap("txtViewAction");
 			screen = phone.Screen();
