@@ -123,44 +123,49 @@ namespace CalvaZo.Android
 			if (IsApiInProgress == false) {
 				if (loadComplete == false || getType == APIGetType.PullToRefresh) {
 					IsApiInProgress = true;
+					try {
 
-					long ticks = 0;
+						long ticks = 0;
 
-					// Load more asks for comments older than the oldest shown, refresh for newer
-					// than the newest; first load uses 0.
-					if (_listComment != null && _listComment.Count > 0 && getType == APIGetType.LoadMore) {
-						ticks = _listComment.Min (x => x.CommentDate).Ticks;
-					} else if (_listComment != null && _listComment.Count > 0 && getType == APIGetType.PullToRefresh) {
-						ticks = _listComment.Max (x => x.CommentDate).Ticks;
+						// Load more asks for comments older than the oldest shown, refresh for newer
+						// than the newest; first load uses 0.
+						if (_listComment != null && _listComment.Count > 0 && getType == APIGetType.LoadMore) {
+							ticks = _listComment.Min (x => x.CommentDate).Ticks;
+						} else if (_listComment != null && _listComment.Count > 0 && getType == APIGetType.PullToRefresh) {
+							ticks = _listComment.Max (x => x.CommentDate).Ticks;
 
-						if (timer != null) {
-							timer.Stop();
-							// Marks the timer as running so OnResume recreates it.
-							IsTimerStarted = true;
+							if (timer != null) {
+								timer.Stop();
+								// Marks the timer as running so OnResume recreates it.
+								IsTimerStarted = true;
 
+							}
 						}
-					}
 
-					using (var service = new PostService ()) {
-						// The result replaces the whole list, so the adapter is given only what
-						// this call returns.
-						_listComment = await service.GetComments(APIGetType.FirstTime,OrderType.Asc,ticks,_post.Id);
-					}
+						using (var service = new PostService ()) {
+							// The result replaces the whole list, so the adapter is given only what
+							// this call returns.
+							_listComment = await service.GetComments(APIGetType.FirstTime,OrderType.Asc,ticks,_post.Id);
+						}
 
-					ticks = 0;
+						ticks = 0;
 
-					if (timer != null) {
-						timer.Start ();
+						// A post without comments is shown too; a failed load gives an empty list.
+						if (_listComment != null && _post != null) {
+							BindData ();
+							lyt_Loader.Visibility = ViewStates.Gone;
+						}
+						// Throws if the service returns null, since the count is read without a check.
+						previousCount = _listComment.Count;
+					} catch (Exception e) {
+						Utility.ExceptionHandler (Class.Name, "LoadAPI", e);
+					} finally {
+						// A failed fetch restarts the timer too, so polling goes on.
+						if (timer != null) {
+							timer.Start ();
+						}
+						IsApiInProgress = false;
 					}
-
-					// A post without comments is shown too; a failed load gives an empty list.
-					if (_listComment != null && _post != null) {
-						BindData ();
-						lyt_Loader.Visibility = ViewStates.Gone;
-					}
-					IsApiInProgress = false;
-					// Throws if the service returns null, since the count is read without a check.
-					previousCount = _listComment.Count;
 				}
 			}
 		}
@@ -236,6 +241,12 @@ namespace CalvaZo.Android
 			if (IsTimerStarted) {
 				SetTimer ();
 			}
+		}
+
+		protected override void OnDestroy ()
+		{
+			base.OnDestroy ();
+			PostService.OnPostChange -= PostService_OnPostChange;
 		}
 
 		protected override void OnPause ()
@@ -334,9 +345,9 @@ namespace CalvaZo.Android
 
 		private void PostService_OnPostChange(Post post){
 			try{
-				// Updates only once a post is loaded; the adapter is assumed to exist, else the
-				// catch logs it.
-				if(_post != null){
+				// Updates only this screen's post, once loaded; the adapter is assumed to exist,
+				// else the catch logs it.
+				if(_post != null && _post.Id == post.Id){
 					_post = post;
 					activityPostDetailAdapter.UpdatePost(post);
 				}

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using System.Reflection;
 using Android.App;
 using CalvaZo.Android;
 using Newtonsoft.Json.Linq;
@@ -100,6 +101,20 @@ namespace CalvaZo.Tests
 			} finally {
 				Utility.CommentTimerInterval = 10;
 			}
+		}
+
+		[Fact]
+		public void APostScreenKeepsItsPostWhenAnotherIsLikedAndStopsListeningOnceClosed()
+		{
+			var phone = InFeed("alice@calvazo.example", "alice123");
+			phone.Tap("\"Looking forward to the keynote! Who else is here?\"");
+			phone.Tap("\"Welcome, Bruno!\"");
+			phone.Tap("imgViewLikeImg");
+			phone.Back();
+			Assert.Contains("commentTxt \"Looking forward to the keynote! Who else is here?\"", phone.Screen());
+			phone.Back();
+			var listeners = ((Delegate)typeof(PostService).GetField("OnPostChange", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).GetInvocationList();
+			Assert.DoesNotContain(listeners, d => d.Target is ActivityPostDetailActivity a && a.IsDestroyed);
 		}
 
 		[Fact]
