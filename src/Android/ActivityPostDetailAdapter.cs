@@ -219,13 +219,15 @@ namespace CalvaZo.Android
                         {
                             holderPost.txtPlayIcon.Text = Strings.GetString("Play");
 
-                            // Any other position stops audio that is still playing, so toggling
-                            // currentPos off and calling NotifyDataSetChanged stops playback.
+                            // Any other position stops audio that is still playing, and its clock,
+                            // so toggling currentPos off and calling NotifyDataSetChanged stops
+                            // playback.
                             if (mediaPlayer != null)
                             {
                                 if (mediaPlayer.IsPlaying)
                                 {
                                     mediaPlayer.Stop();
+                                    update_timer.Stop();
                                 }
                             }
                         }
@@ -915,9 +917,9 @@ namespace CalvaZo.Android
                 mediaPlayer = new MediaPlayer();
                 mediaPlayer.Reset();
                 mediaPlayer.SetDataSource(context, global::Android.Net.Uri.Parse("http://api.mediahost.example/images/" + strPath));
-                // Prepare is synchronous, so it finishes before Prepared is subscribed below; the
-                // start and the total-time handling depend on that event.
-                mediaPlayer.Prepare();
+                // Prepared off the UI thread; the Prepared handler below starts it and shows the
+                // total time once ready.
+                mediaPlayer.PrepareAsync();
 
 
 
@@ -951,13 +953,16 @@ namespace CalvaZo.Android
                     // The answer is read right after the lambda is queued to the UI thread, so it
                     // can still be null at this point.
                     holder.progressBar.SecondaryProgress = mediaPlayer.Duration;
+                    // Max is in the same milliseconds as Duration and CurrentPosition, so the
+                    // progress maps one to one.
+                    holder.progressBar.Max = mediaPlayer.Duration;
                     holder.txtStopTime.Text = answer;
                     mediaPlayer.Start();
                 };
 
-                // The interval given at construction is replaced by 1000 ms below, so the timer
-                // ticks once a second.
-                update_timer = new System.Timers.Timer(mediaPlayer.Duration);
+                // The interval is set to 1000 ms below, so the timer ticks once a second; Duration
+                // is read only once the player is prepared.
+                update_timer = new System.Timers.Timer();
                 update_timer.Elapsed += (sender, e) =>
                 {
                     context.RunOnUiThread(() =>
@@ -988,16 +993,14 @@ namespace CalvaZo.Android
                 update_timer.Enabled = true;
                 update_timer.Start();
                 holder.progressBar.Progress = 0;
-                // Max is in the same milliseconds as Duration and CurrentPosition, so the progress
-                // maps one to one.
-                holder.progressBar.Max = mediaPlayer.Duration;
 
                 mediaPlayer.Completion += (sender, e) =>
                 {
 
-                    // Start is called again on completion, so the timer keeps ticking after
-                    // playback ends.
-                    update_timer.Start();
+                    // The clock stops with playback, and no position is active any more, so the
+                    // next play tap starts the clip again.
+                    currentPos = -1;
+                    update_timer.Stop();
                     holder.txtPlayIcon.Text = Strings.GetString("Play");
                 };
 
@@ -1034,8 +1037,8 @@ namespace CalvaZo.Android
 
 
         /// <summary>
-        /// Opens the first video of the post in the player screen. Setting currentPos here means
-        /// the next bind of the header treats it as the active audio position.
+        /// Opens the first video of the post in the player screen; currentPos is left alone, so the
+        /// next bind of the header starts no audio.
         /// </summary>
         void PlayVideo(object sender, EventArgs e)
         {
@@ -1044,7 +1047,6 @@ namespace CalvaZo.Android
             {
 
                 RelativeLayout lytButton = (RelativeLayout)sender;
-                currentPos = (int)lytButton.Tag;
 
 
                 // This local shadows the _items comment list field and refers to the post.

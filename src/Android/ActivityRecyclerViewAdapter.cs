@@ -280,10 +280,11 @@ namespace CalvaZo.Android
 							playAudio (item.Audios [0], Holder);
 						} else {
 							Holder.txtPlayIcon.Text = Strings.GetString ("Play");
-							// Any other audio row that binds stops the shared player, whether or
-							// not it owns the track.
-							if (mediaPlayer != null && mediaPlayer.IsPlaying) {
+							// Another audio row stops the shared player and its clock only when no
+							// row is active (its play tapped again); a bound row never owns the track.
+							if (currentPos == -1 && mediaPlayer != null && mediaPlayer.IsPlaying) {
 								mediaPlayer.Stop ();
+								update_timer.Stop ();
 							}
 						}
 					} else {
@@ -459,8 +460,7 @@ namespace CalvaZo.Android
 		{
 			try {
 				var imgButton = (ImageView)sender;
-				currentPos = (int)imgButton.Tag;
-				var _item = postList [currentPos];
+				var _item = postList [(int)imgButton.Tag];
 
 				var dialog = new Dialog (activity);
 				// The 1 passed to RequestWindowFeature is the Window.FEATURE_NO_TITLE constant.
@@ -650,10 +650,8 @@ namespace CalvaZo.Android
 				var imgButton = (LinearLayout)sender;
 				ActivityListHolder Holder = (ActivityListHolder)imgButton.Tag;
 
-				// Opening the likers list also sets currentPos, which marks this row as the
-				// playing audio row on its next bind.
-				currentPos = Holder.itemPosition;
-				var _item = postList [currentPos];
+				// currentPos is left alone: only the play icon marks the row whose audio plays.
+				var _item = postList [Holder.itemPosition];
 				var intent = new Intent (activity, typeof(LikersActivity));
 				intent.PutExtra ("PostId", _item.Id);
 				activity.StartActivity (intent);
@@ -718,9 +716,8 @@ namespace CalvaZo.Android
 				mediaPlayer = new MediaPlayer ();
 				mediaPlayer.Reset ();
 				mediaPlayer.SetDataSource (activity, global::Android.Net.Uri.Parse ("http://api.postmedia.example/images/" + strPath));
-				// Prepare is synchronous, so the player is already prepared before the Prepared
-				// handler below is attached.
-				mediaPlayer.Prepare ();
+				// Prepared off the UI thread; the Prepared handler below starts it once ready.
+				mediaPlayer.PrepareAsync ();
 				holder.progressBar.SecondaryProgress = 0;
 				holder.txtPlayIcon.Text = Strings.GetString ("Pause");
 
@@ -740,14 +737,17 @@ namespace CalvaZo.Android
 					});
 
 					holder.progressBar.SecondaryProgress = mediaPlayer.Duration;
+					// Max is in milliseconds, matching CurrentPosition, which the timer writes to
+					// Progress.
+					holder.progressBar.Max = mediaPlayer.Duration;
 					holder.txtStopTime.Text = answer;
 					mediaPlayer.Start ();
 
 				};
 
-				// The constructor interval is overwritten below with 1000, so the clock and
-				// progress update once per second.
-				update_timer = new System.Timers.Timer (mediaPlayer.Duration);
+				// The interval is set to 1000 below, so the clock and progress update once per
+				// second; Duration is read only once the player is prepared.
+				update_timer = new System.Timers.Timer ();
 				update_timer.Elapsed += delegate {
 					
 					activity.RunOnUiThread (delegate {
@@ -768,12 +768,11 @@ namespace CalvaZo.Android
 				update_timer.Enabled = true;
 				update_timer.Start ();
 				holder.progressBar.Progress = 0;
-				// Max is in milliseconds, matching CurrentPosition, which the timer writes to
-				// Progress.
-				holder.progressBar.Max = mediaPlayer.Duration;
 
 				mediaPlayer.Completion += delegate {
-					update_timer.Start ();
+					// No row is active once the clip has ended, so its next play tap starts it.
+					currentPos = -1;
+					update_timer.Stop ();
 					holder.txtPlayIcon.Text = Strings.GetString ("Play");
 				};
 
@@ -786,8 +785,7 @@ namespace CalvaZo.Android
 		{
 			try {
 				var layout = (RelativeLayout)sender;
-				currentPos = (int)layout.Tag;
-				var _item = postList [currentPos];
+				var _item = postList [(int)layout.Tag];
 				// Indexing [0] throws when VideoList is null or empty; the alert covers only a
 				// null first entry.
 				if (_item.VideoList [0] != null) {

@@ -157,8 +157,10 @@ namespace CalvaZo.Android
 						follow_holder.lytEmptyView.Visibility = ViewStates.Visible;
 					}
 					follow_holder.lyt_Follow.Tag = clickFollow;
+					follow_holder.lyt_Follow.Click -= lytFollow_Click;
 					follow_holder.lyt_Follow.Click += lytFollow_Click;
 					follow_holder.lyt_Message.Tag = clickMessage;
+					follow_holder.lyt_Message.Click -= lytMessage_Click;
 					follow_holder.lyt_Message.Click += lytMessage_Click;
 				} catch (Exception ex) {
 					Utility.ExceptionHandler (this.Class.Name, "BindViewHolder-->FollowHolder", ex);
@@ -216,8 +218,8 @@ namespace CalvaZo.Android
 						h.progressBar.SecondaryProgress = 0;
 						h.progressBar.Progress = 0;
 						// Both halves test the same thing: the row plays only when its index
-						// equals currentPos. Every other audio row stops the shared player if it
-						// is running.
+						// equals currentPos. With no row active, every other audio row stops the
+						// shared player and its clock if it is running.
 						if ((!HeaderHide && currentPos == position) || (HeaderHide && currentPos == position)) {
 							h.txtPlayIcon.Text = Strings.GetString ("Pause");
 							// Binding the active row starts playback from the start. Any
@@ -225,8 +227,9 @@ namespace CalvaZo.Android
 							playAudio (item.Audios [0], h);
 						} else {
 							h.txtPlayIcon.Text = Strings.GetString ("Play");
-							if (mediaPlayer != null && mediaPlayer.IsPlaying) {
+							if (currentPos == -1 && mediaPlayer != null && mediaPlayer.IsPlaying) {
 								mediaPlayer.Stop ();
+								update_timer.Stop ();
 							}
 						}
 					} else {
@@ -536,10 +539,8 @@ namespace CalvaZo.Android
 				LinearLayout LytMsg = (LinearLayout)sender;
 
 				ActivityListHolder h = (ActivityListHolder)LytMsg.Tag;
-				// Sets currentPos as a side effect of opening the likers screen. If that row has
-				// audio, it plays on the next rebind.
-				currentPos = h.itemPosition;
-				Post item = postList [currentPos];
+				// currentPos is left alone: only the play icon marks the row whose audio plays.
+				Post item = postList [h.itemPosition];
 
 				var intent = new Intent (activity, typeof(LikersActivity));
 				intent.PutExtra ("PostId", item.Id);
@@ -610,9 +611,8 @@ namespace CalvaZo.Android
 				// Audio paths are always joined to the media host prefix, unlike images, which may
 				// already be absolute.
 				mediaPlayer.SetDataSource (activity, global::Android.Net.Uri.Parse ("http://api.media-host.example/images/" + strPath));
-				// Prepare is synchronous and can block on the network. It throws into the catch
-				// below on failure.
-				mediaPlayer.Prepare ();
+				// Prepared off the UI thread; the Prepared handler below starts it once ready.
+				mediaPlayer.PrepareAsync ();
 				holder.progressBar.SecondaryProgress = 0;
 				holder.txtPlayIcon.Text = Strings.GetString ("Pause");
 				mediaPlayer.Prepared += (object sender, EventArgs e) => {
@@ -629,12 +629,15 @@ namespace CalvaZo.Android
 						}
 					});
 					holder.progressBar.SecondaryProgress = mediaPlayer.Duration;
+					// Progress units are milliseconds, so Max is the clip length and Progress is
+					// CurrentPosition.
+					holder.progressBar.Max = mediaPlayer.Duration;
 					holder.txtStopTime.Text = answer;
 					mediaPlayer.Start ();
 				};
-				// The constructor value is overridden by Interval = 1000 below. The timer then
-				// ticks once a second and moves the start-time label and progress.
-				update_timer = new Timer (mediaPlayer.Duration);
+				// Interval = 1000 below makes the timer tick once a second and move the start-time
+				// label and progress; Duration is read only once the player is prepared.
+				update_timer = new Timer ();
 				update_timer.Elapsed += (object sender, ElapsedEventArgs e) => {
 					activity.RunOnUiThread (() => {
 						TimeSpan ts = TimeSpan.FromMilliseconds (mediaPlayer.CurrentPosition);
@@ -652,11 +655,10 @@ namespace CalvaZo.Android
 				update_timer.Enabled = true;
 				update_timer.Start ();
 				holder.progressBar.Progress = 0;
-				// Progress units are milliseconds, so Max is the clip length and Progress is
-				// CurrentPosition.
-				holder.progressBar.Max = mediaPlayer.Duration;
 				mediaPlayer.Completion += (object sender, EventArgs e) => {
-					update_timer.Start ();
+					// No row is active once the clip has ended, so its next play tap starts it.
+					currentPos = -1;
+					update_timer.Stop ();
 					holder.txtPlayIcon.Text = Strings.GetString ("Play");
 				};
 			} catch (Exception e) {
@@ -664,15 +666,13 @@ namespace CalvaZo.Android
 			}
 		}
 		/// <summary>
-		/// Opens the player for the first video. currentPos is also set here, so an audio clip in
-		/// the same post plays on the next rebind.
+		/// Opens the player for the first video; currentPos is left alone, so no audio starts.
 		/// </summary>
 		void PlayVideo (object sender, EventArgs e)
 		{
 			try {
 				RelativeLayout lytPlayVideo = (RelativeLayout)sender;
-				currentPos = (int)lytPlayVideo.Tag;
-				var item = postList [currentPos];
+				var item = postList [(int)lytPlayVideo.Tag];
 				if (item.VideoList [0] != null) {
 					var intent = new Intent (activity, typeof(PostVideoPlayerActivity));
 					intent.PutExtra ("VideoUri", item.VideoList [0].VideoUrl);

@@ -213,10 +213,18 @@ namespace CalvaZo.Tests
 			var screen = phone.Screen();
 			// The app puts its media host before a video's thumbnail and an audio path.
 			Assert.Contains("videoThumbnail <http://api.postmedia.example/images/posts/robot-demo.jpg?w=320>", screen);
+			// Back from the likers of a post with audio, no audio plays untapped.
+			Tap(phone, Adapter(phone).postList.FindIndex(p => p.Audios != null && p.Audios.Count > 0) + 1, "txtViewLikeCount");
+			phone.Back();
+			Assert.Null(Adapter(phone).mediaPlayer);
 			phone.Tap("txtPlayIcon");
 			var player = Adapter(phone).mediaPlayer;
 			Assert.Equal("http://api.postmedia.example/images/media/keynote-teaser.mp3", player.DataSource);
 			Assert.True(player.IsPlaying);
+			// A clip played to its end plays again on the next tap.
+			Platform.RunOnUi(player.PlayToEnd);
+			phone.Tap("txtPlayIcon");
+			Assert.True(Adapter(phone).mediaPlayer.IsPlaying);
 
 			phone.Tap("lytPlayVideo");
 			Assert.IsType<PostVideoPlayerActivity>(phone.Current);
