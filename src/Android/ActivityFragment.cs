@@ -258,156 +258,164 @@ namespace CalvaZo.Android
 
         private async Task LoadAPI(APIGetType type)
         {
-            var response = await PostService.Instance.GetPostByEventId(type);
-            if (response != null && response.IsSuccess)
+            try
             {
-                if (response.Posts != null && response.Posts.Count > 0)
+                var response = await PostService.Instance.GetPostByEventId(type);
+                if (response != null && response.IsSuccess)
                 {
-                    _lstPost = new List<Post>();
-                    _lstPost = response.Posts;
-                    // Post Ids are kept in the same order as _lstPost, so an IndexOf on this list
-                    // gives the matching post's position for attaching files, likes and comments.
-                    var lstPostId = _lstPost.Select(x => x.Id).ToList();
-
-                    List<PostFile> _lstPostFile = SQLClient<PostFile>.Instance.GetAll();
-                    List<int> lstPostFileIds = _lstPostFile.Select(x => x.Id).ToList();
-
-                    // Each file is upserted into the local table by Id and then attached to its
-                    // post. An existing entry with the same Id is removed before adding, so a post
-                    // never holds the same file twice and always holds the newest copy. Files
-                    // whose PostId is not in this page are stored but not attached.
-                    foreach (var file in response.Files)
+                    if (response.Posts != null && response.Posts.Count > 0)
                     {
-                        if (!lstPostFileIds.Contains(file.Id))
-                        {
-                            SQLClient<PostFile>.Instance.Insert(file);
-                        }
-                        else
-                        {
-                            SQLClient<PostFile>.Instance.Update(file);
-                        }
+                        _lstPost = new List<Post>();
+                        _lstPost = response.Posts;
+                        // Post Ids are kept in the same order as _lstPost, so an IndexOf on this list
+                        // gives the matching post's position for attaching files, likes and comments.
+                        var lstPostId = _lstPost.Select(x => x.Id).ToList();
 
-                        if (lstPostId.Contains(file.PostId))
+                        List<PostFile> _lstPostFile = SQLClient<PostFile>.Instance.GetAll();
+                        List<int> lstPostFileIds = _lstPostFile.Select(x => x.Id).ToList();
+
+                        // Each file is upserted into the local table by Id and then attached to its
+                        // post. An existing entry with the same Id is removed before adding, so a post
+                        // never holds the same file twice and always holds the newest copy. Files
+                        // whose PostId is not in this page are stored but not attached.
+                        foreach (var file in response.Files)
                         {
-                            int index = lstPostId.IndexOf(file.PostId);
-                            if (!_lstPost[index].Files.Select(x => x.Id).ToList().Contains(file.Id))
+                            if (!lstPostFileIds.Contains(file.Id))
                             {
-                                _lstPost[index].Files.Add(file);
+                                SQLClient<PostFile>.Instance.Insert(file);
                             }
                             else
                             {
-                                _lstPost[index].Files.RemoveAll(x => x.Id == file.Id);
-                                _lstPost[index].Files.Add(file);
+                                SQLClient<PostFile>.Instance.Update(file);
+                            }
+
+                            if (lstPostId.Contains(file.PostId))
+                            {
+                                int index = lstPostId.IndexOf(file.PostId);
+                                if (!_lstPost[index].Files.Select(x => x.Id).ToList().Contains(file.Id))
+                                {
+                                    _lstPost[index].Files.Add(file);
+                                }
+                                else
+                                {
+                                    _lstPost[index].Files.RemoveAll(x => x.Id == file.Id);
+                                    _lstPost[index].Files.Add(file);
+                                }
                             }
                         }
+
+                        // Likes follow the same upsert-then-attach rule as files, keyed on PostsId.
+                        List<PostLike> _lstPostLike = SQLClient<PostLike>.Instance.GetAll();
+                        List<string> _lstPostLikeIds = _lstPostLike.Select(x => x.Id).ToList();
+
+                        foreach (var like in response.Likes)
+                        {
+                            if (!_lstPostLikeIds.Contains(like.Id))
+                            {
+                                SQLClient<PostLike>.Instance.Insert(like);
+                            }
+                            else
+                            {
+                                SQLClient<PostLike>.Instance.Update(like);
+                            }
+
+                            if (lstPostId.Contains(like.PostsId))
+                            {
+                                int index = lstPostId.IndexOf(like.PostsId);
+                                if (!_lstPost[index].PostLikes.Select(x => x.Id).ToList().Contains(like.Id))
+                                {
+                                    _lstPost[index].PostLikes.Add(like);
+                                }
+                                else
+                                {
+                                    _lstPost[index].PostLikes.RemoveAll(x => x.Id == like.Id);
+                                    _lstPost[index].PostLikes.Add(like);
+                                }
+                            }
+                        }
+
+                        // Comments follow the same upsert-then-attach rule as files and likes, keyed
+                        // on PostsId.
+                        List<PostComment> _lstPostComment = SQLClient<PostComment>.Instance.GetAll();
+                        List<string> _lstPostCommentIds = _lstPostComment.Select(x => x.Id).ToList();
+
+                        foreach (var comment in response.Comments)
+                        {
+                            if (!_lstPostCommentIds.Contains(comment.Id))
+                            {
+                                SQLClient<PostComment>.Instance.Insert(comment);
+                            }
+                            else
+                            {
+                                SQLClient<PostComment>.Instance.Update(comment);
+                            }
+
+                            if (lstPostId.Contains(comment.PostsId))
+                            {
+                                int index = lstPostId.IndexOf(comment.PostsId);
+                                if (!_lstPost[index].PostComments.Select(x => x.Id).ToList().Contains(comment.Id))
+                                {
+                                    _lstPost[index].PostComments.Add(comment);
+                                }
+                                else
+                                {
+                                    _lstPost[index].PostComments.RemoveAll(x => x.Id == comment.Id);
+                                    _lstPost[index].PostComments.Add(comment);
+                                }
+                            }
+                        }                    
+
+                        if (type == APIGetType.PullToRefresh)
+                        {
+                            // A pull-to-refresh resets the paging baseline, so the next bind never
+                            // counts as an unchanged page.
+                            PreviousCount = 0;
+                            // Refreshed posts may already be cached, so each one is updated or
+                            // inserted by Id; a plain insert would hit rows that already exist.
+                            var lstPostIds = SQLClient<Post>.Instance.GetAll().Select(x => x.Id).ToList();
+                            foreach (var post in _lstPost)
+                            {
+                                if (lstPostIds.Contains(post.Id))
+                                {
+                                    SQLClient<Post>.Instance.Update(post);
+                                }
+                                else
+                                {
+                                    SQLClient<Post>.Instance.Insert(post);
+                                }
+                            }
+                        }
+                        else
+                        {
+                            // First-time and load-more pages are inserted as a batch without an Id
+                            // check.
+                            SQLClient<Post>.Instance.Insert(_lstPost);
+                        }                    
                     }
 
-                    // Likes follow the same upsert-then-attach rule as files, keyed on PostsId.
-                    List<PostLike> _lstPostLike = SQLClient<PostLike>.Instance.GetAll();
-                    List<string> _lstPostLikeIds = _lstPostLike.Select(x => x.Id).ToList();
-
-                    foreach (var like in response.Likes)
+                    // The bind runs after any successful response, including one with no posts, so the
+                    // view always reflects the database.
+                    BindData();
+                }
+                else if (response != null)
+                {
+                    if (string.IsNullOrEmpty(response.Message))
                     {
-                        if (!_lstPostLikeIds.Contains(like.Id))
-                        {
-                            SQLClient<PostLike>.Instance.Insert(like);
-                        }
-                        else
-                        {
-                            SQLClient<PostLike>.Instance.Update(like);
-                        }
-
-                        if (lstPostId.Contains(like.PostsId))
-                        {
-                            int index = lstPostId.IndexOf(like.PostsId);
-                            if (!_lstPost[index].PostLikes.Select(x => x.Id).ToList().Contains(like.Id))
-                            {
-                                _lstPost[index].PostLikes.Add(like);
-                            }
-                            else
-                            {
-                                _lstPost[index].PostLikes.RemoveAll(x => x.Id == like.Id);
-                                _lstPost[index].PostLikes.Add(like);
-                            }
-                        }
-                    }
-
-                    // Comments follow the same upsert-then-attach rule as files and likes, keyed
-                    // on PostsId.
-                    List<PostComment> _lstPostComment = SQLClient<PostComment>.Instance.GetAll();
-                    List<string> _lstPostCommentIds = _lstPostComment.Select(x => x.Id).ToList();
-
-                    foreach (var comment in response.Comments)
-                    {
-                        if (!_lstPostCommentIds.Contains(comment.Id))
-                        {
-                            SQLClient<PostComment>.Instance.Insert(comment);
-                        }
-                        else
-                        {
-                            SQLClient<PostComment>.Instance.Update(comment);
-                        }
-
-                        if (lstPostId.Contains(comment.PostsId))
-                        {
-                            int index = lstPostId.IndexOf(comment.PostsId);
-                            if (!_lstPost[index].PostComments.Select(x => x.Id).ToList().Contains(comment.Id))
-                            {
-                                _lstPost[index].PostComments.Add(comment);
-                            }
-                            else
-                            {
-                                _lstPost[index].PostComments.RemoveAll(x => x.Id == comment.Id);
-                                _lstPost[index].PostComments.Add(comment);
-                            }
-                        }
-                    }                    
-
-                    if (type == APIGetType.PullToRefresh)
-                    {
-                        // A pull-to-refresh resets the paging baseline, so the next bind never
-                        // counts as an unchanged page.
-                        PreviousCount = 0;
-                        // Refreshed posts may already be cached, so each one is updated or
-                        // inserted by Id; a plain insert would hit rows that already exist.
-                        var lstPostIds = SQLClient<Post>.Instance.GetAll().Select(x => x.Id).ToList();
-                        foreach (var post in _lstPost)
-                        {
-                            if (lstPostIds.Contains(post.Id))
-                            {
-                                SQLClient<Post>.Instance.Update(post);
-                            }
-                            else
-                            {
-                                SQLClient<Post>.Instance.Insert(post);
-                            }
-                        }
+                        lytEmptyView.Visibility = ViewStates.Visible;
+                        recyclerView.Visibility = ViewStates.Gone;
+                        IsAllDataLoaded = true;
                     }
                     else
                     {
-                        // First-time and load-more pages are inserted as a batch without an Id
-                        // check.
-                        SQLClient<Post>.Instance.Insert(_lstPost);
-                    }                    
+                        txtView_EmptyView.Text = response.Message;
+                        Utils.ShowToast(Activity, response.Message);
+                    }
                 }
-
-                // The bind runs after any successful response, including one with no posts, so the
-                // view always reflects the database.
-                BindData();
             }
-            else if (response != null)
+            catch (System.Exception e)
             {
-                if (string.IsNullOrEmpty(response.Message))
-                {
-                    lytEmptyView.Visibility = ViewStates.Visible;
-                    recyclerView.Visibility = ViewStates.Gone;
-                    IsAllDataLoaded = true;
-                }
-                else
-                {
-                    txtView_EmptyView.Text = response.Message;
-                    Utils.ShowToast(Activity, response.Message);
-                }
+                // The resume refresh is not awaited, so its failures are logged here.
+                Utility.ExceptionHandler(Class.Name, "LoadAPI", e);
             }
         }
 
@@ -515,7 +523,6 @@ namespace CalvaZo.Android
                     //start animation
                     lyt_NotificationSlider.Visibility = ViewStates.Visible;
                     lyt_NotificationSlider.StartAnimation(anim);
-                    Utils.SliderOpened = !Utils.SliderOpened;
                 }
                 else
                 {
