@@ -152,6 +152,8 @@ namespace CalvaZo.Android
 						galleryList.Add(item);
 					}
 				}
+				if (cursor != null)
+					cursor.Close ();
 
 			}catch (Exception ex) {
 				Utility.ExceptionHandler (this.Class.Name, "getGalleryPhotos", ex);
@@ -204,6 +206,8 @@ namespace CalvaZo.Android
 						Console.Error.WriteLine("data-->{0}",item.videoSdCardPath + ", " + item.SdCardPath + ", " + item.mediaSelected);
 					}
 				}
+				if (cursor != null)
+					cursor.Close ();
 
 
 			}catch (Exception ex) {
@@ -234,6 +238,9 @@ namespace CalvaZo.Android
 
 			} catch (Exception ex) {
 				Utility.ExceptionHandler (this.Class.Name, "GetThumbnailPathForLocalFile", ex);
+			} finally {
+				if (thumbCursor != null)
+					thumbCursor.Close ();
 			}
 			return null;
 		}
@@ -245,8 +252,10 @@ namespace CalvaZo.Android
 			if (cursor.MoveToFirst()) {
 				int columnIndex = cursor.GetColumnIndexOrThrow(MediaStore.Video.Media.InterfaceConsts.Id);
 				long id = cursor.GetInt(columnIndex);
+				cursor.Close();
 				return id;
 			}
+			cursor.Close();
 			// Returns 0 when the URI matches no row or the query fails, and the thumbnail query
 			// then looks for video id 0.
 			return 0;
