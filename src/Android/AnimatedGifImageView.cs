@@ -130,7 +130,7 @@ namespace CalvaZo.Android
 				if (measureModeHeight != 0) {
 					int maximumWidth = MeasureSpec.GetSize (widthMeasureSpec);
 					if (movieWidth > maximumWidth) {
-						scaleW = (float)movieWidth / (float)maximumWidth;
+						scaleW = (float)maximumWidth / (float)movieWidth;
 					} else {
 						scaleW = (float)maximumWidth / (float)movieWidth;
 					}
@@ -140,7 +140,7 @@ namespace CalvaZo.Android
 				if (measureModeHeight2 != 0) {
 					int maximumHeight = MeasureSpec.GetSize (heightMeasureSpec);
 					if (movieHeight > maximumHeight) {
-						scaleH = (float)movieHeight / (float)maximumHeight;
+						scaleH = (float)maximumHeight / (float)movieHeight;
 					} else {
 						scaleH = (float)maximumHeight / (float)movieHeight;
 					}
