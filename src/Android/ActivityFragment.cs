@@ -127,7 +127,7 @@ namespace CalvaZo.Android
                 #region Service related Events
 
                 // These static service events update the visible list when a post is edited or
-                // deleted elsewhere.
+                // deleted elsewhere; OnDestroyView unsubscribes them.
                 PostService.OnPostChange += Post_Service_PostChange;
                 PostService.OnPostDeleted += Post_Service_PostDelete;
 
@@ -574,6 +574,13 @@ namespace CalvaZo.Android
             // Pull-to-refresh is enabled only when the first row is fully at the top, so pulling
             // down inside a scrolled list scrolls it instead of refreshing.
             srlNotification.Enabled = (e.FirstVisibleItem == 0) && (topRowVerticalPosition >= 0);
+        }
+
+        public override void OnDestroyView()
+        {
+            base.OnDestroyView();
+            PostService.OnPostChange -= Post_Service_PostChange;
+            PostService.OnPostDeleted -= Post_Service_PostDelete;
         }
 
         public override void OnPause()

@@ -247,6 +247,10 @@ namespace CalvaZo.Android
 		{
 			base.OnDestroy ();
 			PostService.OnPostChange -= PostService_OnPostChange;
+			// A clip still playing stops with the screen.
+			if (activityPostDetailAdapter != null && activityPostDetailAdapter.mediaPlayer != null) {
+				activityPostDetailAdapter.mediaPlayer.Stop ();
+			}
 		}
 
 		protected override void OnPause ()

@@ -104,17 +104,24 @@ namespace CalvaZo.Tests
 		}
 
 		[Fact]
-		public void APostScreenKeepsItsPostWhenAnotherIsLikedAndStopsListeningOnceClosed()
+		public void APostScreenKeepsItsPostWhenAnotherIsLikedAndClosedScreensStopListening()
 		{
 			var phone = InFeed("alice@calvazo.example", "alice123");
+			Func<Delegate[]> listeners = () => ((Delegate)typeof(PostService).GetField("OnPostChange", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).GetInvocationList();
+			var feeds = listeners().Count(d => d.Target is ActivityFragment);
 			phone.Tap("\"Looking forward to the keynote! Who else is here?\"");
 			phone.Tap("\"Welcome, Bruno!\"");
 			phone.Tap("imgViewLikeImg");
 			phone.Back();
 			Assert.Contains("commentTxt \"Looking forward to the keynote! Who else is here?\"", phone.Screen());
 			phone.Back();
-			var listeners = ((Delegate)typeof(PostService).GetField("OnPostChange", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).GetInvocationList();
-			Assert.DoesNotContain(listeners, d => d.Target is ActivityPostDetailActivity a && a.IsDestroyed);
+			Assert.DoesNotContain(listeners(), d => d.Target is ActivityPostDetailActivity a && a.IsDestroyed);
+			// Another drawer entry and back to the feed: the old feed stops listening.
+			phone.Menu("home");
+			phone.Item("drawerLeft", 2);
+			phone.Menu("home");
+			phone.Item("drawerLeft", 0);
+			Assert.Equal(feeds, listeners().Count(d => d.Target is ActivityFragment));
 		}
 
 		[Fact]
@@ -232,6 +239,14 @@ namespace CalvaZo.Tests
 			Assert.Equal(AppFixture.BaseUrl + "media/robot-demo.mp4", video.VideoUri.ToString());
 			Assert.True(video.IsPlaying);
 			phone.Back();
+
+			// A clip playing on a post's screen stops when the screen is left.
+			phone.Tap("\"A short teaser for the keynote.\"");
+			phone.Tap("txtPlayIcon");
+			player = ((ActivityPostDetailActivity)phone.Current).activityPostDetailAdapter.mediaPlayer;
+			Assert.True(player.IsPlaying);
+			phone.Back();
+			Assert.False(player.IsPlaying);
 
 			phone.Tap("\"Our first impressions from the exhibition floor.\"");
 			Assert.IsType<ActivityPostDetailActivity>(phone.Current);
