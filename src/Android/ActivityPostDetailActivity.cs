@@ -182,10 +182,11 @@ namespace CalvaZo.Android
 				}
 				timer.Start ();
 				// The handler is added on every call; reusing a timer would add duplicates, which
-				// OnPause avoids by discarding it. It runs on a pool thread.
+				// OnPause avoids by discarding it. It runs on a pool thread, so the load, which
+				// binds the list, is run on the UI thread.
 				timer.Elapsed += (object sender, ElapsedEventArgs e) => {
 					if (IsApiInProgress == false) {
-						LoadAPI (APIGetType.PullToRefresh);
+						RunOnUiThread (() => LoadAPI (APIGetType.PullToRefresh));
 					}
 				};
 			} catch (Exception e) {
