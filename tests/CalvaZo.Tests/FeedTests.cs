@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using System.Reflection;
 using Android.App;
 using CalvaZo.Android;
 using Newtonsoft.Json.Linq;
@@ -103,6 +104,27 @@ namespace CalvaZo.Tests
 		}
 
 		[Fact]
+		public void APostScreenKeepsItsPostWhenAnotherIsLikedAndClosedScreensStopListening()
+		{
+			var phone = InFeed("alice@calvazo.example", "alice123");
+			Func<Delegate[]> listeners = () => ((Delegate)typeof(PostService).GetField("OnPostChange", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).GetInvocationList();
+			var feeds = listeners().Count(d => d.Target is ActivityFragment);
+			phone.Tap("\"Looking forward to the keynote! Who else is here?\"");
+			phone.Tap("\"Welcome, Bruno!\"");
+			phone.Tap("imgViewLikeImg");
+			phone.Back();
+			Assert.Contains("commentTxt \"Looking forward to the keynote! Who else is here?\"", phone.Screen());
+			phone.Back();
+			Assert.DoesNotContain(listeners(), d => d.Target is ActivityPostDetailActivity a && a.IsDestroyed);
+			// Another drawer entry and back to the feed: the old feed stops listening.
+			phone.Menu("home");
+			phone.Item("drawerLeft", 2);
+			phone.Menu("home");
+			phone.Item("drawerLeft", 0);
+			Assert.Equal(feeds, listeners().Count(d => d.Target is ActivityFragment));
+		}
+
+		[Fact]
 		public void ACommentOverTwoHundredCharactersIsStoppedOnBothCommentScreens()
 		{
 			var phone = InFeed("alice@calvazo.example", "alice123");
@@ -198,10 +220,18 @@ namespace CalvaZo.Tests
 			var screen = phone.Screen();
 			// The app puts its media host before a video's thumbnail and an audio path.
 			Assert.Contains("videoThumbnail <http://api.postmedia.example/images/posts/robot-demo.jpg?w=320>", screen);
+			// Back from the likers of a post with audio, no audio plays untapped.
+			Tap(phone, Adapter(phone).postList.FindIndex(p => p.Audios != null && p.Audios.Count > 0) + 1, "txtViewLikeCount");
+			phone.Back();
+			Assert.Null(Adapter(phone).mediaPlayer);
 			phone.Tap("txtPlayIcon");
 			var player = Adapter(phone).mediaPlayer;
 			Assert.Equal("http://api.postmedia.example/images/media/keynote-teaser.mp3", player.DataSource);
 			Assert.True(player.IsPlaying);
+			// A clip played to its end plays again on the next tap.
+			Platform.RunOnUi(player.PlayToEnd);
+			phone.Tap("txtPlayIcon");
+			Assert.True(Adapter(phone).mediaPlayer.IsPlaying);
 
 			phone.Tap("lytPlayVideo");
 			Assert.IsType<PostVideoPlayerActivity>(phone.Current);
@@ -209,6 +239,14 @@ namespace CalvaZo.Tests
 			Assert.Equal(AppFixture.BaseUrl + "media/robot-demo.mp4", video.VideoUri.ToString());
 			Assert.True(video.IsPlaying);
 			phone.Back();
+
+			// A clip playing on a post's screen stops when the screen is left.
+			phone.Tap("\"A short teaser for the keynote.\"");
+			phone.Tap("txtPlayIcon");
+			player = ((ActivityPostDetailActivity)phone.Current).activityPostDetailAdapter.mediaPlayer;
+			Assert.True(player.IsPlaying);
+			phone.Back();
+			Assert.False(player.IsPlaying);
 
 			phone.Tap("\"Our first impressions from the exhibition floor.\"");
 			Assert.IsType<ActivityPostDetailActivity>(phone.Current);
