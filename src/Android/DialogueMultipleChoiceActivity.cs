@@ -225,21 +225,27 @@ namespace CalvaZo.Android
 		}
 
 		/// <summary>
-		/// Sends the ids of the ticked options when PostType is 1, and null otherwise. This
-		/// handler has no try block, so service exceptions escape it.
+		/// Sends the ids of the ticked options when PostType is 1, and null otherwise.
 		/// </summary>
 		async void SendResponseClick(object sender, EventArgs e)
 		{
-            string[] arrUserIds = { Utility.CurrentUser.Id.ToString() };
-			DialogueService objDialogueService = new DialogueService();
-			JResponse objResponse = await objDialogueService.DialogueResponse(objDialogue.Id, null, objDialogue.PostType == 1 ? selectedRows.ConvertAll(r => tableItems[int.Parse(r)].Id).ToArray() : null);
-			if (objResponse.IsSuccess)
+			try
 			{
-				Toast.MakeText(this, Resources.GetString(Resource.String.responseSentMessage), ToastLength.Short).Show();
-				OnBackPressed();
+				string[] arrUserIds = { Utility.CurrentUser.Id.ToString() };
+				DialogueService objDialogueService = new DialogueService();
+				JResponse objResponse = await objDialogueService.DialogueResponse(objDialogue.Id, null, objDialogue.PostType == 1 ? selectedRows.ConvertAll(r => tableItems[int.Parse(r)].Id).ToArray() : null);
+				if (objResponse.IsSuccess)
+				{
+					Toast.MakeText(this, Resources.GetString(Resource.String.responseSentMessage), ToastLength.Short).Show();
+					OnBackPressed();
+				}
+				else
+					Utils.CustomToast(this, objResponse.ErrorMessage);
 			}
-			else
-				Utils.CustomToast(this, objResponse.ErrorMessage);
+			catch (Exception ex)
+			{
+				Utility.ExceptionHandler(this.Class.Name, "SendResponseClick", ex);
+			}
 		}
 
 		public override void OnBackPressed()

@@ -80,7 +80,7 @@ namespace CalvaZo.Android
         }
         /// <summary>
         /// A missing or empty extra leaves objDialogue null, and SendResponse_Click then throws on
-        /// it.
+        /// it, which its catch logs.
         /// </summary>
         void Init()
         {
@@ -141,23 +141,30 @@ namespace CalvaZo.Android
         }
         private async void SendResponse_Click(object sender, EventArgs e)
         {
-            if (!string.IsNullOrEmpty(edtAnswer.Text.Trim()))
+            try
             {
-                #region  Send in App Response code
-                const string uriWebshopFaq = "insights://solution/dialogs?dialog-action-handler=true";
-				var dlgAct = new DialogueAction(objDialogue);
-                dlgAct.Text = $"{edtAnswer.Text.Trim()}\n{objDialogue.Title}";
-				Console.Error.WriteLine("Ist------------>" + dlgAct.Text);
-                var queryString = global::Android.Net.Uri.Parse(uriWebshopFaq);
-                var webshopIntent = new Intent(Intent.ActionView, queryString);
-                webshopIntent.PutExtra("action", Newtonsoft.Json.JsonConvert.SerializeObject(dlgAct));
-                // Not awaited, so the screen goes on without waiting for this call to finish.
-                new DialogueService().DialogueResponse(objDialogue.Id, edtAnswer.Text.Trim(), null);
-                StartActivity(webshopIntent);
-                Toast.MakeText(this, Resources.GetString(Resource.String.responseSentMessage), ToastLength.Short).Show();
-                Utils.HideKeyboard(edtAnswer);
-                OnBackPressed();
-                #endregion
+                if (!string.IsNullOrEmpty(edtAnswer.Text.Trim()))
+                {
+                    #region  Send in App Response code
+                    const string uriWebshopFaq = "insights://solution/dialogs?dialog-action-handler=true";
+                    var dlgAct = new DialogueAction(objDialogue);
+                    dlgAct.Text = $"{edtAnswer.Text.Trim()}\n{objDialogue.Title}";
+                    Console.Error.WriteLine("Ist------------>" + dlgAct.Text);
+                    var queryString = global::Android.Net.Uri.Parse(uriWebshopFaq);
+                    var webshopIntent = new Intent(Intent.ActionView, queryString);
+                    webshopIntent.PutExtra("action", Newtonsoft.Json.JsonConvert.SerializeObject(dlgAct));
+                    // Not awaited, so the screen goes on without waiting for this call to finish.
+                    new DialogueService().DialogueResponse(objDialogue.Id, edtAnswer.Text.Trim(), null);
+                    StartActivity(webshopIntent);
+                    Toast.MakeText(this, Resources.GetString(Resource.String.responseSentMessage), ToastLength.Short).Show();
+                    Utils.HideKeyboard(edtAnswer);
+                    OnBackPressed();
+                    #endregion
+                }
+            }
+            catch (Exception ex)
+            {
+                Utility.ExceptionHandler(Class.Name, "SendResponse_Click", ex);
             }
         }
         /// <summary>

@@ -114,6 +114,18 @@ namespace CalvaZo.Tests
         }
 
         [Fact]
+        public void PollScreensStartedWithoutTheirPollSurviveASend()
+        {
+            var phone = AppFixture.Phone(launch: false);
+            phone.Start("DialogueTextActionActivity");
+            phone.Type("txtDialogResponse", "Hello");
+            phone.Tap("txtSendResponse");
+            phone.Start("DialogueMultipleChoiceActivity");
+            phone.Tap("tv_SendResponse");
+            Assert.Empty(Platform.Errors);
+        }
+
+        [Fact]
         public void TextAnswerIsSentAndAnEmptyAnswerIsStopped()
         {
             var phone = Polls();
