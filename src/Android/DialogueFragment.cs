@@ -4,6 +4,7 @@ using Android.Support.V4.App;
 using Android.Support.V4.Widget;
 using Android.Views;
 using Android.Widget;
+using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,18 +29,28 @@ namespace CalvaZo.Android
 		private LinearLayout lytLoader;
 
 		/// <summary>
-		/// The feature is passed through the constructor, not a Bundle, so a fragment that Android
-		/// re-creates from saved state cannot get it back.
+		/// The feature is also kept in the arguments Bundle, so a fragment that Android re-creates
+		/// through the empty constructor gets it back in OnCreateView.
 		/// </summary>
+		public DialogueFragment()
+		{
+		}
 		public DialogueFragment(EventFeature _eventFeature)
 		{
 			this.eventFeature = _eventFeature;
 			this.eventFeatureId = _eventFeature.Id;
+			Arguments = new Bundle();
+			Arguments.PutString("EventFeature", JsonConvert.SerializeObject(_eventFeature));
 		}
 		public override global::Android.Views.View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
 		{
 			try
 			{
+				if (eventFeature == null)
+				{
+					eventFeature = JsonConvert.DeserializeObject<EventFeature>(Arguments.GetString("EventFeature"));
+					eventFeatureId = eventFeature.Id;
+				}
 				var view = inflater.Inflate(Resource.Layout.DialogueFragment, container, false);
 				dialogueListView = view.FindViewById<ListView>(Resource.Id.dialogListView);
 				srlDialogue = view.FindViewById<SwipeRefreshLayout>(Resource.Id.srlDialogue);

@@ -17,6 +17,7 @@ using Android.Support.Design.Widget;
 using Cheesebaron.HorizontalListView;
 using Android.Support.V4.View;
 using Android.Content.Res;
+using Newtonsoft.Json;
 
 namespace CalvaZo.Android
 {
@@ -48,11 +49,16 @@ namespace CalvaZo.Android
 		#endregion
 
 		#region Constructors
+		public ScheduleFragment()
+		{
+		}
 		public ScheduleFragment(EventFeature _eventFeature)
 		{
 			
 				this.eventFeature = _eventFeature;
 				this.eventFeatureId = _eventFeature.Id;
+				Arguments = new Bundle();
+				Arguments.PutString("EventFeature", JsonConvert.SerializeObject(_eventFeature));
 		}
 		#endregion
 		#region Overrides
@@ -61,6 +67,11 @@ namespace CalvaZo.Android
 		{
 			try
 			{
+				if (eventFeature == null)
+				{
+					eventFeature = JsonConvert.DeserializeObject<EventFeature>(Arguments.GetString("EventFeature"));
+					eventFeatureId = eventFeature.Id;
+				}
 				View view = inflater.Inflate(Resource.Layout.ScheduleNewLayout, container, false);
 				floatBtn = view.FindViewById<FloatingActionButton>(Resource.Id.myFab);
 				viewPagerSchedule = view.FindViewById<ViewPager>(Resource.Id.viewPagerSchedule);

@@ -11,6 +11,7 @@ using Android.Widget;
 using Android.Graphics;
 using Android.Support.V4.App;
 using Android.Support.V4.Widget;
+using Newtonsoft.Json;
 
 namespace CalvaZo.Android
 {
@@ -32,6 +33,9 @@ namespace CalvaZo.Android
         private LinearLayout lyt_EmptyView, lytLoader;
         private TextView txt_EmptyView, txt_EmptyViewIcon;
 
+        public SpeakersFragment() {
+        }
+
         /// <summary>
         /// The feature Id is cached so the store queries below can filter on it without going back
         /// through eventFeature.
@@ -39,11 +43,17 @@ namespace CalvaZo.Android
         public SpeakersFragment(EventFeature _eventFeature) {
             eventFeature = _eventFeature;
             eventFeatureId = _eventFeature.Id;
+            Arguments = new Bundle();
+            Arguments.PutString("EventFeature", JsonConvert.SerializeObject(_eventFeature));
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             try {
+                if (eventFeature == null) {
+                    eventFeature = JsonConvert.DeserializeObject<EventFeature>(Arguments.GetString("EventFeature"));
+                    eventFeatureId = eventFeature.Id;
+                }
                 View view = inflater.Inflate(Resource.Layout.SpeakersListLayout, container, false);
 
                 speakersListview = view.FindViewById<ListView> (Resource.Id.speakers_list_view);
