@@ -210,12 +210,13 @@ namespace CalvaZo.Android
                     {
                         lnlLocation.Visibility = ViewStates.Gone;
                     }
-                    // bgShape still points at whichever answer shape was highlighted last. Its
-                    // filter is cleared first so a stale highlight does not survive when init runs
-                    // again from OnResume.
-                    if (bgShape != null)
+                    // The three answers are cleared first, flags, text colours and shapes, so a
+                    // stale answer does not survive when init runs again from OnResume.
+                    yes = no = maybe = false;
+                    foreach (var (answer, layer) in new[] { (yesTxt, Resource.Id.shape_id), (noTxt, Resource.Id.shape_id2), (mayBeTxt, Resource.Id.shape_id3) })
                     {
-                        bgShape.ClearColorFilter();
+                        answer.SetTextColor(Resources.GetColor(Resource.Color.mpPrimaryFontColor));
+                        ((GradientDrawable)((LayerDrawable)answer.Background).FindDrawableByLayerId(layer)).ClearColorFilter();
                     }
                     // Option holds the saved answer as an eventOption value. Any other value,
                     // including none set, matches no case, so all three answers stay unhighlighted

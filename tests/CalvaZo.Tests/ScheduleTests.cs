@@ -136,6 +136,20 @@ namespace CalvaZo.Tests
             Assert.Equal(Utils.TopNavBackgroundColor, filter(yes, Resource.Id.shape_id));
             Assert.Null(filter(no, Resource.Id.shape_id2));
 
+            // Answered No on another device; the rating screen stores the server's session, and
+            // back here only No stays chosen, so a tap on Yes is sent.
+            using (var client = new HttpClient())
+            {
+                client.DefaultRequestHeaders.Add("Authorization", "Bearer " + Utility.AuthToken);
+                client.PostAsync(AppFixture.BaseUrl + "v1/mSession/SessionAttendees?sessionId=s-1&option=2", new StringContent("{}")).Result.EnsureSuccessStatusCode();
+            }
+            phone.Tap("lytRating");
+            phone.Tap("txtRatingStar4");
+            phone.Tap("btnSubmitRating");
+            Assert.Equal(Utils.TopNavBackgroundColor, filter(no, Resource.Id.shape_id2));
+            phone.Tap("yesTxt");
+            Assert.Equal(1, (int)ServerSession("s-1")["Option"]);
+
             phone = Schedule();
             phone.Item("schedule_list", 0);
             phone.Tap("yesTxt");
