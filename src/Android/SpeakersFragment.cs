@@ -113,18 +113,18 @@ namespace CalvaZo.Android
 
         /// <summary>
         /// The last-updated time for the Speakers task goes to the service with isTimeBasedApi. On
-        /// an unsuccessful response this returns without touching any view, so the loader and
-        /// current list stay as they were.
+        /// an unsuccessful response the list already shown is bound again, which hides the loader
+        /// and, on a first load, shows the empty view.
         /// </summary>
         public async Task LoadAPI(bool isTimeBasedApi = false) {
             JResponse response = null;
             using(SpeakerService client = new SpeakerService()) {
                 response = await client.GetSpeakers (eventFeature.EventId, Utility.GetLastUpdatedDateTime(Utils.CurrenTaskType.Speakers), isTimeBasedApi);
             }
-            if (!response.IsSuccess) return;
-
-            // This reread filters by feature only, while init also filters by the current EventId.
-            speakersList = SQLClient<Speaker>.Instance.GetAll().Where(x => x.EventFeatureId == eventFeatureId).OrderBy(x => x.LocaleFirstName).ToList();
+            if (response.IsSuccess) {
+                // This reread filters by feature only, while init also filters by the current EventId.
+                speakersList = SQLClient<Speaker>.Instance.GetAll().Where(x => x.EventFeatureId == eventFeatureId).OrderBy(x => x.LocaleFirstName).ToList();
+            }
             BindData ();
         }
 
@@ -159,13 +159,13 @@ namespace CalvaZo.Android
         }
 
         /// <summary>
-        /// Runs when the search text is cleared. It reads every speaker of the current event, with
-        /// no feature filter and no ordering. It binds only a non-empty result, so an empty store
-        /// leaves the list that is already shown.
+        /// Runs when the search text is cleared. It reads the speakers of this feature and event,
+        /// ordered as init orders them. It binds only a non-empty result, so an empty store leaves
+        /// the list that is already shown.
         /// </summary>
         public void ReloadData() {
             try {
-                speakersList = SQLClient<Speaker>.Instance.GetAll().Where(x => x.EventId == Utility.EventId).ToList();
+                speakersList = SQLClient<Speaker>.Instance.GetAll().Where(x => x.EventFeatureId == eventFeatureId && x.EventId == Utility.EventId).OrderBy(x => x.LocaleFirstName).ToList();
                 if (speakersList.Count > 0 && speakersList != null) {
                     BindData();
                 }

@@ -61,6 +61,13 @@ namespace CalvaZo.Tests
 			Assert.Contains("Elena Rossi", phone.Screen());
 			phone.Type("search_src_text", "");
 			Assert.Equal(3, Rows(phone, "speakers_list_view"));
+			// Cleared again, the list holds this feature's speakers only, sorted by first name.
+			SQLClient<Speaker>.Instance.Insert(new Speaker { Id = "sp-8", FirstName = "Otto", LastName = "Other", EventId = 102, EventFeatureId = 1099 });
+			SQLClient<Speaker>.Instance.Insert(new Speaker { Id = "sp-9", FirstName = "Anna", LastName = "Berg", EventId = 102, EventFeatureId = 1003 });
+			phone.Type("search_src_text", "a");
+			phone.Type("search_src_text", "");
+			Assert.Equal(4, Rows(phone, "speakers_list_view"));
+			Assert.Matches("Anna Berg(.|\\n)*Carla Stein", phone.Screen());
 
 			phone.Tap("\"Carla Stein\"");
 			Assert.IsType<SpeakerDetailActivity>(phone.Current);
@@ -71,6 +78,18 @@ namespace CalvaZo.Tests
 			phone.Tap("\"Opening Keynote: Energy for Cities\"");
 			Assert.IsType<ScheduleDetailsActivity>(phone.Current);
 			Assert.Empty(Platform.Errors);
+		}
+
+		[Fact]
+		public void SpeakersFirstLoadedWithoutTheNetworkShowTheEmptyView()
+		{
+			var phone = InEvent();
+			// No speaker stored yet (the schedule's sessions bring theirs), and the network down.
+			DataBase.Instance.Conn.DeleteAll<Speaker>();
+			APIClient.Instance.Client.Dispose();
+			Open(phone, 3);
+			Assert.Contains("No speakers available.", phone.Screen());
+			Assert.Null(phone.Find("lytLoader"));
 		}
 
 		[Fact]
