@@ -209,16 +209,19 @@ namespace CalvaZo.Android
 			if (!isClicked)
 				return;
 			var service = new SessionService ();
+			// The row tapped, read from the list: GetView overwrites the sessionItem field
+			// whenever the list lays out.
+			var session = myScheduleLst[currentPos].ScheduleItem;
 			// The local row is cleared and the alarm cancelled only when the service reports
 			// success. On failure the row, the stored session and the pending reminder stay as
 			// they were.
-			var response = await service.DeleteSessionReminder (sessionItem.Id);
+			var response = await service.DeleteSessionReminder (session.Id);
 			if (response.IsSuccess) 
 			{
 				SetUserSession (null);
 				// The row is reloaded from SQLite after the null reminder was saved, so it shows
 				// the stored copy rather than the instance that was edited.
-				sessionItem=SQLClient<Session>.Instance.GetAll().Where(x=>x.Id==sessionItem.Id).FirstOrDefault();
+				sessionItem=SQLClient<Session>.Instance.GetAll().Where(x=>x.Id==session.Id).FirstOrDefault();
 				// This writes back to the row at currentPos, the position recorded by the most
 				// recent SetScheduleClick, so that click must precede this callback.
 				myScheduleLst[currentPos] = new MyScheduleHeaderItem(){ ScheduleItem = sessionItem, Headerkey = myScheduleLst[currentPos].Headerkey };
