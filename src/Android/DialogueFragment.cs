@@ -130,7 +130,10 @@ namespace CalvaZo.Android
 			}
 			catch (Exception ex)
 			{
-				lyt_EmptyView.Visibility = global::Android.Views.ViewStates.Visible;
+				// As above: a failed time-based call leaves the cached rows shown.
+				if (!isTimeBasedApi)
+					lyt_EmptyView.Visibility = global::Android.Views.ViewStates.Visible;
+				lytLoader.Visibility = ViewStates.Gone;
 				Utility.ExceptionHandler(Class.Name, "LoadAPI", ex);
 			}
 		}
