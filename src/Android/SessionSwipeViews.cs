@@ -82,6 +82,18 @@ namespace CalvaZo.Android
             get { return scheduleDetailList == null ? null : scheduleDetailList[index]; }
         }
 
+        // Each row type has its own layout, so the list hands a recycled row only to a row of
+        // the same type.
+        public override int ViewTypeCount
+        {
+            get { return Enum.GetValues(typeof(ScheduleDetailstype)).Length; }
+        }
+
+        public override int GetItemViewType(int position)
+        {
+            return (int)scheduleDetailList[position].ScheduleDetailsType;
+        }
+
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
             ScheduleDetailListHeaderItems item = scheduleDetailList[position];
@@ -203,9 +215,17 @@ namespace CalvaZo.Android
                             {
                                 holder.peopleDesigntation.Text = item.Speaker.LocalePosition;
                             }
+                            else
+                            {
+                                holder.peopleDesigntation.Text = string.Empty;
+                            }
                             if (!string.IsNullOrEmpty(item.Speaker.LocaleCompany))
                             {
                                 holder.peopleLocation.Text = item.Speaker.LocaleCompany;
+                            }
+                            else
+                            {
+                                holder.peopleLocation.Text = string.Empty;
                             }
                             if (Convert.ToBoolean(item.Speaker.IsFollowing))
                             {
