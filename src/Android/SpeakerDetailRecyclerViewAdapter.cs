@@ -210,6 +210,7 @@ namespace CalvaZo.Android
 							holderSession.txt_Session_ReminderIcon.Text = Strings.GetString ("CheckedSquare");
 							Utils.SetLocalImage (context, Resource.Drawable.AlarmOn, holderSession.imgAdded);
 							holderSession.lyt_Session_Reminder.Selected = true;
+							holderSession.lyt_Session_SetReminder.Visibility = ViewStates.Visible;
 							LayerDrawable bgDrawable = (LayerDrawable)holderSession.lyt_Session_SetReminder.Background;        
 							GradientDrawable shape1 = (GradientDrawable)bgDrawable.FindDrawableByLayerId (Resource.Id.shape_corners);
 							// Only 10, 30 and 60 get a badge colour and text. Any other stored
