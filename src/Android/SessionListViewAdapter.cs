@@ -446,11 +446,10 @@ namespace CalvaZo.Android
                     {
                         SetLocalNotification(time);
                     }
+                    // The local Session record takes what the server stored: "no reminder" (0)
+                    // is stored as none, so the row is unchecked and My Schedule leaves it out.
+                    SetUserSession(time == 0 ? (int?)null : time);
                 }
-                // The local Session record is updated whatever the server returned. A stored
-                // Reminder of 0 is not null, so GetView shows the row as checked but hides the
-                // coloured reminder badge.
-                SetUserSession(time);
                 dialog.Dismiss();
                 UpdateData();
         }

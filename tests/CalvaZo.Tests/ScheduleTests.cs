@@ -179,6 +179,9 @@ namespace CalvaZo.Tests
             var phone = Schedule("alice@calvazo.example", "alice123");
             phone.Item("horizontalListView", 1);
             phone.Tap("txt_addIcon");
+            phone.Tap("txtNoReminder");
+            Assert.Null(SQLClient<Session>.Instance.GetById("s-4").UserSession?.Reminder);
+            phone.Tap("txt_addIcon");
             phone.Tap("txt30min");
             Assert.Empty(Platform.Dialogs);
             Assert.Contains("txtEventNotification \"30 min\"", phone.Screen());
