@@ -162,7 +162,9 @@ namespace CalvaZo.Android
 		{
 			SessionService sessionService = new SessionService();
 			JResponse checkResponse = await sessionService.GetAsync(eventFeature.FeatureId, isTimeBasedApi);
-			if (checkResponse.IsSuccess)
+			// A failed first load (no response without the network) binds too, so the loader goes
+			// and the empty view shows.
+			if ((checkResponse != null && checkResponse.IsSuccess) || !isTimeBasedApi)
 			{	
 				this.BindData();
 			}

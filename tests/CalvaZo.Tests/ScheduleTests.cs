@@ -85,6 +85,21 @@ namespace CalvaZo.Tests
         }
 
         [Fact]
+        public void ScheduleFirstLoadedWithoutTheNetworkShowsTheEmptyView()
+        {
+            var phone = AppFixture.Phone();
+            phone.Item("stickyEventsListView", 1);
+            phone.Tap("txtView_eventStatus");
+            // No session stored yet, and the network down.
+            DataBase.Instance.Conn.DeleteAll<Session>();
+            APIClient.Instance.Client.Dispose();
+            phone.Menu("home");
+            phone.Item("drawerLeft", 2);
+            Assert.Contains(Text(Resource.String.emptyText), phone.Screen());
+            Assert.Null(phone.Find("lytLoader"));
+        }
+
+        [Fact]
         public void SessionPlaceIsGeocodedByTheServerAndMarkedOnTheMap()
         {
             var phone = Schedule();
