@@ -773,7 +773,9 @@ namespace CalvaZo.Android
                 {
                     if(objJResponse.Status==Constants.SUCCESS_CODE)
                     {
-                        
+                        // The stored session keeps the answer, so init shows it again on resume.
+                        _SessionItems.Option = tag;
+                        SQLClient<Session>.Instance.InsertOrReplace(_SessionItems);
                     }
                     else
                     {

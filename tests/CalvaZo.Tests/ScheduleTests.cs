@@ -164,6 +164,10 @@ namespace CalvaZo.Tests
             Assert.Equal(Utils.TopNavBackgroundColor, filter(no, Resource.Id.shape_id2));
             phone.Tap("yesTxt");
             Assert.Equal(1, (int)ServerSession("s-1")["Option"]);
+            // The answer sent is the one shown after the map and back.
+            phone.Tap("venuLoc");
+            phone.Back();
+            Assert.Equal(Utils.TopNavBackgroundColor, filter(yes, Resource.Id.shape_id));
 
             phone = Schedule();
             phone.Item("schedule_list", 0);
