@@ -85,6 +85,21 @@ namespace CalvaZo.Tests
         }
 
         [Fact]
+        public void ScheduleFirstLoadedWithoutTheNetworkShowsTheEmptyView()
+        {
+            var phone = AppFixture.Phone();
+            phone.Item("stickyEventsListView", 1);
+            phone.Tap("txtView_eventStatus");
+            // No session stored yet, and the network down.
+            DataBase.Instance.Conn.DeleteAll<Session>();
+            APIClient.Instance.Client.Dispose();
+            phone.Menu("home");
+            phone.Item("drawerLeft", 2);
+            Assert.Contains(Text(Resource.String.emptyText), phone.Screen());
+            Assert.Null(phone.Find("lytLoader"));
+        }
+
+        [Fact]
         public void SessionPlaceIsGeocodedByTheServerAndMarkedOnTheMap()
         {
             var phone = Schedule();
@@ -139,6 +154,24 @@ namespace CalvaZo.Tests
             Assert.Equal(Utils.TopNavBackgroundColor, filter(yes, Resource.Id.shape_id));
             Assert.Null(filter(no, Resource.Id.shape_id2));
 
+            // Answered No on another device; the rating screen stores the server's session, and
+            // back here only No stays chosen, so a tap on Yes is sent.
+            using (var client = new HttpClient())
+            {
+                client.DefaultRequestHeaders.Add("Authorization", "Bearer " + Utility.AuthToken);
+                client.PostAsync(AppFixture.BaseUrl + "v1/mSession/SessionAttendees?sessionId=s-1&option=2", new StringContent("{}")).Result.EnsureSuccessStatusCode();
+            }
+            phone.Tap("lytRating");
+            phone.Tap("txtRatingStar4");
+            phone.Tap("btnSubmitRating");
+            Assert.Equal(Utils.TopNavBackgroundColor, filter(no, Resource.Id.shape_id2));
+            phone.Tap("yesTxt");
+            Assert.Equal(1, (int)ServerSession("s-1")["Option"]);
+            // The answer sent is the one shown after the map and back.
+            phone.Tap("venuLoc");
+            phone.Back();
+            Assert.Equal(Utils.TopNavBackgroundColor, filter(yes, Resource.Id.shape_id));
+
             phone = Schedule();
             phone.Item("schedule_list", 0);
             phone.Tap("yesTxt");
@@ -167,6 +200,9 @@ namespace CalvaZo.Tests
         {
             var phone = Schedule("alice@calvazo.example", "alice123");
             phone.Item("horizontalListView", 1);
+            phone.Tap("txt_addIcon");
+            phone.Tap("txtNoReminder");
+            Assert.Null(SQLClient<Session>.Instance.GetById("s-4").UserSession?.Reminder);
             phone.Tap("txt_addIcon");
             phone.Tap("txt30min");
             Assert.Empty(Platform.Dialogs);
