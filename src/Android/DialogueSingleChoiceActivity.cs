@@ -186,20 +186,25 @@ namespace CalvaZo.Android
         /// </summary>
         async void SendResponseClick(object sender, EventArgs args)
         {
-            // The server takes an array of user ids; this screen always sends one, the signed-in
-            // user.
-            string[] arrUserIds = { Utility.CurrentUser.Id.ToString() };
-            DialogueService objDialogueService = new DialogueService();
-            // This call sits outside any try block, so an exception from the service escapes this
-            // async void handler.
-            JResponse objResponse = await objDialogueService.DialogueResponse(objDialogue.Id, null, objDialogue.PostType == 2 ? selectedRows.ConvertAll(r => tableItems[int.Parse(r)].Id).ToArray() : null);
-            if (objResponse.IsSuccess)
+            try
             {
-                Toast.MakeText(this, Resources.GetString(Resource.String.responseSentMessage), ToastLength.Short).Show();
-                OnBackPressed();
+                // The server takes an array of user ids; this screen always sends one, the signed-in
+                // user.
+                string[] arrUserIds = { Utility.CurrentUser.Id.ToString() };
+                DialogueService objDialogueService = new DialogueService();
+                JResponse objResponse = await objDialogueService.DialogueResponse(objDialogue.Id, null, objDialogue.PostType == 2 ? selectedRows.ConvertAll(r => tableItems[int.Parse(r)].Id).ToArray() : null);
+                if (objResponse.IsSuccess)
+                {
+                    Toast.MakeText(this, Resources.GetString(Resource.String.responseSentMessage), ToastLength.Short).Show();
+                    OnBackPressed();
+                }
+                else
+                    Utils.CustomToast(this, objResponse.ErrorMessage);
             }
-            else
-                Utils.CustomToast(this, objResponse.ErrorMessage);
+            catch (Exception ex)
+            {
+                Utility.ExceptionHandler(this.Class.Name, "SendResponseClick", ex);
+            }
         }
 
         public override void OnBackPressed()

@@ -122,6 +122,8 @@ namespace CalvaZo.Tests
             phone.Tap("txtSendResponse");
             phone.Start("DialogueMultipleChoiceActivity");
             phone.Tap("tv_SendResponse");
+            phone.Start("DialogueSingleChoiceActivity");
+            phone.Tap("tv_SendResponse");
             Assert.Empty(Platform.Errors);
         }
 
