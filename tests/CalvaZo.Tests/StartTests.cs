@@ -40,6 +40,7 @@ namespace CalvaZo.Tests
                 phone.Item("drawerLeft", i);
                 Assert.Empty(Platform.Errors);
                 titles.Add(((MainActivity)phone.Current).SupportActionBar.Title);
+                Recreated(phone);
             }
             Assert.Equal(items, titles.Count);
         }
@@ -63,6 +64,22 @@ namespace CalvaZo.Tests
             phone.Start(typeof(MainActivity), intent);
             Assert.Equal("Activity", ((MainActivity)phone.Current).SupportActionBar.Title);
             Assert.Empty(Platform.Errors);
+        }
+
+        /// <summary>
+        /// As Android does after the process died: the shown fragment anew through its empty
+        /// constructor, with the arguments it was given, shows what it showed.
+        /// </summary>
+        static void Recreated(Device phone)
+        {
+            var manager = ((MainActivity)phone.Current).SupportFragmentManager;
+            var shown = manager.FindFragmentById(Resource.Id.child_fragment_container);
+            string screen = phone.Screen();
+            var again = (global::Android.Support.V4.App.Fragment)System.Activator.CreateInstance(shown.GetType());
+            again.Arguments = shown.Arguments;
+            Platform.RunOnUi(() => manager.BeginTransaction().Replace(Resource.Id.child_fragment_container, again, shown.Tag).Commit());
+            phone.Idle();
+            Assert.Equal(screen, phone.Screen());
         }
     }
 }
