@@ -106,10 +106,12 @@ namespace CalvaZo
 
         /// <summary>
         /// Copies every row of each known table from the older file into the current database. Each
-        /// type has its own try, so a table that fails to copy is logged and the rest still are.
+        /// type has its own try, so a table that fails to copy is logged and the rest still are. A
+        /// copied table is dropped from the older file; false when a table it holds failed to copy.
         /// </summary>
-        public void DataMigration(int OldDBVersion)
+        public bool DataMigration(int OldDBVersion)
         {
+            var copied = true;
             try
             {
                 // Older files follow the same naming as CreateDB, e.g. version 3 gives
@@ -303,17 +305,24 @@ namespace CalvaZo
                             List<Applications> applicationsData = SQLClient<Applications>.Instance.GetAll(OldConn) as List<Applications>;
                             SQLClient<Applications>.Instance.InsertAll(applicationsData);
                         }
+                        // Copied rows leave the older file, so a later migration doesn't copy them
+                        // over newer ones.
+                        OldConn.DropTable(OldConn.GetMapping(type));
                     }
                     catch (Exception ex)
                     {
                         Utility.ExceptionHandler("DataBase", "DataMigration - " + type.Name, ex);
+                        // A table the older file doesn't hold has nothing to copy.
+                        copied &= OldConn.GetTableInfo(type.Name).Count == 0;
                     }
                 }
             }
             catch (Exception ex)
             {
+                copied = false;
                 Utility.ExceptionHandler("DataBase->Constructor", "DataBase()", ex);
             }
+            return copied;
         }
         # endregion
 
@@ -418,10 +427,10 @@ namespace CalvaZo
                     // Migrate older data and remove the old database
                     if (File.Exists(OldDBPath))
                     {
-                        this.DataMigration(i);
-                        // DataMigration catches its own errors, so the old file is deleted even
-                        // when a table failed to copy.
-                        File.Delete(OldDBPath);
+                        // The old file is deleted only once every table it held is copied; a
+                        // table that failed keeps its rows there for a later start.
+                        if (this.DataMigration(i))
+                            File.Delete(OldDBPath);
                         break;
                     }
                 }

@@ -71,6 +71,9 @@ namespace CalvaZo.Tests
                 old.Insert(new About { Id = "ab-kept", EventId = 102 });
                 old.CreateTable<Applications>();
                 old.Insert(new Applications { Id = 9, LogoUrl = "logo.png" });
+                // A note whose time an older version kept in ticks can't be read into this one.
+                old.CreateTable<Note>();
+                old.Execute("insert into Note (EventId, SavedTime) values (?, ?)", 102, System.DateTime.Now.Ticks);
             }
             Utility.DBVersion = 2;
             try
@@ -78,6 +81,16 @@ namespace CalvaZo.Tests
                 AppFixture.Phone(launch: false, dataDir: dir);
                 Assert.NotNull(SQLClient<About>.Instance.GetById("ab-kept"));
                 Assert.Single(SQLClient<Applications>.Instance.GetAll(), a => a.Id == 9);
+                // The old file keeps the note that failed to copy, and a later start doesn't copy
+                // the rest again over newer rows.
+                SQLClient<About>.Instance.InsertOrReplace(new About { Id = "ab-kept", Title = "Newer" });
+                AppFixture.Phone(launch: false, dataDir: dir);
+                Assert.Equal("Newer", SQLClient<About>.Instance.GetById("ab-kept").Title);
+                Assert.True(File.Exists(Path.Combine(dir, "CalvaZo_1.sqlite")));
+                // Once nothing in it fails, it goes.
+                using (var old = new SQLiteConnection(Path.Combine(dir, "CalvaZo_1.sqlite"), false))
+                    old.DropTable<Note>();
+                AppFixture.Phone(launch: false, dataDir: dir);
                 Assert.False(File.Exists(Path.Combine(dir, "CalvaZo_1.sqlite")));
             }
             finally
