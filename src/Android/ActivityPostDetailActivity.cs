@@ -248,9 +248,12 @@ namespace CalvaZo.Android
 		{
 			base.OnDestroy ();
 			PostService.OnPostChange -= PostService_OnPostChange;
-			// A clip still playing stops with the screen.
+			// A clip still playing stops with the screen, and its clock and player go too.
 			if (activityPostDetailAdapter != null && activityPostDetailAdapter.mediaPlayer != null) {
 				activityPostDetailAdapter.mediaPlayer.Stop ();
+				activityPostDetailAdapter.update_timer.Stop ();
+				activityPostDetailAdapter.mediaPlayer.Release ();
+				activityPostDetailAdapter.mediaPlayer = null;
 			}
 		}
 

@@ -51,7 +51,7 @@ namespace CalvaZo.Android
         /// </summary>
         int currentPos = -1;
 
-        System.Timers.Timer update_timer;
+        public System.Timers.Timer update_timer;
 
         /// <summary>
         /// These three values are used both as view type ids and as numbers in position arithmetic:
@@ -228,6 +228,8 @@ namespace CalvaZo.Android
                                 {
                                     mediaPlayer.Stop();
                                     update_timer.Stop();
+                                    mediaPlayer.Release();
+                                    mediaPlayer = null;
                                 }
                             }
                         }
@@ -967,6 +969,9 @@ namespace CalvaZo.Android
                 {
                     context.RunOnUiThread(() =>
                     {
+                        // A tick queued before the player was released finds none.
+                        if (mediaPlayer == null)
+                            return;
                         string dataTime = null;
                         // CurrentPosition is in milliseconds, so 65000 ms is shown as "01:05".
                         TimeSpan t = TimeSpan.FromMilliseconds(mediaPlayer.CurrentPosition);
@@ -997,10 +1002,12 @@ namespace CalvaZo.Android
                 mediaPlayer.Completion += (sender, e) =>
                 {
 
-                    // The clock stops with playback, and no position is active any more, so the
-                    // next play tap starts the clip again.
+                    // The clock stops with playback and the player is released, and no position is
+                    // active any more, so the next play tap starts the clip again in a new player.
                     currentPos = -1;
                     update_timer.Stop();
+                    mediaPlayer.Release();
+                    mediaPlayer = null;
                     holder.txtPlayIcon.Text = Strings.GetString("Play");
                 };
 

@@ -285,6 +285,8 @@ namespace CalvaZo.Android
 							if (currentPos == -1 && mediaPlayer != null && mediaPlayer.IsPlaying) {
 								mediaPlayer.Stop ();
 								update_timer.Stop ();
+								mediaPlayer.Release ();
+								mediaPlayer = null;
 							}
 						}
 					} else {
@@ -751,6 +753,9 @@ namespace CalvaZo.Android
 				update_timer.Elapsed += delegate {
 					
 					activity.RunOnUiThread (delegate {
+						// A tick queued before the player was released finds none.
+						if (mediaPlayer == null)
+							return;
 						TimeSpan t = TimeSpan.FromMilliseconds (mediaPlayer.CurrentPosition);
 						string answer;
 						if (t.Hours > 0) {
@@ -770,9 +775,12 @@ namespace CalvaZo.Android
 				holder.progressBar.Progress = 0;
 
 				mediaPlayer.Completion += delegate {
-					// No row is active once the clip has ended, so its next play tap starts it.
+					// No row is active once the clip has ended and its player is released, so its
+					// next play tap starts it in a new one.
 					currentPos = -1;
 					update_timer.Stop ();
+					mediaPlayer.Release ();
+					mediaPlayer = null;
 					holder.txtPlayIcon.Text = Strings.GetString ("Play");
 				};
 

@@ -230,6 +230,8 @@ namespace CalvaZo.Android
 							if (currentPos == -1 && mediaPlayer != null && mediaPlayer.IsPlaying) {
 								mediaPlayer.Stop ();
 								update_timer.Stop ();
+								mediaPlayer.Release ();
+								mediaPlayer = null;
 							}
 						}
 					} else {
@@ -640,6 +642,9 @@ namespace CalvaZo.Android
 				update_timer = new Timer ();
 				update_timer.Elapsed += (object sender, ElapsedEventArgs e) => {
 					activity.RunOnUiThread (() => {
+						// A tick queued before the player was released finds none.
+						if (mediaPlayer == null)
+							return;
 						TimeSpan ts = TimeSpan.FromMilliseconds (mediaPlayer.CurrentPosition);
 						string str;
 						if (ts.Hours > 0) {
@@ -656,9 +661,12 @@ namespace CalvaZo.Android
 				update_timer.Start ();
 				holder.progressBar.Progress = 0;
 				mediaPlayer.Completion += (object sender, EventArgs e) => {
-					// No row is active once the clip has ended, so its next play tap starts it.
+					// No row is active once the clip has ended and its player is released, so its
+					// next play tap starts it in a new one.
 					currentPos = -1;
 					update_timer.Stop ();
+					mediaPlayer.Release ();
+					mediaPlayer = null;
 					holder.txtPlayIcon.Text = Strings.GetString ("Play");
 				};
 			} catch (Exception e) {

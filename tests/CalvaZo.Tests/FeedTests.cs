@@ -228,10 +228,15 @@ namespace CalvaZo.Tests
 			var player = Adapter(phone).mediaPlayer;
 			Assert.Equal("http://api.postmedia.example/images/media/keynote-teaser.mp3", player.DataSource);
 			Assert.True(player.IsPlaying);
-			// A clip played to its end plays again on the next tap.
+			// A clip played to its end lets its player go and plays again on the next tap; a tap
+			// that stops it lets that player go too.
 			Platform.RunOnUi(player.PlayToEnd);
+			Assert.Equal(global::Android.Media.MediaPlayerState.End, player.State);
 			phone.Tap("txtPlayIcon");
-			Assert.True(Adapter(phone).mediaPlayer.IsPlaying);
+			player = Adapter(phone).mediaPlayer;
+			Assert.True(player.IsPlaying);
+			phone.Tap("txtPlayIcon");
+			Assert.Equal(global::Android.Media.MediaPlayerState.End, player.State);
 
 			phone.Tap("lytPlayVideo");
 			Assert.IsType<PostVideoPlayerActivity>(phone.Current);
@@ -240,13 +245,18 @@ namespace CalvaZo.Tests
 			Assert.True(video.IsPlaying);
 			phone.Back();
 
-			// A clip playing on a post's screen stops when the screen is left.
+			// A clip playing on a post's screen lets its player go when it ends and when the screen
+			// is left.
 			phone.Tap("\"A short teaser for the keynote.\"");
+			phone.Tap("txtPlayIcon");
+			player = ((ActivityPostDetailActivity)phone.Current).activityPostDetailAdapter.mediaPlayer;
+			Platform.RunOnUi(player.PlayToEnd);
+			Assert.Equal(global::Android.Media.MediaPlayerState.End, player.State);
 			phone.Tap("txtPlayIcon");
 			player = ((ActivityPostDetailActivity)phone.Current).activityPostDetailAdapter.mediaPlayer;
 			Assert.True(player.IsPlaying);
 			phone.Back();
-			Assert.False(player.IsPlaying);
+			Assert.Equal(global::Android.Media.MediaPlayerState.End, player.State);
 
 			phone.Tap("\"Our first impressions from the exhibition floor.\"");
 			Assert.IsType<ActivityPostDetailActivity>(phone.Current);
