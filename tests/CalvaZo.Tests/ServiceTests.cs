@@ -65,7 +65,8 @@ namespace CalvaZo.Tests
         {
             var dir = Path.Combine(Path.GetTempPath(), "calvazo-test-" + System.Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
-            using (var old = new SQLiteConnection(Path.Combine(dir, "CalvaZo_1.sqlite"), false))
+            var oldPath = Path.Combine(dir, "CalvaZo_1.sqlite");
+            using (var old = new SQLiteConnection(oldPath, false))
             {
                 old.CreateTable<About>();
                 old.Insert(new About { Id = "ab-kept", EventId = 102 });
@@ -86,12 +87,12 @@ namespace CalvaZo.Tests
                 SQLClient<About>.Instance.InsertOrReplace(new About { Id = "ab-kept", Title = "Newer" });
                 AppFixture.Phone(launch: false, dataDir: dir);
                 Assert.Equal("Newer", SQLClient<About>.Instance.GetById("ab-kept").Title);
-                Assert.True(File.Exists(Path.Combine(dir, "CalvaZo_1.sqlite")));
+                Assert.True(File.Exists(oldPath));
                 // Once nothing in it fails, it goes.
-                using (var old = new SQLiteConnection(Path.Combine(dir, "CalvaZo_1.sqlite"), false))
+                using (var old = new SQLiteConnection(oldPath, false))
                     old.DropTable<Note>();
                 AppFixture.Phone(launch: false, dataDir: dir);
-                Assert.False(File.Exists(Path.Combine(dir, "CalvaZo_1.sqlite")));
+                Assert.False(File.Exists(oldPath));
             }
             finally
             {
