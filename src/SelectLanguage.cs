@@ -2,7 +2,7 @@ using System.Net.Http;
 using System.Web;
 using Android.Util;
 using System.Json;
-using Com.Refractored.Components.Stickylistheaders;
+using com.refractored.components.stickylistheaders;
 using SQLite;
 using Java.Lang;
 using Java.Util;

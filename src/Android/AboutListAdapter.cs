@@ -6,7 +6,7 @@ using Android.OS;
 using Android.Widget;
 using Android.Views;
 
-using Squareup.Picasso;
+using Square.Picasso;
 
 using ScissorsLibrary;
 

@@ -4,7 +4,7 @@ using Android.Content;
 using Android.Graphics;
 using Android.OS;
 using Android.Renderscripts;
-using Squareup.Picasso;
+using Square.Picasso;
 using Android.Util;
 
 namespace CalvaZo.Android

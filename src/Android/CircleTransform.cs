@@ -1,6 +1,6 @@
 using System;
 using Android.Graphics;
-using Squareup.Picasso;
+using Square.Picasso;
 using Android.Runtime;
 
 namespace CalvaZo.Android

@@ -10,7 +10,7 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using ScissorsLibrary;
-using Squareup.Picasso;
+using Square.Picasso;
 using Java.Text;
 using Java.Util;
 using Java.IO;

@@ -14,7 +14,7 @@ using System.Dynamic;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using Android.Content.Res;
-using Refractored.Components.StickyListHeaders;
+using com.refractored.components.stickylistheaders;
 
 
 namespace CalvaZo.Android

@@ -89,7 +89,7 @@ namespace CalvaZo.Android
 			
 				if (!string.IsNullOrEmpty (gallery.CoverPhoto)) 
 				{
-				Squareup.Picasso.Picasso.With(activity)
+				Square.Picasso.Picasso.With(activity)
 									.Load(gallery.CoverPhoto)
 									.Error(Resource.Drawable.imagedefault)
 									.Placeholder(Resource.Drawable.imageloading)

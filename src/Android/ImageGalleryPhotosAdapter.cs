@@ -6,7 +6,7 @@ using Android.Views;
 using Android.Widget;
 using Java.Lang;
 using Android.Support.V4.Content;
-using Squareup.Picasso;
+using Square.Picasso;
 using Android.App;
 using Android.Content;
 

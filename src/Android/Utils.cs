@@ -298,7 +298,7 @@ namespace CalvaZo.Android
 		public static void SetLocalImage(Context context, int resourceId, ImageView imageView, string localPath = null, int width = 0, int height = 0)
 		{
 			try {
-				var picasso = global::Squareup.Picasso.Picasso.With(context);
+				var picasso = global::Square.Picasso.Picasso.With(context);
 				var request = string.IsNullOrEmpty(localPath) ? picasso.Load(resourceId) : picasso.Load(localPath.Contains("://") ? localPath : "file://" + localPath);
 				if (width > 0 || height > 0)
 					request = request.Resize(width, height);
@@ -326,7 +326,7 @@ namespace CalvaZo.Android
 				if (!largeImage)
 					url = GetThumbnailUrl(url, thumbnailSize);
 
-				var request = global::Squareup.Picasso.Picasso.With(imageView.Context).Load(url);
+				var request = global::Square.Picasso.Picasso.With(imageView.Context).Load(url);
 				if (placeHolder != null) {
 					if (LoadPlaceHolder)
 						request = request.Placeholder(placeHolder);
@@ -375,7 +375,7 @@ namespace CalvaZo.Android
 			try {
 				if (string.IsNullOrWhiteSpace(url))
 					return;
-				global::Squareup.Picasso.Picasso.With(context).Load(url).Transform(new BlurTransFormation(context as Activity, radius)).Into(imageView);
+				global::Square.Picasso.Picasso.With(context).Load(url).Transform(new BlurTransFormation(context as Activity, radius)).Into(imageView);
 			} catch (Exception ex) {
 				Utility.ExceptionHandler("Utils", "SetBlurImage", ex);
 			}

@@ -11,7 +11,7 @@ using Android.Graphics.Drawables;
 using Android.Provider;
 using Android.App;
 using Android.Content;
-using Squareup.Picasso;
+using Square.Picasso;
 using Java.IO;
 
 namespace CalvaZo.Android

@@ -11,7 +11,7 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 
-namespace Squareup.Picasso
+namespace Square.Picasso
 {
 	public interface ITransformation : Android.Runtime.IJavaObject
 	{
@@ -70,12 +70,6 @@ namespace Squareup.Picasso
 	}
 }
 
-namespace Square.Picasso
-{
-	/// <summary>The same loader under the other namespace the app imports.</summary>
-	public class Picasso : Squareup.Picasso.Picasso { }
-}
-
 namespace Refractored.Controls
 {
 	public class CircleImageView : ImageView
@@ -122,18 +116,6 @@ namespace com.refractored.components.stickylistheaders
 	{
 		public StickyRow (Context context) : base (context) { Orientation = Orientation.Vertical; }
 	}
-}
-
-namespace Com.Refractored.Components.Stickylistheaders
-{
-	/// <summary>Nothing of this namespace is called; the type lets the app's using compile.</summary>
-	public static class StickyListHeadersMarker { }
-}
-
-namespace Refractored.Components.StickyListHeaders
-{
-	/// <summary>Nothing of this namespace is called; the type lets the app's using compile.</summary>
-	public static class StickyListHeadersMarker { }
 }
 
 namespace AndroidHUD
