@@ -72,7 +72,7 @@ namespace CalvaZo.Android
                     holder.lnlAboutUs = view.FindViewById<LinearLayout>(Resource.Id.lnlCommon);
                     // The click handler is attached once, when the row is inflated. It is not
                     // attached again when the row is reused, so it is never added twice.
-                    holder.lnlAboutUs.Click += lnlTestimonial_Click;
+                    holder.lnlAboutUs.Click += lnlAboutUs_Click;
 
                     view.Tag = holder;
                 }
@@ -119,7 +119,7 @@ namespace CalvaZo.Android
             }
         }
 
-        private void lnlTestimonial_Click(object sender, EventArgs e)
+        private void lnlAboutUs_Click(object sender, EventArgs e)
         {
             try
             {
