@@ -199,11 +199,11 @@ namespace CalvaZo.Android
 		{
 			try
 			{
-				GridLayoutManager horizontalManager = new GridLayoutManager(Activity, 2);
+				GridLayoutManager manager = new GridLayoutManager(Activity, 2);
 				recyclerView.AddItemDecoration(new GridSpacingItemDecoration());
-				horizontalManager.SetSpanSizeLookup(new HeaderSpanLookUp(horizontalManager));
-				recyclerView.SetLayoutManager(horizontalManager);
-				return horizontalManager;
+				manager.SetSpanSizeLookup(new HeaderSpanLookUp(manager));
+				recyclerView.SetLayoutManager(manager);
+				return manager;
 			}
 			catch (Exception ex)
 			{
