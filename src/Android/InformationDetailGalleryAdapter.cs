@@ -50,8 +50,8 @@ namespace CalvaZo.Android
 				intent.PutExtra ("photo", GalleryLst [position].Url);
 				activity.StartActivity (intent);
 				Utils.EnterAnim (activity);
-			} catch (Exception e1) {
-				Utility.ExceptionHandler (this.Class.Name, "Image_album_gallery_Click", e1);
+			} catch (Exception ex) {
+				Utility.ExceptionHandler (this.Class.Name, "Image_album_gallery_Click", ex);
 			}
 
 		}
