@@ -84,7 +84,7 @@ namespace CalvaZo.Android
                 this.txt_EmptyViewIcon.Text = Utility.DecodeEncodedNonAsciiCharacters(eventFeature.CSSCode);
                 this.txt_EmptyViewIcon.SetTextColor(Utils.TopNavBackgroundColor);
 
-                this.lytLoader = (LinearLayout)view.FindViewById<LinearLayout>(Resource.Id.lyt_loader);
+                this.lytLoader = view.FindViewById<LinearLayout>(Resource.Id.lyt_loader);
                 this.lytLoader.Visibility = ViewStates.Visible;
                 this.Init();
 

@@ -74,7 +74,7 @@ namespace CalvaZo.Android
 					ViewGroup.LayoutParams layoutParam = holder.galleyImg.LayoutParameters;
 					// The cover height is 70% of the screen width, so a 1080 px wide screen gives
 					// 756 px; Convert.ToInt16 throws above 32767.
-					layoutParam.Height = (int)Convert.ToInt16 (Utils.getSystemWidth(activity) * 0.7);
+					layoutParam.Height = Convert.ToInt16 (Utils.getSystemWidth(activity) * 0.7);
 					holder.galleyImg.LayoutParameters = layoutParam;
 					holder.picNameTxt = view.FindViewById<TextView> (Resource.Id.txt_pic_Name);
 					holder.picNameTxt.SetTypeface (FontFactory.GetGothamLight(activity), TypefaceStyle.Normal);

@@ -84,7 +84,7 @@ namespace CalvaZo.Android
                 this.txt_EmptyViewIcon.SetTextColor(Utils.TopNavBackgroundColor);
 
 
-                this.lytLoader = (LinearLayout)view.FindViewById<LinearLayout>(Resource.Id.lyt_loader);
+                this.lytLoader = view.FindViewById<LinearLayout>(Resource.Id.lyt_loader);
                 // The loader stays visible until BindData runs or a failure path hides it.
                 this.lytLoader.Visibility = ViewStates.Visible;
                 this.Init();

@@ -74,8 +74,8 @@ namespace CalvaZo.Android
 				srlWebview.SetColorSchemeResources(Utils.colorSchemes);
 				lyt_EmptyView = view.FindViewById<LinearLayout>(Resource.Id.lyt_EmptyView);
 
-				txt_EmptyView = view.FindViewById<TextView>(Resource.Id.txt_emptyView) as TextView;
-				txt_EmptyViewIcon = view.FindViewById<TextView>(Resource.Id.txt_emptyViewIcon) as TextView;
+				txt_EmptyView = view.FindViewById<TextView>(Resource.Id.txt_emptyView);
+				txt_EmptyViewIcon = view.FindViewById<TextView>(Resource.Id.txt_emptyViewIcon);
 				txt_EmptyView.SetTypeface(FontFactory.GetGothamLight(Activity), TypefaceStyle.Normal);
 				txt_EmptyViewIcon.SetTypeface(FontFactory.GetFontAwesome(Activity), TypefaceStyle.Normal);
 				txt_EmptyView.Text = Resources.GetString (Resource.String.noData);
