@@ -105,8 +105,8 @@ namespace CalvaZo.Android
 
 					// Each cell is half the screen width minus 15 px, with a 4:3 aspect; for 1080
 					// px, 532 wide and 399 high.
-					vh.albumGalleyImg.LayoutParameters.Width = int.Parse (((metrics.WidthPixels - 15) / 2).ToString ());
-					vh.albumGalleyImg.LayoutParameters.Height = int.Parse (((((metrics.WidthPixels - 15) / 2) * 3) / 4).ToString ());
+					vh.albumGalleyImg.LayoutParameters.Width = (metrics.WidthPixels - 15) / 2;
+					vh.albumGalleyImg.LayoutParameters.Height = (((metrics.WidthPixels - 15) / 2) * 3) / 4;
 
 					vh.albumGalleyImg.Tag = position;
 
