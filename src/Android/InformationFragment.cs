@@ -102,10 +102,10 @@ namespace CalvaZo.Android
         {
             try
             {
-                var temp = SQLClient<Information>.Instance.GetAll().Where(x => x.EventFeatureId == eventFeatureId).ToList();
+                var cachedInfo = SQLClient<Information>.Instance.GetAll().Where(x => x.EventFeatureId == eventFeatureId).ToList();
                 // An empty cache for this section means nothing can be shown until the server
                 // answers.
-                if (temp.Count == 0)
+                if (cachedInfo.Count == 0)
                 {
                     // With no cache and no network, the empty state is the only thing left to
                     // show.
