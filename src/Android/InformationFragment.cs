@@ -138,7 +138,7 @@ namespace CalvaZo.Android
         public async Task LoadAPI(bool isTimeBasedApi = false)
         {
             var infoService = new InformationsService();
-            var response = await infoService.GetAsync(eventFeatureId, isTimeBasedApi);
+            await infoService.GetAsync(eventFeatureId, isTimeBasedApi);
             BindData();
         }
 
