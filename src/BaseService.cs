@@ -184,7 +184,7 @@ namespace CalvaZo
                 if (listApi.Count > 0)
                 {
                     // ModifiedSince is stored in UTC, so it is compared against UtcNow.
-                    var date = Convert.ToDateTime(listApi[0].ModifiedSince).AddMinutes(15);
+                    var date = Convert.ToDateTime(listApi[0].ModifiedSince).AddMinutes(Configuration.APIRefreshTime);
 
                     if(DateTime.Compare(DateTime.UtcNow, date) <= 0)
                     {

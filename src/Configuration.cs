@@ -14,7 +14,7 @@ namespace CalvaZo
         public const string APIBaseUrl = "http://api.appvendor.example/v1/";
         public const string APIImagePath = "http://api.appvendor.example/images/";
         /// <summary>
-        /// Minutes; BaseService.GetAsync uses its own literal 15 for the time-based skip.
+        /// Minutes; a time-based fetch is skipped while the last sync is younger than this.
         /// </summary>
         public const int APIRefreshTime = 15;
         public const string PowerdByUrl = "http://www.appvendor.example";

@@ -31,7 +31,7 @@ namespace CalvaZo
 			try {
 				string query = string.Format("?eventId={0}", eventId);
 				if (isTimeBasedApi && !string.IsNullOrEmpty(lastUpdatedDateTime)
-					&& DateTime.Compare(DateTime.UtcNow, Convert.ToDateTime(lastUpdatedDateTime).AddMinutes(15)) <= 0)
+					&& DateTime.Compare(DateTime.UtcNow, Convert.ToDateTime(lastUpdatedDateTime).AddMinutes(Configuration.APIRefreshTime)) <= 0)
 					return new JResponse();
 				response = await GetAsync(query, true, eventId.ToString());
 			} catch (Exception ex) {
