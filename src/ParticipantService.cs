@@ -63,7 +63,7 @@ namespace CalvaZo
 					{
 						SQLClient<Participant>.Instance.InsertOrReplace(participant);
 					}
-					if(getType != 0 && list.Count > 0)
+					if(getType != APIGetType.LoadMore && list.Count > 0)
 					{
 						// The next "since" marker is the newest UpdatedDate in this page, in the
 						// format yyyy-MM-ddTHH:mm:ssZ.
