@@ -129,180 +129,180 @@ namespace CalvaZo
                     try
                     {
 						if (type.Name.Equals("ApplicationSettings")){
-							var ApplicationSettingsData = SQLClient<ApplicationSettings>.Instance.GetAll(OldConn) as List<ApplicationSettings>; 
+							var ApplicationSettingsData = SQLClient<ApplicationSettings>.Instance.GetAll(OldConn); 
 							SQLClient<ApplicationSettings>.Instance.InsertAll(ApplicationSettingsData);
 						}
                         else if (type.Name.Equals("Event"))
                         {
-                            List<Event> EventData = SQLClient<Event>.Instance.GetAll(OldConn) as List<Event>;
+                            List<Event> EventData = SQLClient<Event>.Instance.GetAll(OldConn);
                             SQLClient<Event>.Instance.InsertAll(EventData);
                         }
                         else if (type.Name.Equals("EventFeature"))
                         {
-                            List<EventFeature> EventFeatureData = SQLClient<EventFeature>.Instance.GetAll(OldConn) as List<EventFeature>;
+                            List<EventFeature> EventFeatureData = SQLClient<EventFeature>.Instance.GetAll(OldConn);
                             SQLClient<EventFeature>.Instance.InsertAll(EventFeatureData);
                         }
 
                         else if (type.Name.Equals("Users"))
                         {
-                            List<Users> UsersData = SQLClient<Users>.Instance.GetAll(OldConn) as List<Users>;
+                            List<Users> UsersData = SQLClient<Users>.Instance.GetAll(OldConn);
                             SQLClient<Users>.Instance.InsertAll(UsersData);
                         }
                         else if (type.Name.Equals("Albums"))
                         {
-                            List<Albums> AlbumsData = SQLClient<Albums>.Instance.GetAll(OldConn) as List<Albums>;
+                            List<Albums> AlbumsData = SQLClient<Albums>.Instance.GetAll(OldConn);
                             SQLClient<Albums>.Instance.InsertAll(AlbumsData);
                         }
                         else if (type.Name.Equals("Programs"))
                         {
-                            List<Programs> ProgramsData = SQLClient<Programs>.Instance.GetAll(OldConn) as List<Programs>;
+                            List<Programs> ProgramsData = SQLClient<Programs>.Instance.GetAll(OldConn);
                             SQLClient<Programs>.Instance.InsertAll(ProgramsData);
                         }
 
                         else if (type.Name.Equals("Information"))
                         {
-                            List<Information> InformationData = SQLClient<Information>.Instance.GetAll(OldConn) as List<Information>;
+                            List<Information> InformationData = SQLClient<Information>.Instance.GetAll(OldConn);
                             SQLClient<Information>.Instance.InsertAll(InformationData);
                         }
 
                         else if (type.Name.Equals("ApiModifiedDate"))
                         {
-                            List<ApiModifiedDate> ApiModifiedDateData = SQLClient<ApiModifiedDate>.Instance.GetAll(OldConn) as List<ApiModifiedDate>;
+                            List<ApiModifiedDate> ApiModifiedDateData = SQLClient<ApiModifiedDate>.Instance.GetAll(OldConn);
                             SQLClient<ApiModifiedDate>.Instance.InsertAll(ApiModifiedDateData);
                         }
                         else if (type.Name.Equals("Sponsor"))
                         {
-                            List<Sponsor> SponsorData = SQLClient<Sponsor>.Instance.GetAll(OldConn) as List<Sponsor>;
+                            List<Sponsor> SponsorData = SQLClient<Sponsor>.Instance.GetAll(OldConn);
                             SQLClient<Sponsor>.Instance.InsertAll(SponsorData);
                         }
                         else if (type.Name.Equals("Exhibitor"))
                         {
-                            List<Exhibitor> ExhibitorData = SQLClient<Exhibitor>.Instance.GetAll(OldConn) as List<Exhibitor>;
+                            List<Exhibitor> ExhibitorData = SQLClient<Exhibitor>.Instance.GetAll(OldConn);
                             SQLClient<Exhibitor>.Instance.InsertAll(ExhibitorData);
                         }
 
                         else if (type.Name.Equals("WebViewModel"))
                         {
-                            List<WebViewModel> WebViewModelData = SQLClient<WebViewModel>.Instance.GetAll(OldConn) as List<WebViewModel>;
+                            List<WebViewModel> WebViewModelData = SQLClient<WebViewModel>.Instance.GetAll(OldConn);
                             SQLClient<WebViewModel>.Instance.InsertAll(WebViewModelData);
                         }
 
                         else if (type.Name.Equals("Speaker"))
                         {
-                            List<Speaker> SpeakerData = SQLClient<Speaker>.Instance.GetAll(OldConn) as List<Speaker>;
+                            List<Speaker> SpeakerData = SQLClient<Speaker>.Instance.GetAll(OldConn);
                             SQLClient<Speaker>.Instance.InsertAll(SpeakerData);
                         }
                         else if (type.Name.Equals("Session"))
                         {
-                            List<Session> SessionData = SQLClient<Session>.Instance.GetAll(OldConn) as List<Session>;
+                            List<Session> SessionData = SQLClient<Session>.Instance.GetAll(OldConn);
                             SQLClient<Session>.Instance.InsertAll(SessionData);
                         }
 
                         else if (type.Name.Equals("ImageGallery"))
                         {
-                            List<ImageGallery> ImageGalleryData = SQLClient<ImageGallery>.Instance.GetAll(OldConn) as List<ImageGallery>;
+                            List<ImageGallery> ImageGalleryData = SQLClient<ImageGallery>.Instance.GetAll(OldConn);
                             SQLClient<ImageGallery>.Instance.InsertAll(ImageGalleryData);
                         }
 
                         else if (type.Name.Equals("SocialMedia"))
                         {
-                            List<SocialMedia> SocialMediaData = SQLClient<SocialMedia>.Instance.GetAll(OldConn) as List<SocialMedia>;
+                            List<SocialMedia> SocialMediaData = SQLClient<SocialMedia>.Instance.GetAll(OldConn);
                             SQLClient<SocialMedia>.Instance.InsertAll(SocialMediaData);
                         }
 
                         else if (type.Name.Equals("MyScheduleDroid"))
                         {
-                            List<MyScheduleDroid> MyScheduleData = SQLClient<MyScheduleDroid>.Instance.GetAll(OldConn) as List<MyScheduleDroid>;
+                            List<MyScheduleDroid> MyScheduleData = SQLClient<MyScheduleDroid>.Instance.GetAll(OldConn);
                             SQLClient<MyScheduleDroid>.Instance.InsertAll(MyScheduleData);
                         }
 
                         else if (type.Name.Equals("Post"))
                         {
-                            List<Post> PostData = SQLClient<Post>.Instance.GetAll(OldConn) as List<Post>;
+                            List<Post> PostData = SQLClient<Post>.Instance.GetAll(OldConn);
                             SQLClient<Post>.Instance.InsertAll(PostData);
                         }
 
                         else if (type.Name.Equals("PostFile"))
                         {
-                            List<PostFile> PostFileData = SQLClient<PostFile>.Instance.GetAll(OldConn) as List<PostFile>;
+                            List<PostFile> PostFileData = SQLClient<PostFile>.Instance.GetAll(OldConn);
                             SQLClient<PostFile>.Instance.InsertAll(PostFileData);
                         }
 
                         else if (type.Name.Equals("PostLike"))
                         {
-                            List<PostLike> PostLikeData = SQLClient<PostLike>.Instance.GetAll(OldConn) as List<PostLike>;
+                            List<PostLike> PostLikeData = SQLClient<PostLike>.Instance.GetAll(OldConn);
                             SQLClient<PostLike>.Instance.InsertAll(PostLikeData);
                         }
 
                         else if (type.Name.Equals("PostComment"))
                         {
-                            List<PostComment> PostCommentData = SQLClient<PostComment>.Instance.GetAll(OldConn) as List<PostComment>;
+                            List<PostComment> PostCommentData = SQLClient<PostComment>.Instance.GetAll(OldConn);
                             SQLClient<PostComment>.Instance.InsertAll(PostCommentData);
                         }
 
                         else if (type.Name.Equals("Note"))
                         {
-                            List<Note> NoteData = SQLClient<Note>.Instance.GetAll(OldConn) as List<Note>;
+                            List<Note> NoteData = SQLClient<Note>.Instance.GetAll(OldConn);
                             SQLClient<Note>.Instance.InsertAll(NoteData);
                         }
 
                         else if (type.Name.Equals("Bookmark"))
                         {
-                            List<Bookmark> BookmarkData = SQLClient<Bookmark>.Instance.GetAll(OldConn) as List<Bookmark>;
+                            List<Bookmark> BookmarkData = SQLClient<Bookmark>.Instance.GetAll(OldConn);
                             SQLClient<Bookmark>.Instance.InsertAll(BookmarkData);
                         }
 
                         else if (type.Name.Equals("ChatThread"))
                         {
-                            List<ChatThread> ChatThreadData = SQLClient<ChatThread>.Instance.GetAll(OldConn) as List<ChatThread>;
+                            List<ChatThread> ChatThreadData = SQLClient<ChatThread>.Instance.GetAll(OldConn);
                             SQLClient<ChatThread>.Instance.InsertAll(ChatThreadData);
                         }
 
                         else if (type.Name.Equals("ChatMessage"))
                         {
-                            List<ChatMessage> ChatMessageData = SQLClient<ChatMessage>.Instance.GetAll(OldConn) as List<ChatMessage>;
+                            List<ChatMessage> ChatMessageData = SQLClient<ChatMessage>.Instance.GetAll(OldConn);
                             SQLClient<ChatMessage>.Instance.InsertAll(ChatMessageData);
                         }
 
                         else if (type.Name.Equals("MySchedule"))
                         {
-                            List<MySchedule> MyScheduleData = SQLClient<MySchedule>.Instance.GetAll(OldConn) as List<MySchedule>;
+                            List<MySchedule> MyScheduleData = SQLClient<MySchedule>.Instance.GetAll(OldConn);
                             SQLClient<MySchedule>.Instance.InsertAll(MyScheduleData);
                         }
 
                         else if (type.Name.Equals("Dialogue"))
                         {
-                            List<Dialogue> DialogueData = SQLClient<Dialogue>.Instance.GetAll(OldConn) as List<Dialogue>;
+                            List<Dialogue> DialogueData = SQLClient<Dialogue>.Instance.GetAll(OldConn);
                             SQLClient<Dialogue>.Instance.InsertAll(DialogueData);
                         }
 
                         else if (type.Name.Equals("Testimonial"))
                         {
-                            List<Testimonial> TestimonialData = SQLClient<Testimonial>.Instance.GetAll(OldConn) as List<Testimonial>;
+                            List<Testimonial> TestimonialData = SQLClient<Testimonial>.Instance.GetAll(OldConn);
                             SQLClient<Testimonial>.Instance.InsertAll(TestimonialData);
                         }
 
                         else if (type.Name.Equals("About"))
                         {
-                            List<About> AboutData = SQLClient<About>.Instance.GetAll(OldConn) as List<About>;
+                            List<About> AboutData = SQLClient<About>.Instance.GetAll(OldConn);
                             SQLClient<About>.Instance.InsertAll(AboutData);
                         }
 					
 						else if (type.Name.Equals("Notification"))
                         {
-                            List<Notification> notificationData = SQLClient<Notification>.Instance.GetAll(OldConn) as List<Notification>;
+                            List<Notification> notificationData = SQLClient<Notification>.Instance.GetAll(OldConn);
                             SQLClient<Notification>.Instance.InsertAll(notificationData);
                         }
 					
 						else if (type.Name.Equals("Participant"))
                         {
-                            List<Participant> participantData = SQLClient<Participant>.Instance.GetAll(OldConn) as List<Participant>;
+                            List<Participant> participantData = SQLClient<Participant>.Instance.GetAll(OldConn);
                             SQLClient<Participant>.Instance.InsertAll(participantData);
                         }
 
 						else if (type.Name.Equals("Applications"))
                         {
-                            List<Applications> applicationsData = SQLClient<Applications>.Instance.GetAll(OldConn) as List<Applications>;
+                            List<Applications> applicationsData = SQLClient<Applications>.Instance.GetAll(OldConn);
                             SQLClient<Applications>.Instance.InsertAll(applicationsData);
                         }
                         // Copied rows leave the older file, so a later migration doesn't copy them
