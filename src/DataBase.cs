@@ -212,8 +212,8 @@ namespace CalvaZo
 
                         else if (type.Name.Equals("MyScheduleDroid"))
                         {
-                            List<MyScheduleDroid> MyScheduleData = SQLClient<MyScheduleDroid>.Instance.GetAll(OldConn);
-                            SQLClient<MyScheduleDroid>.Instance.InsertAll(MyScheduleData);
+                            List<MyScheduleDroid> MyScheduleDroidData = SQLClient<MyScheduleDroid>.Instance.GetAll(OldConn);
+                            SQLClient<MyScheduleDroid>.Instance.InsertAll(MyScheduleDroidData);
                         }
 
                         else if (type.Name.Equals("Post"))
