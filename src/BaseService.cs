@@ -227,7 +227,7 @@ namespace CalvaZo
                         }
                         else
                         {
-                            var listapiupdate = DataBase.Instance.Conn.Query<ApiModifiedDate>("Update ApiModifiedDate SET ModifiedSince=? WHERE APIName=?", strDate, strAPIName);
+                            DataBase.Instance.Conn.Query<ApiModifiedDate>("Update ApiModifiedDate SET ModifiedSince=? WHERE APIName=?", strDate, strAPIName);
                         }
 
                         foreach (var item in lstResult)

@@ -27,7 +27,6 @@ namespace CalvaZo
 			JResponse response = null;
 			try
 			{
-				var serializedPost = JsonConvert.SerializeObject(objRegisterDevice);
 				// Round-trips the DTO through JSON so SaveAsync receives a JObject keyed by the
 				// DTO's property names.
 				response = await SaveAsync(JObject.Parse(JsonConvert.SerializeObject(objRegisterDevice)), "RegDevice",false);
@@ -43,7 +42,6 @@ namespace CalvaZo
 			JResponse response = null;
 			try
 			{
-				var serializedPost = JsonConvert.SerializeObject(objRegisterDevice);
 				response = await SaveAsync(JObject.Parse(JsonConvert.SerializeObject(objRegisterDevice)), "DeRegDevice",false);
 			}
 			catch (Exception ex) {

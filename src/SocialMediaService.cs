@@ -67,7 +67,6 @@ namespace CalvaZo
 				httpRequestMessage.Content = new StringContent("grant_type=client_credentials", System.Text.Encoding.UTF8, "application/x-www-form-urlencoded");
 
 				var responseMsg = await httpClient.SendAsync(httpRequestMessage);
-				var strResp = responseMsg;
 				var responseType = await responseMsg.Content.ReadAsStringAsync();
 
 				var responseObj = responseType.Deserialize<TwitAuthenticateResponse>();
@@ -109,7 +108,6 @@ namespace CalvaZo
 				var httpClient = new HttpClient();
 
 				var responseMsg = await httpClient.SendAsync(httpRequestMessage);
-				var strResp = responseMsg;
 
 				using (var responseTypes = responseMsg)
 				{
