@@ -115,9 +115,7 @@ namespace CalvaZo
                         Console.WriteLine("Finished : {0}", uri);
                         var responseStr = reader.ReadToEnd();
 
-                        var result = responseStr.Deserialize<T>();
-
-                        return result;
+                        return responseStr.Deserialize<T>();
                     }
                 }
             }
@@ -251,9 +249,7 @@ namespace CalvaZo
                         Console.WriteLine("Finished : {0}", uri);
                         var responseStr = reader.ReadToEnd();
 
-                        var result = responseStr.Deserialize<T>();
-
-                        return result;
+                        return responseStr.Deserialize<T>();
                     }
                 }
             }
@@ -305,9 +301,7 @@ namespace CalvaZo
                         Console.WriteLine("Finished : {0}", uri);
                         var responseStr = reader.ReadToEnd();
 
-                        var result = responseStr.Deserialize<T>();
-
-                        return result;
+                        return responseStr.Deserialize<T>();
                     }
                 }
             }
@@ -361,9 +355,7 @@ namespace CalvaZo
                         Console.WriteLine("Finished : {0}", uri);
                         var responseStr = reader.ReadToEnd();
 
-                        var result = responseStr.Deserialize<T>();
-
-                        return result;
+                        return responseStr.Deserialize<T>();
                     }
                 }
             }
@@ -416,9 +408,7 @@ namespace CalvaZo
                         Console.WriteLine("Finished : {0}", uri);
                         var responseStr = reader.ReadToEnd();
 
-                        var result = responseStr.Deserialize<T>();
-
-                        return result;
+                        return responseStr.Deserialize<T>();
                     }
                 }
             }
@@ -452,9 +442,7 @@ namespace CalvaZo
                 var response = await Client.SendAsync(request);
                 var result = await response.Content.ReadAsStringAsync();
 
-                var model = result.Deserialize<T>();
-
-                return model;
+                return result.Deserialize<T>();
             }
             catch (Exception ex)
             {
@@ -506,9 +494,7 @@ namespace CalvaZo
                         Console.WriteLine("Finished : {0}", uri);
                         var responseStr = reader.ReadToEnd();
 
-                        var result = responseStr.Deserialize<T>();
-
-                        return result;
+                        return responseStr.Deserialize<T>();
                     }
                 }
             }
@@ -569,9 +555,7 @@ namespace CalvaZo
 
                 var result = await response.Content.ReadAsStringAsync();
 
-                var model = result.Deserialize<JObject>();
-
-                return model;
+                return result.Deserialize<JObject>();
             }
             catch (Exception ex)
             {

@@ -120,8 +120,7 @@ namespace CalvaZo
 			get
 			{
 				// Throws if SpeakerIds is null, unlike Speaker which returns null in that case.
-				var lst = SpeakerIds.Split(',').ToList();
-				return lst;
+				return SpeakerIds.Split(',').ToList();
 			}
 		}
 		[JsonProperty]

@@ -69,8 +69,7 @@ namespace CalvaZo
 				var responseMsg = await httpClient.SendAsync(httpRequestMessage);
 				var responseType = await responseMsg.Content.ReadAsStringAsync();
 
-				var responseObj = responseType.Deserialize<TwitAuthenticateResponse>();
-				return responseObj;
+				return responseType.Deserialize<TwitAuthenticateResponse>();
 			}
 			catch (Exception e)
 			{
@@ -121,9 +120,7 @@ namespace CalvaZo
 						responseType = twitterResponse["statuses"].ToString();
 					}
 
-					var tweetsType = responseType.Deserialize<List<Tweet>>();
-					tweets = new List<Tweet>();
-					tweets = tweetsType;
+					tweets = responseType.Deserialize<List<Tweet>>();
 				}
 
 			}
@@ -147,8 +144,7 @@ namespace CalvaZo
 
 				var responseType = await response.Content.ReadAsStringAsync();
 
-				var fbResponse = responseType.Deserialize<FBResponse>();
-				return fbResponse;
+				return responseType.Deserialize<FBResponse>();
 			}
 			catch (Exception ex)
 			{
