@@ -133,11 +133,10 @@ namespace CalvaZo
         /// <summary>
         /// Process the requests using a HTTPWebRequest
         /// </summary>
-        public async Task<JResponse> ProcessRequestAsync<JResponse>(string uri, string contentType, string payload)
+        public async Task<T> ProcessRequestAsync<T>(string uri, string contentType, string payload)
         {
-            // JResponse here is a type parameter of this method and hides the JResponse class, so
-            // callers choose the result type.
-            JResponse result;
+            // T is a type parameter of this method, so callers choose the result type.
+            T result;
             try
             {
                 Console.Error.WriteLine("{0}", RestServiceBaseAddress + uri);
@@ -188,7 +187,7 @@ namespace CalvaZo
                                 MissingMemberHandling = MissingMemberHandling.Ignore
                             };
 
-                            return JsonConvert.DeserializeObject<JResponse>(responseStr, settings);
+                            return JsonConvert.DeserializeObject<T>(responseStr, settings);
                         });
                         return result;
                     }
@@ -199,7 +198,7 @@ namespace CalvaZo
                 Utility.ExceptionHandler("APIClient", "ProcessRequestAsync", ex);
 
             }
-            return default(JResponse);
+            return default(T);
         }
 
         /// <summary>
@@ -543,10 +542,9 @@ namespace CalvaZo
         }
 
         /// <summary>
-        /// JObject here is a type parameter and hides Newtonsoft's JObject inside this method, so T
-        /// decides what the response is deserialized into.
+        /// T decides what the response is deserialized into.
         /// </summary>
-        public async Task<JObject> GetAddressFromGoogleApi<JObject>(string Address)
+        public async Task<T> GetAddressFromGoogleApi<T>(string Address)
         {
             try
             {
@@ -555,12 +553,12 @@ namespace CalvaZo
 
                 var result = await response.Content.ReadAsStringAsync();
 
-                return result.Deserialize<JObject>();
+                return result.Deserialize<T>();
             }
             catch (Exception ex)
             {
                 System.Console.Error.WriteLine("GetAddressFromGoogleApi Error : " + ex.Message);
-                return default(JObject);
+                return default(T);
             }
         }
 
