@@ -45,8 +45,8 @@ namespace CalvaZo
                 {
                     if (IsLocalStorage)
                     {
-                        T lstResult = jsonResult.Result.ToString().Deserialize<T>();
-                        SQLClient<T>.Instance.InsertOrReplace(lstResult);
+                        T item = jsonResult.Result.ToString().Deserialize<T>();
+                        SQLClient<T>.Instance.InsertOrReplace(item);
                     }
 
                     return jsonResult;
