@@ -74,7 +74,7 @@ namespace CalvaZo
         public async Task<JResponse> SaveMessage(string message, string toUserId)
         {
 
-            JResponse cs = null;
+            JResponse result = null;
             try
             {
                 JObject jsonObj = new JObject();
@@ -84,8 +84,8 @@ namespace CalvaZo
 
                 if (response != null && response.Result != null)
                 {
-                    cs = response;
-                    return cs;
+                    result = response;
+                    return result;
                 }
             }
             catch (System.Exception ex)
@@ -93,7 +93,7 @@ namespace CalvaZo
                 Utility.ExceptionHandler("PostService", "SaveMessage", ex);
             }
 
-            return cs;
+            return result;
         }
     }
 }
