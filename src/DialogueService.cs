@@ -35,7 +35,7 @@ namespace CalvaZo
 			}
 			return results;
 		}
-		public async Task<JResponse> DialogueResponse(string dialogueId,string text,string[] optionId)
+		public async Task<JResponse> DialogueResponse(string dialogueId,string text,string[] optionIds)
 		{
 			var result=new JResponse();
 			// Preset so the caller still gets an error message if SaveAsync throws before
@@ -43,14 +43,14 @@ namespace CalvaZo
 			result.ErrorMessage="Server Failed";
 			try
 			{
-				var dResp=new JObject();
-				dResp.Add("DialogueId",dialogueId);
-				dResp.Add("Text",text);
+				var payload=new JObject();
+				payload.Add("DialogueId",dialogueId);
+				payload.Add("Text",text);
 				// OptionIds is sent only when options were given. A null array leaves the key out
 				// entirely.
-				if(optionId!=null)
-					dResp.Add("OptionIds",new JArray(optionId));
-			result=await SaveAsync(dResp,"/Response",false);
+				if(optionIds!=null)
+					payload.Add("OptionIds",new JArray(optionIds));
+			result=await SaveAsync(payload,"/Response",false);
 			if(result!=null && result.Result!=null)
 				return result;
 			}

@@ -89,10 +89,10 @@ namespace CalvaZo
 			JResponse response = new JResponse();
 			try
 			{
-                JObject obj = new JObject();
-                obj.Add("SessionId", sessionId);
-                obj.Add("Reminder", reminder);
-				response = await SaveAsync(obj, "/SessionReminder", false);
+                JObject payload = new JObject();
+                payload.Add("SessionId", sessionId);
+                payload.Add("Reminder", reminder);
+				response = await SaveAsync(payload, "/SessionReminder", false);
 				if (response != null && response.Result != null)
 					return response;
 			}
@@ -132,13 +132,13 @@ namespace CalvaZo
 			JResponse response = null; ;
 			try
 			{
-				JObject obj = new JObject();
-                obj.Add("SessionId", sessionId);
-                obj.Add("Rating", rating);
-                obj.Add("Message", messege);
+				JObject payload = new JObject();
+                payload.Add("SessionId", sessionId);
+                payload.Add("Rating", rating);
+                payload.Add("Message", messege);
 				// Unlike the reminder save, this passes true as the third argument and accepts any
 				// non-null response regardless of Result.
-				response = await SaveAsync(obj, "/Rating", true);
+				response = await SaveAsync(payload, "/Rating", true);
 				if (response != null)
 					return response;
 			}
