@@ -25,9 +25,9 @@ namespace CalvaZo
 		{
 			JResponse result = null;
 			try {
-				string apiChild = string.Format ("?eventId={0}&eventFeatureId={1}", Utility.EventId, eventFeatureId);
+				string query = string.Format ("?eventId={0}&eventFeatureId={1}", Utility.EventId, eventFeatureId);
 				// The feature id is passed on as a string alongside the query.
-				result = await GetAsync (apiChild, true, eventFeatureId.ToString (), isTimeBasedApi);
+				result = await GetAsync (query, true, eventFeatureId.ToString (), isTimeBasedApi);
 			} catch (Exception ex) {
 				Utility.ExceptionHandler ("ImageGalleryService", "GetAsync", ex);
 			}
