@@ -25,16 +25,16 @@ namespace CalvaZo
         public async Task FollowUnFollow(string userId)
         {
             try {
-                var entry = SQLClient<Participant>.Instance.GetAll().Where (x => x.UserId == userId).ToList();
-                if(entry != null && entry.Count > 0) {
-                    foreach (var item in entry)
+                var participants = SQLClient<Participant>.Instance.GetAll().Where (x => x.UserId == userId).ToList();
+                if(participants != null && participants.Count > 0) {
+                    foreach (var item in participants)
                     {
                         // The new value decides the request: true sends follow, false sends
                         // unfollow.
-                        bool value = !item.IsFollowing;
-                        item.IsFollowing = value;
+                        bool isFollow = !item.IsFollowing;
+                        item.IsFollowing = isFollow;
                         SQLClient<Participant>.Instance.InsertOrReplace(item);
-                        if (value)
+                        if (isFollow)
                         {
                             Follow(item.UserId);
                         }
@@ -64,9 +64,9 @@ namespace CalvaZo
                 if (response != null && response.Result != null && OnFollowUnfollow != null)
                 {
                     // Matches on the user id the server returns, not on the id that was sent.
-                    var entry = SQLClient<Participant>.Instance.GetAll().Where (x => x.UserId == response.Result.UserId).ToList ();
-                    if (entry != null && entry.Count > 0) {
-                        foreach (var item in entry)
+                    var participants = SQLClient<Participant>.Instance.GetAll().Where (x => x.UserId == response.Result.UserId).ToList ();
+                    if (participants != null && participants.Count > 0) {
+                        foreach (var item in participants)
                         {
                             item.IsFollowing = response.Result.IsFollowing;
                             SQLClient<Participant>.Instance.InsertOrReplace (item);
@@ -94,9 +94,9 @@ namespace CalvaZo
 
                 if (response != null && response.Result != null && OnFollowUnfollow != null)
                 {
-                    var entry = SQLClient<Participant>.Instance.GetAll().Where (x => x.UserId == response.Result.UserId).ToList ();
-                    if (entry != null && entry.Count > 0) {
-                        foreach (var item in entry)
+                    var participants = SQLClient<Participant>.Instance.GetAll().Where (x => x.UserId == response.Result.UserId).ToList ();
+                    if (participants != null && participants.Count > 0) {
+                        foreach (var item in participants)
                         {
                             item.IsFollowing = response.Result.IsFollowing;
                             SQLClient<Participant>.Instance.InsertOrReplace (item);
