@@ -67,9 +67,9 @@ namespace CalvaZo
 				httpRequestMessage.Content = new StringContent("grant_type=client_credentials", System.Text.Encoding.UTF8, "application/x-www-form-urlencoded");
 
 				var responseMsg = await httpClient.SendAsync(httpRequestMessage);
-				var responseType = await responseMsg.Content.ReadAsStringAsync();
+				var responseStr = await responseMsg.Content.ReadAsStringAsync();
 
-				return responseType.Deserialize<TwitAuthenticateResponse>();
+				return responseStr.Deserialize<TwitAuthenticateResponse>();
 			}
 			catch (Exception e)
 			{
@@ -108,19 +108,19 @@ namespace CalvaZo
 
 				var responseMsg = await httpClient.SendAsync(httpRequestMessage);
 
-				using (var responseTypes = responseMsg)
+				using (var response = responseMsg)
 				{
 					//Reads the contents from the response as a string
-					var responseType = await responseTypes.Content.ReadAsStringAsync();
+					var responseStr = await response.Content.ReadAsStringAsync();
 					// Search results wrap the tweets in a "statuses" object, while the timeline
 					// endpoint returns a bare array. Unwrap so both deserialize as List<Tweet>.
 					if (screenname.Contains("#"))
 					{
-						var twitterResponse = JObject.Parse(responseType);
-						responseType = twitterResponse["statuses"].ToString();
+						var twitterResponse = JObject.Parse(responseStr);
+						responseStr = twitterResponse["statuses"].ToString();
 					}
 
-					tweets = responseType.Deserialize<List<Tweet>>();
+					tweets = responseStr.Deserialize<List<Tweet>>();
 				}
 
 			}
@@ -142,9 +142,9 @@ namespace CalvaZo
 				HttpClient client = new HttpClient();
 				HttpResponseMessage response = await client.GetAsync(Url);
 
-				var responseType = await response.Content.ReadAsStringAsync();
+				var responseStr = await response.Content.ReadAsStringAsync();
 
-				return responseType.Deserialize<FBResponse>();
+				return responseStr.Deserialize<FBResponse>();
 			}
 			catch (Exception ex)
 			{
