@@ -45,8 +45,8 @@ namespace CalvaZo
                 {
                     if (IsLocalStorage)
                     {
-                        T lstResult = jsonResult.Result.ToString().Deserialize<T>();
-                        SQLClient<T>.Instance.InsertOrReplace(lstResult);
+                        T item = jsonResult.Result.ToString().Deserialize<T>();
+                        SQLClient<T>.Instance.InsertOrReplace(item);
                     }
 
                     return jsonResult;
@@ -184,7 +184,7 @@ namespace CalvaZo
                 if (listApi.Count > 0)
                 {
                     // ModifiedSince is stored in UTC, so it is compared against UtcNow.
-                    var date = Convert.ToDateTime(listApi[0].ModifiedSince).AddMinutes(15);
+                    var date = Convert.ToDateTime(listApi[0].ModifiedSince).AddMinutes(Configuration.APIRefreshTime);
 
                     if(DateTime.Compare(DateTime.UtcNow, date) <= 0)
                     {
@@ -227,7 +227,7 @@ namespace CalvaZo
                         }
                         else
                         {
-                            var listapiupdate = DataBase.Instance.Conn.Query<ApiModifiedDate>("Update ApiModifiedDate SET ModifiedSince=? WHERE APIName=?", strDate, strAPIName);
+                            DataBase.Instance.Conn.Query<ApiModifiedDate>("Update ApiModifiedDate SET ModifiedSince=? WHERE APIName=?", strDate, strAPIName);
                         }
 
                         foreach (var item in lstResult)
