@@ -266,7 +266,7 @@ namespace CalvaZo.Android
 					// The request code is the reminder row's Id, as SessionListViewAdapter set it,
 					// and the intent targets NotificationReceiver with flags 0. A PendingIntent
 					// only matches an existing one when both of these agree.
-					var pendingIntent = PendingIntent.GetBroadcast (activity, Convert.ToInt32(cachedIdItem.Id), alarmIntent, 0);
+					var pendingIntent = PendingIntent.GetBroadcast (activity, cachedIdItem.Id, alarmIntent, 0);
 					alarmManager.Cancel (pendingIntent);
 					pendingIntent.Cancel ();
 					SQLClient<MyScheduleDroid>.Instance.DeleteById (cachedIdItem.Id.ToString ());

@@ -48,7 +48,7 @@ namespace CalvaZo.Android
             try
             {
                 var totalHeight = 0;
-                var heightMode = (MeasureSpecMode)MeasureSpec.GetMode(heightMeasureSpec);
+                var heightMode = MeasureSpec.GetMode(heightMeasureSpec);
                 var heightSize = MeasureSpec.GetSize(heightMeasureSpec);
 
                 if (heightMode != MeasureSpecMode.Exactly)

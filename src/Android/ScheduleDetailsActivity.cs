@@ -58,12 +58,12 @@ namespace CalvaZo.Android
                 // empty.
                 sessionId = Intent.GetStringExtra("id");
                 System.Console.Error.WriteLine("session id-->{0}", sessionId);
-                summitHeaderView = (View)LayoutInflater.Inflate(Resource.Layout.ScheduleDetailHeader, null);
+                summitHeaderView = LayoutInflater.Inflate(Resource.Layout.ScheduleDetailHeader, null);
                 lytGoing = summitHeaderView.FindViewById<RelativeLayout>(Resource.Id.lytGoing);
                 lytSchedule = summitHeaderView.FindViewById<LinearLayout>(Resource.Id.lytSchedule);
                 lytSchedule.SetBackgroundColor(Utils.TopNavBackgroundColor);
                 lnlLocation = summitHeaderView.FindViewById<LinearLayout>(Resource.Id.lnlLocation);
-                summitListVew = (StickyListHeadersListView)FindViewById<StickyListHeadersListView>(Resource.Id.summitListVew);
+                summitListVew = FindViewById<StickyListHeadersListView>(Resource.Id.summitListVew);
                 summitType = summitHeaderView.FindViewById<TextView>(Resource.Id.summitType);
                 summitType.SetTypeface(FontFactory.GetGothamLight(this), TypefaceStyle.Normal);
                 summitType.SetTextColor(Utils.TopNavBarForegroundColor);

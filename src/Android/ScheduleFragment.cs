@@ -284,7 +284,7 @@ namespace CalvaZo.Android
 									// The result can be negative. For a 10:05 start with a
 									// 15-minute reminder, minute is −10, and a lenient Java
 									// Calendar rolls that back to 9:50.
-									var minutes = ((int)lstSession[i].StartTime.Minutes - (int)userSession.Reminder);
+									var minutes = (lstSession[i].StartTime.Minutes - (int)userSession.Reminder);
 									Calendar calendarPushNotifications = Calendar.Instance;
 									calendarPushNotifications.Set(Java.Util.CalendarField.Year, lstSession[i].SessionDate.Year);
 									// Java Calendar months are zero-based and .NET months are
@@ -293,7 +293,7 @@ namespace CalvaZo.Android
 									calendarPushNotifications.Set(Java.Util.CalendarField.Date, lstSession[i].SessionDate.Day);
 									calendarPushNotifications.Set(Java.Util.CalendarField.HourOfDay, lstSession[i].StartTime.Hours);
 									calendarPushNotifications.Set(Java.Util.CalendarField.Minute, minutes);
-									calendarPushNotifications.Set(Java.Util.CalendarField.Second, (int)lstSession[i].StartTime.Seconds);
+									calendarPushNotifications.Set(Java.Util.CalendarField.Second, lstSession[i].StartTime.Seconds);
 
 									var time = (int)calendarPushNotifications.TimeInMillis;
 
@@ -320,7 +320,7 @@ namespace CalvaZo.Android
 									// The request code comes from the row Id, so each session gets
 									// its own PendingIntent. UpdateCurrent replaces the extras of
 									// an existing one with the same code.
-									PendingIntent pendingIntent = PendingIntent.GetBroadcast(this.Activity, (int)Convert.ToInt16(myScheduleDroid.Id), alertIntent, PendingIntentFlags.UpdateCurrent);
+									PendingIntent pendingIntent = PendingIntent.GetBroadcast(this.Activity, Convert.ToInt16(myScheduleDroid.Id), alertIntent, PendingIntentFlags.UpdateCurrent);
 									AlarmManager alarmManager = (AlarmManager)this.Activity.GetSystemService(Context.AlarmService);
 									//Sets an alarm
 									alarmManager.Set(AlarmType.RtcWakeup, calendarPushNotifications.TimeInMillis, pendingIntent);

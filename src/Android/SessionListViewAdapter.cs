@@ -155,7 +155,7 @@ namespace CalvaZo.Android
 
                             var layout = (RelativeLayout)sender;
                             var pos = (int)layout.Tag;
-                            var eventItem = (Session)_HeaderItems[pos].SessionItem;
+                            var eventItem = _HeaderItems[pos].SessionItem;
                             var intent = new Intent(activity, typeof(ScheduleDetailsActivity));
                             intent.PutExtra("id", eventItem.Id);
                             activity.StartActivity(intent);
@@ -277,7 +277,7 @@ namespace CalvaZo.Android
                 {
                     var layout = (RelativeLayout)sender;
                     CurrentPos = (int)layout.Tag;
-                    var eventItem = (Session)_HeaderItems[CurrentPos].SessionItem;
+                    var eventItem = _HeaderItems[CurrentPos].SessionItem;
                     var sessionstartDateTime = eventItem.SessionDate.AddTicks(eventItem.StartTime.Ticks);
                     // A reminder can only be set or removed while the session starts more than 10
                     // minutes from now. For example, a 14:00 start is accepted until 13:50 local
@@ -431,7 +431,7 @@ namespace CalvaZo.Android
         async void SaveSesssion(int time)
         {
 
-            var eventItem = (Session)_HeaderItems[CurrentPos].SessionItem;
+            var eventItem = _HeaderItems[CurrentPos].SessionItem;
 
                 var restResult = await new SessionService().SaveSessionReminder(eventItem.Id.ToString(), time);
                 if (restResult != null && restResult.IsSuccess)
@@ -482,7 +482,7 @@ namespace CalvaZo.Android
         {
             try
             {
-                Session SessionItem = (Session)_HeaderItems[CurrentPos].SessionItem;                  
+                Session SessionItem = _HeaderItems[CurrentPos].SessionItem;                  
                 var userSession = SessionItem.UserSession;
                 if (userSession == null)
                 {
@@ -504,7 +504,7 @@ namespace CalvaZo.Android
         {
             try
             {
-                Session eventItem = (Session)_HeaderItems[CurrentPos].SessionItem;
+                Session eventItem = _HeaderItems[CurrentPos].SessionItem;
                 // Fields that are not set here, such as milliseconds, keep the values from the
                 // moment Calendar.Instance was taken.
                 Java.Util.Calendar calendar = Java.Util.Calendar.Instance;
@@ -544,7 +544,7 @@ namespace CalvaZo.Android
                 // the same receiver so that it matches this PendingIntent. Extras do not count
                 // toward the match, so those two values and the Intent's target must stay the same
                 // in both places.
-                var pendingIntent = PendingIntent.GetBroadcast(activity, (int)Convert.ToInt16(reminderItem.Id), notificationIntent, PendingIntentFlags.UpdateCurrent);
+                var pendingIntent = PendingIntent.GetBroadcast(activity, Convert.ToInt16(reminderItem.Id), notificationIntent, PendingIntentFlags.UpdateCurrent);
                 var alarmManager = (AlarmManager)activity.GetSystemService(Context.AlarmService);
                 // RtcWakeup fires at wall-clock time and wakes the device, using the time computed
                 // above.
@@ -563,7 +563,7 @@ namespace CalvaZo.Android
         {
             try
             {
-                Session eventItem = (Session)_HeaderItems[CurrentPos].SessionItem;
+                Session eventItem = _HeaderItems[CurrentPos].SessionItem;
                 var alarmManager = (AlarmManager)activity.GetSystemService(Context.AlarmService);
                 // Only the first stored reminder for this session is cancelled and deleted.
                 var reminder = SQLClient<MyScheduleDroid>.Instance.GetAll().Where(x => x.SessionId == eventItem.Id).FirstOrDefault();
@@ -575,7 +575,7 @@ namespace CalvaZo.Android
                     // This looks up the PendingIntent by the same receiver and request code that
                     // SetLocalNotification used. It then cancels the alarm and the intent itself
                     // before deleting the local row.
-                    var pendingIntent = PendingIntent.GetBroadcast(activity, (int)Convert.ToInt16(reminder.Id), notificationIntent, 0);
+                    var pendingIntent = PendingIntent.GetBroadcast(activity, Convert.ToInt16(reminder.Id), notificationIntent, 0);
                     alarmManager.Cancel(pendingIntent);
                     pendingIntent.Cancel();
                     SQLClient<MyScheduleDroid>.Instance.DeleteById(reminder.Id.ToString());

@@ -128,7 +128,7 @@ namespace CalvaZo.Android
 						// A header is added only when the date differs from the previous session's
 						// date. Sessions are therefore expected to arrive sorted by date, or the
 						// same day will show several headers.
-						if (DateTime.Compare (Convert.ToDateTime (_lstSession [i - 1].session.SessionDate), _lstSession [i].session.SessionDate) != 0) {
+						if (DateTime.Compare (_lstSession [i - 1].session.SessionDate, _lstSession [i].session.SessionDate) != 0) {
 							listSession.Insert (listSession.Count, new SessionItem { strDateHeader = _lstSession [i].session.SessionDate.ToString ("dddd, dd MMMM") }); 
 						}
 						listSession.Insert (listSession.Count, _lstSession [i]);
@@ -571,7 +571,7 @@ namespace CalvaZo.Android
 				var intValue = SQLClient<MyScheduleDroid>.Instance.GetAll ().Where (x => x.SessionId == item.Id).FirstOrDefault ();
 				if (intValue != null) {
 					Intent notifIntent = new Intent (context, typeof(NotificationReceiver));
-					PendingIntent sender = PendingIntent.GetBroadcast (context, Convert.ToInt32 (intValue.Id), notifIntent, 0);
+					PendingIntent sender = PendingIntent.GetBroadcast (context, intValue.Id, notifIntent, 0);
 					alarmManager.Cancel (sender);
 					sender.Cancel ();
 					SQLClient<MyScheduleDroid>.Instance.DeleteById (intValue.Id.ToString ());
