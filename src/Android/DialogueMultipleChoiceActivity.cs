@@ -233,7 +233,7 @@ namespace CalvaZo.Android
 			{
 				string[] arrUserIds = { Utility.CurrentUser.Id.ToString() };
 				DialogueService objDialogueService = new DialogueService();
-				JResponse objResponse = await objDialogueService.DialogueResponse(objDialogue.Id, null, objDialogue.PostType == 1 ? selectedRows.ConvertAll(r => tableItems[int.Parse(r)].Id).ToArray() : null);
+				JResponse objResponse = await objDialogueService.DialogueResponse(objDialogue.Id, null, objDialogue.PostType == (int)DialogueType.MultipleSelection ? selectedRows.ConvertAll(r => tableItems[int.Parse(r)].Id).ToArray() : null);
 				if (objResponse.IsSuccess)
 				{
 					Toast.MakeText(this, Resources.GetString(Resource.String.responseSentMessage), ToastLength.Short).Show();

@@ -192,7 +192,7 @@ namespace CalvaZo.Android
                 // user.
                 string[] arrUserIds = { Utility.CurrentUser.Id.ToString() };
                 DialogueService objDialogueService = new DialogueService();
-                JResponse objResponse = await objDialogueService.DialogueResponse(objDialogue.Id, null, objDialogue.PostType == 2 ? selectedRows.ConvertAll(r => tableItems[int.Parse(r)].Id).ToArray() : null);
+                JResponse objResponse = await objDialogueService.DialogueResponse(objDialogue.Id, null, objDialogue.PostType == (int)DialogueType.SingleSelection ? selectedRows.ConvertAll(r => tableItems[int.Parse(r)].Id).ToArray() : null);
                 if (objResponse.IsSuccess)
                 {
                     Toast.MakeText(this, Resources.GetString(Resource.String.responseSentMessage), ToastLength.Short).Show();
@@ -384,7 +384,7 @@ namespace CalvaZo.Android
                 // PostType 2 is single choice: the check layout shows, and only the row equal to
                 // selection is marked, and only once something has been tapped. This avoids
                 // marking row 0 on first load, since selection starts at 0.
-                if (objDialogue.PostType == 2)
+                if (objDialogue.PostType == (int)DialogueType.SingleSelection)
                 {
                     imgCheck.Visibility = ViewStates.Visible;
                     imgPlus.Visibility = ViewStates.Gone;
@@ -397,7 +397,7 @@ namespace CalvaZo.Android
                         txtSelectionIcon.Text = string.Empty;
                     }
                 }
-                else if (objDialogue.PostType == 1)
+                else if (objDialogue.PostType == (int)DialogueType.MultipleSelection)
                 {
                     imgCheck.Visibility = ViewStates.Gone;
                     imgPlus.Visibility = ViewStates.Visible;

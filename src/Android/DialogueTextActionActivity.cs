@@ -100,7 +100,7 @@ namespace CalvaZo.Android
                     txtDialogIcon.Text = Strings.GetString("DialogueBarChart");
                 }
 				// This layout param is built but never applied to any view.
-				var param = new LinearLayout.LayoutParams(-1, -1);
+				var param = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.MatchParent);
 				param.Weight = 1;
             }
             catch (Exception ex)

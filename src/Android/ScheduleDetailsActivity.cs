@@ -565,7 +565,7 @@ namespace CalvaZo.Android
                 {
                     // SaveResponse is async void and is not awaited. The highlight changes right
                     // away, whether or not the server accepts the answer.
-                    SaveResponse(1);
+                    SaveResponse((int)AttendeesOptions.Yes);
                     yes = true;
                     #region "Yes. Change"
                     bgDrawable = (LayerDrawable)yesTxt.Background;
@@ -635,7 +635,7 @@ namespace CalvaZo.Android
                 if (!no)
                 {
                     // The no answer is sent as 2.
-                    SaveResponse(2);
+                    SaveResponse((int)AttendeesOptions.No);
                     no = true;
                     #region "No.Change"
                     bgDrawable = (LayerDrawable)noTxt.Background;
@@ -703,7 +703,7 @@ namespace CalvaZo.Android
                 if (!maybe)
                 {
                     // The maybe answer is sent as 3.
-                    SaveResponse(3);
+                    SaveResponse((int)AttendeesOptions.MayBe);
                     maybe = true;
                     #region "Be.Change"
                     bgDrawable = (LayerDrawable)mayBeTxt.Background;
