@@ -90,7 +90,7 @@ namespace CalvaZo.Android
 				SendResponse.SetTypeface(FontFactory.GetGothamMedium(this), global::Android.Graphics.TypefaceStyle.Normal);
 				ViewResponse.SetTypeface(FontFactory.GetGothamMedium(this), global::Android.Graphics.TypefaceStyle.Normal);
 
-				txtDialogIcon.Text = Strings.GetString("DialogueBarChart"); ;
+				txtDialogIcon.Text = Strings.GetString("DialogueBarChart");
 
                 // This null check covers only the title and description. A null poll still throws
                 // below at DialogueOptions, and the catch logs it.

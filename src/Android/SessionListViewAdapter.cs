@@ -56,7 +56,7 @@ namespace CalvaZo.Android
 
         public override int Count
         {
-            get { return _HeaderItems.Count; ; }
+            get { return _HeaderItems.Count; }
         }
 
         public override SessionHeaderItems this[int index]
