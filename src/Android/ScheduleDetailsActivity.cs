@@ -22,7 +22,7 @@ namespace CalvaZo.Android
     {
         string sessionId;
         Toolbar toolbar;
-        Session _SessionItems;
+        Session session;
         RelativeLayout venuLoc, lytRating, lytGoing;
         LinearLayout lytSchedule, lytLoader;
         bool yes = false, no = false, maybe = false;
@@ -31,7 +31,7 @@ namespace CalvaZo.Android
         SessionDetailListViewAdapter summitAdapter;
         StickyListHeadersListView summitListVew;
         List<ScheduleDetailListHeaderItems> _scheduleDetailListHeaderItems;
-        List<ScheduleDetailListHeaderItems> ScheduleDetailCalendarItems;
+        List<ScheduleDetailListHeaderItems> ScheduleDetailDescriptionItems;
         List<ScheduleDetailListHeaderItems> ScheduleDetailSpeakerItems;
         List<ScheduleDetailListHeaderItems> ScheduleDetailAttendenceItems;
         TextView summitType, summitName, startTime, startTimeIcon, endTime, endTimeIcon, txtIcon, txtLocation,locationIcon, rating, ratingIcon, locationTxt, locationTxtIcon, txtGoing, yesTxt, noTxt, mayBeTxt;
@@ -187,22 +187,22 @@ namespace CalvaZo.Android
         {
             try
             {
-                _SessionItems = SQLClient<Session>.Instance.GetById(sessionId);
+                session = SQLClient<Session>.Instance.GetById(sessionId);
 
-                if (_SessionItems != null)
+                if (session != null)
                 {
-                    summitName.Text = _SessionItems.LocaleTitle;
+                    summitName.Text = session.LocaleTitle;
                     // SessionDate carries the day and StartTime is a time of day, so adding its
                     // ticks gives the full start moment. For example, a date at midnight plus 2.5
                     // hours of ticks prints as "02:30 AM" in the 12-hour "hh:mm tt" format.
-                    startTime.Text = _SessionItems.SessionDate.AddTicks(_SessionItems.StartTime.Ticks).ToString("hh:mm tt");
-                    endTime.Text = _SessionItems.SessionDate.AddTicks(_SessionItems.EndTime.Ticks).ToString("hh:mm tt");
-                    if (!string.IsNullOrEmpty(_SessionItems.Location))
+                    startTime.Text = session.SessionDate.AddTicks(session.StartTime.Ticks).ToString("hh:mm tt");
+                    endTime.Text = session.SessionDate.AddTicks(session.EndTime.Ticks).ToString("hh:mm tt");
+                    if (!string.IsNullOrEmpty(session.Location))
                     {
                         // The location glyph goes first and the "\0" separates it from the place
                         // name. SetSpan relies on this order, because it gives only character 0
                         // the icon font and everything after it the text font.
-                        txtLocation.Text = string.Format("{0} \0 {1}", Strings.GetString("Location"), _SessionItems.Location);
+                        txtLocation.Text = string.Format("{0} \0 {1}", Strings.GetString("Location"), session.Location);
                         SetSpan();
                         lnlLocation.Visibility = ViewStates.Visible;
                     }
@@ -221,7 +221,7 @@ namespace CalvaZo.Android
                     // Option holds the saved answer as an eventOption value. Any other value,
                     // including none set, matches no case, so all three answers stay unhighlighted
                     // and all three flags stay false.
-                    switch (_SessionItems.Option)
+                    switch (session.Option)
                     {
                         case (int)AttendeesOptions.No:
                             // no. change
@@ -312,7 +312,7 @@ namespace CalvaZo.Android
             try
             {               
                 _SessionService = new SessionService();
-                objJResponse = await _SessionService.GetSessionAttendees(_SessionItems.Id.ToString());
+                objJResponse = await _SessionService.GetSessionAttendees(session.Id.ToString());
                 if (objJResponse != null)
                 {
                     // The call counts as a success only when both Status and StatusCode equal
@@ -351,34 +351,34 @@ namespace CalvaZo.Android
             {
                 // The description section is added only when there is text. An empty description
                 // leaves its dictionary entry in place from any earlier call.
-                if (!string.IsNullOrEmpty(_SessionItems.LocaleDescription))
+                if (!string.IsNullOrEmpty(session.LocaleDescription))
                 {
-                    ScheduleDetailCalendarItems = new List<ScheduleDetailListHeaderItems>();
-                    ScheduleDetailCalendarItems.Add(new ScheduleDetailListHeaderItems()
+                    ScheduleDetailDescriptionItems = new List<ScheduleDetailListHeaderItems>();
+                    ScheduleDetailDescriptionItems.Add(new ScheduleDetailListHeaderItems()
                     {
-                        ScheduleDescription = _SessionItems.LocaleDescription,
+                        ScheduleDescription = session.LocaleDescription,
                     });
-                    if (ScheduleDetailCalendarItems.Count > 0 && ScheduleDetailCalendarItems != null)
+                    if (ScheduleDetailDescriptionItems.Count > 0 && ScheduleDetailDescriptionItems != null)
                     {
                         if (dicSessionDetails.ContainsKey(ScheduleDetailstype.Description))
                         {
-                            dicSessionDetails[ScheduleDetailstype.Description] = ScheduleDetailCalendarItems;
+                            dicSessionDetails[ScheduleDetailstype.Description] = ScheduleDetailDescriptionItems;
                         }
                         else
                         {
-                            dicSessionDetails.Add(ScheduleDetailstype.Description, ScheduleDetailCalendarItems);
+                            dicSessionDetails.Add(ScheduleDetailstype.Description, ScheduleDetailDescriptionItems);
                         }
                     }
                 }
 
-                if ((_SessionItems.Speaker != null) && (_SessionItems.Speaker.Count > 0))
+                if ((session.Speaker != null) && (session.Speaker.Count > 0))
                 {
                     ScheduleDetailSpeakerItems = new List<ScheduleDetailListHeaderItems>();
-                    for (int i = 0; i < _SessionItems.Speaker.Count; i++)
+                    for (int i = 0; i < session.Speaker.Count; i++)
                     {
                         ScheduleDetailSpeakerItems.Add(new ScheduleDetailListHeaderItems()
                         {
-                            Speaker = _SessionItems.Speaker[i],
+                            Speaker = session.Speaker[i],
                         });
                     }
 
@@ -502,10 +502,10 @@ namespace CalvaZo.Android
             {
                 // The location screen opens only when the session has a location string. Otherwise
                 // a toast is shown.
-                if (!string.IsNullOrEmpty(_SessionItems.Location)) 
+                if (!string.IsNullOrEmpty(session.Location)) 
                 {
                     Intent i = new Intent(this, typeof(SessionLocationActivity));
-                    i.PutExtra("location", _SessionItems.Location);
+                    i.PutExtra("location", session.Location);
                     this.StartActivity(i);
                     Utils.EnterAnim(this);
                 }
@@ -535,7 +535,7 @@ namespace CalvaZo.Android
                 Intent intent = new Intent(this, typeof(SessionRatingActivity));
                 // The rating screen gets the loaded session's Id. The edit menu passes the raw
                 // intent id instead.
-                intent.PutExtra("SessionId", _SessionItems.Id);
+                intent.PutExtra("SessionId", session.Id);
                 this.StartActivity(intent);
                 Utils.EnterAnim(this);
             }
@@ -761,21 +761,21 @@ namespace CalvaZo.Android
 
         //-----------------------------------------------------------------------------------------
         // Api Call
-        async void SaveResponse(int tag)
+        async void SaveResponse(int option)
         {
             SessionService _SessionService;
             JResponse objJResponse;
             try
             {
                 _SessionService = new SessionService();
-                objJResponse = await _SessionService.SaveSessionAttendees(_SessionItems.Id.ToString(), tag);
+                objJResponse = await _SessionService.SaveSessionAttendees(session.Id.ToString(), option);
                 if (objJResponse != null)
                 {
                     if(objJResponse.Status==Constants.SUCCESS_CODE)
                     {
                         // The stored session keeps the answer, so init shows it again on resume.
-                        _SessionItems.Option = tag;
-                        SQLClient<Session>.Instance.InsertOrReplace(_SessionItems);
+                        session.Option = option;
+                        SQLClient<Session>.Instance.InsertOrReplace(session);
                     }
                     else
                     {
@@ -879,11 +879,11 @@ namespace CalvaZo.Android
                     return true;
 
                 case Resource.Id.action_edit:
-                    Intent intent1 = new Intent(this, typeof(SessionDetailsActivity));
+                    Intent intent = new Intent(this, typeof(SessionDetailsActivity));
                     // The edit screen receives the id string from the launching intent, under the
                     // key "SessionId".
-                    intent1.PutExtra("SessionId", sessionId);
-                    this.StartActivity(intent1);
+                    intent.PutExtra("SessionId", sessionId);
+                    this.StartActivity(intent);
                     return true;
 
             }
