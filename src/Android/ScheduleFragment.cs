@@ -278,8 +278,8 @@ namespace CalvaZo.Android
 								// as ticks. For example, a date of 5th with a 10:00 start gives
 								// the 5th at 10:00. With a 15-minute reminder, the alarm is set
 								// only if 9:45 is still ahead.
-								var remainderDateTime = lstSession[i].SessionDate.AddTicks(lstSession[i].StartTime.Ticks);
-								if (remainderDateTime.AddMinutes(-(double)userSession.Reminder) > DateTime.Now)
+								var sessionStart = lstSession[i].SessionDate.AddTicks(lstSession[i].StartTime.Ticks);
+								if (sessionStart.AddMinutes(-(double)userSession.Reminder) > DateTime.Now)
 								{
 									// The result can be negative. For a 10:05 start with a
 									// 15-minute reminder, minute is −10, and a lenient Java
