@@ -675,24 +675,24 @@ namespace CalvaZo.Android
                 // GetHeaderView parses this key back into a time, and GetHeaderId uses it to
                 // decide which rows share one sticky header.
                 var groupData = data.GroupBy(x => x.StartTime.ToString()).OrderBy(x => x.Key).ToDictionary(t => t.Key, t => t.ToList());
-                List<SessionHeaderItems> List = new List<SessionHeaderItems>();
+                List<SessionHeaderItems> headerItems = new List<SessionHeaderItems>();
                 foreach (KeyValuePair<string, List<Session>> item in groupData)
                 {
                     for (int i = 0; i < item.Value.Count; i++)
                     {
-                        SessionHeaderItems data1 = new SessionHeaderItems();
-                        data1.SessionItem = item.Value[i];
-                        data1.Headerkey = item.Key;
-                        List.Add(data1);
+                        SessionHeaderItems headerItem = new SessionHeaderItems();
+                        headerItem.SessionItem = item.Value[i];
+                        headerItem.Headerkey = item.Key;
+                        headerItems.Add(headerItem);
                     }
                 }
                 // The rebuilt list is limited to sessions on the same date as the first row
                 // currently shown. This requires _HeaderItems to be non-empty. If the filter
                 // leaves nothing, the old list is kept.
-                List = List.Where(x => x.SessionItem.SessionDate == _HeaderItems[0].SessionItem.SessionDate).ToList();
-                if (List.Count > 0)
+                headerItems = headerItems.Where(x => x.SessionItem.SessionDate == _HeaderItems[0].SessionItem.SessionDate).ToList();
+                if (headerItems.Count > 0)
                 {
-                    _HeaderItems = List;
+                    _HeaderItems = headerItems;
                     NotifyDataSetChanged();
                 }
             }
