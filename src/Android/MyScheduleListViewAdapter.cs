@@ -237,14 +237,14 @@ namespace CalvaZo.Android
 			// A null time clears the reminder. A UserSession is created if the session has none,
 			// and the change is persisted with InsertOrReplace.
 			var session= myScheduleLst[currentPos].ScheduleItem;
-			var status = session.UserSession;
-			if (status == null) 
+			var userSession = session.UserSession;
+			if (userSession == null) 
 			{
-					status  = new UserSession ();
-					status.Reminder = time;
+					userSession  = new UserSession ();
+					userSession.Reminder = time;
 			}
-			status.Reminder = time;
-			session.UserSession = status;
+			userSession.Reminder = time;
+			session.UserSession = userSession;
 			SQLClient<Session>.Instance.InsertOrReplace (session);
 			}
 			catch (Exception ex) {
@@ -290,12 +290,12 @@ namespace CalvaZo.Android
 				{
 					for (int i = 0; i < item.Value.Count; i++) 
 					{
-						var items = new MyScheduleHeaderItem ();
-						items.ScheduleItem = item.Value [i];	
+						var headerItem = new MyScheduleHeaderItem ();
+						headerItem.ScheduleItem = item.Value [i];	
 						// The header key is the date's default ToString. GetHeaderView parses it
 						// back with Convert.ToDateTime, so both must run under the same culture.
-						items.Headerkey = item.Key.ToString ();				
-						itemList.Add (items);
+						headerItem.Headerkey = item.Key.ToString ();				
+						itemList.Add (headerItem);
 					}
 				}
 				if (itemList.Count > 0 && itemList!=null) 
