@@ -159,22 +159,22 @@ namespace CalvaZo.Android
 					emptyHolder.txtEmptyIcon.Text = Strings.GetString ("Frown");
 					emptyHolder.lytEmpty.Visibility = ViewStates.Visible;
 				} else if (holder is SpeakerDetailUserAccountListHolder) {
-					var holder1 = (SpeakerDetailUserAccountListHolder)holder;
-					holder1.txt_header.Text = item.strUserAccount;
-					holder1.txt_icon.Text = item.strUserAccountIcon;
-					Linkify.AddLinks (holder1.txt_header, MatchOptions.All);
+					var accountHolder = (SpeakerDetailUserAccountListHolder)holder;
+					accountHolder.txt_header.Text = item.strUserAccount;
+					accountHolder.txt_icon.Text = item.strUserAccountIcon;
+					Linkify.AddLinks (accountHolder.txt_header, MatchOptions.All);
 				} else if (holder is SpeakerDetailDescriptionListHolder) {
 
-					var holder1 = (SpeakerDetailDescriptionListHolder)holder;
+					var descriptionHolder = (SpeakerDetailDescriptionListHolder)holder;
 					// A biography made only of tags is hidden rather than shown as an empty block.
 					if (!Utility.IsTagsOnly (listSession [position].strDescription)) {
-						holder1.lytDescription.Visibility = ViewStates.Visible;
+						descriptionHolder.lytDescription.Visibility = ViewStates.Visible;
 						if (item.strDescription.Equals (context.Resources.GetString (Resource.String.SpeakerSessions))) {
-							holder1.txt_Header.Text = item.strDescription;
-							holder1.WebView.Visibility = ViewStates.Gone;
+							descriptionHolder.txt_Header.Text = item.strDescription;
+							descriptionHolder.WebView.Visibility = ViewStates.Gone;
 						} else {
 
-							holder1.WebView.Visibility = ViewStates.Visible;
+							descriptionHolder.WebView.Visibility = ViewStates.Visible;
 							string mimeType = "text/html";
 							string encoding = "UTF-8";
 							string text = "<html>\n" +
@@ -184,16 +184,16 @@ namespace CalvaZo.Android
 							            "<body><p align=justify>" +
 							            listSession [position].strDescription +
 							            "</p></body></html>";
-							holder1.WebView.Settings.JavaScriptEnabled = false;
-							holder1.WebView.Settings.DefaultFontSize = 16;
-							holder1.WebView.LoadDataWithBaseURL ("file:///android_asset/", text, mimeType, encoding, "");
+							descriptionHolder.WebView.Settings.JavaScriptEnabled = false;
+							descriptionHolder.WebView.Settings.DefaultFontSize = 16;
+							descriptionHolder.WebView.LoadDataWithBaseURL ("file:///android_asset/", text, mimeType, encoding, "");
 						}
 					} else {
-						holder1.lytDescription.Visibility = ViewStates.Gone;
+						descriptionHolder.lytDescription.Visibility = ViewStates.Gone;
 					}
 				} else if (holder is SpeakerDetailDateHeaderHolder) {
-					var holder1 = (SpeakerDetailDateHeaderHolder)holder;
-					holder1.txt_Header.Text = item.strDateHeader;
+					var dateHeaderHolder = (SpeakerDetailDateHeaderHolder)holder;
+					dateHeaderHolder.txt_Header.Text = item.strDateHeader;
 				} else {
 					holderSession = null;
 					holderSession = (SpeakerDetailSessionListHolder)holder;
@@ -212,20 +212,20 @@ namespace CalvaZo.Android
 							holderSession.lyt_Session_Reminder.Selected = true;
 							holderSession.lyt_Session_SetReminder.Visibility = ViewStates.Visible;
 							LayerDrawable bgDrawable = (LayerDrawable)holderSession.lyt_Session_SetReminder.Background;        
-							GradientDrawable shape1 = (GradientDrawable)bgDrawable.FindDrawableByLayerId (Resource.Id.shape_corners);
+							GradientDrawable shape = (GradientDrawable)bgDrawable.FindDrawableByLayerId (Resource.Id.shape_corners);
 							// Only 10, 30 and 60 get a badge colour and text. Any other stored
 							// value hides the badge.
 							switch (item.session.UserSession.Reminder) {
 							case 10:
-								shape1.SetColor (Color.Rgb (235, 128, 64));
+								shape.SetColor (Color.Rgb (235, 128, 64));
 								holderSession.txt_Session_Reminder.Text = item.session.UserSession.Reminder.ToString ();
 								break;
 							case 30:
-								shape1.SetColor (Color.Rgb (109, 185, 82));
+								shape.SetColor (Color.Rgb (109, 185, 82));
 								holderSession.txt_Session_Reminder.Text = item.session.UserSession.Reminder.ToString ();
 								break;
 							case 60:
-								shape1.SetColor (Color.Rgb (0, 154, 215));
+								shape.SetColor (Color.Rgb (0, 154, 215));
 								holderSession.txt_Session_Reminder.Text = item.session.UserSession.Reminder.ToString ();
 								break;
 							default:
@@ -568,13 +568,13 @@ namespace CalvaZo.Android
 				Session item = listSession [CurrentPos].session;
 				AlarmManager alarmManager = (AlarmManager)context.GetSystemService ("alarm");
 
-				var intValue = SQLClient<MyScheduleDroid>.Instance.GetAll ().Where (x => x.SessionId == item.Id).FirstOrDefault ();
-				if (intValue != null) {
+				var reminder = SQLClient<MyScheduleDroid>.Instance.GetAll ().Where (x => x.SessionId == item.Id).FirstOrDefault ();
+				if (reminder != null) {
 					Intent notifIntent = new Intent (context, typeof(NotificationReceiver));
-					PendingIntent sender = PendingIntent.GetBroadcast (context, intValue.Id, notifIntent, 0);
+					PendingIntent sender = PendingIntent.GetBroadcast (context, reminder.Id, notifIntent, 0);
 					alarmManager.Cancel (sender);
 					sender.Cancel ();
-					SQLClient<MyScheduleDroid>.Instance.DeleteById (intValue.Id.ToString ());
+					SQLClient<MyScheduleDroid>.Instance.DeleteById (reminder.Id.ToString ());
 				}
 
 			} catch (Exception ex) {
@@ -664,14 +664,14 @@ namespace CalvaZo.Android
 					lytEmpty.SetMinimumHeight (Utils.getSystemHeight (adapter.context));
 					txtEmptyIcon.SetTextColor (Utils.TopNavBackgroundColor);
 
-					var ptr = (adapter.context as SpeakerDetailActivity);
+					var activity = (adapter.context as SpeakerDetailActivity);
 					ViewGroup.LayoutParams layoutParams = lytEmpty.LayoutParameters;
-					layoutParams.Height = Utils.getSystemHeight (adapter.context) / 2 - ptr.toolbar.Height / 2;
+					layoutParams.Height = Utils.getSystemHeight (adapter.context) / 2 - activity.toolbar.Height / 2;
 					lytEmpty.LayoutParameters = layoutParams;
 
-					var lp = (global::Android.Support.Design.Widget.AppBarLayout.LayoutParams)ptr.collpasLayout.LayoutParameters;
+					var lp = (global::Android.Support.Design.Widget.AppBarLayout.LayoutParams)activity.collpasLayout.LayoutParameters;
 					lp.ScrollFlags = global::Android.Support.Design.Widget.AppBarLayout.LayoutParams.ScrollFlagEnterAlwaysCollapsed;
-					ptr.collpasLayout.LayoutParameters = lp;
+					activity.collpasLayout.LayoutParameters = lp;
 				} catch (Exception ex) {
 					Utility.ExceptionHandler (this.Class.Name, "EmptyViewHolder", ex);
 				}
@@ -716,11 +716,11 @@ namespace CalvaZo.Android
 
 					lyt_Session.Click += (_sender, _e) => {
 						try {
-							var ptr = (LinearLayout)_sender;
-							int pos = (int)ptr.Tag;
-							Session itemlist = adapter.listSession [pos].session;
+							var layout = (LinearLayout)_sender;
+							int pos = (int)layout.Tag;
+							Session session = adapter.listSession [pos].session;
 							var intent = new Intent (adapter.context, typeof(ScheduleDetailsActivity));
-							intent.PutExtra ("id", itemlist.Id);
+							intent.PutExtra ("id", session.Id);
 							adapter.context.StartActivity (intent);
 							Utils.EnterAnim (adapter.context);
 						} catch (Exception ex) {
