@@ -333,9 +333,9 @@ namespace CalvaZo.Android
                 var lay = (LinearLayout)sender;
                 var position = (int)lay.Tag;
 
-                var speakerListItem = new Intent(this.activity, typeof(SpeakerDetailActivity));
-                speakerListItem.PutExtra("speaker_item", JsonConvert.SerializeObject(scheduleDetailList[position].Speaker));
-                activity.StartActivity(speakerListItem);
+                var speakerDetail = new Intent(this.activity, typeof(SpeakerDetailActivity));
+                speakerDetail.PutExtra("speaker_item", JsonConvert.SerializeObject(scheduleDetailList[position].Speaker));
+                activity.StartActivity(speakerDetail);
                 Utils.EnterAnim(activity);
             }
             catch (Exception ex)
@@ -366,9 +366,9 @@ namespace CalvaZo.Android
                     {
                         return;
                     }
-                    using (SpeakerService obj = new SpeakerService())
+                    using (SpeakerService speakerService = new SpeakerService())
                     {
-                        Task taskgetCategories = obj.FollowUnFollow(item.Speaker.AspNetUserId);
+                        Task followTask = speakerService.FollowUnFollow(item.Speaker.AspNetUserId);
                         item.Speaker.IsFollowing = !item.Speaker.IsFollowing;
                         scheduleDetailList[position].Speaker = item.Speaker;
                         NotifyDataSetChanged();
