@@ -109,9 +109,9 @@ namespace CalvaZo.Android
 
                 // Edits are keyed by SessionId, not by the note's own Id, so the edit screen works
                 // from the session.
-                Intent MessageNotesIntent = new Intent(_context, typeof(AddNotesActivity));
-                MessageNotesIntent.PutExtra("SessionId", _lstNote[position].SessionId);
-                _context.StartActivity(MessageNotesIntent);
+                Intent addNotesIntent = new Intent(_context, typeof(AddNotesActivity));
+                addNotesIntent.PutExtra("SessionId", _lstNote[position].SessionId);
+                _context.StartActivity(addNotesIntent);
                 Utils.EnterAnim(_context);
             }
             catch (Exception ex)
