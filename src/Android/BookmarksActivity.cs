@@ -22,7 +22,7 @@ namespace CalvaZo.Android
         Toolbar toolbar;
         ListView bookmarksListView;
         List<Bookmark> _lstBookmark;
-        SwipeRefreshLayout srlNotes;
+        SwipeRefreshLayout srlBookmarks;
         LinearLayout lyt_EmptyView;
         TextView txt_EmptyView;
         ImageView imgEmptyView;
@@ -51,11 +51,11 @@ namespace CalvaZo.Android
                 // SrcAtop tints the empty-view icon with the nav color while keeping its shape.
                 imgEmptyView.SetColorFilter(Utils.TopNavBackgroundColor, PorterDuff.Mode.SrcAtop);
 
-                srlNotes = FindViewById<SwipeRefreshLayout>(Resource.Id.swipeRefreshLayout);
-                srlNotes.SetColorSchemeResources(Utils.colorSchemes);
+                srlBookmarks = FindViewById<SwipeRefreshLayout>(Resource.Id.swipeRefreshLayout);
+                srlBookmarks.SetColorSchemeResources(Utils.colorSchemes);
                 // Pull-to-refresh stays off here; the layout has the control but the screen never
                 // refreshes.
-                srlNotes.Enabled = false;
+                srlBookmarks.Enabled = false;
 
                 //Set up your ToolBar
                 SetUpActionBar();
