@@ -28,7 +28,7 @@ namespace CalvaZo.Android
         private Speaker _speaker;
 
         public List<Speaker> speakerList;
-        public List<Speaker> _speakerList;
+        public List<Speaker> fullSpeakerList;
 
         public Fragment speakerFragment;
 
@@ -73,7 +73,7 @@ namespace CalvaZo.Android
         /// </summary>
         public override View GetView (int position, View convertView, ViewGroup parent)
         {
-            Speaker _data = speakerList [position];
+            Speaker speaker = speakerList [position];
             view = convertView;
             SpeakersListHolder holder = null;
 
@@ -114,17 +114,17 @@ namespace CalvaZo.Android
                     view.Tag = holder;
                 }
 
-                holder.speakerName.Text = string.Format ("{0} {1}", _data.LocaleFirstName, _data.LocaleLastName);
-                holder.speakerPosition.Text = _data.LocalePosition;
-                holder.speakerLocation.Text = _data.LocaleCompany;
+                holder.speakerName.Text = string.Format ("{0} {1}", speaker.LocaleFirstName, speaker.LocaleLastName);
+                holder.speakerPosition.Text = speaker.LocalePosition;
+                holder.speakerLocation.Text = speaker.LocaleCompany;
 
-                if(!String.IsNullOrEmpty(_data.Photo))
+                if(!String.IsNullOrEmpty(speaker.Photo))
                 {
                     holder.speakerDp.Visibility = ViewStates.Visible;
                     holder.lyt_EmptyImage.Visibility = ViewStates.Gone;
                     // The user_icon_circle drawable is passed as the fallback image for the remote
                     // photo.
-                    Utils.SetRemoteImage(holder.speakerDp, _data.Photo, true, true, ContextCompat.GetDrawable(activity, Resource.Drawable.user_icon_circle), Utils.ThumbnailSize.Small);
+                    Utils.SetRemoteImage(holder.speakerDp, speaker.Photo, true, true, ContextCompat.GetDrawable(activity, Resource.Drawable.user_icon_circle), Utils.ThumbnailSize.Small);
                 }
                 else
                 {
@@ -134,16 +134,16 @@ namespace CalvaZo.Android
                     // first name is drawn over it.
                     var background = holder.lyt_EmptyImage.Background;
                     background.SetColorFilter(Utils.TopNavBackgroundColor, PorterDuff.Mode.SrcIn);
-                    holder.txt_EmptyImage.Text = _data.LocaleFirstName.Substring (0, 1);
+                    holder.txt_EmptyImage.Text = speaker.LocaleFirstName.Substring (0, 1);
                 }
 
                 // The signed-in user's own row has no follow button.
-                if(_data.Id == Utility.CurrentUser.Id) {
+                if(speaker.Id == Utility.CurrentUser.Id) {
                     holder.addSpeakerImgView.Visibility = ViewStates.Gone;
                 } else {
                     holder.addSpeakerImgView.SetColorFilter(Utils.TopNavBackgroundColor, PorterDuff.Mode.SrcIn);
                     holder.addSpeakerImgView.Visibility = ViewStates.Visible;
-                    if(Convert.ToBoolean (_data.IsFollowing)) {
+                    if(Convert.ToBoolean (speaker.IsFollowing)) {
                         Utils.SetLocalImage (activity, Resource.Drawable.following, holder.addSpeakerImgView);
                     } else {
                         Utils.SetLocalImage (activity, Resource.Drawable.follow, holder.addSpeakerImgView);
@@ -247,7 +247,7 @@ namespace CalvaZo.Android
     }
 
     /// <summary>
-    /// Name filter for the adapter. The full list is kept in adapter._speakerList the first time
+    /// Name filter for the adapter. The full list is kept in adapter.fullSpeakerList the first time
     /// filtering runs, and every later search matches against that snapshot, not the
     /// already-narrowed list.
     /// </summary>
@@ -267,9 +267,9 @@ namespace CalvaZo.Android
             try {
                 resultList = new List<Speaker>();
 
-                if (adapter._speakerList == null)
+                if (adapter.fullSpeakerList == null)
                 {
-                    adapter._speakerList = adapter.speakerList;
+                    adapter.fullSpeakerList = adapter.speakerList;
                 }
 
                 // A null constraint returns results with no count and leaves resultList empty, so
@@ -279,9 +279,9 @@ namespace CalvaZo.Android
                     return results;
                 }
 
-                if (adapter._speakerList != null && adapter._speakerList.Any())
+                if (adapter.fullSpeakerList != null && adapter.fullSpeakerList.Any())
                 {
-                    resultList.AddRange(adapter._speakerList.Where(x => x.LocaleFirstName.ToLower().Contains(constraint.ToString().ToLower()) || x.LocaleLastName.ToLower().Contains(constraint.ToString().ToLower())).ToList());
+                    resultList.AddRange(adapter.fullSpeakerList.Where(x => x.LocaleFirstName.ToLower().Contains(constraint.ToString().ToLower()) || x.LocaleLastName.ToLower().Contains(constraint.ToString().ToLower())).ToList());
                 }
 
                 results.Count = resultList.Count;
