@@ -122,31 +122,31 @@ namespace CalvaZo.Android
             try
             {
 				var linearLayout = (LinearLayout)sender;
-				var selectedItem = (int)linearLayout.Tag;
-				System.Console.Error.WriteLine("Dialogue position"+selectedItem);
+				var position = (int)linearLayout.Tag;
+				System.Console.Error.WriteLine("Dialogue position"+position);
 				if (listDialogue != null)
                 {
                     // PostType values other than these three do nothing on tap.
-                    if (listDialogue[selectedItem].PostType == (int)DialogueType.Text)
+                    if (listDialogue[position].PostType == (int)DialogueType.Text)
                     {
                         var intent = new Intent(activity, typeof(DialogueTextActionActivity));
                         // The dialogue is passed as JSON under the "Dialogue" extra.
                         // DialogueTextActionActivity reads that same key back.
-                        intent.PutExtra("Dialogue", JsonConvert.SerializeObject(this.listDialogue[selectedItem]));
+                        intent.PutExtra("Dialogue", JsonConvert.SerializeObject(this.listDialogue[position]));
                         activity.StartActivity(intent);
                         Utils.EnterAnim(activity);
                     }
-                    else if (listDialogue[selectedItem].PostType == (int)DialogueType.SingleSelection)
+                    else if (listDialogue[position].PostType == (int)DialogueType.SingleSelection)
                     {
                         var intent = new Intent(activity, typeof(DialogueSingleChoiceActivity));
-                        intent.PutExtra("Dialogue", JsonConvert.SerializeObject(this.listDialogue[selectedItem]));
+                        intent.PutExtra("Dialogue", JsonConvert.SerializeObject(this.listDialogue[position]));
                         activity.StartActivity(intent);
                         Utils.EnterAnim(activity);
                     }
-                    else if (listDialogue[selectedItem].PostType == (int)DialogueType.MultipleSelection)
+                    else if (listDialogue[position].PostType == (int)DialogueType.MultipleSelection)
                     {
                         var intent = new Intent(activity, typeof(DialogueMultipleChoiceActivity));
-                        intent.PutExtra("Dialogue", JsonConvert.SerializeObject(this.listDialogue[selectedItem]));
+                        intent.PutExtra("Dialogue", JsonConvert.SerializeObject(this.listDialogue[position]));
                         activity.StartActivity(intent);
                         Utils.EnterAnim(activity);
                     }
