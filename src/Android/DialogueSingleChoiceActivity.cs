@@ -334,7 +334,7 @@ namespace CalvaZo.Android
         }
 
 
-        public int isSelection()
+        public int getSelection()
         {
             return selection;
         }
@@ -363,11 +363,11 @@ namespace CalvaZo.Android
                 view = view ?? context.LayoutInflater.Inflate(
 						Resource.Layout.DialogItem, null);
 
-				RelativeLayout imgCheck,imgPlus;
+				RelativeLayout lytCheck,lytPlus;
 				TextView txtoption, txticon, txtSelectionIcon;
 
-				imgCheck = view.FindViewById<RelativeLayout>(Resource.Id.lytCheck);
-				imgPlus = view.FindViewById<RelativeLayout>(Resource.Id.lytPlus);
+				lytCheck = view.FindViewById<RelativeLayout>(Resource.Id.lytCheck);
+				lytPlus = view.FindViewById<RelativeLayout>(Resource.Id.lytPlus);
 
 				txtoption = view.FindViewById<TextView>(Resource.Id.txt_Option);
 				txtoption.SetTypeface(FontFactory.GetGothamLight(context), TypefaceStyle.Normal); 
@@ -386,8 +386,8 @@ namespace CalvaZo.Android
                 // marking row 0 on first load, since selection starts at 0.
                 if (objDialogue.PostType == (int)DialogueType.SingleSelection)
                 {
-                    imgCheck.Visibility = ViewStates.Visible;
-                    imgPlus.Visibility = ViewStates.Gone;
+                    lytCheck.Visibility = ViewStates.Visible;
+                    lytPlus.Visibility = ViewStates.Gone;
                     if (((DialogueSingleChoiceActivity)context).selectedRows.Count != 0 && position == selection)
                     {
                         txtSelectionIcon.Text = Strings.GetString("Check");
@@ -399,8 +399,8 @@ namespace CalvaZo.Android
                 }
                 else if (objDialogue.PostType == (int)DialogueType.MultipleSelection)
                 {
-                    imgCheck.Visibility = ViewStates.Gone;
-                    imgPlus.Visibility = ViewStates.Visible;
+                    lytCheck.Visibility = ViewStates.Gone;
+                    lytPlus.Visibility = ViewStates.Visible;
                     // PostType 1 is multiple choice: listSelected holds position strings, and the
                     // row is marked if any of them parses to this position. For example, with
                     // {"0","3"}, rows 0 and 3 show a check.
