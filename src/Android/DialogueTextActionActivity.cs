@@ -146,16 +146,16 @@ namespace CalvaZo.Android
                 if (!string.IsNullOrEmpty(edtAnswer.Text.Trim()))
                 {
                     #region  Send in App Response code
-                    const string uriWebshopFaq = "insights://solution/dialogs?dialog-action-handler=true";
+                    const string dialogActionHandlerUrl = "insights://solution/dialogs?dialog-action-handler=true";
                     var dlgAct = new DialogueAction(objDialogue);
                     dlgAct.Text = $"{edtAnswer.Text.Trim()}\n{objDialogue.Title}";
                     Console.Error.WriteLine("Ist------------>" + dlgAct.Text);
-                    var queryString = global::Android.Net.Uri.Parse(uriWebshopFaq);
-                    var webshopIntent = new Intent(Intent.ActionView, queryString);
-                    webshopIntent.PutExtra("action", Newtonsoft.Json.JsonConvert.SerializeObject(dlgAct));
+                    var dialogActionUri = global::Android.Net.Uri.Parse(dialogActionHandlerUrl);
+                    var dialogActionIntent = new Intent(Intent.ActionView, dialogActionUri);
+                    dialogActionIntent.PutExtra("action", Newtonsoft.Json.JsonConvert.SerializeObject(dlgAct));
                     // Not awaited, so the screen goes on without waiting for this call to finish.
                     new DialogueService().DialogueResponse(objDialogue.Id, edtAnswer.Text.Trim(), null);
-                    StartActivity(webshopIntent);
+                    StartActivity(dialogActionIntent);
                     Toast.MakeText(this, Resources.GetString(Resource.String.responseSentMessage), ToastLength.Short).Show();
                     Utils.HideKeyboard(edtAnswer);
                     OnBackPressed();
