@@ -605,7 +605,7 @@ namespace CalvaZo.Android
 
         public View GetHeaderView(int position, View convertView, ViewGroup parent)
         {
-            SessionHeaderItems SessionItem = _HeaderItems[position];
+            SessionHeaderItems headerItem = _HeaderItems[position];
 
 
             view = convertView;
@@ -636,7 +636,7 @@ namespace CalvaZo.Android
                 SecHolder.TxtViewSecHeaderIcon.Text = Strings.GetString("Clock");
                 // Headerkey is a TimeSpan string such as "09:30:00". Convert.ToDateTime reads it
                 // as that time of day, so it displays as "09:30 AM".
-                SecHolder.TxtViewSecHeaderTitle.Text = (Convert.ToDateTime(SessionItem.Headerkey)).ToString("hh:mm tt").ToUpper();
+                SecHolder.TxtViewSecHeaderTitle.Text = (Convert.ToDateTime(headerItem.Headerkey)).ToString("hh:mm tt").ToUpper();
                 // The first header's separator line is drawn in white, and every later header uses
                 // the gray line.
                 if (position == 0)
