@@ -681,8 +681,8 @@ namespace CalvaZo.Android
             try
             {
                 // refreshInProgress is shared by the feed and notification refreshes, so only one
-                // of them runs at a time. It is cleared only by mf or mg, five seconds after the
-                // load finishes.
+                // of them runs at a time. It is cleared only by StopFeedRefreshing or
+                // StopNotificationRefreshing, five seconds after the load finishes.
                 if (!refreshInProgress)
                 {
 
@@ -704,7 +704,7 @@ namespace CalvaZo.Android
                     // The spinner is stopped on a delayed callback instead of right after the
                     // await, so it stays visible for at least five seconds after the load ends.
                     Handler h = new Handler();
-                    h.PostDelayed(mf, 5000);
+                    h.PostDelayed(StopFeedRefreshing, 5000);
                 }
             }
             catch (System.Exception ex)
@@ -739,7 +739,7 @@ namespace CalvaZo.Android
                     }
 
                     Handler h = new Handler();
-                    h.PostDelayed(mg, 5000);
+                    h.PostDelayed(StopNotificationRefreshing, 5000);
                 }
             }
             catch (System.Exception ex)
@@ -828,7 +828,7 @@ namespace CalvaZo.Android
         //**********************
 
         #region Thread functions
-        void mf()
+        void StopFeedRefreshing()
         {
             refreshInProgress = false;
             if (Activity != null)
@@ -839,7 +839,7 @@ namespace CalvaZo.Android
             }
         }
 
-        void mg()
+        void StopNotificationRefreshing()
         {
             refreshInProgress = false;
             if (Activity != null)
