@@ -123,11 +123,11 @@ namespace CalvaZo.Android
 				movieHeight = mMovie.Height ();
 
 
-				int measureModeHeight = (int)MeasureSpec.GetMode (widthMeasureSpec);
+				int measureModeWidth = (int)MeasureSpec.GetMode (widthMeasureSpec);
 				float scaleW = 0.5f;
 				float scaleH = 0.5f;
 
-				if (measureModeHeight != 0) {
+				if (measureModeWidth != 0) {
 					int maximumWidth = MeasureSpec.GetSize (widthMeasureSpec);
 					if (movieWidth > maximumWidth) {
 						scaleW = (float)maximumWidth / (float)movieWidth;
@@ -136,8 +136,8 @@ namespace CalvaZo.Android
 					}
 				}
 
-				int measureModeHeight2 = (int)MeasureSpec.GetMode (heightMeasureSpec);
-				if (measureModeHeight2 != 0) {
+				int measureModeHeight = (int)MeasureSpec.GetMode (heightMeasureSpec);
+				if (measureModeHeight != 0) {
 					int maximumHeight = MeasureSpec.GetSize (heightMeasureSpec);
 					if (movieHeight > maximumHeight) {
 						scaleH = (float)maximumHeight / (float)movieHeight;
