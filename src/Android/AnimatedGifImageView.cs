@@ -58,8 +58,8 @@ namespace CalvaZo.Android
 			try {
 				mMovie = Movie.DecodeStream (inputStream);
 			} catch (System.Exception) {
-				byte[] array = streamToBytes (inputStream);
-				mMovie = Movie.DecodeByteArray (array, 0, array.Length);
+				byte[] gifBytes = streamToBytes (inputStream);
+				mMovie = Movie.DecodeByteArray (gifBytes, 0, gifBytes.Length);
 			}
 			p = new Paint ();
 		}
@@ -102,11 +102,11 @@ namespace CalvaZo.Android
 		private byte[] streamToBytes (Stream inputStream)
 		{
 			var outputStream = new Java.IO.ByteArrayOutputStream (1024);
-			byte[] array = new byte[1024];
+			byte[] buffer = new byte[1024];
 			try {
 				int len;
-				while ((len = inputStream.Read (array, 0, array.Length)) > 0) {
-					outputStream.Write (array, 0, len);
+				while ((len = inputStream.Read (buffer, 0, buffer.Length)) > 0) {
+					outputStream.Write (buffer, 0, len);
 				}
 			} catch (System.IO.IOException) {
 			}
