@@ -106,10 +106,10 @@ namespace CalvaZo.Android
 				// A layout height of -1 is MATCH_PARENT. With no posts the header is stretched to
 				// the RecyclerView's measured height so the empty view fills the screen; otherwise
 				// it is set to -2, WRAP_CONTENT.
-				if (postList.Count == 0 && v.LayoutParameters.Height == -1) {
+				if (postList.Count == 0 && v.LayoutParameters.Height == ViewGroup.LayoutParams.MatchParent) {
 					v.LayoutParameters.Height = parent.Height;
 				} else {
-					v.LayoutParameters.Height = -2;
+					v.LayoutParameters.Height = ViewGroup.LayoutParams.WrapContent;
 				}
 				return new EventHeaderHolder (v, activity);
 			}
@@ -465,8 +465,8 @@ namespace CalvaZo.Android
 				var _item = postList [(int)imgButton.Tag];
 
 				var dialog = new Dialog (activity);
-				// The 1 passed to RequestWindowFeature is the Window.FEATURE_NO_TITLE constant.
-				dialog.RequestWindowFeature (1);
+				// WindowFeatures.NoTitle is the Window.FEATURE_NO_TITLE constant.
+				dialog.RequestWindowFeature ((int)WindowFeatures.NoTitle);
 				dialog.Window.SetBackgroundDrawable (new ColorDrawable (Color.Transparent));
 				dialog.SetContentView (Resource.Layout.PostOverlay);
 				// When Commands is null the overlay is never shown, so a post without commands
