@@ -457,9 +457,9 @@ namespace CalvaZo.Android
             try
             {
 
-                ImageView imgLike = (ImageView)sender;
+                ImageView imgMore = (ImageView)sender;
 
-                int position = (int)imgLike.Tag;
+                int position = (int)imgMore.Tag;
 
 
                 Post _item = objPost;

@@ -649,8 +649,8 @@ namespace CalvaZo.Android
 				if (!Utils.IsNetworkAvailable) {
 					return;
 				}
-				var imgButton = (LinearLayout)sender;
-				ActivityListHolder Holder = (ActivityListHolder)imgButton.Tag;
+				var layout = (LinearLayout)sender;
+				ActivityListHolder Holder = (ActivityListHolder)layout.Tag;
 
 				// currentPos is left alone: only the play icon marks the row whose audio plays.
 				var _item = postList [Holder.itemPosition];
@@ -667,8 +667,8 @@ namespace CalvaZo.Android
 		void lytCommentCount_Click (object sender, EventArgs e)
 		{
 			try {
-				var imgButton = (LinearLayout)sender;
-				var pos = (int)imgButton.Tag;
+				var layout = (LinearLayout)sender;
+				var pos = (int)layout.Tag;
 				var intent = new Intent (activity, typeof(CommentActivity));
 				// The whole post is passed as JSON, so the comment screen gets a copy of the post
 				// as it was at the time of the tap.
@@ -683,8 +683,8 @@ namespace CalvaZo.Android
 		void txtPlayIcon_Click (object sender, EventArgs e)
 		{
 			try {
-				var Button = (TextView)sender;
-				var pos = (int)Button.Tag;
+				var txtPlay = (TextView)sender;
+				var pos = (int)txtPlay.Tag;
 
 				// Tapping the playing row stops it by clearing currentPos. Playback itself starts
 				// on the rebind, in OnBindViewHolder.

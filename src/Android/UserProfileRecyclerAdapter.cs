@@ -349,8 +349,8 @@ namespace CalvaZo.Android
 		void imgMoreImage_Click (object sender, EventArgs e)
 		{
 			try {
-				ImageView txt = (ImageView)sender;
-				int position = (int)txt.Tag;
+				ImageView imgMore = (ImageView)sender;
+				int position = (int)imgMore.Tag;
 
 				var _item = postList [position];
 				Dialog dialog = new Dialog (activity);
@@ -538,9 +538,9 @@ namespace CalvaZo.Android
 				if (!Utils.IsNetworkAvailable) {
 					return;
 				}
-				LinearLayout LytMsg = (LinearLayout)sender;
+				LinearLayout lytLikeCount = (LinearLayout)sender;
 
-				ActivityListHolder h = (ActivityListHolder)LytMsg.Tag;
+				ActivityListHolder h = (ActivityListHolder)lytLikeCount.Tag;
 				// currentPos is left alone: only the play icon marks the row whose audio plays.
 				Post item = postList [h.itemPosition];
 
@@ -555,8 +555,8 @@ namespace CalvaZo.Android
 		void lytCommentCount_Click (object sender, EventArgs e)
 		{
 			try {
-				LinearLayout LytMsg = (LinearLayout)sender;
-				int Pos = (int)LytMsg.Tag;
+				LinearLayout lytCommentCount = (LinearLayout)sender;
+				int Pos = (int)lytCommentCount.Tag;
 				var intent = new Intent (activity, typeof(CommentActivity));
 				intent.PutExtra ("Post", JsonConvert.SerializeObject (postList [Pos]));
 				activity.StartActivity (intent);
