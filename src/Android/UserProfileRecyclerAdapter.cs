@@ -729,8 +729,8 @@ namespace CalvaZo.Android
 			try {
 				if (SharedPreferences.Instance.IsRegisteredUser) {
 					if (!_user.IsFollowing) {
-						using (var objXamMessageService = new UserFollowService ()) {
-							objXamMessageService.Follow (_user.UserId).ContinueWith (t => {
+						using (var objFollowService = new UserFollowService ()) {
+							objFollowService.Follow (_user.UserId).ContinueWith (t => {
 								activity.RunOnUiThread (() => {
 									if (t.Result.Status == "Success") {
 										_user.IsFollowing = true;
@@ -742,8 +742,8 @@ namespace CalvaZo.Android
 							});
 						}
 					} else {
-						using (var objXamMessageService = new UserFollowService ()) {
-							objXamMessageService.UnFollow (_user.UserId).ContinueWith (t => {
+						using (var objFollowService = new UserFollowService ()) {
+							objFollowService.UnFollow (_user.UserId).ContinueWith (t => {
 								activity.RunOnUiThread (() => {
 									if (t.Result.Status == "Success") {
 										_user.IsFollowing = false;
