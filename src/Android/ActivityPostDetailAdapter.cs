@@ -1056,11 +1056,11 @@ namespace CalvaZo.Android
                 RelativeLayout lytButton = (RelativeLayout)sender;
 
 
-                // This local shadows the _items comment list field and refers to the post.
-                Post _items = objPost;
+                // This local refers to the post, not to a comment.
+                Post _item = objPost;
                 // VideoList being null or empty throws here, before the null check on its first
                 // element, and the catch below handles it.
-                if (_items.VideoList[0] != null)
+                if (_item.VideoList[0] != null)
                 {
                     var intent = new Intent(context, typeof(PostVideoPlayerActivity));
                     intent.PutExtra("VideoUri", objPost.VideoList[0].VideoUrl);
