@@ -232,8 +232,7 @@ namespace CalvaZo.Android
 				// without a preview path.
 				if (thumbCursor.MoveToFirst()) {
 
-					string thumbPath = thumbCursor.GetString(thumbCursor.GetColumnIndex(MediaStore.Video.Thumbnails.InterfaceConsts.Data));
-					return thumbPath;
+					return thumbCursor.GetString(thumbCursor.GetColumnIndex(MediaStore.Video.Thumbnails.InterfaceConsts.Data));
 				}
 
 			} catch (Exception ex) {

@@ -122,7 +122,7 @@ namespace CalvaZo.Android
 				if (lstResult.Count > 0)
 				{
 					MessageThreadId = lstResult.FirstOrDefault().Id;
-					var lstResult1 = await objChatService.GetMessage(MessageThreadId);
+					await objChatService.GetMessage(MessageThreadId);
 
 					BindData();
 				}
