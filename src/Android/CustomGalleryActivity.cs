@@ -197,10 +197,10 @@ namespace CalvaZo.Android
 						var id = cursor.GetInt(cursor.GetColumnIndexOrThrow(MediaStore.Video.Media.InterfaceConsts.Id));
 						var uri = global::Android.Net.Uri.WithAppendedPath(global::Android.Provider.MediaStore.Video.Media.ExternalContentUri, id.ToString());
 						Console.Error.WriteLine (uri.ToString ());
-						string uriPath = GetThumbnailPathForLocalFile(this, uri);
+						string thumbnailPath = GetThumbnailPathForLocalFile(this, uri);
 						// For videos, SdCardPath holds the thumbnail path (possibly null), while
 						// the video file itself is in videoSdCardPath.
-						item.SdCardPath = uriPath;
+						item.SdCardPath = thumbnailPath;
 
 						galleryList.Add(item);
 						Console.Error.WriteLine("data-->{0}",item.videoSdCardPath + ", " + item.SdCardPath + ", " + item.mediaSelected);
@@ -275,8 +275,8 @@ namespace CalvaZo.Android
 				var data = adapter.Selected.ToList ();
 				var item = data [data.Count - 1];
 				string[] all_path = new string[]{ item.SdCardPath };
-				Intent data1 = new Intent ().PutExtra ("path", all_path);
-				SetResult (Result.Ok, data1);
+				Intent result = new Intent ().PutExtra ("path", all_path);
+				SetResult (Result.Ok, result);
 				Finish ();
 			} else {
 				var selected = adapter.Selected.ToList ();
