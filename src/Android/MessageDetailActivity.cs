@@ -145,9 +145,9 @@ namespace CalvaZo.Android
 					// Date, which lets ScrollEvent read the floating label from whichever row is
 					// on top.
 					lstCustomChatMessage.Add(new MessageDetail() { Type = ChatDetailType.Date, Date = kv.Key });
-					foreach (var id in kv.Value)
+					foreach (var message in kv.Value)
 					{
-						lstCustomChatMessage.Add(new MessageDetail() { Type = ChatDetailType.Message, MessageItem = id, Date = kv.Key });
+						lstCustomChatMessage.Add(new MessageDetail() { Type = ChatDetailType.Message, MessageItem = message, Date = kv.Key });
 					}
 				}
 				// The scroll baseline is reset to the last measured offset. This way a rebind does
