@@ -174,7 +174,7 @@ namespace CalvaZo.Android
 			}
 		}
 
-		void edtComment_TextChaged(object sender, TextChangedEventArgs e)
+		void edtMsg_TextChanged(object sender, TextChangedEventArgs e)
 		{
 			try
 			{
@@ -269,7 +269,7 @@ namespace CalvaZo.Android
 			// exactly one copy of them.
 			txtSend.Click -= txtSend_Click;
 			listView.Scroll -= ScrollEvent;
-			edtMsg.TextChanged -= edtComment_TextChaged;
+			edtMsg.TextChanged -= edtMsg_TextChanged;
 			if (timer != null)
 			{
 				// The timer is only paused, not disposed. OnResume starts the same instance again.
@@ -283,7 +283,7 @@ namespace CalvaZo.Android
 			base.OnResume();
 			txtSend.Click += txtSend_Click;
 			listView.Scroll += ScrollEvent;
-			edtMsg.TextChanged += edtComment_TextChaged;
+			edtMsg.TextChanged += edtMsg_TextChanged;
 			// This lambda is added on every resume and never removed, so after n resumes the idle
 			// logic runs n times.
 			listView.ScrollStateChanged += async (object sender, AbsListView.ScrollStateChangedEventArgs e) =>
