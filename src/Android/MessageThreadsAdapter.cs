@@ -109,7 +109,7 @@ namespace CalvaZo.Android
                     {
                         holder.txtlastMessageDate.Text = Utility.GetRelativeTimeComment(objChatThread.LastMessageDate.ToLocalTime());
                     }
-                    else if (objChatThread.LastMessageDate.Date.ToLocalTime() == DateTime.Now.AddDays(double.Parse("-1")).Date)
+                    else if (objChatThread.LastMessageDate.Date.ToLocalTime() == DateTime.Now.AddDays(-1).Date)
                     {
                         holder.txtlastMessageDate.Text = _activity.Resources.GetString(Resource.String.Yesterday);
                     }
