@@ -114,14 +114,14 @@ namespace CalvaZo.Android
                 croppedFile = new Java.IO.File(cropfolderPath);
 
                 // Output is written as JPEG at quality 100 even though the name ends in .png.
-                var exte = cropView.ExtensionsMethod().crop()
+                var cropRequest = cropView.ExtensionsMethod().crop()
                              .Quality(100)
                              .Format(Bitmap.CompressFormat.Jpeg);
                      
                 
                    // Writes the crop asynchronously, then returns the path on the UI context so
                    // SetResult and Finish run on the main thread.
-                   Observable.FromAsync(() => exte.into(croppedFile))
+                   Observable.FromAsync(() => cropRequest.into(croppedFile))
                     .SubscribeOn(Application.SynchronizationContext)
                     .ObserveOn(Application.SynchronizationContext)
                     .Subscribe(a =>
