@@ -1012,9 +1012,9 @@ namespace CalvaZo.Android
                 };
 
             }
-            catch (Exception e1)
+            catch (Exception ex)
             {
-                Console.WriteLine("Media Player Exception" + e1.Message);
+                Console.WriteLine("Media Player Exception" + ex.Message);
             }
 
         }

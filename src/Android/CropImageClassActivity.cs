@@ -143,9 +143,9 @@ namespace CalvaZo.Android
 
                     }, ex => Utility.ExceptionHandler(base.Class.SimpleName, "txtDone_Click/Subscribe error", ex));
             }
-            catch (Exception e1)
+            catch (Exception ex)
             {
-                Utility.ExceptionHandler(base.Class.SimpleName, "txtDone_Click", e1);
+                Utility.ExceptionHandler(base.Class.SimpleName, "txtDone_Click", ex);
             }
         }
 
