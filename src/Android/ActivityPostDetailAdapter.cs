@@ -972,23 +972,23 @@ namespace CalvaZo.Android
                         // A tick queued before the player was released finds none.
                         if (mediaPlayer == null)
                             return;
-                        string dataTime = null;
+                        string elapsedTime = null;
                         // CurrentPosition is in milliseconds, so 65000 ms is shown as "01:05".
                         TimeSpan t = TimeSpan.FromMilliseconds(mediaPlayer.CurrentPosition);
                         if (t.Hours > 0)
                         {
-                            dataTime = string.Format("{0:D2}:{1:D2}:{2:D2}",
+                            elapsedTime = string.Format("{0:D2}:{1:D2}:{2:D2}",
                                             t.Hours,
                                             t.Minutes,
                                             t.Seconds);
                         }
                         else
                         {
-                            dataTime = string.Format("{0:D2}:{1:D2}",
+                            elapsedTime = string.Format("{0:D2}:{1:D2}",
                                            t.Minutes,
                                            t.Seconds);
                         }
-                        holder.txtStartTime.Text = dataTime;
+                        holder.txtStartTime.Text = elapsedTime;
                         holder.progressBar.Progress = mediaPlayer.CurrentPosition;
                     });
 

@@ -646,13 +646,13 @@ namespace CalvaZo.Android
 						if (mediaPlayer == null)
 							return;
 						TimeSpan ts = TimeSpan.FromMilliseconds (mediaPlayer.CurrentPosition);
-						string str;
+						string elapsedTime;
 						if (ts.Hours > 0) {
-							str = string.Format ("{0:D2}:{1:D2}:{2:D2}", ts.Hours, ts.Minutes, ts.Seconds);
+							elapsedTime = string.Format ("{0:D2}:{1:D2}:{2:D2}", ts.Hours, ts.Minutes, ts.Seconds);
 						} else {
-							str = string.Format ("{0:D2}:{1:D2}", ts.Minutes, ts.Seconds);
+							elapsedTime = string.Format ("{0:D2}:{1:D2}", ts.Minutes, ts.Seconds);
 						}
-						holder.txtStartTime.Text = str;
+						holder.txtStartTime.Text = elapsedTime;
 						holder.progressBar.Progress = mediaPlayer.CurrentPosition;
 					});
 				};
