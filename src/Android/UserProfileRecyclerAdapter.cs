@@ -1021,8 +1021,8 @@ namespace CalvaZo.Android
 
 					var background = (GradientDrawable)lyt_Follow.Background.Current;
 					background.SetStroke (3, Utils.TopNavBackgroundColor);
-					var background1 = (GradientDrawable)lyt_Message.Background.Current;
-					background1.SetStroke (3, Utils.TopNavBackgroundColor);
+					var messageBackground = (GradientDrawable)lyt_Message.Background.Current;
+					messageBackground.SetStroke (3, Utils.TopNavBackgroundColor);
 					var drawableContainer = (StateListDrawable)lyt_Follow.Background;
 					var drawableContainerState = (DrawableContainer.DrawableContainerState)drawableContainer.GetConstantState ();
 					var childrens = drawableContainerState.GetChildren ();
@@ -1034,12 +1034,12 @@ namespace CalvaZo.Android
 					// two pressed states will look different.
 					selectedStateDrawable.SetColorFilter (Utils.TopNavBackgroundColorAlpha, PorterDuff.Mode.SrcIn);
 
-					var drawableContainer1 = (StateListDrawable)lyt_Message.Background;
-					var drawableContainerState1 = (DrawableContainer.DrawableContainerState)drawableContainer1.GetConstantState ();
-					var childrens1 = drawableContainerState1.GetChildren ();
-					var selectedStateDrawable1 = (GradientDrawable)childrens1 [0].Mutate ();
-					selectedStateDrawable1.SetStroke (3, Utils.TopNavBackgroundColor);
-					selectedStateDrawable1.SetColorFilter (Utils.TopNavBackgroundColorAlpha, PorterDuff.Mode.SrcAtop);
+					var messageDrawableContainer = (StateListDrawable)lyt_Message.Background;
+					var messageDrawableContainerState = (DrawableContainer.DrawableContainerState)messageDrawableContainer.GetConstantState ();
+					var messageChildren = messageDrawableContainerState.GetChildren ();
+					var messageSelectedStateDrawable = (GradientDrawable)messageChildren [0].Mutate ();
+					messageSelectedStateDrawable.SetStroke (3, Utils.TopNavBackgroundColor);
+					messageSelectedStateDrawable.SetColorFilter (Utils.TopNavBackgroundColorAlpha, PorterDuff.Mode.SrcAtop);
 
 
 				} catch (Exception ex) {
