@@ -311,7 +311,7 @@ namespace CalvaZo.Android
 					Utils.CustomToast (this, this.Resources.GetString (Resource.String.Network_error));
 					return;
 				}
-				string strComment = edtComment.Text.ToString ();
+				string strComment = edtComment.Text;
 				if (string.IsNullOrEmpty (strComment) || Utils.IsNetworkAvailable == false) {
 					return;
 				}
