@@ -457,9 +457,9 @@ namespace CalvaZo.Android
             try
             {
 
-                ImageView imgLike = (ImageView)sender;
+                ImageView imgMore = (ImageView)sender;
 
-                int position = (int)imgLike.Tag;
+                int position = (int)imgMore.Tag;
 
 
                 Post _item = objPost;
@@ -972,23 +972,23 @@ namespace CalvaZo.Android
                         // A tick queued before the player was released finds none.
                         if (mediaPlayer == null)
                             return;
-                        string dataTime = null;
+                        string elapsedTime = null;
                         // CurrentPosition is in milliseconds, so 65000 ms is shown as "01:05".
                         TimeSpan t = TimeSpan.FromMilliseconds(mediaPlayer.CurrentPosition);
                         if (t.Hours > 0)
                         {
-                            dataTime = string.Format("{0:D2}:{1:D2}:{2:D2}",
+                            elapsedTime = string.Format("{0:D2}:{1:D2}:{2:D2}",
                                             t.Hours,
                                             t.Minutes,
                                             t.Seconds);
                         }
                         else
                         {
-                            dataTime = string.Format("{0:D2}:{1:D2}",
+                            elapsedTime = string.Format("{0:D2}:{1:D2}",
                                            t.Minutes,
                                            t.Seconds);
                         }
-                        holder.txtStartTime.Text = dataTime;
+                        holder.txtStartTime.Text = elapsedTime;
                         holder.progressBar.Progress = mediaPlayer.CurrentPosition;
                     });
 
@@ -1012,9 +1012,9 @@ namespace CalvaZo.Android
                 };
 
             }
-            catch (Exception e1)
+            catch (Exception ex)
             {
-                Console.WriteLine("Media Player Exception" + e1.Message);
+                Console.WriteLine("Media Player Exception" + ex.Message);
             }
 
         }
@@ -1056,11 +1056,11 @@ namespace CalvaZo.Android
                 RelativeLayout lytButton = (RelativeLayout)sender;
 
 
-                // This local shadows the _items comment list field and refers to the post.
-                Post _items = objPost;
+                // This local refers to the post, not to a comment.
+                Post _item = objPost;
                 // VideoList being null or empty throws here, before the null check on its first
                 // element, and the catch below handles it.
-                if (_items.VideoList[0] != null)
+                if (_item.VideoList[0] != null)
                 {
                     var intent = new Intent(context, typeof(PostVideoPlayerActivity));
                     intent.PutExtra("VideoUri", objPost.VideoList[0].VideoUrl);

@@ -122,7 +122,7 @@ namespace CalvaZo.Android
 				if (lstResult.Count > 0)
 				{
 					MessageThreadId = lstResult.FirstOrDefault().Id;
-					var lstResult1 = await objChatService.GetMessage(MessageThreadId);
+					await objChatService.GetMessage(MessageThreadId);
 
 					BindData();
 				}
@@ -145,9 +145,9 @@ namespace CalvaZo.Android
 					// Date, which lets ScrollEvent read the floating label from whichever row is
 					// on top.
 					lstCustomChatMessage.Add(new MessageDetail() { Type = ChatDetailType.Date, Date = kv.Key });
-					foreach (var id in kv.Value)
+					foreach (var message in kv.Value)
 					{
-						lstCustomChatMessage.Add(new MessageDetail() { Type = ChatDetailType.Message, MessageItem = id, Date = kv.Key });
+						lstCustomChatMessage.Add(new MessageDetail() { Type = ChatDetailType.Message, MessageItem = message, Date = kv.Key });
 					}
 				}
 				// The scroll baseline is reset to the last measured offset. This way a rebind does
@@ -174,7 +174,7 @@ namespace CalvaZo.Android
 			}
 		}
 
-		void edtComment_TextChaged(object sender, TextChangedEventArgs e)
+		void edtMsg_TextChanged(object sender, TextChangedEventArgs e)
 		{
 			try
 			{
@@ -269,7 +269,7 @@ namespace CalvaZo.Android
 			// exactly one copy of them.
 			txtSend.Click -= txtSend_Click;
 			listView.Scroll -= ScrollEvent;
-			edtMsg.TextChanged -= edtComment_TextChaged;
+			edtMsg.TextChanged -= edtMsg_TextChanged;
 			if (timer != null)
 			{
 				// The timer is only paused, not disposed. OnResume starts the same instance again.
@@ -283,7 +283,7 @@ namespace CalvaZo.Android
 			base.OnResume();
 			txtSend.Click += txtSend_Click;
 			listView.Scroll += ScrollEvent;
-			edtMsg.TextChanged += edtComment_TextChaged;
+			edtMsg.TextChanged += edtMsg_TextChanged;
 			// This lambda is added on every resume and never removed, so after n resumes the idle
 			// logic runs n times.
 			listView.ScrollStateChanged += async (object sender, AbsListView.ScrollStateChangedEventArgs e) =>

@@ -349,8 +349,8 @@ namespace CalvaZo.Android
 		void imgMoreImage_Click (object sender, EventArgs e)
 		{
 			try {
-				ImageView txt = (ImageView)sender;
-				int position = (int)txt.Tag;
+				ImageView imgMore = (ImageView)sender;
+				int position = (int)imgMore.Tag;
 
 				var _item = postList [position];
 				Dialog dialog = new Dialog (activity);
@@ -538,9 +538,9 @@ namespace CalvaZo.Android
 				if (!Utils.IsNetworkAvailable) {
 					return;
 				}
-				LinearLayout LytMsg = (LinearLayout)sender;
+				LinearLayout lytLikeCount = (LinearLayout)sender;
 
-				ActivityListHolder h = (ActivityListHolder)LytMsg.Tag;
+				ActivityListHolder h = (ActivityListHolder)lytLikeCount.Tag;
 				// currentPos is left alone: only the play icon marks the row whose audio plays.
 				Post item = postList [h.itemPosition];
 
@@ -555,8 +555,8 @@ namespace CalvaZo.Android
 		void lytCommentCount_Click (object sender, EventArgs e)
 		{
 			try {
-				LinearLayout LytMsg = (LinearLayout)sender;
-				int Pos = (int)LytMsg.Tag;
+				LinearLayout lytCommentCount = (LinearLayout)sender;
+				int Pos = (int)lytCommentCount.Tag;
 				var intent = new Intent (activity, typeof(CommentActivity));
 				intent.PutExtra ("Post", JsonConvert.SerializeObject (postList [Pos]));
 				activity.StartActivity (intent);
@@ -646,13 +646,13 @@ namespace CalvaZo.Android
 						if (mediaPlayer == null)
 							return;
 						TimeSpan ts = TimeSpan.FromMilliseconds (mediaPlayer.CurrentPosition);
-						string str;
+						string elapsedTime;
 						if (ts.Hours > 0) {
-							str = string.Format ("{0:D2}:{1:D2}:{2:D2}", ts.Hours, ts.Minutes, ts.Seconds);
+							elapsedTime = string.Format ("{0:D2}:{1:D2}:{2:D2}", ts.Hours, ts.Minutes, ts.Seconds);
 						} else {
-							str = string.Format ("{0:D2}:{1:D2}", ts.Minutes, ts.Seconds);
+							elapsedTime = string.Format ("{0:D2}:{1:D2}", ts.Minutes, ts.Seconds);
 						}
-						holder.txtStartTime.Text = str;
+						holder.txtStartTime.Text = elapsedTime;
 						holder.progressBar.Progress = mediaPlayer.CurrentPosition;
 					});
 				};
@@ -729,8 +729,8 @@ namespace CalvaZo.Android
 			try {
 				if (SharedPreferences.Instance.IsRegisteredUser) {
 					if (!_user.IsFollowing) {
-						using (var objXamMessageService = new UserFollowService ()) {
-							objXamMessageService.Follow (_user.UserId).ContinueWith (t => {
+						using (var objFollowService = new UserFollowService ()) {
+							objFollowService.Follow (_user.UserId).ContinueWith (t => {
 								activity.RunOnUiThread (() => {
 									if (t.Result.Status == "Success") {
 										_user.IsFollowing = true;
@@ -742,8 +742,8 @@ namespace CalvaZo.Android
 							});
 						}
 					} else {
-						using (var objXamMessageService = new UserFollowService ()) {
-							objXamMessageService.UnFollow (_user.UserId).ContinueWith (t => {
+						using (var objFollowService = new UserFollowService ()) {
+							objFollowService.UnFollow (_user.UserId).ContinueWith (t => {
 								activity.RunOnUiThread (() => {
 									if (t.Result.Status == "Success") {
 										_user.IsFollowing = false;
@@ -1021,8 +1021,8 @@ namespace CalvaZo.Android
 
 					var background = (GradientDrawable)lyt_Follow.Background.Current;
 					background.SetStroke (3, Utils.TopNavBackgroundColor);
-					var background1 = (GradientDrawable)lyt_Message.Background.Current;
-					background1.SetStroke (3, Utils.TopNavBackgroundColor);
+					var messageBackground = (GradientDrawable)lyt_Message.Background.Current;
+					messageBackground.SetStroke (3, Utils.TopNavBackgroundColor);
 					var drawableContainer = (StateListDrawable)lyt_Follow.Background;
 					var drawableContainerState = (DrawableContainer.DrawableContainerState)drawableContainer.GetConstantState ();
 					var childrens = drawableContainerState.GetChildren ();
@@ -1034,12 +1034,12 @@ namespace CalvaZo.Android
 					// two pressed states will look different.
 					selectedStateDrawable.SetColorFilter (Utils.TopNavBackgroundColorAlpha, PorterDuff.Mode.SrcIn);
 
-					var drawableContainer1 = (StateListDrawable)lyt_Message.Background;
-					var drawableContainerState1 = (DrawableContainer.DrawableContainerState)drawableContainer1.GetConstantState ();
-					var childrens1 = drawableContainerState1.GetChildren ();
-					var selectedStateDrawable1 = (GradientDrawable)childrens1 [0].Mutate ();
-					selectedStateDrawable1.SetStroke (3, Utils.TopNavBackgroundColor);
-					selectedStateDrawable1.SetColorFilter (Utils.TopNavBackgroundColorAlpha, PorterDuff.Mode.SrcAtop);
+					var messageDrawableContainer = (StateListDrawable)lyt_Message.Background;
+					var messageDrawableContainerState = (DrawableContainer.DrawableContainerState)messageDrawableContainer.GetConstantState ();
+					var messageChildren = messageDrawableContainerState.GetChildren ();
+					var messageSelectedStateDrawable = (GradientDrawable)messageChildren [0].Mutate ();
+					messageSelectedStateDrawable.SetStroke (3, Utils.TopNavBackgroundColor);
+					messageSelectedStateDrawable.SetColorFilter (Utils.TopNavBackgroundColorAlpha, PorterDuff.Mode.SrcAtop);
 
 
 				} catch (Exception ex) {
