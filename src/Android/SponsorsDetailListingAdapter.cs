@@ -34,7 +34,7 @@ namespace CalvaZo.Android
         public int View_Header = 1;
         public int View_Empty = 2;
 
-        public List<SponsorDetail> _lstSession;
+        public List<SponsorDetail> _sponsorDetails;
 
         public SponsorsDetailAdapter(Activity context, Sponsor sponsor)
         {
@@ -46,10 +46,10 @@ namespace CalvaZo.Android
         {
             try
             {
-                _lstSession = new List<SponsorDetail>();
+                _sponsorDetails = new List<SponsorDetail>();
                 if (!string.IsNullOrEmpty(_sponsor.Phone))
                 {
-                    _lstSession.Add(new SponsorDetail()
+                    _sponsorDetails.Add(new SponsorDetail()
                     {
                         strUserAccount = _sponsor.Phone,
                         strIcon = Strings.GetString("Phone"),
@@ -57,7 +57,7 @@ namespace CalvaZo.Android
                 }
                 if (!string.IsNullOrEmpty(_sponsor.Email))
                 {
-                    _lstSession.Add(new SponsorDetail
+                    _sponsorDetails.Add(new SponsorDetail
                     {
                         strUserAccount = _sponsor.Email,
                         strIcon = Strings.GetString("MessageFilled"),
@@ -65,7 +65,7 @@ namespace CalvaZo.Android
                 }
                 if (!string.IsNullOrEmpty(_sponsor.Website))
                 {
-                    _lstSession.Add(new SponsorDetail
+                    _sponsorDetails.Add(new SponsorDetail
                     {
                         strUserAccount = _sponsor.Website,
                         strIcon = Strings.GetString("Website"),
@@ -73,7 +73,7 @@ namespace CalvaZo.Android
                 }
                 if (!string.IsNullOrEmpty(_sponsor.Facebook))
                 {
-                    _lstSession.Add(new SponsorDetail
+                    _sponsorDetails.Add(new SponsorDetail
                     {
                         strUserAccount = _sponsor.Facebook,
                         strIcon = Strings.GetString("Facebook"),
@@ -81,28 +81,28 @@ namespace CalvaZo.Android
                 }
                 if (!string.IsNullOrEmpty(_sponsor.Twitter))
                 {
-                    _lstSession.Add(new SponsorDetail
+                    _sponsorDetails.Add(new SponsorDetail
                     {
                         strUserAccount = _sponsor.Twitter,
                         strIcon = Strings.GetString("Twitter"),
                     });
                 } if (!string.IsNullOrEmpty(_sponsor.GooglePlus))
                 {
-                    _lstSession.Add(new SponsorDetail
+                    _sponsorDetails.Add(new SponsorDetail
                     {
                         strUserAccount = _sponsor.GooglePlus,
                         strIcon = Strings.GetString("GooglePlus")
                     });
                 } if (!string.IsNullOrEmpty(_sponsor.LinkedIn))
                 {
-                    _lstSession.Add(new SponsorDetail
+                    _sponsorDetails.Add(new SponsorDetail
                     {
                         strUserAccount = _sponsor.LinkedIn,
                         strIcon = Strings.GetString("LinkedIn"),
                     });
                 } if (!string.IsNullOrEmpty(_sponsor.Profile))
                 {
-                    _lstSession.Add(new SponsorDetail
+                    _sponsorDetails.Add(new SponsorDetail
                     {
                         strDescription = _sponsor.Profile
                     });
@@ -122,7 +122,7 @@ namespace CalvaZo.Android
                 if (holder is SponsorsDetailDescriptionHolder)
                 {
                     SponsorsDetailDescriptionHolder _holder = (SponsorsDetailDescriptionHolder)holder;
-                    if (!Utility.IsTagsOnly(_lstSession[position].strDescription))
+                    if (!Utility.IsTagsOnly(_sponsorDetails[position].strDescription))
                     {
                         _holder.lyt_Description.Visibility = ViewStates.Visible;
                         _holder.txt_Header.Text = context.Resources.GetString(Resource.String.str_Description);
@@ -134,7 +134,7 @@ namespace CalvaZo.Android
                             "\t                                 <head>\n" +
                             "\t                              <link rel=\"stylesheet\" href=\"default.css\">\n" +
                             "\t                                </head>\n" +
-                            "\t                               <body><p align=justify>" + _lstSession[position].strDescription + "</p></body></html>";
+                            "\t                               <body><p align=justify>" + _sponsorDetails[position].strDescription + "</p></body></html>";
                         _holder.webview.Settings.JavaScriptEnabled = true;
                         _holder.webview.Settings.DefaultFontSize = 16;
 
@@ -155,8 +155,8 @@ namespace CalvaZo.Android
                 else
                 {
                     SponsorsDetailUserAccountHolder _holder = (SponsorsDetailUserAccountHolder)holder;
-                    _holder.txt_header.Text = _lstSession[position].strUserAccount;
-                    _holder.txt_icon.Text = _lstSession[position].strIcon;
+                    _holder.txt_header.Text = _sponsorDetails[position].strUserAccount;
+                    _holder.txt_icon.Text = _sponsorDetails[position].strIcon;
                     Linkify.AddLinks(_holder.txt_header, MatchOptions.All);
                 }
             }
@@ -192,19 +192,19 @@ namespace CalvaZo.Android
         {
             get
             {
-                if (_lstSession.Count == 0)
+                if (_sponsorDetails.Count == 0)
                     return View_Header;
 
-                return _lstSession.Count;
+                return _sponsorDetails.Count;
             }
         }
 
         public override int GetItemViewType(int position)
         {
-            if (_lstSession.Count == 0)
+            if (_sponsorDetails.Count == 0)
                 return View_Empty;
 
-            if (!string.IsNullOrEmpty(_lstSession[position].strDescription))
+            if (!string.IsNullOrEmpty(_sponsorDetails[position].strDescription))
                 return View_Item;
 
             return View_Header;
