@@ -244,20 +244,20 @@ namespace CalvaZo.Android
 
 		public override void OnPrepareOptionsMenu(IMenu menu)
 		{
-			IMenuItem filterExibitors = menu.FindItem(Resource.Id.action_Filter);
+			IMenuItem filterSponsors = menu.FindItem(Resource.Id.action_Filter);
 
-			if (filterExibitors != null)
+			if (filterSponsors != null)
 			{
 				// The filter action shows only when sponsors are loaded; the call from
 				// OnCreateView runs before any data arrives, so the menu is hidden until
 				// invalidated again.
 				if (sponsorsList != null && sponsorsList.Count > 0)
 				{
-					filterExibitors.SetVisible(true);
+					filterSponsors.SetVisible(true);
 				}
 				else
 				{
-					filterExibitors.SetVisible(false);
+					filterSponsors.SetVisible(false);
 				}
 			}
 
