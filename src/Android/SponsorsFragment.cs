@@ -509,8 +509,8 @@ namespace CalvaZo.Android
 		{
 			try
 			{
-				var Id = (int)((LinearLayout)sender).Tag;
-				_currentSponsor = _HeaderItems[Id].SponsorItem;
+				var position = (int)((LinearLayout)sender).Tag;
+				_currentSponsor = _HeaderItems[position].SponsorItem;
 
 				Intent intent = new Intent(activity, typeof(SponsorsDetailActivity));
 				intent.PutExtra("SponsorId", _currentSponsor.Id);
@@ -532,8 +532,8 @@ namespace CalvaZo.Android
 				{
 					if (!Utils.IsNetworkAvailable)
 						return;
-					var Id = (int)((ImageView)sender).Tag;
-					_currentSponsor = _HeaderItems[Id].SponsorItem;
+					var position = (int)((ImageView)sender).Tag;
+					_currentSponsor = _HeaderItems[position].SponsorItem;
 
 					// A sponsor without a linked user account cannot be followed, so the tap does
 					// nothing.
