@@ -158,13 +158,13 @@ namespace CalvaZo.Android
 				if (sponsorsList.Count > 0)
 				{
 					_sponsorHeaderItems = new List<SponsorHeaderItems>();
-					foreach (KeyValuePair<string, List<Sponsor>> lst in _dicSponsors)
+					foreach (KeyValuePair<string, List<Sponsor>> level in _dicSponsors)
 					{
-						for (int i = 0; i < lst.Value.Count; i++)
+						for (int i = 0; i < level.Value.Count; i++)
 						{
 							SponsorHeaderItems headerItem = new SponsorHeaderItems();
-							headerItem.SponsorItem = lst.Value[i];
-							headerItem.Headerkey = lst.Key;
+							headerItem.SponsorItem = level.Value[i];
+							headerItem.Headerkey = level.Key;
 							_sponsorHeaderItems.Add(headerItem);
 						}
 					}
