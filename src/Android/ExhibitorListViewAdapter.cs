@@ -22,7 +22,7 @@ namespace CalvaZo.Android
 	{
 		Activity activity;
 		View view;
-		List<Exhibitor> headerItemsList;
+		List<Exhibitor> exhibitorList;
 		int[] m_StickyIndices;
 		char[] m_StickyLetters;
 		string[] m_Titles;
@@ -33,12 +33,12 @@ namespace CalvaZo.Android
 		public ExhibitorListViewAdapter(Activity _activity, global::Android.Support.V4.App.Fragment _fragment, List<Exhibitor> items) : base()
 		{
 			activity = _activity;
-			headerItemsList = items;
+			exhibitorList = items;
 			exhibitorFragment = _fragment;
 
-			m_Titles = new string[headerItemsList.Count];
+			m_Titles = new string[exhibitorList.Count];
 
-			m_Titles = headerItemsList.Select(x => x.Company).ToArray();
+			m_Titles = exhibitorList.Select(x => x.Company).ToArray();
 			// Indices must be built before letters, which read them.
 			m_StickyIndices = GetStickyIndices();
 			m_StickyLetters = GetStickyLetters();
@@ -113,17 +113,17 @@ namespace CalvaZo.Android
 
 		public override int Count
 		{
-			get { return headerItemsList.Count; }
+			get { return exhibitorList.Count; }
 		}
 
 		public override Exhibitor this[int index]
 		{
-			get { return headerItemsList == null ? null : headerItemsList[index]; }
+			get { return exhibitorList == null ? null : exhibitorList[index]; }
 		}
 
 		public override View GetView(int position, View convertView, ViewGroup parent)
 		{
-			Exhibitor item = headerItemsList[position];
+			Exhibitor item = exhibitorList[position];
 			view = convertView;
 			try
 			{
@@ -227,7 +227,7 @@ namespace CalvaZo.Android
 				}
 
 				int MyPosition = (int)(sender as ImageView).Tag;
-				_exhibitor = headerItemsList[MyPosition];
+				_exhibitor = exhibitorList[MyPosition];
 				// Exhibitors without a user id cannot be followed, so the click does nothing.
 				if (string.IsNullOrEmpty(_exhibitor.AspNetUserId)) { return; }
 				using (var exhibitorService = new ExhibitorService())
@@ -249,7 +249,7 @@ namespace CalvaZo.Android
 		public void UpdateData(List<Exhibitor> _items)
 		{
 			// Only the items change; titles and sections are not rebuilt until Restore is called.
-			headerItemsList = _items;
+			exhibitorList = _items;
 			NotifyDataSetChanged();
 		}
 
@@ -339,7 +339,7 @@ namespace CalvaZo.Android
 
 		public void Restore()
 		{
-			m_Titles = headerItemsList.Select(x => x.Company).ToArray();
+			m_Titles = exhibitorList.Select(x => x.Company).ToArray();
 			m_StickyIndices = GetStickyIndices();
 			m_StickyLetters = GetStickyLetters();
 			NotifyDataSetChanged();
