@@ -87,9 +87,7 @@ namespace CalvaZo.Android
 						cache.Add(i);
 					}
 				}
-				int[] indexs = new int[cache.Count];
-				indexs = cache.ToArray();
-				return indexs;
+				return cache.ToArray();
 			}
 			catch (System.Exception ex)
 			{
