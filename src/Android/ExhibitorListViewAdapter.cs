@@ -138,7 +138,7 @@ namespace CalvaZo.Android
 					holder.peopleDp = view.FindViewById<ImageView>(Resource.Id.exhibitorDp);
 					if (!string.IsNullOrEmpty(item.Logo))
 					{
-							Utils.SetRemoteImage(holder.peopleDp, item.Logo, false, false, ContextCompat.GetDrawable(activity, Resource.Drawable.default_userAvatar), default(Utils.ThumbnailSize), 0, 3);
+							Utils.SetRemoteImage(holder.peopleDp, item.Logo, false, false, ContextCompat.GetDrawable(activity, Resource.Drawable.default_userAvatar), Utils.ThumbnailSize.None, 0, 3);
 					}
 					holder.peopleName = view.FindViewById<TextView>(Resource.Id.exhibitorpeopleName);
 					holder.peopleName.SetTypeface(FontFactory.GetGothamMedium(activity), TypefaceStyle.Normal);
