@@ -37,7 +37,7 @@ namespace CalvaZo.Android
         private TextView txt_EmptyView;
         private TextView txt_EmptyViewIcon;
         private LinearLayout lyt_EmptyView;
-        private ListView participantList;
+        private ListView participantListView;
         private ParticipantListAdapter participantAdapter;
         private List<Participant> _listParticipant;
         private LinearLayout lytLoader;
@@ -67,7 +67,7 @@ namespace CalvaZo.Android
                     eventFeatureId = eventFeature.Id;
                 }
                 View rootView = inflater.Inflate(Resource.Layout.layout_participantfragment, container, false);
-                this.participantList = rootView.FindViewById<ListView>(Resource.Id.participantListView);
+                this.participantListView = rootView.FindViewById<ListView>(Resource.Id.participantListView);
                 this.srlParticipant = rootView.FindViewById<SwipeRefreshLayout>(Resource.Id.srlParticipant);
                 this.txt_EmptyView = rootView.FindViewById<TextView>(Resource.Id.txt_EmptyMessage);
                 this.txt_EmptyViewIcon = rootView.FindViewById<TextView>(Resource.Id.txt_EmptyView);
@@ -86,8 +86,8 @@ namespace CalvaZo.Android
                 // The endless-scroll listener takes the refresh layout as well as the list.
                 // LoadMore is raised from it, and LoadMore itself checks that a load is not
                 // finished or already running.
-                scrollListener = new ListEndlessScrollListener(this.srlParticipant, this.participantList);
-                participantList.SetOnScrollListener(scrollListener);
+                scrollListener = new ListEndlessScrollListener(this.srlParticipant, this.participantListView);
+                participantListView.SetOnScrollListener(scrollListener);
                 scrollListener.LoadMore += (obj) =>
                 {
                     LoadMore();
@@ -124,7 +124,7 @@ namespace CalvaZo.Android
                     else
                     {
                         lytLoader.Visibility = ViewStates.Gone;
-                        participantList.Visibility = ViewStates.Gone;
+                        participantListView.Visibility = ViewStates.Gone;
                         lyt_EmptyView.Visibility = ViewStates.Visible;
                     }
                 }
@@ -171,13 +171,13 @@ namespace CalvaZo.Android
                     if (_listParticipant != null && _listParticipant.Count > 0)
                     {
                         lyt_EmptyView.Visibility = ViewStates.Gone;
-                        participantList.Visibility = ViewStates.Visible;
+                        participantListView.Visibility = ViewStates.Visible;
                         // The adapter is created once. Later binds swap its list so the scroll
                         // position and the click handlers are kept.
                         if (participantAdapter == null)
                         {
                             this.participantAdapter = new ParticipantListAdapter(this._listParticipant, this.Activity, this);
-                            this.participantList.Adapter = this.participantAdapter;
+                            this.participantListView.Adapter = this.participantAdapter;
                         }
                         else
                         {
@@ -203,7 +203,7 @@ namespace CalvaZo.Android
                     else
                     {
                         lyt_EmptyView.Visibility = ViewStates.Visible;
-                        participantList.Visibility = ViewStates.Gone;
+                        participantListView.Visibility = ViewStates.Gone;
                     }
                     lytLoader.Visibility = ViewStates.Gone;
             }
@@ -322,7 +322,7 @@ namespace CalvaZo.Android
             {
                 // The top offset of the first child shows whether the list is truly scrolled to
                 // the very top. An empty list counts as 0.
-                int topRowVerticalPosition = (participantList == null || participantList.ChildCount == 0) ? 0 : participantList.GetChildAt(0).Top;
+                int topRowVerticalPosition = (participantListView == null || participantListView.ChildCount == 0) ? 0 : participantListView.GetChildAt(0).Top;
                 // Swipe-to-refresh is turned on only at the very top, so a pull partway down the
                 // list scrolls instead of refreshing.
                 srlParticipant.Enabled = (firstVisibleItem == 0) && (topRowVerticalPosition >= 0);
