@@ -148,8 +148,8 @@ namespace CalvaZo.Android
         /// </summary>
         public async Task LoadAPI(APIGetType ApiGetType)
         {
-            ParticipantService objparticipant = new ParticipantService();
-            JResponse response = await objparticipant.GetAsync(ApiGetType);
+            ParticipantService participantService = new ParticipantService();
+            JResponse response = await participantService.GetAsync(ApiGetType);
             // The list now starts again from its first page, so the scroll listener counts its
             // pages afresh.
             if (ApiGetType == APIGetType.FirstTime)
