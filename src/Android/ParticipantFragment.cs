@@ -88,7 +88,7 @@ namespace CalvaZo.Android
                 // finished or already running.
                 scrollListener = new ListEndlessScrollListener(this.srlParticipant, this.participantListView);
                 participantListView.SetOnScrollListener(scrollListener);
-                scrollListener.LoadMore += (obj) =>
+                scrollListener.LoadMore += (page) =>
                 {
                     LoadMore();
                 };
