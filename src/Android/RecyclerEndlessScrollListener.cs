@@ -18,7 +18,7 @@ namespace CalvaZo.Android
         private Activity _activity;
         private int verticalOffset;
         private AppBarLayout _appBar;
-        private int pos1;
+        private int scrollOffset;
         RecyclerView _recyclerview;
         public int previousTotal=0;
         public Boolean allowPullToRefresh = true;
@@ -150,10 +150,10 @@ namespace CalvaZo.Android
 
                     loading = true;
                 }
-                pos1 = recyclerView.ComputeVerticalScrollOffset();
+                scrollOffset = recyclerView.ComputeVerticalScrollOffset();
                 if (refresher != null)
                 {
-                    if (allowPullToRefresh && verticalOffset == 0 && pos1 < 5)
+                    if (allowPullToRefresh && verticalOffset == 0 && scrollOffset < 5)
                     {
                         refresher.Enabled = true;
                     }
@@ -188,7 +188,7 @@ namespace CalvaZo.Android
             try
             {
                 verticalOffset = e.VerticalOffset;
-                if (allowPullToRefresh && verticalOffset == 0 && pos1 < 5)
+                if (allowPullToRefresh && verticalOffset == 0 && scrollOffset < 5)
                 {
                     refresher.Enabled = true;
 
