@@ -140,14 +140,14 @@ namespace CalvaZo.Android
                 }
                 else if (objSocialMedia.Type == (int)SocialMediaType.Facebook)
                 {
-                    var temp = await new SocialMediaService().GetFBFeed(objSocialMedia.Value);
+                    var fbResponse = await new SocialMediaService().GetFBFeed(objSocialMedia.Value);
                     // If the response has no data the adapter is not rebuilt and the loader stays
                     // visible.
-                    if (temp.data != null)
+                    if (fbResponse.data != null)
                     {
                         // Posts without a message are dropped, so shares or stories with no text
                         // never appear.
-                        FBList = temp.data.FindAll(x => x.message != null);
+                        FBList = fbResponse.data.FindAll(x => x.message != null);
                         BindData();
                     }
                 }
