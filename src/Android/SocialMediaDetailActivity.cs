@@ -211,9 +211,9 @@ namespace CalvaZo.Android
                     if (Utils.IsNetworkAvailable)
                         await LoadAPI(false);
                 }
-                catch (Exception e1)
+                catch (Exception ex)
                 {
-                    Utility.ExceptionHandler(base.Class.Name, "Update->HandleRefresh", e1);
+                    Utility.ExceptionHandler(base.Class.Name, "Update->HandleRefresh", ex);
                 }
 
                 // A Handler built here is tied to the UI thread's looper, so the delayed reset

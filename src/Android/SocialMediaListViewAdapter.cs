@@ -110,9 +110,9 @@ namespace CalvaZo.Android
                 context.StartActivity(intent);
                 Utils.EnterAnim(context);
             }
-            catch (Exception e1)
+            catch (Exception ex)
             {
-                Utility.ExceptionHandler(base.Class.Name, "SocialMediaRowClick", e1);
+                Utility.ExceptionHandler(base.Class.Name, "SocialMediaRowClick", ex);
             }
         }
 
