@@ -98,8 +98,8 @@ namespace CalvaZo.Android
         {
             try
             {
-                var temp = SQLClient<SocialMedia>.Instance.GetAll().Where(x => x.EventFeatureId == eventFeatureId).ToList();
-                if (temp.Count == 0)
+                var cachedLinks = SQLClient<SocialMedia>.Instance.GetAll().Where(x => x.EventFeatureId == eventFeatureId).ToList();
+                if (cachedLinks.Count == 0)
                 {
                     // No cached links and no network leaves only the empty state to show.
                     if (Utils.IsNetworkAvailable)
