@@ -398,7 +398,6 @@ namespace CalvaZo.Android
         void Holder_txtLocation_Click(object sender, EventArgs e)
         {
             int position = (int)(sender as TextView).Tag;
-            Tweet objTweet = listTweet[position];
             // full_name is checked here as well, because the icon's visibility depends on the
             // row's last bind.
             if (listTweet[position].place != null && !string.IsNullOrEmpty(listTweet[position].place.full_name))
@@ -412,7 +411,6 @@ namespace CalvaZo.Android
         void Holder_txtRTLocation_Click(object sender, EventArgs e)
         {
             int position = (int)(sender as TextView).Tag;
-            Tweet objTweet = listTweet[position];
             if (listTweet[position].retweeted_status.place != null && !string.IsNullOrEmpty(listTweet[position].retweeted_status.place.full_name))
             {
                 Intent intent = new Intent(context, typeof(SessionLocationActivity));
@@ -429,7 +427,6 @@ namespace CalvaZo.Android
         {
             int position = (int)(sender as LinearLayout).Tag;
 
-            Tweet objTweet = listTweet[position];
             if (listTweet[position].user != null && !string.IsNullOrEmpty(listTweet[position].user.screen_name))
             {
                 // The screen_name is put into the URL as it is, with no escaping.
@@ -446,7 +443,6 @@ namespace CalvaZo.Android
         {
             int position = (int)(sender as LinearLayout).Tag;
 
-            Tweet objTweet = listTweet[position];
             if (listTweet[position].retweeted_status.user != null && !string.IsNullOrEmpty(listTweet[position].retweeted_status.user.screen_name))
             {
                 Intent i = new Intent(Intent.ActionView,
