@@ -89,7 +89,7 @@ namespace CalvaZo.Android
 		public async Task LoadAPI(bool isTimeBasedApi=false)
 		{
 			ExhibitorService service = new ExhibitorService();
-			JResponse response = await service.GetAsync(eventFeatureId, isTimeBasedApi);
+			await service.GetAsync(eventFeatureId, isTimeBasedApi);
 			ReloadData ();
 		}
 		public void BindData()

@@ -149,7 +149,7 @@ namespace CalvaZo.Android
         public async Task LoadAPI(APIGetType ApiGetType)
         {
             ParticipantService participantService = new ParticipantService();
-            JResponse response = await participantService.GetAsync(ApiGetType);
+            await participantService.GetAsync(ApiGetType);
             // The list now starts again from its first page, so the scroll listener counts its
             // pages afresh.
             if (ApiGetType == APIGetType.FirstTime)

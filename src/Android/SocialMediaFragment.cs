@@ -128,7 +128,7 @@ namespace CalvaZo.Android
         public async Task LoadAPI(bool isTimeBasedApi = false)
         {
             var socialService = new SocialMediaService();
-            var response = await socialService.GetAsync(eventFeatureId, isTimeBasedApi);
+            await socialService.GetAsync(eventFeatureId, isTimeBasedApi);
             BindData();
         }
 
