@@ -98,8 +98,8 @@ namespace CalvaZo.Android
         {
             try
             {
-                var temp = SQLClient<SocialMedia>.Instance.GetAll().Where(x => x.EventFeatureId == eventFeatureId).ToList();
-                if (temp.Count == 0)
+                var cachedLinks = SQLClient<SocialMedia>.Instance.GetAll().Where(x => x.EventFeatureId == eventFeatureId).ToList();
+                if (cachedLinks.Count == 0)
                 {
                     // No cached links and no network leaves only the empty state to show.
                     if (Utils.IsNetworkAvailable)
@@ -128,7 +128,7 @@ namespace CalvaZo.Android
         public async Task LoadAPI(bool isTimeBasedApi = false)
         {
             var socialService = new SocialMediaService();
-            var response = await socialService.GetAsync(eventFeatureId, isTimeBasedApi);
+            await socialService.GetAsync(eventFeatureId, isTimeBasedApi);
             BindData();
         }
 

@@ -158,13 +158,13 @@ namespace CalvaZo.Android
 				if (sponsorsList.Count > 0)
 				{
 					_sponsorHeaderItems = new List<SponsorHeaderItems>();
-					foreach (KeyValuePair<string, List<Sponsor>> lst in _dicSponsors)
+					foreach (KeyValuePair<string, List<Sponsor>> level in _dicSponsors)
 					{
-						for (int i = 0; i < lst.Value.Count; i++)
+						for (int i = 0; i < level.Value.Count; i++)
 						{
 							SponsorHeaderItems headerItem = new SponsorHeaderItems();
-							headerItem.SponsorItem = lst.Value[i];
-							headerItem.Headerkey = lst.Key;
+							headerItem.SponsorItem = level.Value[i];
+							headerItem.Headerkey = level.Key;
 							_sponsorHeaderItems.Add(headerItem);
 						}
 					}
@@ -244,20 +244,20 @@ namespace CalvaZo.Android
 
 		public override void OnPrepareOptionsMenu(IMenu menu)
 		{
-			IMenuItem filterExibitors = menu.FindItem(Resource.Id.action_Filter);
+			IMenuItem filterSponsors = menu.FindItem(Resource.Id.action_Filter);
 
-			if (filterExibitors != null)
+			if (filterSponsors != null)
 			{
 				// The filter action shows only when sponsors are loaded; the call from
 				// OnCreateView runs before any data arrives, so the menu is hidden until
 				// invalidated again.
 				if (sponsorsList != null && sponsorsList.Count > 0)
 				{
-					filterExibitors.SetVisible(true);
+					filterSponsors.SetVisible(true);
 				}
 				else
 				{
-					filterExibitors.SetVisible(false);
+					filterSponsors.SetVisible(false);
 				}
 			}
 
@@ -509,8 +509,8 @@ namespace CalvaZo.Android
 		{
 			try
 			{
-				var Id = (int)((LinearLayout)sender).Tag;
-				_currentSponsor = _HeaderItems[Id].SponsorItem;
+				var position = (int)((LinearLayout)sender).Tag;
+				_currentSponsor = _HeaderItems[position].SponsorItem;
 
 				Intent intent = new Intent(activity, typeof(SponsorsDetailActivity));
 				intent.PutExtra("SponsorId", _currentSponsor.Id);
@@ -532,8 +532,8 @@ namespace CalvaZo.Android
 				{
 					if (!Utils.IsNetworkAvailable)
 						return;
-					var Id = (int)((ImageView)sender).Tag;
-					_currentSponsor = _HeaderItems[Id].SponsorItem;
+					var position = (int)((ImageView)sender).Tag;
+					_currentSponsor = _HeaderItems[position].SponsorItem;
 
 					// A sponsor without a linked user account cannot be followed, so the tap does
 					// nothing.
