@@ -158,7 +158,7 @@ namespace CalvaZo.Android
 		private async void HandleRefresh (object sender, EventArgs e)
 		{
 			try {
-				// The flag blocks overlapping refreshes. It is cleared only by wf, after a fixed
+				// The flag blocks overlapping refreshes. It is cleared only by ResetRefresh, after a fixed
 				// 5000 ms delay, so a second pull within five seconds of a refresh finishing does
 				// nothing.
 				if (!refreshInProgress) {
@@ -174,7 +174,7 @@ namespace CalvaZo.Android
 					var handler = new Handler ();
 					// The spinner stays visible for 5 seconds after the load returns, whatever the
 					// outcome.
-					handler.PostDelayed (wf, 5000);
+					handler.PostDelayed (ResetRefresh, 5000);
 				}
 			} catch (Exception ex) {
 				Utility.ExceptionHandler (this.Class.Name, "HandleRefresh", ex);
@@ -267,7 +267,7 @@ namespace CalvaZo.Android
 		/// Runs 5 seconds after a refresh to unlock the next refresh and stop the spinner on the UI
 		/// thread.
 		/// </summary>
-		void wf ()
+		void ResetRefresh ()
 		{
 			refreshInProgress = false;
 			if (this != null) {

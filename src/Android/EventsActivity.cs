@@ -567,7 +567,7 @@ namespace CalvaZo.Android
 		{
 
 			try {
-				// The flag makes further pull gestures do nothing until ov clears it, so refreshes
+				// The flag makes further pull gestures do nothing until ResetRefresh clears it, so refreshes
 				// never overlap.
 				if (!refreshInProgress) {
 					refreshInProgress = true;
@@ -587,7 +587,7 @@ namespace CalvaZo.Android
 					Handler mHandler = new Handler();
 					// The spinner and the flag are cleared 5 seconds after the load ends, not at
 					// once, so a new refresh can start no sooner than that.
-					mHandler.PostDelayed(new System.Action(ov), 5000);
+					mHandler.PostDelayed(new System.Action(ResetRefresh), 5000);
 				}
 
 
@@ -697,7 +697,7 @@ namespace CalvaZo.Android
 
 		#endregion
 
-		void ov(){
+		void ResetRefresh(){
 			refreshInProgress = false;
 			// Due to service not ending
 			if (this != null)
