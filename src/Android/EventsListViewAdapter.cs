@@ -202,30 +202,30 @@ namespace CalvaZo.Android
 				bool IsValid;
 				var pos = (int)(sender as LinearLayout).Tag;
 				_currentEvent = _HeaderItems [pos].EventItem;
-				Intent mapIntent = null;
+				Intent intent = null;
 				if (_currentEvent.IsCheckedin) {
 					IsValid = true;
 
 					Utility.EventId = _currentEvent.Id;
 					SharedPreferences.Instance.EventId = Convert.ToInt32 (_currentEvent.Id);
 
-					mapIntent = new Intent (activity, typeof(MainActivity));
-					mapIntent.SetFlags (ActivityFlags.ClearTop | ActivityFlags.NewTask);
+					intent = new Intent (activity, typeof(MainActivity));
+					intent.SetFlags (ActivityFlags.ClearTop | ActivityFlags.NewTask);
 					if (Utility.App.EnableActivityFeed) {
-						mapIntent.PutExtra ("open", 1);
+						intent.PutExtra ("open", 1);
 					} else {
-						mapIntent.PutExtra ("open", 0);
+						intent.PutExtra ("open", 0);
 					}
 				} else {
 					switch (_currentEvent.Visibility) {
 					case 1:
 						IsValid = true;
-						mapIntent = new Intent (activity, typeof(EventDetailActivity));
+						intent = new Intent (activity, typeof(EventDetailActivity));
 						break;
 					case 2:
 						if (_currentEvent.IsCheckedin) {
 							IsValid = true;
-							mapIntent = new Intent (activity, typeof(EventDetailActivity));
+							intent = new Intent (activity, typeof(EventDetailActivity));
 						} else {
 							IsValid = false;
 							View dialogview = activity.LayoutInflater.Inflate (Resource.Layout.DialogLayout, null);
@@ -240,27 +240,27 @@ namespace CalvaZo.Android
 							builder.SetView (dialogview);
 							builder.SetPositiveButton (Resource.String.ok_title, OkClicked);
 							builder.SetNegativeButton (Resource.String.cancel_title, CancelClicked);
-							AlertDialog alert1 = builder.Create ();
-							alert1.Show ();
+							AlertDialog dialog = builder.Create ();
+							dialog.Show ();
 						}
 						break;
 					case 3:
 						IsValid = true;
-						mapIntent = new Intent (activity, typeof(EventDetailActivity));
+						intent = new Intent (activity, typeof(EventDetailActivity));
 						break;
 					default:
 						IsValid = true;
-						mapIntent = new Intent (activity, typeof(EventDetailActivity));
+						intent = new Intent (activity, typeof(EventDetailActivity));
 						break;
 					}
 					if (IsValid) {
-						mapIntent.PutExtra ("IsFromMenu", 2);
-						mapIntent.PutExtra ("EventData", Newtonsoft.Json.JsonConvert.SerializeObject (this._currentEvent));
+						intent.PutExtra ("IsFromMenu", 2);
+						intent.PutExtra ("EventData", Newtonsoft.Json.JsonConvert.SerializeObject (this._currentEvent));
 					}
 				}
 
 				if (IsValid) {
-					activity.StartActivity (mapIntent);
+					activity.StartActivity (intent);
 
 					Utils.EnterAnim (activity);
 					activity.Finish ();
@@ -273,15 +273,15 @@ namespace CalvaZo.Android
 		public void OkClicked (object sender, EventArgs e)
 		{
 			try {
-				AlertDialog alert1 = (AlertDialog)sender;
-				EditText edt_EventCode = (EditText)alert1.FindViewById (Resource.Id.edt_EventCode);
+				AlertDialog dialog = (AlertDialog)sender;
+				EditText edt_EventCode = (EditText)dialog.FindViewById (Resource.Id.edt_EventCode);
 				if (string.IsNullOrEmpty (edt_EventCode.Text)) {
 					Utils.CustomToast (activity, activity.Resources.GetString (Resource.String.dialog_message));
 				} else if (edt_EventCode.Text == _currentEvent.EventCode) {
-					var mapIntent = new Intent (activity, typeof(EventDetailActivity));
-					mapIntent.PutExtra ("IsFromMenu", 2);
-					mapIntent.PutExtra ("EventData", Newtonsoft.Json.JsonConvert.SerializeObject (this._currentEvent));
-					activity.StartActivity (mapIntent);
+					var intent = new Intent (activity, typeof(EventDetailActivity));
+					intent.PutExtra ("IsFromMenu", 2);
+					intent.PutExtra ("EventData", Newtonsoft.Json.JsonConvert.SerializeObject (this._currentEvent));
+					activity.StartActivity (intent);
 
 					Utils.EnterAnim (activity);
 					activity.Finish ();
