@@ -26,9 +26,9 @@ namespace CalvaZo.Android
 		/// </summary>
 		private View view;
 
-		public ApplicationListAdapter(List<Applications> _listTestimonial, Activity _activity)
+		public ApplicationListAdapter(List<Applications> _listApplications, Activity _activity)
 		{
-			listApp = _listTestimonial;
+			listApp = _listApplications;
 			activity = _activity;
 		}
 
