@@ -34,16 +34,16 @@ namespace CalvaZo.Android
 			return "Rounded";
 		}
 
-		public Bitmap Transform(Bitmap p0)
+		public Bitmap Transform(Bitmap source)
 		{
 			try
 			{
-				int size = Math.Min(p0.Width, p0.Height);
-				int x = (p0.Width - size) / 2;
-				int y = (p0.Height - size) / 2;
+				int size = Math.Min(source.Width, source.Height);
+				int x = (source.Width - size) / 2;
+				int y = (source.Height - size) / 2;
 				// A 300x200 source gives size 200, x 50, y 0.
-				squaredBitmap = Bitmap.CreateBitmap(p0, x, y, size, size);
-				Bitmap bitmap = Bitmap.CreateBitmap(size, size, p0.GetConfig());
+				squaredBitmap = Bitmap.CreateBitmap(source, x, y, size, size);
+				Bitmap bitmap = Bitmap.CreateBitmap(size, size, source.GetConfig());
 				if (bitmap != null) { canvas = new Canvas(bitmap); }
 				Paint paint = new Paint();
 				BitmapShader shader = new BitmapShader(squaredBitmap, Shader.TileMode.Clamp, Shader.TileMode.Clamp);
@@ -62,11 +62,11 @@ namespace CalvaZo.Android
 					// the bitmap.
 					if (canvas != null) { canvas.DrawCircle(canvas.Width / 2f, canvas.Width / 2f, (canvas.Width / 2f) - (borderWidth / 2f), borderPaint); }
 				}
-				if (squaredBitmap != p0)
+				if (squaredBitmap != source)
 				{
 					// Picasso expects the input recycled when a new bitmap is returned; only
-					// once the circle is drawn, so a failure above still returns p0 intact.
-					p0.Recycle();
+					// once the circle is drawn, so a failure above still returns source intact.
+					source.Recycle();
 				}
 				squaredBitmap.Recycle();
 				return bitmap;
@@ -74,7 +74,7 @@ namespace CalvaZo.Android
 			catch (Exception ex)
 			{
                 Utility.ExceptionHandler(this.Class.Name, "CicleTransformation", ex);
-				return p0;
+				return source;
 			}
 
 		}
