@@ -14,8 +14,8 @@ namespace CalvaZo.Android
     [BroadcastReceiver(Name = "com.welriria.invite.Alarm_Action", Enabled = true)]
 	public class NotificationReceiver : BroadcastReceiver
     {
-        private Session objSession;
-        private  int Id;
+        private Session session;
+        private  int notificationId;
         private string sessionId;
         public NotificationReceiver() { }
 
@@ -28,33 +28,33 @@ namespace CalvaZo.Android
                 sessionId = intent.GetStringExtra("sessionId");
                 // The session is read from local storage; if it is missing, the title and text
                 // lines below throw and only the handler runs.
-                objSession= SQLClient<Session>.Instance.GetById(sessionId);
-                 Id = intent.GetIntExtra("notificationId",0);
+                session= SQLClient<Session>.Instance.GetById(sessionId);
+                 notificationId = intent.GetIntExtra("notificationId",0);
 
-                var intent1 = new Intent(context,typeof(SplashScreenActivity));
+                var splashIntent = new Intent(context,typeof(SplashScreenActivity));
 					// The notification id doubles as the request code, so each reminder keeps its
 					// own pending intent and UpdateCurrent refreshes only that one.
-					var pendingIntent = PendingIntent.GetActivity(context, Id, intent1,
+					var pendingIntent = PendingIntent.GetActivity(context, notificationId, splashIntent,
 							PendingIntentFlags.UpdateCurrent);
 
                     NotificationManagerCompat notificationManager = NotificationManagerCompat.From(context);
 
             var builder = new NotificationCompat.Builder(context);
             builder.SetSmallIcon (Resource.Drawable.logonoti);
-            builder.SetContentTitle (objSession.LocaleTitle);
+            builder.SetContentTitle (session.LocaleTitle);
             builder.SetOnlyAlertOnce (true);
             builder.SetContentIntent(pendingIntent);
-            builder.SetContentText(objSession.Location);
+            builder.SetContentText(session.Location);
             builder.SetWhen (JavaSystem.CurrentTimeMillis ());
             builder.SetAutoCancel (true);
             builder.SetPriority((int)NotificationPriority.High);
 
             global::Android.App.Notification notification = builder.Build ();
             notification.Color = ContextCompat.GetColor(context, Resource.Color.Logo);
-            NotificationManager app = (NotificationManager)context.GetSystemService (Context.NotificationService);
+            NotificationManager manager = (NotificationManager)context.GetSystemService (Context.NotificationService);
             // Posting under the same id replaces an earlier reminder for that id instead of adding
             // a second one.
-            app.Notify (Id, notification);
+            manager.Notify (notificationId, notification);
 
 			}
 			catch (System.Exception ex)
