@@ -28,7 +28,7 @@ namespace CalvaZo.Android
         global::Android.Support.V7.Widget.Toolbar toolbar;
         private MapView mapView;
         private GoogleMap googleMap;
-        EventDetailsScreenOpenFrom IsFromMenu;
+        EventDetailsScreenOpenFrom openedFrom;
 
         private const string MAP_FRAGMENT_TAG = "MAP_FRAGMENT";
 
@@ -48,7 +48,7 @@ namespace CalvaZo.Android
                 SetContentView(Resource.Layout.EventDetails_Layout);
                 toolbar = FindViewById<global::Android.Support.V7.Widget.Toolbar>(Resource.Id.toolbar);
                 _eventItem = JsonConvert.DeserializeObject<Event>(Intent.GetStringExtra("EventData"));
-                IsFromMenu = (EventDetailsScreenOpenFrom)Intent.GetIntExtra("IsFromMenu",0);
+                openedFrom = (EventDetailsScreenOpenFrom)Intent.GetIntExtra("IsFromMenu",0);
                 SetUpActionBar();
                 imgView_eventLogo = FindViewById<ImageView>(Resource.Id.imgView_eventLogo);
 
@@ -397,7 +397,7 @@ namespace CalvaZo.Android
                 SupportActionBar.Title = _eventItem.LocaleName;
                 SupportActionBar.SetHomeButtonEnabled(true);
                 SupportActionBar.SetDisplayHomeAsUpEnabled(true);
-                if (IsFromMenu == EventDetailsScreenOpenFrom.EventActivity)
+                if (openedFrom == EventDetailsScreenOpenFrom.EventActivity)
                 {
                     SupportActionBar.SetHomeAsUpIndicator(Resource.Drawable.back_Icon);
                 }
@@ -471,7 +471,7 @@ namespace CalvaZo.Android
 
             try
             {
-                switch (IsFromMenu)
+                switch (openedFrom)
                 {
                     case EventDetailsScreenOpenFrom.SplashScreen:
                         Intent mainActivityIntent = new Intent(this, typeof(MainActivity));
