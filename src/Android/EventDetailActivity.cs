@@ -480,14 +480,14 @@ namespace CalvaZo.Android
                         break;
 
                     case EventDetailsScreenOpenFrom.MainActivity:
-                        Intent MainActivity = new Intent(this, typeof(MainActivity));
-                        MainActivity.PutExtra("open", 1);
-                        StartActivity(MainActivity);
+                        Intent feedIntent = new Intent(this, typeof(MainActivity));
+                        feedIntent.PutExtra("open", 1);
+                        StartActivity(feedIntent);
                         break;
 
                     case EventDetailsScreenOpenFrom.EventActivity:
-                        Intent EventActivity = new Intent(this, typeof(EventsActivity));
-                        StartActivity(EventActivity);
+                        Intent eventsIntent = new Intent(this, typeof(EventsActivity));
+                        StartActivity(eventsIntent);
                         break;
                 }
 
