@@ -33,7 +33,7 @@ namespace CalvaZo.Android
 	public class MainActivity : BaseActivity,DrawerLayout.IDrawerListener
 	{
 		LeftNavAdapter adapter;
-		global::Android.Support.V4.App.Fragment f;
+		global::Android.Support.V4.App.Fragment currentFragment;
 		string title;
 		private event Action<int> DataLoaded;
 		public global::Android.Support.V7.Widget.Toolbar toolbar;
@@ -424,7 +424,7 @@ namespace CalvaZo.Android
 			try
 			{
 				Console.Error.WriteLine("pos-->{0}", pos);
-				f = null;
+				currentFragment = null;
 				// An empty name falls back to the schedule title. The EventDetails case then
 				// overrides the title with the event name.
 				title = name != string.Empty ? name : (string)GetString(Resource.String.schedule_title);
@@ -435,36 +435,36 @@ namespace CalvaZo.Android
 						// EventId, not the one loaded in OnCreate.
 						objEvent = SQLClient<Event>.Instance.GetById(Utility.EventId.ToString());
 						title = objEvent.LocaleName;
-						f = new EventDetailsFragment(objEvent);
+						currentFragment = new EventDetailsFragment(objEvent);
 						break;
 					case "Activity":
-						f = new ActivityFragment();
+						currentFragment = new ActivityFragment();
 						break;
 					case "Exhibitor":
 						// The feature fragments all take eventFeatures. Callers must set that
 						// field before calling, as drawerLeft_ItemClick does.
-						f = new ExhibitorFragment(eventFeatures);
+						currentFragment = new ExhibitorFragment(eventFeatures);
 						break;
 					case "Schedule":
-						f = new ScheduleFragment(eventFeatures);
+						currentFragment = new ScheduleFragment(eventFeatures);
 						break;
 					case "Speaker":
-						f = new SpeakersFragment(eventFeatures);
+						currentFragment = new SpeakersFragment(eventFeatures);
 						break;
 					case "Sponsor":
-						f = new SponsorsFragment(eventFeatures);
+						currentFragment = new SponsorsFragment(eventFeatures);
 						break;
 					case "WebView":
-						f = new WebViewFragment(eventFeatures);
+						currentFragment = new WebViewFragment(eventFeatures);
 						break;
 					case "Informations":
-						f = new InformationFragment(eventFeatures);
+						currentFragment = new InformationFragment(eventFeatures);
 						break;
 					case "SocialMedias":
-						f = new SocialMediaFragment(eventFeatures);
+						currentFragment = new SocialMediaFragment(eventFeatures);
 						break;
 					case "ImageGallery":
-						f = new GalleryFragment(eventFeatures);
+						currentFragment = new GalleryFragment(eventFeatures);
 						break;
 					case "InfoDetailView":
 						Information information = null;
@@ -479,7 +479,7 @@ namespace CalvaZo.Android
 						}
 						try
 						{
-							f = new InformationDetailFragment(information,eventFeatures);
+							currentFragment = new InformationDetailFragment(information,eventFeatures);
 						}
 						catch (Exception e)
 						{
@@ -487,29 +487,29 @@ namespace CalvaZo.Android
 						}
 						break;
 					case "Dialogues":
-						f = new DialogueFragment(eventFeatures);
+						currentFragment = new DialogueFragment(eventFeatures);
 						break;
 					case "Testimonials":
-						f = new TestimonialFragment(eventFeatures);
+						currentFragment = new TestimonialFragment(eventFeatures);
 						break;
 					case "About":
-						f = new AboutFragment(eventFeatures);
+						currentFragment = new AboutFragment(eventFeatures);
 						break;
 					case "Participants":
-						f = new ParticipantFragment(eventFeatures);
+						currentFragment = new ParticipantFragment(eventFeatures);
 						break;
 					default:
 						break;
 				}
-				// An unknown or empty feature name leaves f null. In that case the current
+				// An unknown or empty feature name leaves currentFragment null. In that case the current
 				// fragment, title and menu are all left as they were.
-				if (f == null)
+				if (currentFragment == null)
 					return;
 				SupportActionBar.Title = title;
 				Utils.EditToolbar(toolbar, this);
 				// The fragment is tagged with its title, and it replaces whatever is in the
 				// container.
-				SupportFragmentManager.BeginTransaction().Replace(Resource.Id.child_fragment_container, f, title).Commit();
+				SupportFragmentManager.BeginTransaction().Replace(Resource.Id.child_fragment_container, currentFragment, title).Commit();
 				// This forces OnPrepareOptionsMenu to run again, so the toolbar items match the
 				// newly selected feature.
 				SupportInvalidateOptionsMenu();
@@ -582,10 +582,10 @@ namespace CalvaZo.Android
 					// eventFeatures is cleared, so the options menu falls back to the Activity
 					// items (the refresh icon) instead of the last feature's search.
 					eventFeatures = null;
-					f = new EventDetailsFragment(objEvent);
+					currentFragment = new EventDetailsFragment(objEvent);
 					SupportActionBar.Title = objEvent.LocaleName;
 					Utils.EditToolbar(toolbar, this);
-					SupportFragmentManager.BeginTransaction().Replace(Resource.Id.child_fragment_container, f, title).Commit();
+					SupportFragmentManager.BeginTransaction().Replace(Resource.Id.child_fragment_container, currentFragment, title).Commit();
 					SupportInvalidateOptionsMenu();
 				}
 			}
@@ -602,11 +602,11 @@ namespace CalvaZo.Android
 				// Opening the drawer closes an open notification panel first. Sliding it right by
 				// its own width moves it fully off screen before it is hidden. Utils.SliderOpened
 				// is reset so the next refresh tap opens it again.
-				if (this.f is ActivityFragment)
+				if (this.currentFragment is ActivityFragment)
 				{
 					if (Utils.SliderOpened)
 					{
-						ActivityFragment fragment = this.f as ActivityFragment;
+						ActivityFragment fragment = this.currentFragment as ActivityFragment;
 						TranslateAnimation anim = new TranslateAnimation(
 							0,
 							fragment.lyt_NotificationSlider.Width,
@@ -618,9 +618,9 @@ namespace CalvaZo.Android
 						Utils.SliderOpened = false;
 					}
 				}
-				else if (this.f is EventDetailsFragment && Utils.SliderOpened)
+				else if (this.currentFragment is EventDetailsFragment && Utils.SliderOpened)
 				{
-					EventDetailsFragment fragment = this.f as EventDetailsFragment;
+					EventDetailsFragment fragment = this.currentFragment as EventDetailsFragment;
 					TranslateAnimation anim = new TranslateAnimation(
 						0,
 						fragment.lyt_NotificationSlider.Width,
@@ -691,10 +691,10 @@ namespace CalvaZo.Android
 						searchIMenuItem = menu.FindItem(Resource.Id.search);
 						View exhibitorActionView = MenuItemCompat.GetActionView(searchIMenuItem);
 						search = (global::Android.Support.V7.Widget.SearchView)exhibitorActionView.JavaCast<global::Android.Support.V7.Widget.SearchView>();
-						// The cast relies on f having been created for the same feature by
+						// The cast relies on currentFragment having been created for the same feature by
 						// SetupContainer. Any other fragment type makes the cast null and the
 						// subscription throws, which the catch logs.
-						search.QueryTextChange += (f as ExhibitorFragment).TextQueryChange;
+						search.QueryTextChange += (currentFragment as ExhibitorFragment).TextQueryChange;
 						break;
 					case "Summit Aggenda":
 						MenuInflater.Inflate(Resource.Menu.schedule_menu, menu);
@@ -704,19 +704,19 @@ namespace CalvaZo.Android
 						searchIMenuItem = menu.FindItem(Resource.Id.speakers_search);
 						View speakerActionView = MenuItemCompat.GetActionView(searchIMenuItem);
 						search = (global::Android.Support.V7.Widget.SearchView)speakerActionView.JavaCast<global::Android.Support.V7.Widget.SearchView>();
-						search.QueryTextChange += (f as SpeakersFragment).TextQueryChange;
+						search.QueryTextChange += (currentFragment as SpeakersFragment).TextQueryChange;
 						break;
 					case "Sponsor":
 						MenuInflater.Inflate(Resource.Menu.sponsor_search_icon, menu);
 						searchIMenuItem = menu.FindItem(Resource.Id.sponsors_search);
 						View sponsorActionView = MenuItemCompat.GetActionView(searchIMenuItem);
 						search = (global::Android.Support.V7.Widget.SearchView)sponsorActionView.JavaCast<global::Android.Support.V7.Widget.SearchView>();
-						search.QueryTextChange += (f as SponsorsFragment).TextQueryChange;
+						search.QueryTextChange += (currentFragment as SponsorsFragment).TextQueryChange;
 						break;
 				}
 				// Only the features with a search item reach this point with a non-null search
 				// view.
-				if (f != null && search != null)
+				if (currentFragment != null && search != null)
 				{
 					
 					search.SetIconifiedByDefault(true);
@@ -880,9 +880,9 @@ namespace CalvaZo.Android
                  * The home icon ID is always android.R.id.home*/
 						return true;
 					case Resource.Id.refresh:
-						if (this.f is ActivityFragment)
+						if (this.currentFragment is ActivityFragment)
 						{
-							ActivityFragment fragment = this.f as ActivityFragment;
+							ActivityFragment fragment = this.currentFragment as ActivityFragment;
 							if (!Utils.SliderOpened)
 							{
 								fragment.lyt_NotificationSlider.Visibility = ViewStates.Visible;
@@ -900,9 +900,9 @@ namespace CalvaZo.Android
 								fragment.lyt_NotificationSlider.Visibility = ViewStates.Gone;
 							}
 						}
-						else if (this.f is EventDetailsFragment)
+						else if (this.currentFragment is EventDetailsFragment)
 						{
-							EventDetailsFragment fragment = this.f as EventDetailsFragment;
+							EventDetailsFragment fragment = this.currentFragment as EventDetailsFragment;
 							if (!Utils.SliderOpened)
 							{
 								// This local shadows the field of the same name and uses the same
@@ -919,7 +919,7 @@ namespace CalvaZo.Android
 								fragment.lyt_NotificationSlider.Visibility = ViewStates.Gone;
 							}
 						}
-						// The shared flag flips on every refresh tap, even when f is neither
+						// The shared flag flips on every refresh tap, even when currentFragment is neither
 						// fragment type.
 						Utils.SliderOpened = !Utils.SliderOpened;
 						return true;
@@ -943,7 +943,7 @@ namespace CalvaZo.Android
 				{
 					// On the Activity or event details screen, Back with the drawer open asks
 					// before exiting. On other screens it only closes the drawer.
-					if (f is ActivityFragment || f is EventDetailsFragment)
+					if (currentFragment is ActivityFragment || currentFragment is EventDetailsFragment)
 					{
 						global::Android.App.AlertDialog.Builder builder = new global::Android.App.AlertDialog.Builder(this);
 						builder.SetTitle("Are you sure want to exit the app?");
