@@ -746,15 +746,15 @@ namespace CalvaZo.Android
 			{
 				int searchPlateId = searchView.Context.Resources.GetIdentifier("android:id/search_src_text", null, null);
 				searchView.QueryHint = "Search";
-				var searchImgId = searchView.FindViewById(Resource.Id.search_mag_icon);
-				((ImageView)searchImgId).SetColorFilter(Utils.TopNavBarForegroundColor, PorterDuff.Mode.SrcAtop);
+				var searchIcon = searchView.FindViewById(Resource.Id.search_mag_icon);
+				((ImageView)searchIcon).SetColorFilter(Utils.TopNavBarForegroundColor, PorterDuff.Mode.SrcAtop);
 				global::Android.Support.V7.Widget.SearchView.SearchAutoComplete autoComlatTextView = (global::Android.Support.V7.Widget.SearchView.SearchAutoComplete)searchView.FindViewById(Resource.Id.search_src_text);
 				autoComlatTextView.SetTextColor(Utils.TopNavBarForegroundColor);
 				autoComlatTextView.SetHintTextColor(Utils.TopNavBarForegroundColor);
-				ImageView v = searchView.FindViewById<ImageView>(Resource.Id.search_close_btn);
-				Drawable d = ContextCompat.GetDrawable(this, Resource.Drawable.SearchViewIconClose);
-				d.SetColorFilter(Utils.TopNavBarForegroundColor, PorterDuff.Mode.SrcAtop);
-				v.SetImageDrawable(d);
+				ImageView closeButton = searchView.FindViewById<ImageView>(Resource.Id.search_close_btn);
+				Drawable closeIcon = ContextCompat.GetDrawable(this, Resource.Drawable.SearchViewIconClose);
+				closeIcon.SetColorFilter(Utils.TopNavBarForegroundColor, PorterDuff.Mode.SrcAtop);
+				closeButton.SetImageDrawable(closeIcon);
 
 			}
 			catch (Exception ex)
