@@ -459,11 +459,11 @@ namespace CalvaZo.Android
 		{
 			MarkerOptions markerOptions = new MarkerOptions();
 			try{
-				var bitMap =ContextCompat.GetDrawable(Activity, Resource.Drawable.locationpin);
+				var drawable =ContextCompat.GetDrawable(Activity, Resource.Drawable.locationpin);
 				// Multiply tints the pin with the navigation bar colour and keeps its shading.
-				bitMap.SetColorFilter(Utils.TopNavBackgroundColor,PorterDuff.Mode.Multiply);
-				Bitmap bMap =Utils.drawableToBitmap(bitMap);
-				BitmapDescriptor descriptor = BitmapDescriptorFactory.FromBitmap(bMap);
+				drawable.SetColorFilter(Utils.TopNavBackgroundColor,PorterDuff.Mode.Multiply);
+				Bitmap bitmap =Utils.drawableToBitmap(drawable);
+				BitmapDescriptor descriptor = BitmapDescriptorFactory.FromBitmap(bitmap);
 				markerOptions.SetPosition(new global::Android.Gms.Maps.Model.LatLng(lat, longi));
 				markerOptions.SetTitle(_eventItem.LocaleName);
 				markerOptions.SetIcon(descriptor);
