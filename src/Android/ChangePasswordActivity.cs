@@ -94,30 +94,30 @@ namespace CalvaZo.Android
 			{
 				UserService objUserService = new UserService();
 				JObject objUserJObject = new JObject();
-				JResponse jObject = new JResponse();
+				JResponse response = new JResponse();
 				// The current password is checked first; a refusal (or no answer) stops the flow
 				// before the change call is made.
 				objUserJObject.Add("Password", edtTxtCurrentPassword.Text);
-                    jObject = await APIClient.Instance.GetLogin(Utility.CurrentUser.Email, edtTxtCurrentPassword.Text);
-				if(jObject != null && jObject.IsSuccess)
+                    response = await APIClient.Instance.GetLogin(Utility.CurrentUser.Email, edtTxtCurrentPassword.Text);
+				if(response != null && response.IsSuccess)
 				{
 					objUserJObject = new JObject();
 					objUserJObject.Add("Password", edtTxtNewPassword.Text);
 					objUserJObject.Add("ConfirmPassword", edtTxtConfirmPassword.Text);
 					// The email is the signed-in user's, whose password was just checked.
 					objUserJObject.Add("Email", Utility.CurrentUser.Email);
-                        jObject = await objUserService.ChangePassword(objUserJObject);
+                        response = await objUserService.ChangePassword(objUserJObject);
 					// The screen closes only when the change is accepted; otherwise the user stays
 					// to retry.
-					if(jObject.IsSuccess)
+					if(response.IsSuccess)
 					{
 						ClickOkBtn(true);
 					}
 				}
 				// A refusal of either call shows the server's message.
-				if(jObject != null && !jObject.IsSuccess)
+				if(response != null && !response.IsSuccess)
 				{
-					Utils.CustomToast(this, jObject.ErrorMessage);
+					Utils.CustomToast(this, response.ErrorMessage);
 				}
 			} catch(Exception ex)
 			{
