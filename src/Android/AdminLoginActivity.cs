@@ -75,15 +75,15 @@ namespace CalvaZo.Android
 				btnLoadApp.SetTextColor (Color.ParseColor (Resources.GetString (Resource.Color.Color_AlertBoxButtonText)));
 
 				var loginBackground = btnLogin.Background.Mutate ();
-				var lDrawables = (LayerDrawable)loginBackground.Current.Mutate ();
-				var defaultColor = (GradientDrawable)lDrawables.FindDrawableByLayerId (Resource.Id.shape_bg);
-				defaultColor.SetColorFilter (Color.ParseColor (Resources.GetString (Resource.Color.Color_Captions)), PorterDuff.Mode.SrcAtop);
+				var loginLayers = (LayerDrawable)loginBackground.Current.Mutate ();
+				var loginShape = (GradientDrawable)loginLayers.FindDrawableByLayerId (Resource.Id.shape_bg);
+				loginShape.SetColorFilter (Color.ParseColor (Resources.GetString (Resource.Color.Color_Captions)), PorterDuff.Mode.SrcAtop);
 				loginBackground.SetBounds (1, 1, 1, 1);
 
 				var loadappBackground = btnLoadApp.Background.Mutate ();
-				var l2Drawables = (LayerDrawable)loadappBackground.Current.Mutate ();
-				var defaultColor1 = (GradientDrawable)l2Drawables.FindDrawableByLayerId (Resource.Id.shape_bg);
-				defaultColor1.SetColorFilter (Color.ParseColor (Resources.GetString (Resource.Color.Color_Captions)), PorterDuff.Mode.SrcAtop);
+				var loadappLayers = (LayerDrawable)loadappBackground.Current.Mutate ();
+				var loadappShape = (GradientDrawable)loadappLayers.FindDrawableByLayerId (Resource.Id.shape_bg);
+				loadappShape.SetColorFilter (Color.ParseColor (Resources.GetString (Resource.Color.Color_Captions)), PorterDuff.Mode.SrcAtop);
 				loginBackground.Bounds = new Rect (1, 1, 1, 1);
 
 				//Assign font icons
