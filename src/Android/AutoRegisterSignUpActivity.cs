@@ -82,8 +82,8 @@ namespace CalvaZo.Android
 				StartActivity (intent);
 				Utils.EnterAnim (this);
 				Finish();
-			} catch (Exception e1) {
-				Utility.ExceptionHandler (this.Class.Name, "CreateAccount", e1);
+			} catch (Exception ex) {
+				Utility.ExceptionHandler (this.Class.Name, "CreateAccount", ex);
 			}
 		}
 
