@@ -158,11 +158,11 @@ namespace CalvaZo.Android
 		public async Task LoadAPI(bool isTimeBasedApi = false)
 		{
 			EventService eventService= new EventService ();
-			var eventlist=await eventService.GetAsync (isTimeBasedApi);
-			Console.WriteLine ("check for errors---" + eventlist.ErrorMessage);
+			var response=await eventService.GetAsync (isTimeBasedApi);
+			Console.WriteLine ("check for errors---" + response.ErrorMessage);
 			// Any other outcome, including other errors, still rebinds from the local table, which
 			// shows whatever is stored there.
-			if (eventlist.ErrorMessage!="Invalid authentication and Api Key") {
+			if (response.ErrorMessage!="Invalid authentication and Api Key") {
 				BindData ();
 			}
 		}
