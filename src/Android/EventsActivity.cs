@@ -523,7 +523,7 @@ namespace CalvaZo.Android
 					if (!string.IsNullOrWhiteSpace (e.NewText)) {
 						// Filtering is case insensitive through ToLower on both sides; LocaleName
 						// must be non-null for every event.
-						eventsList = eventsList.Where (x => x.LocaleName.ToLower ().Contains (e.NewText.ToString ().ToLower ())).ToList ();
+						eventsList = eventsList.Where (x => x.LocaleName.ToLower ().Contains (e.NewText.ToLower ())).ToList ();
 						if (eventsList.Count > 0) {
 							stickyEventsListView.Visibility = ViewStates.Visible;
 						}
@@ -587,7 +587,7 @@ namespace CalvaZo.Android
 					Handler mHandler = new Handler();
 					// The spinner and the flag are cleared 5 seconds after the load ends, not at
 					// once, so a new refresh can start no sooner than that.
-					mHandler.PostDelayed(new System.Action(ResetRefresh), 5000);
+					mHandler.PostDelayed(ResetRefresh, 5000);
 				}
 
 

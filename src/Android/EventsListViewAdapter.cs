@@ -117,7 +117,7 @@ namespace CalvaZo.Android
 					back.Alpha = 100;
 					back.ClearColorFilter ();
 					back.SetColorFilter (Utils.TopNavBackgroundColor, PorterDuff.Mode.SrcAtop);
-					holder.txtEmpty.Text = string.IsNullOrEmpty (_event.LocaleName) ? string.Empty : _event.LocaleName.Substring (0, 1).ToString ();
+					holder.txtEmpty.Text = string.IsNullOrEmpty (_event.LocaleName) ? string.Empty : _event.LocaleName.Substring (0, 1);
 				}
 
 				switch (_event.Visibility) {
@@ -143,7 +143,7 @@ namespace CalvaZo.Android
 
 				holder.NameTxt.Text = _event.LocaleName;
 				if (_event.StartDate.ToString ("yyyy MMMMM dd") == _event.EndDate.ToString ("yyyy MMMMM dd")) {
-					holder.DateTxt.Text = "" + string.Format ("{0:MMM dd, yyyy}", _event.StartDate);
+					holder.DateTxt.Text = string.Format ("{0:MMM dd, yyyy}", _event.StartDate);
 				} else {
 					//# Start date Logic
 					var yearString = string.Empty;
@@ -161,7 +161,7 @@ namespace CalvaZo.Android
 					//# End date Logic
 					var end = string.Format ("{0}{1:dd, yyyy}", monthString, _event.EndDate);
 
-					holder.DateTxt.Text = "" + string.Format ("{0} - {1}", start, end);
+					holder.DateTxt.Text = string.Format ("{0} - {1}", start, end);
 				}
 
 				//# For Event Address
@@ -207,7 +207,7 @@ namespace CalvaZo.Android
 					IsValid = true;
 
 					Utility.EventId = _currentEvent.Id;
-					SharedPreferences.Instance.EventId = Convert.ToInt32 (_currentEvent.Id);
+					SharedPreferences.Instance.EventId = _currentEvent.Id;
 
 					intent = new Intent (activity, typeof(MainActivity));
 					intent.SetFlags (ActivityFlags.ClearTop | ActivityFlags.NewTask);
@@ -230,7 +230,7 @@ namespace CalvaZo.Android
 							IsValid = false;
 							View dialogview = activity.LayoutInflater.Inflate (Resource.Layout.DialogLayout, null);
 							AlertDialog.Builder builder = new AlertDialog.Builder (activity);
-							View dialogHeader = dialogview.FindViewById (Resource.Id.dialog_header_view) as View;
+							View dialogHeader = dialogview.FindViewById (Resource.Id.dialog_header_view);
 							TextView txt_CheckMessage = dialogview.FindViewById (Resource.Id.txt_CheckMessage) as TextView;
 							txt_CheckMessage.Text = activity.Resources.GetString (Resource.String.dialog_message);
 							EditText edt_EventCode = dialogview.FindViewById (Resource.Id.edt_EventCode) as EditText;
@@ -367,7 +367,7 @@ namespace CalvaZo.Android
 					holder.EventSectionHeaderTxt.SetBackgroundColor (activity.Resources.GetColor (Resource.Color.main_background));
 					view.Tag = holder;
 				}
-				holder.EventSectionHeaderTxt.Text = headerItem.Headerkey.ToString ().ToUpper ();
+				holder.EventSectionHeaderTxt.Text = headerItem.Headerkey.ToUpper ();
 			} catch (Exception ex) {
 				Utility.ExceptionHandler (this.Class.Name, "HeaderViewHolder", ex);
 			}

@@ -427,7 +427,7 @@ namespace CalvaZo.Android
 				currentFragment = null;
 				// An empty name falls back to the schedule title. The EventDetails case then
 				// overrides the title with the event name.
-				title = name != string.Empty ? name : (string)GetString(Resource.String.schedule_title);
+				title = name != string.Empty ? name : GetString(Resource.String.schedule_title);
 				switch (featureName)
 				{
 					case "EventDetails":
@@ -690,7 +690,7 @@ namespace CalvaZo.Android
 						MenuInflater.Inflate(Resource.Menu.exhibitor_search_icon, menu);
 						searchIMenuItem = menu.FindItem(Resource.Id.search);
 						View exhibitorActionView = MenuItemCompat.GetActionView(searchIMenuItem);
-						search = (global::Android.Support.V7.Widget.SearchView)exhibitorActionView.JavaCast<global::Android.Support.V7.Widget.SearchView>();
+						search = exhibitorActionView.JavaCast<global::Android.Support.V7.Widget.SearchView>();
 						// The cast relies on currentFragment having been created for the same feature by
 						// SetupContainer. Any other fragment type makes the cast null and the
 						// subscription throws, which the catch logs.
@@ -703,14 +703,14 @@ namespace CalvaZo.Android
 						MenuInflater.Inflate(Resource.Menu.speaker_search_icon, menu);
 						searchIMenuItem = menu.FindItem(Resource.Id.speakers_search);
 						View speakerActionView = MenuItemCompat.GetActionView(searchIMenuItem);
-						search = (global::Android.Support.V7.Widget.SearchView)speakerActionView.JavaCast<global::Android.Support.V7.Widget.SearchView>();
+						search = speakerActionView.JavaCast<global::Android.Support.V7.Widget.SearchView>();
 						search.QueryTextChange += (currentFragment as SpeakersFragment).TextQueryChange;
 						break;
 					case "Sponsor":
 						MenuInflater.Inflate(Resource.Menu.sponsor_search_icon, menu);
 						searchIMenuItem = menu.FindItem(Resource.Id.sponsors_search);
 						View sponsorActionView = MenuItemCompat.GetActionView(searchIMenuItem);
-						search = (global::Android.Support.V7.Widget.SearchView)sponsorActionView.JavaCast<global::Android.Support.V7.Widget.SearchView>();
+						search = sponsorActionView.JavaCast<global::Android.Support.V7.Widget.SearchView>();
 						search.QueryTextChange += (currentFragment as SponsorsFragment).TextQueryChange;
 						break;
 				}

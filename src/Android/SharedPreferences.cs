@@ -253,7 +253,7 @@ namespace CalvaZo.Android
             {
                 if (_sharedPreferences.GetInt("EventId", 0) != 0)
                 {
-                    return Convert.ToInt32(_sharedPreferences.GetInt("EventId", 0));
+                    return _sharedPreferences.GetInt("EventId", 0);
                 }
                 else { return null; }
             }
