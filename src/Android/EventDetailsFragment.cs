@@ -399,7 +399,7 @@ namespace CalvaZo.Android
 
 			var eventService = new EventService();
 
-			JResponse JsonObject = await Task.Run(() => eventService.GetAsync());
+			await Task.Run(() => eventService.GetAsync());
 		}
 		#region google map complete handler
 		public void OnMapReady(GoogleMap gmap)

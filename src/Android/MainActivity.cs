@@ -313,7 +313,7 @@ namespace CalvaZo.Android
 			try
 			{
 				drawerLeft = FindViewById<ListView>(Resource.Id.drawerLeft);
-				drawerEventList = drawerEventList = new List<EventFeature>();
+				drawerEventList = new List<EventFeature>();
 				// With no features cached for this event, the drawer is filled by LoadAPI, which
 				// calls BindData on success. Otherwise it is filled straight from the local
 				// database.
