@@ -440,8 +440,8 @@ namespace CalvaZo.Android
 					if (SQLClient<Event>.Instance.GetAll ().Where (x => x.Visibility==3 && x.EventCode == eventCodeEdtTxt.Text).Count () > 0) {
 						Event eventObject = SQLClient<Event>.Instance.GetAll ().Where (x =>x.Visibility==3 && x.EventCode == eventCodeEdtTxt.Text).FirstOrDefault ();
 						Intent i = new Intent (this, typeof(EventDetailActivity));
-						i.PutExtra ("IsFromMenu",2);
-						// The event is handed to the detail screen as JSON; IsFromMenu 2 tells
+						i.PutExtra ("IsFromMenu",(int)EventDetailsScreenOpenFrom.EventActivity);
+						// The event is handed to the detail screen as JSON; IsFromMenu tells
 						// that screen how it was reached.
 						i.PutExtra ("EventData", JsonConvert.SerializeObject (eventObject));
 						StartActivity (i);

@@ -254,7 +254,7 @@ namespace CalvaZo.Android
 						break;
 					}
 					if (IsValid) {
-						intent.PutExtra ("IsFromMenu", 2);
+						intent.PutExtra ("IsFromMenu", (int)EventDetailsScreenOpenFrom.EventActivity);
 						intent.PutExtra ("EventData", Newtonsoft.Json.JsonConvert.SerializeObject (this._currentEvent));
 					}
 				}
@@ -279,7 +279,7 @@ namespace CalvaZo.Android
 					Utils.CustomToast (activity, activity.Resources.GetString (Resource.String.dialog_message));
 				} else if (edt_EventCode.Text == _currentEvent.EventCode) {
 					var intent = new Intent (activity, typeof(EventDetailActivity));
-					intent.PutExtra ("IsFromMenu", 2);
+					intent.PutExtra ("IsFromMenu", (int)EventDetailsScreenOpenFrom.EventActivity);
 					intent.PutExtra ("EventData", Newtonsoft.Json.JsonConvert.SerializeObject (this._currentEvent));
 					activity.StartActivity (intent);
 
