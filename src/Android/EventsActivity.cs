@@ -177,8 +177,8 @@ namespace CalvaZo.Android
 			{
 				// Visibility 3 marks a private event; everything else is listed as is, and private
 				// events are added below only once the user has checked in to them.
-				eventsList = SQLClient<Event>.Instance.GetAll().Where(x => x.Visibility != 3).ToList();
-				List<Event> lstPrivateEvents = SQLClient<Event>.Instance.GetAll ().Where (x => x.Visibility == 3).ToList ();
+				eventsList = SQLClient<Event>.Instance.GetAll().Where(x => x.Visibility != (int)eEventVisibility.Hidden).ToList();
+				List<Event> lstPrivateEvents = SQLClient<Event>.Instance.GetAll ().Where (x => x.Visibility == (int)eEventVisibility.Hidden).ToList ();
 				foreach (Event events in lstPrivateEvents) {
 					if (events.IsCheckedin) {
 						eventsList.Add (events);
@@ -209,7 +209,7 @@ namespace CalvaZo.Android
 
                 //If private events are avaliable then
                 //display Join Event layout
-                int totalPrivateEvents = SQLClient<Event>.Instance.GetAll().Where(x => x.Visibility == 3 && !x.IsCheckedin).ToList().Count;
+                int totalPrivateEvents = SQLClient<Event>.Instance.GetAll().Where(x => x.Visibility == (int)eEventVisibility.Hidden && !x.IsCheckedin).ToList().Count;
 				// The join row is shown only while at least one private event exists that the user
 				// has not yet checked in to.
 				if(totalPrivateEvents > 0)
@@ -437,8 +437,8 @@ namespace CalvaZo.Android
 					
 					// Only private events are matched, and the code comparison is exact and case
 					// sensitive.
-					if (SQLClient<Event>.Instance.GetAll ().Where (x => x.Visibility==3 && x.EventCode == eventCodeEdtTxt.Text).Count () > 0) {
-						Event eventObject = SQLClient<Event>.Instance.GetAll ().Where (x =>x.Visibility==3 && x.EventCode == eventCodeEdtTxt.Text).FirstOrDefault ();
+					if (SQLClient<Event>.Instance.GetAll ().Where (x => x.Visibility==(int)eEventVisibility.Hidden && x.EventCode == eventCodeEdtTxt.Text).Count () > 0) {
+						Event eventObject = SQLClient<Event>.Instance.GetAll ().Where (x =>x.Visibility==(int)eEventVisibility.Hidden && x.EventCode == eventCodeEdtTxt.Text).FirstOrDefault ();
 						Intent i = new Intent (this, typeof(EventDetailActivity));
 						i.PutExtra ("IsFromMenu",(int)EventDetailsScreenOpenFrom.EventActivity);
 						// The event is handed to the detail screen as JSON; IsFromMenu tells

@@ -121,13 +121,13 @@ namespace CalvaZo.Android
 				}
 
 				switch (_event.Visibility) {
-				case 1:
+				case (int)eEventVisibility.Public:
 					holder.EventVisiblityTypeTxt.Text = Strings.GetString ("Public");
 					break;
-				case 2:
+				case (int)eEventVisibility.PasswordProtected:
 					holder.EventVisiblityTypeTxt.Text = Strings.GetString ("Key");
 					break;
-				case 3:
+				case (int)eEventVisibility.Hidden:
 					holder.EventVisiblityTypeTxt.Text = Strings.GetString ("Lock");
 					break;
 				default:
@@ -218,11 +218,11 @@ namespace CalvaZo.Android
 					}
 				} else {
 					switch (_currentEvent.Visibility) {
-					case 1:
+					case (int)eEventVisibility.Public:
 						IsValid = true;
 						intent = new Intent (activity, typeof(EventDetailActivity));
 						break;
-					case 2:
+					case (int)eEventVisibility.PasswordProtected:
 						if (_currentEvent.IsCheckedin) {
 							IsValid = true;
 							intent = new Intent (activity, typeof(EventDetailActivity));
@@ -244,7 +244,7 @@ namespace CalvaZo.Android
 							dialog.Show ();
 						}
 						break;
-					case 3:
+					case (int)eEventVisibility.Hidden:
 						IsValid = true;
 						intent = new Intent (activity, typeof(EventDetailActivity));
 						break;

@@ -180,7 +180,7 @@ namespace CalvaZo.Android
 				// Events with Visibility 3 are not counted. With only one event there is nothing
 				// to switch to, so the dropdown arrow is hidden and the name takes the freed
 				// weight (0.7 instead of 0.62).
-				var eventList = SQLClient<Event>.Instance.GetAll().Where(x => x.Visibility != 3).ToList();
+				var eventList = SQLClient<Event>.Instance.GetAll().Where(x => x.Visibility != (int)eEventVisibility.Hidden).ToList();
 				if (eventList.Count == 1)
 				{
 					txtViewEventIcon.Visibility = ViewStates.Gone;
