@@ -187,7 +187,7 @@ namespace CalvaZo.Android
 				// there is no banner URL.
 				switch (_eventItem.BannerType)
 				{
-				case 1:
+				case (int)BannerType.Text:
 					imgView_eventLogo.Visibility = ViewStates.Gone;
 					txtView_eventTitle.Text = _eventItem.LocaleName;
 					txtView_eventTitle.SetBackgroundColor(Color.Black);
@@ -195,7 +195,7 @@ namespace CalvaZo.Android
 					lyt_ImgLogo.SetBackgroundColor(Utils.EventBackgroundColor);		
 					txtView_eventTitle.Alpha = 0.5f;
 					break;
-				case 2:
+				case (int)BannerType.Banner:
 					txtView_eventTitle.Text = string.Empty;
 					txtView_eventTitle.Visibility = ViewStates.Invisible;
 					if (!string.IsNullOrEmpty(_eventItem.BannerUrl))
@@ -208,7 +208,7 @@ namespace CalvaZo.Android
 					}
 
 					break;
-				case 3:
+				case (int)BannerType.BlurredIcon:
 					if (!string.IsNullOrEmpty(_eventItem.BannerUrl))
 					{
 						Utils.SetBlurImage(Activity, imgView_eventLogo, _eventItem.BannerUrl, 15);

@@ -334,7 +334,7 @@ namespace CalvaZo.Android
                 // the image; 3 shows a blurred image with the app name over it.
                 switch (Utility.App.BannerType)
 				{
-				case 1:
+				case (int)BannerType.Text:
 					eventLogo.Visibility = ViewStates.Gone;
                         txtEventName.Text = Utility.App.ApplicationName;
 					txtEventName.SetBackgroundColor (Color.Black);
@@ -342,7 +342,7 @@ namespace CalvaZo.Android
 					lyt_EventHeader.SetBackgroundColor (Utils.EventBackgroundColor);
 					txtEventName.Alpha = 0.5f;
 					break;
-				case 2:
+				case (int)BannerType.Banner:
 					txtEventName.Text = string.Empty;
 					txtEventName.Visibility = ViewStates.Invisible;    
                         if (!string.IsNullOrEmpty(Utility.App.SplashImageUrl))
@@ -356,7 +356,7 @@ namespace CalvaZo.Android
 					}
 
 					break;
-				case 3:
+				case (int)BannerType.BlurredIcon:
                         if (!string.IsNullOrEmpty(Utility.App.SplashImageUrl))
 					{
 						
