@@ -118,7 +118,7 @@ namespace CalvaZo.Android
                 }
                 else
                 {
-                    return 9.ToString();
+                    return Configuration.ApplicationId.ToString();
                 }
             }
             set
