@@ -28,7 +28,7 @@ namespace CalvaZo.Android
         global::Android.Support.V7.Widget.Toolbar toolbar;
         private MapView mapView;
         private GoogleMap googleMap;
-        EventDetailsScreenOpenFrom IsFromMenu;
+        EventDetailsScreenOpenFrom openedFrom;
 
         private const string MAP_FRAGMENT_TAG = "MAP_FRAGMENT";
 
@@ -48,7 +48,7 @@ namespace CalvaZo.Android
                 SetContentView(Resource.Layout.EventDetails_Layout);
                 toolbar = FindViewById<global::Android.Support.V7.Widget.Toolbar>(Resource.Id.toolbar);
                 _eventItem = JsonConvert.DeserializeObject<Event>(Intent.GetStringExtra("EventData"));
-                IsFromMenu = (EventDetailsScreenOpenFrom)Intent.GetIntExtra("IsFromMenu",0);
+                openedFrom = (EventDetailsScreenOpenFrom)Intent.GetIntExtra("IsFromMenu",0);
                 SetUpActionBar();
                 imgView_eventLogo = FindViewById<ImageView>(Resource.Id.imgView_eventLogo);
 
@@ -117,7 +117,7 @@ namespace CalvaZo.Android
             {
                 switch (_eventItem.BannerType)
                 {
-                    case 1:
+                    case (int)BannerType.Text:
                         imgView_eventLogo.Visibility = ViewStates.Gone;
                         txtView_eventTitle.Text = _eventItem.LocaleName;
                         txtView_eventTitle.SetBackgroundColor(Color.Black);
@@ -125,7 +125,7 @@ namespace CalvaZo.Android
                         lyt_ImgLogo.SetBackgroundColor(Utils.EventBackgroundColor);
                         txtView_eventTitle.Alpha = 0.5f;
                         break;
-                    case 2:
+                    case (int)BannerType.Banner:
                         txtView_eventTitle.Text = string.Empty;
                         txtView_eventTitle.Visibility = ViewStates.Invisible;
                         if (!string.IsNullOrEmpty(_eventItem.BannerUrl))
@@ -138,7 +138,7 @@ namespace CalvaZo.Android
                             imgView_eventLogo.Visibility = ViewStates.Gone;
                         }
                         break;
-                    case 3:
+                    case (int)BannerType.BlurredIcon:
                         if (!string.IsNullOrEmpty(_eventItem.BannerUrl))
                         {
                             Utils.SetBlurImage(this, imgView_eventLogo, _eventItem.BannerUrl, 15);
@@ -397,7 +397,7 @@ namespace CalvaZo.Android
                 SupportActionBar.Title = _eventItem.LocaleName;
                 SupportActionBar.SetHomeButtonEnabled(true);
                 SupportActionBar.SetDisplayHomeAsUpEnabled(true);
-                if (IsFromMenu == EventDetailsScreenOpenFrom.EventActivity)
+                if (openedFrom == EventDetailsScreenOpenFrom.EventActivity)
                 {
                     SupportActionBar.SetHomeAsUpIndicator(Resource.Drawable.back_Icon);
                 }
@@ -471,7 +471,7 @@ namespace CalvaZo.Android
 
             try
             {
-                switch (IsFromMenu)
+                switch (openedFrom)
                 {
                     case EventDetailsScreenOpenFrom.SplashScreen:
                         Intent mainActivityIntent = new Intent(this, typeof(MainActivity));
@@ -480,14 +480,14 @@ namespace CalvaZo.Android
                         break;
 
                     case EventDetailsScreenOpenFrom.MainActivity:
-                        Intent MainActivity = new Intent(this, typeof(MainActivity));
-                        MainActivity.PutExtra("open", 1);
-                        StartActivity(MainActivity);
+                        Intent feedIntent = new Intent(this, typeof(MainActivity));
+                        feedIntent.PutExtra("open", 1);
+                        StartActivity(feedIntent);
                         break;
 
                     case EventDetailsScreenOpenFrom.EventActivity:
-                        Intent EventActivity = new Intent(this, typeof(EventsActivity));
-                        StartActivity(EventActivity);
+                        Intent eventsIntent = new Intent(this, typeof(EventsActivity));
+                        StartActivity(eventsIntent);
                         break;
                 }
 

@@ -187,7 +187,7 @@ namespace CalvaZo.Android
 				// there is no banner URL.
 				switch (_eventItem.BannerType)
 				{
-				case 1:
+				case (int)BannerType.Text:
 					imgView_eventLogo.Visibility = ViewStates.Gone;
 					txtView_eventTitle.Text = _eventItem.LocaleName;
 					txtView_eventTitle.SetBackgroundColor(Color.Black);
@@ -195,7 +195,7 @@ namespace CalvaZo.Android
 					lyt_ImgLogo.SetBackgroundColor(Utils.EventBackgroundColor);		
 					txtView_eventTitle.Alpha = 0.5f;
 					break;
-				case 2:
+				case (int)BannerType.Banner:
 					txtView_eventTitle.Text = string.Empty;
 					txtView_eventTitle.Visibility = ViewStates.Invisible;
 					if (!string.IsNullOrEmpty(_eventItem.BannerUrl))
@@ -208,7 +208,7 @@ namespace CalvaZo.Android
 					}
 
 					break;
-				case 3:
+				case (int)BannerType.BlurredIcon:
 					if (!string.IsNullOrEmpty(_eventItem.BannerUrl))
 					{
 						Utils.SetBlurImage(Activity, imgView_eventLogo, _eventItem.BannerUrl, 15);
@@ -399,7 +399,7 @@ namespace CalvaZo.Android
 
 			var eventService = new EventService();
 
-			JResponse JsonObject = await Task.Run(() => eventService.GetAsync());
+			await Task.Run(() => eventService.GetAsync());
 		}
 		#region google map complete handler
 		public void OnMapReady(GoogleMap gmap)
@@ -459,11 +459,11 @@ namespace CalvaZo.Android
 		{
 			MarkerOptions markerOptions = new MarkerOptions();
 			try{
-				var bitMap =ContextCompat.GetDrawable(Activity, Resource.Drawable.locationpin);
+				var drawable =ContextCompat.GetDrawable(Activity, Resource.Drawable.locationpin);
 				// Multiply tints the pin with the navigation bar colour and keeps its shading.
-				bitMap.SetColorFilter(Utils.TopNavBackgroundColor,PorterDuff.Mode.Multiply);
-				Bitmap bMap =Utils.drawableToBitmap(bitMap);
-				BitmapDescriptor descriptor = BitmapDescriptorFactory.FromBitmap(bMap);
+				drawable.SetColorFilter(Utils.TopNavBackgroundColor,PorterDuff.Mode.Multiply);
+				Bitmap bitmap =Utils.drawableToBitmap(drawable);
+				BitmapDescriptor descriptor = BitmapDescriptorFactory.FromBitmap(bitmap);
 				markerOptions.SetPosition(new global::Android.Gms.Maps.Model.LatLng(lat, longi));
 				markerOptions.SetTitle(_eventItem.LocaleName);
 				markerOptions.SetIcon(descriptor);

@@ -158,11 +158,11 @@ namespace CalvaZo.Android
 		public async Task LoadAPI(bool isTimeBasedApi = false)
 		{
 			EventService eventService= new EventService ();
-			var eventlist=await eventService.GetAsync (isTimeBasedApi);
-			Console.WriteLine ("check for errors---" + eventlist.ErrorMessage);
+			var response=await eventService.GetAsync (isTimeBasedApi);
+			Console.WriteLine ("check for errors---" + response.ErrorMessage);
 			// Any other outcome, including other errors, still rebinds from the local table, which
 			// shows whatever is stored there.
-			if (eventlist.ErrorMessage!="Invalid authentication and Api Key") {
+			if (response.ErrorMessage!="Invalid authentication and Api Key") {
 				BindData ();
 			}
 		}
@@ -177,8 +177,8 @@ namespace CalvaZo.Android
 			{
 				// Visibility 3 marks a private event; everything else is listed as is, and private
 				// events are added below only once the user has checked in to them.
-				eventsList = SQLClient<Event>.Instance.GetAll().Where(x => x.Visibility != 3).ToList();
-				List<Event> lstPrivateEvents = SQLClient<Event>.Instance.GetAll ().Where (x => x.Visibility == 3).ToList ();
+				eventsList = SQLClient<Event>.Instance.GetAll().Where(x => x.Visibility != (int)eEventVisibility.Hidden).ToList();
+				List<Event> lstPrivateEvents = SQLClient<Event>.Instance.GetAll ().Where (x => x.Visibility == (int)eEventVisibility.Hidden).ToList ();
 				foreach (Event events in lstPrivateEvents) {
 					if (events.IsCheckedin) {
 						eventsList.Add (events);
@@ -209,7 +209,7 @@ namespace CalvaZo.Android
 
                 //If private events are avaliable then
                 //display Join Event layout
-                int totalPrivateEvents = SQLClient<Event>.Instance.GetAll().Where(x => x.Visibility == 3 && !x.IsCheckedin).ToList().Count;
+                int totalPrivateEvents = SQLClient<Event>.Instance.GetAll().Where(x => x.Visibility == (int)eEventVisibility.Hidden && !x.IsCheckedin).ToList().Count;
 				// The join row is shown only while at least one private event exists that the user
 				// has not yet checked in to.
 				if(totalPrivateEvents > 0)
@@ -334,7 +334,7 @@ namespace CalvaZo.Android
                 // the image; 3 shows a blurred image with the app name over it.
                 switch (Utility.App.BannerType)
 				{
-				case 1:
+				case (int)BannerType.Text:
 					eventLogo.Visibility = ViewStates.Gone;
                         txtEventName.Text = Utility.App.ApplicationName;
 					txtEventName.SetBackgroundColor (Color.Black);
@@ -342,7 +342,7 @@ namespace CalvaZo.Android
 					lyt_EventHeader.SetBackgroundColor (Utils.EventBackgroundColor);
 					txtEventName.Alpha = 0.5f;
 					break;
-				case 2:
+				case (int)BannerType.Banner:
 					txtEventName.Text = string.Empty;
 					txtEventName.Visibility = ViewStates.Invisible;    
                         if (!string.IsNullOrEmpty(Utility.App.SplashImageUrl))
@@ -356,7 +356,7 @@ namespace CalvaZo.Android
 					}
 
 					break;
-				case 3:
+				case (int)BannerType.BlurredIcon:
                         if (!string.IsNullOrEmpty(Utility.App.SplashImageUrl))
 					{
 						
@@ -437,11 +437,11 @@ namespace CalvaZo.Android
 					
 					// Only private events are matched, and the code comparison is exact and case
 					// sensitive.
-					if (SQLClient<Event>.Instance.GetAll ().Where (x => x.Visibility==3 && x.EventCode == eventCodeEdtTxt.Text).Count () > 0) {
-						Event eventObject = SQLClient<Event>.Instance.GetAll ().Where (x =>x.Visibility==3 && x.EventCode == eventCodeEdtTxt.Text).FirstOrDefault ();
+					if (SQLClient<Event>.Instance.GetAll ().Where (x => x.Visibility==(int)eEventVisibility.Hidden && x.EventCode == eventCodeEdtTxt.Text).Count () > 0) {
+						Event eventObject = SQLClient<Event>.Instance.GetAll ().Where (x =>x.Visibility==(int)eEventVisibility.Hidden && x.EventCode == eventCodeEdtTxt.Text).FirstOrDefault ();
 						Intent i = new Intent (this, typeof(EventDetailActivity));
-						i.PutExtra ("IsFromMenu",2);
-						// The event is handed to the detail screen as JSON; IsFromMenu 2 tells
+						i.PutExtra ("IsFromMenu",(int)EventDetailsScreenOpenFrom.EventActivity);
+						// The event is handed to the detail screen as JSON; IsFromMenu tells
 						// that screen how it was reached.
 						i.PutExtra ("EventData", JsonConvert.SerializeObject (eventObject));
 						StartActivity (i);
@@ -523,7 +523,7 @@ namespace CalvaZo.Android
 					if (!string.IsNullOrWhiteSpace (e.NewText)) {
 						// Filtering is case insensitive through ToLower on both sides; LocaleName
 						// must be non-null for every event.
-						eventsList = eventsList.Where (x => x.LocaleName.ToLower ().Contains (e.NewText.ToString ().ToLower ())).ToList ();
+						eventsList = eventsList.Where (x => x.LocaleName.ToLower ().Contains (e.NewText.ToLower ())).ToList ();
 						if (eventsList.Count > 0) {
 							stickyEventsListView.Visibility = ViewStates.Visible;
 						}
@@ -567,7 +567,7 @@ namespace CalvaZo.Android
 		{
 
 			try {
-				// The flag makes further pull gestures do nothing until ov clears it, so refreshes
+				// The flag makes further pull gestures do nothing until ResetRefresh clears it, so refreshes
 				// never overlap.
 				if (!refreshInProgress) {
 					refreshInProgress = true;
@@ -587,7 +587,7 @@ namespace CalvaZo.Android
 					Handler mHandler = new Handler();
 					// The spinner and the flag are cleared 5 seconds after the load ends, not at
 					// once, so a new refresh can start no sooner than that.
-					mHandler.PostDelayed(new System.Action(ov), 5000);
+					mHandler.PostDelayed(ResetRefresh, 5000);
 				}
 
 
@@ -697,7 +697,7 @@ namespace CalvaZo.Android
 
 		#endregion
 
-		void ov(){
+		void ResetRefresh(){
 			refreshInProgress = false;
 			// Due to service not ending
 			if (this != null)

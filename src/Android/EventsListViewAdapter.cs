@@ -117,17 +117,17 @@ namespace CalvaZo.Android
 					back.Alpha = 100;
 					back.ClearColorFilter ();
 					back.SetColorFilter (Utils.TopNavBackgroundColor, PorterDuff.Mode.SrcAtop);
-					holder.txtEmpty.Text = string.IsNullOrEmpty (_event.LocaleName) ? string.Empty : _event.LocaleName.Substring (0, 1).ToString ();
+					holder.txtEmpty.Text = string.IsNullOrEmpty (_event.LocaleName) ? string.Empty : _event.LocaleName.Substring (0, 1);
 				}
 
 				switch (_event.Visibility) {
-				case 1:
+				case (int)eEventVisibility.Public:
 					holder.EventVisiblityTypeTxt.Text = Strings.GetString ("Public");
 					break;
-				case 2:
+				case (int)eEventVisibility.PasswordProtected:
 					holder.EventVisiblityTypeTxt.Text = Strings.GetString ("Key");
 					break;
-				case 3:
+				case (int)eEventVisibility.Hidden:
 					holder.EventVisiblityTypeTxt.Text = Strings.GetString ("Lock");
 					break;
 				default:
@@ -143,7 +143,7 @@ namespace CalvaZo.Android
 
 				holder.NameTxt.Text = _event.LocaleName;
 				if (_event.StartDate.ToString ("yyyy MMMMM dd") == _event.EndDate.ToString ("yyyy MMMMM dd")) {
-					holder.DateTxt.Text = "" + string.Format ("{0:MMM dd, yyyy}", _event.StartDate);
+					holder.DateTxt.Text = string.Format ("{0:MMM dd, yyyy}", _event.StartDate);
 				} else {
 					//# Start date Logic
 					var yearString = string.Empty;
@@ -161,7 +161,7 @@ namespace CalvaZo.Android
 					//# End date Logic
 					var end = string.Format ("{0}{1:dd, yyyy}", monthString, _event.EndDate);
 
-					holder.DateTxt.Text = "" + string.Format ("{0} - {1}", start, end);
+					holder.DateTxt.Text = string.Format ("{0} - {1}", start, end);
 				}
 
 				//# For Event Address
@@ -202,35 +202,35 @@ namespace CalvaZo.Android
 				bool IsValid;
 				var pos = (int)(sender as LinearLayout).Tag;
 				_currentEvent = _HeaderItems [pos].EventItem;
-				Intent mapIntent = null;
+				Intent intent = null;
 				if (_currentEvent.IsCheckedin) {
 					IsValid = true;
 
 					Utility.EventId = _currentEvent.Id;
-					SharedPreferences.Instance.EventId = Convert.ToInt32 (_currentEvent.Id);
+					SharedPreferences.Instance.EventId = _currentEvent.Id;
 
-					mapIntent = new Intent (activity, typeof(MainActivity));
-					mapIntent.SetFlags (ActivityFlags.ClearTop | ActivityFlags.NewTask);
+					intent = new Intent (activity, typeof(MainActivity));
+					intent.SetFlags (ActivityFlags.ClearTop | ActivityFlags.NewTask);
 					if (Utility.App.EnableActivityFeed) {
-						mapIntent.PutExtra ("open", 1);
+						intent.PutExtra ("open", 1);
 					} else {
-						mapIntent.PutExtra ("open", 0);
+						intent.PutExtra ("open", 0);
 					}
 				} else {
 					switch (_currentEvent.Visibility) {
-					case 1:
+					case (int)eEventVisibility.Public:
 						IsValid = true;
-						mapIntent = new Intent (activity, typeof(EventDetailActivity));
+						intent = new Intent (activity, typeof(EventDetailActivity));
 						break;
-					case 2:
+					case (int)eEventVisibility.PasswordProtected:
 						if (_currentEvent.IsCheckedin) {
 							IsValid = true;
-							mapIntent = new Intent (activity, typeof(EventDetailActivity));
+							intent = new Intent (activity, typeof(EventDetailActivity));
 						} else {
 							IsValid = false;
 							View dialogview = activity.LayoutInflater.Inflate (Resource.Layout.DialogLayout, null);
 							AlertDialog.Builder builder = new AlertDialog.Builder (activity);
-							View dialogHeader = dialogview.FindViewById (Resource.Id.dialog_header_view) as View;
+							View dialogHeader = dialogview.FindViewById (Resource.Id.dialog_header_view);
 							TextView txt_CheckMessage = dialogview.FindViewById (Resource.Id.txt_CheckMessage) as TextView;
 							txt_CheckMessage.Text = activity.Resources.GetString (Resource.String.dialog_message);
 							EditText edt_EventCode = dialogview.FindViewById (Resource.Id.edt_EventCode) as EditText;
@@ -240,27 +240,27 @@ namespace CalvaZo.Android
 							builder.SetView (dialogview);
 							builder.SetPositiveButton (Resource.String.ok_title, OkClicked);
 							builder.SetNegativeButton (Resource.String.cancel_title, CancelClicked);
-							AlertDialog alert1 = builder.Create ();
-							alert1.Show ();
+							AlertDialog dialog = builder.Create ();
+							dialog.Show ();
 						}
 						break;
-					case 3:
+					case (int)eEventVisibility.Hidden:
 						IsValid = true;
-						mapIntent = new Intent (activity, typeof(EventDetailActivity));
+						intent = new Intent (activity, typeof(EventDetailActivity));
 						break;
 					default:
 						IsValid = true;
-						mapIntent = new Intent (activity, typeof(EventDetailActivity));
+						intent = new Intent (activity, typeof(EventDetailActivity));
 						break;
 					}
 					if (IsValid) {
-						mapIntent.PutExtra ("IsFromMenu", 2);
-						mapIntent.PutExtra ("EventData", Newtonsoft.Json.JsonConvert.SerializeObject (this._currentEvent));
+						intent.PutExtra ("IsFromMenu", (int)EventDetailsScreenOpenFrom.EventActivity);
+						intent.PutExtra ("EventData", Newtonsoft.Json.JsonConvert.SerializeObject (this._currentEvent));
 					}
 				}
 
 				if (IsValid) {
-					activity.StartActivity (mapIntent);
+					activity.StartActivity (intent);
 
 					Utils.EnterAnim (activity);
 					activity.Finish ();
@@ -273,15 +273,15 @@ namespace CalvaZo.Android
 		public void OkClicked (object sender, EventArgs e)
 		{
 			try {
-				AlertDialog alert1 = (AlertDialog)sender;
-				EditText edt_EventCode = (EditText)alert1.FindViewById (Resource.Id.edt_EventCode);
+				AlertDialog dialog = (AlertDialog)sender;
+				EditText edt_EventCode = (EditText)dialog.FindViewById (Resource.Id.edt_EventCode);
 				if (string.IsNullOrEmpty (edt_EventCode.Text)) {
 					Utils.CustomToast (activity, activity.Resources.GetString (Resource.String.dialog_message));
 				} else if (edt_EventCode.Text == _currentEvent.EventCode) {
-					var mapIntent = new Intent (activity, typeof(EventDetailActivity));
-					mapIntent.PutExtra ("IsFromMenu", 2);
-					mapIntent.PutExtra ("EventData", Newtonsoft.Json.JsonConvert.SerializeObject (this._currentEvent));
-					activity.StartActivity (mapIntent);
+					var intent = new Intent (activity, typeof(EventDetailActivity));
+					intent.PutExtra ("IsFromMenu", (int)EventDetailsScreenOpenFrom.EventActivity);
+					intent.PutExtra ("EventData", Newtonsoft.Json.JsonConvert.SerializeObject (this._currentEvent));
+					activity.StartActivity (intent);
 
 					Utils.EnterAnim (activity);
 					activity.Finish ();
@@ -367,7 +367,7 @@ namespace CalvaZo.Android
 					holder.EventSectionHeaderTxt.SetBackgroundColor (activity.Resources.GetColor (Resource.Color.main_background));
 					view.Tag = holder;
 				}
-				holder.EventSectionHeaderTxt.Text = headerItem.Headerkey.ToString ().ToUpper ();
+				holder.EventSectionHeaderTxt.Text = headerItem.Headerkey.ToUpper ();
 			} catch (Exception ex) {
 				Utility.ExceptionHandler (this.Class.Name, "HeaderViewHolder", ex);
 			}
